@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class ConveyorTextureScroll : MonoBehaviour
+{
+    ConveyorScrollMeshCombiner _myMeshCombiner;
+
+ 
+
+    void Start()
+    {
+
+    }
+
+
+    void OnDestroy()
+    {
+        
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RavinePlane : MonoBehaviour
+{
+	public int _depth = 1;
+}
