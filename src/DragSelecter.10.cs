@@ -403,7 +403,7 @@ public partial class DragSelecter : MonoBehaviour {
 					_buildTurnLeft = false;
 					// Cancel also clears pending destroyTracks and the red flag. Nothing from the
 					// cancelled run carries into the next one.
-					destroyTracks.Clear();
+					_destroyTracks.Clear();
 					_redGhosts = false;
 					
 				} 

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public class DragSelecter : MonoBehaviour 
+public partial class DragSelecter : MonoBehaviour 
 {
     /// <summary>
     /// Works out how many long and short pieces fill a drag past a turn, shows or hides the first

@@ -1,13 +1,7 @@
 using UnityEngine;
 
-public class DragSelecter : MonoBehaviour {
+public partial class DragSelecter : MonoBehaviour {
 
-	public PlayerSelectionAndHover 	_currentlySelectedFactoryObject;
-	public PlayerSelectionAndHover 	_currentlyHoverNonFactoryObject;
-	public LayerMask 				_selectionRaycast;
-	public Camera					_myCam;
-	GhostTrackInfo					_lastUsedGhost;
-	
 	/// <summary>
 	/// Hides the last drag ghost, its exchange ghost and any non-factory hover. Every part is
 	/// null-checked, so it can be called when nothing is set.

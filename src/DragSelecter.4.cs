@@ -6,8 +6,6 @@ using UnityEngine.EventSystems;
 
 public partial class DragSelecter : MonoBehaviour
 {
-    public GameObject _pavementStretch;
-
     void Update()
     {
         _currentlyDraggingObject = false;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class DragSelecter : MonoBehaviour
+public partial class DragSelecter : MonoBehaviour
 {
     /// <summary>
     /// Builds one finished factory from the wall, floor and pavement positions gathered during the

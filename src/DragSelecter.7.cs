@@ -1,6 +1,5 @@
 using System.Linq;
 using System;
-using Ara3D;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;

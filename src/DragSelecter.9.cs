@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityStandardAssets.ImageEffects;
 
 public partial class DragSelecter : MonoBehaviour
 {
@@ -482,7 +481,7 @@ public partial class DragSelecter : MonoBehaviour
                     _buildTurnLeft = false;
                     // This resets all per-drag state. The anchor goes back to zero, which is the
                     // "no drag" sentinel.
-                    destroyTracks.Clear();
+                    _destroyTracks.Clear();
                     _mcDragA = Vector3.zero;
                     _mcDragB = Vector3.zero;
 
@@ -513,7 +512,7 @@ public partial class DragSelecter : MonoBehaviour
                 _buildTurnRight = false;
                 _buildTurnUp = false;
                 _buildTurnLeft = false;
-                destroyTracks.Clear();
+                _destroyTracks.Clear();
 
             }
 

@@ -593,7 +593,7 @@ namespace UnityEngine
                 bool engineType = t.Assembly == s_EngineAssembly;
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!engineType && (!field.IsPublic || field.IsInitOnly || field.IsNotSerialized))
+                    if (!engineType && (!field.IsPublic || field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute), false)))
                     {
                         continue;
                     }
