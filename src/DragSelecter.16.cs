@@ -69,6 +69,15 @@ public partial class DragSelecter : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Returns the point closest to point on the grid that starts at gridOrigin with cells
+	/// gridSpacing wide. The grid lies in the plane of gridOrigin, so y is gridOrigin's.
+	/// </summary>
+	private Vector3 GridPointClosestToPoint(Vector3 gridOrigin, Vector3 point, int gridSpacing)
+	{
+		return gridOrigin + new Vector3(Mathf.Round((point.x - gridOrigin.x) / gridSpacing) * gridSpacing, 0, Mathf.Round((point.z - gridOrigin.z) / gridSpacing) * gridSpacing);
+	}
+
+	/// <summary>
 	/// Picks the combine master that a placed piece belongs to, from the ceiling above it. If no
 	/// ceiling master is found, it returns the one on the main camera.
 	/// </summary>

@@ -508,4 +508,28 @@ public partial class DragSelecter: MonoBehaviour
         }
         return null;
     }
+
+    /// <summary>
+    /// Turns tethering of the next power pole to the last one placed on or off.
+    /// </summary>
+    public void SetPowerPoleTether(bool tether)
+    {
+        _currentlyTetheringPowerPole = tether;
+    }
+
+    /// <summary>
+    /// Forgets the object just built, so hovering it shows the ghost again.
+    /// </summary>
+    public void ResetRecentlyBuiltObject()
+    {
+        _recentlyBuiltObjectCache = "none";
+    }
+
+    /// <summary>
+    /// The instance ID of the object just built, as a string, or "none".
+    /// </summary>
+    public string GetRecentlyBuiltObjectCacheString()
+    {
+        return _recentlyBuiltObjectCache;
+    }
 }

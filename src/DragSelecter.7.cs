@@ -278,6 +278,20 @@ public partial class DragSelecter : MonoBehaviour
 		FillFactoryDirtPrefabList();
 	}
 
+	/// <summary>
+	/// Fills every factory piece pool up to its cap at once, so a saved factory can be rebuilt
+	/// without waiting for Update to add pieces frame by frame. Each SpawnWallPrefabSet call adds
+	/// at most one piece to each pool, and the largest cap is the ceiling middle pool's
+	/// 4 * _maxWallLength squared.
+	/// </summary>
+	public void InstantiateAllNecessaryWallsForLoadFactory()
+	{
+		for(int i = 0; i < 4*_maxWallLength*_maxWallLength; i++)
+		{
+			SpawnWallPrefabSet();
+		}
+	}
+
 	void PopulateGhosts()
 	{
 		_trackTurnGhost = Instantiate(_trackTurnPrefabGhost);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -38,6 +39,7 @@ public partial class DragSelecter : MonoBehaviour
   public LayerMask _doorBottomLayer;
 
   bool _currentlyTetheringPowerPole;
+  Vector3 _powerPoleTetherPoint;
 
 	public GameObject _trainTrackStraightPrefab;
 	public GameObject _trainTrackStraightGhost;
@@ -87,11 +89,34 @@ public partial class DragSelecter : MonoBehaviour
 	public GameObject _unloadStationGhost;
 
 	public int _factoryCostPerUnit;
+	public int _costOfBuildingFloorUnit;
+
+	public int _mineTrackSinglePrice;
+	public int _mineTrackTurnPrice;
+	public int _trainTrackPrice;
+	public int _trainTrackTurnPrice;
+	public int _roadPrice;
+	public int _roadTurnPrice;
+	public int _clawPrice;
+	public int _clawTurnPrice;
+	public int _conveyorPrice;
+	public int _conveyorTurnPrice;
+	public int _clsPrice;
+
+	/// <summary>
+	/// Error keys for the cursor. CursorOLD looks each one up by its English text.
+	/// </summary>
+	string _notEnoughMoneyMessage = "Insufficient funds.";
+	string _cantBuildHereMessage = "Can't build here.";
+	string _occupiedTracksMessage = "Tracks are occupied.";
+	string _buildingTooSmallMessage = "Building is too small.";
 
 
 	public PlayerMoney _playerMoney;
 
 	public CurosorSetter _cursorSetter;
+
+	public string _currentlySelectedObject = "";
 
 	public PlayerSelectionAndHover _currentlySelectedNonFactoryObject;
 	public PlayerSelectionAndHover _currentlySelectedFactoryObject;
@@ -126,6 +151,9 @@ public partial class DragSelecter : MonoBehaviour
   public bool _createBuilding; 
   public bool _setDoor;
   public bool _makePavement;
+  public int _desiredBuildingHeight;
+  public int _factoryColorSelected = 3;
+  public bool _autoSelectFactoryOnBuild;
 
   public bool _destroyFence;
 
@@ -154,6 +182,18 @@ public partial class DragSelecter : MonoBehaviour
   public GameObject _bottomWallPrefabGhost;
   public GameObject _topWallPrefabGhost;
   public GameObject _ceilingPrefabGhost;
+
+  public List<GameObject> _floorGhosts = new List<GameObject>();
+  List<GameObject> _floorGhostsInUse = new List<GameObject>();
+
+  List<List<GameObject>> _northWallGhosts = new List<List<GameObject>>();
+  List<List<GameObject>> _southWallGhosts = new List<List<GameObject>>();
+  List<List<GameObject>> _eastWallGhosts = new List<List<GameObject>>();
+  List<List<GameObject>> _westWallGhosts = new List<List<GameObject>>();
+  List<GameObject> _northWallGhostsInUse = new List<GameObject>();
+  List<GameObject> _southWallGhostsInUse = new List<GameObject>();
+  List<GameObject> _eastWallGhostsInUse = new List<GameObject>();
+  List<GameObject> _westWallGhostsInUse = new List<GameObject>();
 
   public GameObject _bottomWallPrefab;
   public GameObject _bottomOutsideWallPrefab;
@@ -187,7 +227,117 @@ public partial class DragSelecter : MonoBehaviour
   public GameObject _factoryFloorPrefabA;
   public GameObject _factoryFloorPrefabB;
 
+  public List<GameObject> _factoryCeilingCornerPiecesPrefabs = new List<GameObject>();
+  public List<GameObject> _factoryCeilingSidePiecesPrefabs = new List<GameObject>();
+  public List<GameObject> _factoryCeilingMiddlePiecesPrefabs = new List<GameObject>();
+  public List<GameObject> _factoryDirtCornerPiecesPrefabs = new List<GameObject>();
+  public List<GameObject> _factoryDirtSidePiecesPrefabs = new List<GameObject>();
+
+  /// <summary>
+  /// Pools of factory pieces. SpawnWallPrefabSet adds to them and CreateBuildingFromColliders
+  /// takes from their front.
+  /// </summary>
+  List<GameObject> _factoryFloorsA = new List<GameObject>();
+  List<GameObject> _factoryFloorsB = new List<GameObject>();
+
+  List<GameObject> _factoryCeilingTopRightCornerPieces = new List<GameObject>();
+  List<GameObject> _factoryCeilingTopLeftCornerPieces = new List<GameObject>();
+  List<GameObject> _factoryCeilingBottomRightCornerPieces = new List<GameObject>();
+  List<GameObject> _factoryCeilingBottomLeftCornerPieces = new List<GameObject>();
+  List<GameObject> _factoryCeilingRightSidePieces = new List<GameObject>();
+  List<GameObject> _factoryCeilingTopSidePieces = new List<GameObject>();
+  List<GameObject> _factoryCeilingBottomSidePieces = new List<GameObject>();
+  List<GameObject> _factoryCeilingLeftSidePieces = new List<GameObject>();
+  List<GameObject> _factoryCeilingMiddlePieces = new List<GameObject>();
+
+  List<GameObject> _factoryDirtTopRightCornerPieces = new List<GameObject>();
+  List<GameObject> _factoryDirtTopLeftCornerPieces = new List<GameObject>();
+  List<GameObject> _factoryDirtBottomRightCornerPieces = new List<GameObject>();
+  List<GameObject> _factoryDirtBottomLeftCornerPieces = new List<GameObject>();
+  List<GameObject> _factoryDirtRightSidePieces = new List<GameObject>();
+  List<GameObject> _factoryDirtTopSidePieces = new List<GameObject>();
+  List<GameObject> _factoryDirtBottomSidePieces = new List<GameObject>();
+  List<GameObject> _factoryDirtLeftSidePieces = new List<GameObject>();
+
+  List<GameObject> _northInsideWallPrefab = new List<GameObject>();
+  List<GameObject> _northInsideWallLeftCornerPrefab = new List<GameObject>();
+  List<GameObject> _northInsideWallRightCornerPrefab = new List<GameObject>();
+  List<GameObject> _northTopInsideWallPrefab = new List<GameObject>();
+  List<GameObject> _northTopInsideWallLeftCornerPrefab = new List<GameObject>();
+  List<GameObject> _northTopInsideWallRightCornerPrefab = new List<GameObject>();
+  List<GameObject> _northWallOutsidePrefab = new List<GameObject>();
+  List<GameObject> _northWallLeftCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _northWallRightCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _northWallLeftPillarOutsidePrefab = new List<GameObject>();
+  List<GameObject> _northWallRightPillarOutsidePrefab = new List<GameObject>();
+  List<GameObject> _northWallTopOutsidePrefab = new List<GameObject>();
+  List<GameObject> _northWallTopLeftCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _northWallTopRightCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _northWallTopLeftPillarOutsidePrefab = new List<GameObject>();
+  List<GameObject> _northWallTopRightPillarOutsidePrefab = new List<GameObject>();
+
+  List<GameObject> _eastInsideWallPrefab = new List<GameObject>();
+  List<GameObject> _eastInsideWallLeftCornerPrefab = new List<GameObject>();
+  List<GameObject> _eastInsideWallRightCornerPrefab = new List<GameObject>();
+  List<GameObject> _eastTopInsideWallPrefab = new List<GameObject>();
+  List<GameObject> _eastTopInsideWallLeftCornerPrefab = new List<GameObject>();
+  List<GameObject> _eastTopInsideWallRightCornerPrefab = new List<GameObject>();
+  List<GameObject> _eastWallOutsidePrefab = new List<GameObject>();
+  List<GameObject> _eastWallLeftCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _eastWallRightCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _eastWallLeftPillarOutsidePrefab = new List<GameObject>();
+  List<GameObject> _eastWallRightPillarOutsidePrefab = new List<GameObject>();
+  List<GameObject> _eastWallTopOutsidePrefab = new List<GameObject>();
+  List<GameObject> _eastWallTopLeftCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _eastWallTopRightCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _eastWallTopLeftPillarOutsidePrefab = new List<GameObject>();
+  List<GameObject> _eastWallTopRightPillarOutsidePrefab = new List<GameObject>();
+
+  List<GameObject> _southInsideWallPrefab = new List<GameObject>();
+  List<GameObject> _southInsideWallLeftCornerPrefab = new List<GameObject>();
+  List<GameObject> _southInsideWallRightCornerPrefab = new List<GameObject>();
+  List<GameObject> _southTopInsideWallPrefab = new List<GameObject>();
+  List<GameObject> _southTopInsideWallLeftCornerPrefab = new List<GameObject>();
+  List<GameObject> _southTopInsideWallRightCornerPrefab = new List<GameObject>();
+  List<GameObject> _southWallOutsidePrefab = new List<GameObject>();
+  List<GameObject> _southWallLeftCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _southWallRightCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _southWallLeftPillarOutsidePrefab = new List<GameObject>();
+  List<GameObject> _southWallRightPillarOutsidePrefab = new List<GameObject>();
+  List<GameObject> _southWallTopOutsidePrefab = new List<GameObject>();
+  List<GameObject> _southWallTopLeftCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _southWallTopRightCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _southWallTopLeftPillarOutsidePrefab = new List<GameObject>();
+  List<GameObject> _southWallTopRightPillarOutsidePrefab = new List<GameObject>();
+
+  List<GameObject> _westInsideWallPrefab = new List<GameObject>();
+  List<GameObject> _westInsideWallLeftCornerPrefab = new List<GameObject>();
+  List<GameObject> _westInsideWallRightCornerPrefab = new List<GameObject>();
+  List<GameObject> _westTopInsideWallPrefab = new List<GameObject>();
+  List<GameObject> _westTopInsideWallLeftCornerPrefab = new List<GameObject>();
+  List<GameObject> _westTopInsideWallRightCornerPrefab = new List<GameObject>();
+  List<GameObject> _westWallOutsidePrefab = new List<GameObject>();
+  List<GameObject> _westWallLeftCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _westWallRightCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _westWallLeftPillarOutsidePrefab = new List<GameObject>();
+  List<GameObject> _westWallRightPillarOutsidePrefab = new List<GameObject>();
+  List<GameObject> _westWallTopOutsidePrefab = new List<GameObject>();
+  List<GameObject> _westWallTopLeftCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _westWallTopRightCornerOutsidePrefab = new List<GameObject>();
+  List<GameObject> _westWallTopLeftPillarOutsidePrefab = new List<GameObject>();
+  List<GameObject> _westWallTopRightPillarOutsidePrefab = new List<GameObject>();
+
   public float _wallSpawnHeight;
+  public float _levelHeight;
+  public float _levelChange;
+  public float _pavementSize;
+  public int _maxWallLength;
+  public int _maxWallHeight;
+
+  public float _minXDimensionGridUnit;
+  public float _maxXDimensionGridUnit;
+  public float _minZDimensionGridUnit;
+  public float _maxZDimensionGridUnit;
 
   GameObject _selectedGhost;
 
@@ -216,6 +366,28 @@ public partial class DragSelecter : MonoBehaviour
   float _dirtPlaneSouthZ;
   float _dirtPlaneEastX;
   float _dirtPlaneWestX;
+
+  Vector3 _factoryCeilingPosition;
+  Vector3 _factoryCeilingHalfExtents;
+
+  List<Vector3> _northWallPositions = new List<Vector3>();
+  List<Vector3> _southWallPositions = new List<Vector3>();
+  List<Vector3> _eastWallPositions = new List<Vector3>();
+  List<Vector3> _westWallPositions = new List<Vector3>();
+  List<Vector3> _floorPositions = new List<Vector3>();
+  List<Vector3> _pavementPosition = new List<Vector3>();
+  List<Vector3> _northFencePositions = new List<Vector3>();
+  List<Vector3> _southFencePositions = new List<Vector3>();
+  List<Vector3> _eastFencePositions = new List<Vector3>();
+  List<Vector3> _westFencePositions = new List<Vector3>();
+
+  public Vector3 _startHitPosition;
+  public Vector3 _endHitPosition;
+
+  /// <summary>
+  /// True while no factory drag is in progress.
+  /// </summary>
+  bool _firstFrameMouseDown = true;
 
   public FactoryBuilding _mostRecentlyCreatedFactory;
 
@@ -286,6 +458,27 @@ public partial class DragSelecter : MonoBehaviour
 	public GameObject _singleTrackStraightGhost;
 	public GameObject _singleTrackStraightPrefab;
 	public GameObject _singleTrackStraightPrefabGhost;
+
+	List<GameObject> _trackStraightUpDownGhost = new List<GameObject>();
+	List<GameObject> _trackStraightLeftRightGhost = new List<GameObject>();
+	List<GameObject> _singleTrackStraightUpDownGhost = new List<GameObject>();
+	List<GameObject> _singleTrackStraightLeftRightGhost = new List<GameObject>();
+	List<GameObject> _trainGhostListUpDown = new List<GameObject>();
+	List<GameObject> _trainGhostListLeftRight = new List<GameObject>();
+	List<GameObject> _truckGhostListUpDown = new List<GameObject>();
+	List<GameObject> _truckGhostListLeftRight = new List<GameObject>();
+	List<GameObject> _clawGhostListUpDown = new List<GameObject>();
+	List<GameObject> _clawGhostListLeftRight = new List<GameObject>();
+	List<GameObject> _clawGhostListUpDownSingle = new List<GameObject>();
+	List<GameObject> _clawGhostListLeftRightSingle = new List<GameObject>();
+	List<GameObject> _conveyorGhostListUpDown = new List<GameObject>();
+	List<GameObject> _conveyorGhostListLeftRight = new List<GameObject>();
+	List<GameObject> _loadStationGhostListUpDown = new List<GameObject>();
+	List<GameObject> _loadStationGhostListLeftRight = new List<GameObject>();
+	List<GameObject> _unloadStationGhostListUpDown = new List<GameObject>();
+	List<GameObject> _unloadStationGhostListLeftRight = new List<GameObject>();
+
+	bool _toggledToTinyTurn;
 
 
 	/// <summary>
@@ -364,6 +557,13 @@ public partial class DragSelecter : MonoBehaviour
 	public LayerMask _pipeColMask;
 	public LayerMask _halfPipeColMask;
 
+	public float _pipeTurnGenerosity;
+	bool _allowCachePreHoverRotationPipe;
+
+	List<GameObject> _pipeStraightSingleGhostList = new List<GameObject>();
+	List<GameObject> _pipeStraightGhostList = new List<GameObject>();
+	List<GameObject> _halfPipeGhostList = new List<GameObject>();
+
 
   /// <summary>
   /// These are plain floats that default to 0 unless the Inspector or code in this class sets them.
@@ -379,6 +579,15 @@ public partial class DragSelecter : MonoBehaviour
 
 
   bool _shouldDrag;
+
+  /// <summary>
+  /// Both drag ends at zero mean no drag has started.
+  /// </summary>
+  Vector3 _mcDragA;
+  Vector3 _mcDragB;
+  Vector3 _draggedVector;
+
+  List<GameObject> _destroyTracks = new List<GameObject>();
 
 
 	public LayerMask _hitConveyorMask;
@@ -499,4 +708,15 @@ public partial class DragSelecter : MonoBehaviour
 	public GhostTrackInfo _undergroundGreenGhost;
 
 	GhostTrackInfo _lastUsedGhost;
+
+	string _recentlyBuiltObjectCache = "none";
+
+	/// <summary>
+	/// Other classes write these to show how far a step got.
+	/// </summary>
+	public string _factoryBuildTest;
+	public string _removeMCTest;
+	public string _addMCTest;
+	public string _mcAwakeTest;
+	public string _mcContainerTest;
 }

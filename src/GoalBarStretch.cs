@@ -12,7 +12,7 @@ public class GoalBarStretch : MonoBehaviour
 	public Text _textFieldUpdate;
 
 	public Transform _stretchTransform; // Keep as transform
-	public int _myDenominator;
+	public float _myDenominator;
 	int _realDenom;
 	public bool _setSuccessImage;
 

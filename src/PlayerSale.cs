@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using S_Inventory;
-using PlanetTech;
 
 public class PlayerSale : MonoBehaviour {
     /// <summary>

@@ -164,7 +164,7 @@ public partial class SceneLoader : MonoBehaviour
     /// <summary>
     /// Only records the request; the scene changes happen over later frames in Update.
     /// </summary>
-    public void BegindLoadScene(string levelName, string fileName)
+    public void BegindLoadScene(string levelName, string fileName = "")
     {
         _loadLevelName = levelName;
         _loadFileString = fileName;

@@ -340,7 +340,7 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(type.ToString());
             go.AddComponent<MeshFilter>();
-            go.AddComponent<MeshRenderer>();
+            go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
             if (type == PrimitiveType.Sphere)
             {
                 go.AddComponent<SphereCollider>();

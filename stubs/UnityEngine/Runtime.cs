@@ -914,6 +914,12 @@ namespace UnityEngine
             return Runtime.Find(name);
         }
 
+        // Names a layer, as the project's Tags and Layers settings do.
+        public static void SetLayerName(int layer, string name)
+        {
+            LayerMask.SetLayerName(layer, name);
+        }
+
         public static void SetKey(KeyCode key, bool down)
         {
             Input.SetKey(key, down);
@@ -1531,7 +1537,7 @@ namespace UnityEngine
     {
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public sealed class HideInInspector : Attribute
     {
     }

@@ -1,0 +1,47 @@
+// Stands in for S_Inventory's InventoryManager (an outside inventory asset): the player's own item
+// slots, the key and way a container is opened, and the saving of items and currencies through
+// SaveGamePro.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace S_Inventory
+{
+    public class InventoryManager : MonoBehaviour
+    {
+        /// <summary>
+        /// How the player opens a container: holding the action key in range, or clicking it.
+        /// </summary>
+        public enum PickupTypes
+        {
+            Keyboard,
+            Mouse
+        }
+
+        public KeyCode ActionKey;
+        public PickupTypes PickupType = PickupTypes.Keyboard;
+        /// <summary>
+        /// The player's items; the first ones are the slots the skill bar uses.
+        /// </summary>
+        public Item[] Slots = new Item[20];
+        public List<int> Currencies = new List<int>();
+
+        /// <summary>
+        /// Stores the item if all of it fits, starting at the given slot; otherwise it stays where
+        /// it is.
+        /// </summary>
+        public void AddItemToSlot(Transform item, int slot)
+        {
+            ItemSlots.Add(Slots, transform, item.GetComponent<Item>(), slot);
+        }
+
+        public void SaveItemsSaveGamePro()
+        {
+            ItemSlots.Save(Slots, "Inventory");
+        }
+
+        public void SaveCurrenciesSaveGamePro()
+        {
+            SaveGamePro.SaveGame.Save(Currencies, "InventoryCurrencies");
+        }
+    }
+}
