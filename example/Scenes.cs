@@ -2,14 +2,15 @@
 // components and the Inspector values they need.
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public static partial class Scenes
 {
     // data/ holds what Application.dataPath points at: Languages/ and Saves/.
-    public static string FindDataFolder()
+    public static string FindDataFolder([CallerFilePath] string sourceFile = "")
     {
-        foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+        foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory, Path.GetDirectoryName(sourceFile) })
         {
             for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
             {
@@ -25,12 +26,10 @@ public static partial class Scenes
     public static void Register()
     {
         Host.RegisterScene("MainMenuLevelSelect", BuildMainMenu);
-    }
-
-    private static void BuildMainMenu()
-    {
-        GameObject camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
+        Host.RegisterScene("IntermediateLoadScene", BuildIntermediateLoadScene);
+        foreach (string level in LevelNames)
+        {
+            Host.RegisterScene(level, BuildLevel);
+        }
     }
 }

@@ -158,9 +158,12 @@ public class Alien : Robot
 	}
 
 	public override void StartupFunction() {
+		// Adds to two robot dictionaries keyed by instance ID, so it runs once per object.
+		if (_didStartup) {
+			return;
+		}
+		_didStartup = true;
 		_myRB = transform.GetComponent<Rigidbody>();
-		// Adds to two robot dictionaries keyed by instance ID; calling this twice for one object
-		// throws on the duplicate key.
 		Camera.main.transform.parent.GetComponent<PlayerPerspective>()._alienRobotManager._robotDict.Add(transform.GetInstanceID(),this);
 		_myAgent = transform.GetComponent<UnityEngine.AI.NavMeshAgent>();
 		// A random priority from 1 to 99 keeps crowds of agents from deadlocking on equal
@@ -216,7 +219,7 @@ public class Alien : Robot
 	}
 
 	public override void ArriveBringFromAction() {
-		_goalBeforeMainTarget.GetComponent<ChargingHouse>()._healthPoints -= _attackDamage;
+		_bringFromTarget.GetComponent<ChargingHouse>()._healthPoints -= _attackDamage;
 	}
 
 	IEnumerator StartAttackingWall() {		
@@ -266,12 +269,12 @@ public class Alien : Robot
 	}
 
 	/// <summary>
-	/// Removes waiting requests from the plant manager so it never hands a target to a disabled
-	/// creature.
+	/// Removes waiting requests from the alien plant manager so it never hands a target to a
+	/// disabled creature.
 	/// </summary>
 	void OnDisable () {
-		Camera.main.transform.parent.GetComponent<PlayerPerspective>()._robotManager._robotDict.Remove(transform.GetInstanceID());
-		GoalManager plantGM = Camera.main.transform.parent.GetComponent<PlayerPerspective>()._plantManager.transform.GetComponent<GoalManager>();
+		Camera.main.transform.parent.GetComponent<PlayerPerspective>()._alienRobotManager._robotDict.Remove(transform.GetInstanceID());
+		GoalManager plantGM = Camera.main.transform.parent.GetComponent<PlayerPerspective>()._alienEatPlantManager;
 		if (plantGM._waitingRequestBringFroms.ContainsKey(transform.GetInstanceID())) {
 			plantGM._waitingRequestBringFroms.Remove(transform.GetInstanceID());
 		}

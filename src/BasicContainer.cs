@@ -45,7 +45,9 @@ public class BasicContainer : MonoBehaviour
 	
 	public void LoadFromSave()
 	{
-		_singleItemType = _SingleItemType;
+		string savedItemType = _SingleItemType;
+		_SingleItemType = string.Empty;
+		_singleItemType = savedItemType;
 	}
 
 	private void Awake()

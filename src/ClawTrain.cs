@@ -225,14 +225,16 @@ public class ClawTrain : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The grabber goes down to the station, takes or leaves the crate there, and comes back up.
+	/// The grabber goes down to the crate on the station, or to the station to leave its crate,
+	/// and comes back up.
 	/// </summary>
 	void ClawBehavior() {
 		if (_beginningPickup || _beginningPutDown) {
-			Vector3 grabberPosition = Vector3.MoveTowards(_grabberPart.position, _clawStation.transform.position, _grabberSpeed * Time.deltaTime);
+			Vector3 target = _beginningPickup ? _clawStation._myBox.transform.position : _clawStation.transform.position;
+			Vector3 grabberPosition = Vector3.MoveTowards(_grabberPart.position, target, _grabberSpeed * Time.deltaTime);
 			_grabberPart.position = grabberPosition;
 
-			if (grabberPosition == _clawStation.transform.position) {
+			if (grabberPosition == target) {
 				if (_beginningPickup) {
 					_myBox = _clawStation.RemoveBox();
 					_myBox.transform.SetParent(_grabberPart);

@@ -2725,7 +2725,7 @@ public class ConveyorUnloadingStation : MonoBehaviour {
             _allPossibleItemTypes.Add("Capacitors");
 
 
-            _allPossibleItemTypes.Add("Gold Fuel)");
+            _allPossibleItemTypes.Add("Gold Fuel");
             _allPossibleItemTypes.Add("Green Grass");
             _allPossibleItemTypes.Add("Red Grass");
 

@@ -686,11 +686,10 @@ public class FactoryBuilding : MonoBehaviour
             }
         }
 
-        // Only _lineMeshDict is pruned here; keys gathered from _lineMeshDictFade are passed to
-        // that removal too, so dead fade entries stay in _lineMeshDictFade.
         foreach (int _remove in _toRemoveList)
         {
             _lineMeshDict.Remove(_remove);
+            _lineMeshDictFade.Remove(_remove);
         }
 
         _toRemoveList.Clear();

@@ -635,6 +635,7 @@ public class MarketSaturation : MonoBehaviour
         }
         if (!_completedGoals && _levelTimeLimit > 0f)
         {
+            _levelTimeLimit -= Time.deltaTime;
             if (_levelTimeLimit < 0f)
             {
                 _missionFailGoalTrasformSelector.gameObject.SetActive(true);

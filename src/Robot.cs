@@ -100,7 +100,7 @@ public class Robot : MonoBehaviour {
     public ChargingHouse _myHouse;
     private RobotSupplyCapManager _supplyManager;
     private bool _didAwakeFunction;
-    private bool _didStartup;
+    protected bool _didStartup;
     public NavMeshPath path;
     private float _distanceFromBringTo = 30;
     private float _turnTimerSetValue = .6f;

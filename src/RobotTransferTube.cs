@@ -24,10 +24,11 @@ public class RobotTransferTube : TransferTubeSimple {
 
 	private ConveyorManagerRunner _myRunner;
 
-	void Awake()
+	protected override void Awake()
 	{
 		_myContainer = transform.GetComponent<BasicContainer>();
 		_goalManager = Camera.main.transform.GetComponent<GoalManager>();
+		base.Awake();
 	}
 	
 	public override void SetInputAndOutput()

@@ -192,6 +192,20 @@ public class SaveGameManager : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// The writers encode each record on its own and write the pieces back to back, each with its
+	/// own padding; every four characters decode on their own, so the text is read four at a time.
+	/// </summary>
+	public static byte[] FromBase64Records(string text)
+	{
+		List<byte> bytes = new List<byte>();
+		for(int i = 0; i + 4 <= text.Length; i += 4)
+		{
+			bytes.AddRange(Convert.FromBase64String(text.Substring(i, 4)));
+		}
+		return bytes.ToArray();
+	}
+
 	public void LoadScene()
 	{
 		// Uses whatever _levelName and _saveName hold; both are public and are also set by
@@ -233,7 +247,7 @@ public class SaveGameManager : MonoBehaviour {
 		string totalString = streamReader.ReadToEnd();
 		streamReader.Close();
 
-		byte[] decbuff = Convert.FromBase64String(totalString);
+		byte[] decbuff = FromBase64Records(totalString);
 		totalString = System.Text.Encoding.UTF8.GetString(decbuff);
 
 		// Both splits drop empty entries, so field positions count only non-empty fields and an
@@ -375,7 +389,7 @@ public class SaveGameManager : MonoBehaviour {
 		string totalString = streamReader.ReadToEnd();
 		streamReader.Close();
 		
-		byte[] decbuff = Convert.FromBase64String(totalString);
+		byte[] decbuff = FromBase64Records(totalString);
 		totalString = System.Text.Encoding.UTF8.GetString(decbuff);
 
 		string[] lines = totalString.Split(new char[]{'\n'}, StringSplitOptions.RemoveEmptyEntries);
@@ -562,7 +576,7 @@ public class SaveGameManager : MonoBehaviour {
 		string totalString = streamReader.ReadToEnd();
 		streamReader.Close();
 		
-		byte[] decbuff = Convert.FromBase64String(totalString);
+		byte[] decbuff = FromBase64Records(totalString);
 		totalString = System.Text.Encoding.UTF8.GetString(decbuff);
 		
 		string[] lines = totalString.Split(new char[]{'\n'}, StringSplitOptions.RemoveEmptyEntries);

@@ -382,7 +382,7 @@ public partial class SceneLoader : MonoBehaviour
 
             // The file holds Base64 text that decodes to UTF-8; anything that is not valid Base64
             // throws here and ends the coroutine.
-            byte[] bytes = System.Convert.FromBase64String(fileContents);
+            byte[] bytes = SaveGameManager.FromBase64Records(fileContents);
             fileContents = System.Text.Encoding.UTF8.GetString(bytes);
             // Blank lines are dropped, so they neither count toward progress nor reach the loader.
             string[] lines = fileContents.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);

@@ -47,7 +47,7 @@ public class TrackIDHolder : MonoBehaviour {
 
             // The entry is removed before Destroy so that no segment keeps a reference to the cart
             // after it is gone.
-            RemoveTrain(back_tr.transform.gameObject.GetInstanceID());
+            RemoveTrain(back_tr.transform.GetInstanceID());
             Destroy(back_tr.transform.gameObject);
             return true;
         }
@@ -171,7 +171,7 @@ public class TrackIDHolder : MonoBehaviour {
             Camera.main.transform.GetComponent<DragSelecter>()._removeMCTest = "b";
             Train back_train = GetTrain().GetBackTrain();
             Camera.main.transform.GetComponent<DragSelecter>()._removeMCTest = "c";
-            RemoveTrain(back_train.transform.gameObject.GetInstanceID());
+            RemoveTrain(back_train.transform.GetInstanceID());
             Camera.main.transform.GetComponent<DragSelecter>()._removeMCTest = "d";
             Destroy(back_train.transform.gameObject);
             Camera.main.transform.GetComponent<DragSelecter>()._removeMCTest = "e";

@@ -258,7 +258,7 @@ public class TransferTubeSimple : MonoBehaviour {
 	/// <summary>
 	/// Underground tubes skip all linking and mesh registration here.
 	/// </summary>
-	private void Awake () {
+	protected virtual void Awake () {
 
 
 		_myContainer = transform.GetComponent<BasicContainer>();

@@ -44,7 +44,7 @@ public class UILevelScenarioSelectSetup : MonoBehaviour {
 		string levelAchivementDavedText = sr.ReadToEnd();
 		sr.Close();
 		// The file is stored as Base64 of UTF-8 text, and invalid Base64 throws here.
-		byte[] data = System.Convert.FromBase64String(levelAchivementDavedText);
+		byte[] data = SaveGameManager.FromBase64Records(levelAchivementDavedText);
 		levelAchivementDavedText = System.Text.Encoding.UTF8.GetString(data);
 
 		Dictionary<string, List<bool>> levelNameToAchievementSaveLoadInfo = new Dictionary<string,List<bool>>();

@@ -52,8 +52,8 @@ public class UIOptionsAudioSlider : MonoBehaviour
             float vol = 0;
             _audioMixer.GetFloat(_useString, out vol);
 
-            // With no saved key, the slider takes the mixer's current value, which is in decibels,
-            // not on the 0 to 100 scale.
+            vol = _myDefaultValue;
+
             _masterAudioSlider.value = vol;
             SetMasterVolumeValue();
         }

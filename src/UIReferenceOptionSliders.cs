@@ -5,6 +5,7 @@ public class UIReferenceOptionSliders : MonoBehaviour {
 	public UIOnOffButton _edgePanOnOff;
 	public UIOnOffButton _cameraFrictionOnOff;
 	public UIOnOffButton _dofTiltShiftOnOff;
+	public UIDOFFocusSlider _dofFocusSlider;
 	/// <summary>
 	/// Null-checked so a scene can leave any of these unassigned; each one present gets its
 	/// AwakeCode run here.
@@ -21,6 +22,9 @@ public class UIReferenceOptionSliders : MonoBehaviour {
 		}
 		if(_dofTiltShiftOnOff!=null){
 			_dofTiltShiftOnOff.AwakeCode ();
+		}
+		if(_dofFocusSlider!=null){
+			_dofFocusSlider.AwakeCode ();
 		}
 	}
 }

@@ -59,7 +59,7 @@ public class UIRocketUnlockButton : UIButtonGeneral
     {
 
         // Several lock types share one flag, so buying any one of them unlocks its whole group;
-        // for example any ClawTrack type sets _unlockedClawTrain.
+        // for example the single, putdown and pickup claw tracks all set _unlockedClawTrain.
         switch (_lockType)
         {
             case "GreenHouse":
@@ -84,7 +84,7 @@ public class UIRocketUnlockButton : UIButtonGeneral
                 }
             case "ClawTrackPitStop":
                 {
-                    UnityEngine.Camera.main.transform.GetComponent<Upgrades>()._unlockedClawTrain = true;
+                    UnityEngine.Camera.main.transform.GetComponent<Upgrades>()._unlockedClawPitStop = true;
                     break;
                 }
             case "ClawTrackPutDown":

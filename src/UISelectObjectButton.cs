@@ -23,9 +23,7 @@ public class UISelectObjectButton : UIButtonGeneral
     public UnityEngine.GameObject _uiHoverInfo;
 
     /// <summary>
-    /// Names not listed here count as unlocked. The names differ from UIRocketUnlockButton lock
-    /// types; for example ClawTrackPitStop is gated by _unlockedClawPitStop here but bought as
-    /// _unlockedClawTrain there.
+    /// Names not listed here count as unlocked.
     /// </summary>
     private bool PlayerHasMyUpgrade()
     {

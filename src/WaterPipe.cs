@@ -379,9 +379,7 @@ public class WaterPipe : MonoBehaviour {
 				if (farthestPipeEdge != null) {
 					
 					farthestPipeEdge.gameObject.SetActive(true);
-					// This Add throws if the same key is recorded twice. The key is this pipe's
-					// own ID, not the neighbour's.
-					_pipeEdgeRecord.Add(transform.GetInstanceID(), farthestPipeEdge);
+					_pipeEdgeRecord.Add(addPipe.transform.GetInstanceID(), farthestPipeEdge);
 				}
 		}
 	}

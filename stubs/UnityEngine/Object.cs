@@ -35,7 +35,7 @@ namespace UnityEngine
         private static int s_NextInstanceID;
 
         private int m_InstanceID;
-        private string m_Name = "";
+        internal string m_Name = "";
         internal bool m_Destroyed;
 
         public Object()
@@ -43,10 +43,26 @@ namespace UnityEngine
             m_InstanceID = ++s_NextInstanceID;
         }
 
+        // A component's name is its GameObject's, as in Unity.
         public string name
         {
-            get { return m_Name; }
-            set { m_Name = value; }
+            get
+            {
+                Component c = this as Component;
+                return c != null && c.m_GameObject != null ? c.m_GameObject.m_Name : m_Name;
+            }
+            set
+            {
+                Component c = this as Component;
+                if (c != null && c.m_GameObject != null)
+                {
+                    c.m_GameObject.m_Name = value;
+                }
+                else
+                {
+                    m_Name = value;
+                }
+            }
         }
 
         public HideFlags hideFlags { get; set; }

@@ -1,0 +1,185 @@
+// The level's robots and rockets (jobs J25-J26): what the drone, drone bay and rocket prefabs carry
+// for the code that runs them (Robot, PowerConsumer with RobotSupplyCapIncreaser, RocketContainer
+// with its two stations and its RocketBaseRocket), blank art.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.AI;
+
+public static partial class Scenes
+{
+    static partial void ExtendRobots(Level level)
+    {
+        // What a destroyed robot hands its explosion to (Robot.OnDestroy) and what a drone bay that
+        // loses power plays (RobotSupplyCapIncreaser.DisableParticle).
+        level.Camera.AddComponent<BackupParticleLifeTimeComputer>();
+        level.Camera.AddComponent<ShutDownAudioMain>()._myAudioSource = level.Camera.AddComponent<AudioSource>();
+
+        RobotsDrone(level.Prefabs["Robot"]);
+        RobotsDroneBay(level, level.Prefabs["DroneBay"]);
+        RobotsRocket(level.Prefabs["Rocket"]);
+    }
+
+    // The drone: the root flies (NavMeshAgent, moved by Robot.AIManualMovement); child 0 is the
+    // model that bobs, with the spinning body, the hold point, the arms and the visibility mesh.
+    private static void RobotsDrone(GameObject drone)
+    {
+        drone.layer = RobotLayer;
+        GameObject model = Part("Model", drone);
+        GameObject spin = Part("Body", model);
+        GameObject hold = Part("Hold Box", model);
+        GameObject arms = Part("Arms", model);
+        GameObject sound = Part("Sound", drone);
+        GameObject explosion = Part("Explosion", drone);
+
+        Robot robot = drone.GetComponent<Robot>();
+        robot._myAgent = drone.AddComponent<NavMeshAgent>();
+        robot._myRB = drone.AddComponent<Rigidbody>();
+        robot._bobTransform = model.transform;
+        robot._myRotationBody = spin.transform;
+        robot._holdBoxTransform = hold.transform;
+        robot._testVisibilityMesh = spin.AddComponent<MeshRenderer>();
+        robot._testVisibilityMesh.material = BlankMaterial();
+        robot._myRenderers = new List<MeshRenderer> { robot._testVisibilityMesh };
+        robot._rotatingBoxes = new List<Box>();
+        robot._robotArmsAnim = arms.AddComponent<Animation>();
+        robot._randomAudiosource = sound.AddComponent<AudioSource>();
+        robot._armAudiosource = robot._randomAudiosource;
+        robot._explosionParticle = explosion.AddComponent<BoxParticleLifeTime>();
+        explosion.SetActive(false);
+    }
+
+    // The drone bay: a power user whose PowerConsumer counts the bay in the robot cap while powered.
+    private static void RobotsDroneBay(Level level, GameObject bay)
+    {
+        GameObject wirePoint = Part("Wire Point", bay);
+        wirePoint.transform.localPosition = new Vector3(0f, 2f, 0f);
+        GameObject particle = Part("Particle", bay);
+        GameObject sound = Part("Sound", bay);
+
+        PowerWire wire = bay.AddComponent<PowerWire>();
+        wire._wireConnectionPointTransform = wirePoint.transform;
+        wire._parabolaRendererPrefab = level.PowerLine;
+        RobotSupplyCapIncreaser increaser = bay.AddComponent<RobotSupplyCapIncreaser>();
+        increaser._myWire = wire;
+        increaser._myParticle = particle.AddComponent<ParticleSystem>();
+        sound.AddComponent<AudioSource>();
+        increaser._audioSource = sound;
+        sound.SetActive(false);
+        PowerConsumer consumer = bay.AddComponent<PowerConsumer>();
+        consumer._myWire = wire;
+        consumer._myRoboSupplyCap = increaser;
+        wire._myPowerConsumer = consumer;
+    }
+
+    // The rocket base: crates put on its entry station roll onto its consume station, which hands
+    // them to the base; the base loads its rocket (a child) in batches and launches it when full.
+    private static void RobotsRocket(GameObject rocketBase)
+    {
+        GameObject cast = Part("Neighbour Cast", rocketBase);
+        GameObject entry = Part("Entry Station", rocketBase);
+        entry.transform.localPosition = new Vector3(0f, 0f, -2f);
+        GameObject consume = Part("Consume Station", rocketBase);
+        consume.transform.localPosition = new Vector3(0f, 0f, -1f);
+        GameObject openModel = Part("Rocket Open", rocketBase);
+        GameObject closedModel = Part("Rocket Closed", rocketBase);
+        GameObject openDoor = Part("Door Open", rocketBase);
+        GameObject closedDoor = Part("Door Closed", rocketBase);
+        GameObject boxes = Part("Boxes", rocketBase);
+        GameObject boxes10 = Part("Boxes 10", rocketBase);
+        GameObject boxParent = Part("Box Models", rocketBase);
+        GameObject boxModel = Part("Box Model", boxParent);
+        GameObject towerDown = Part("Tower Down", rocketBase);
+        GameObject towerDownExtender = Part("Tower Down Extender", rocketBase);
+        GameObject towerUp = Part("Tower Up", rocketBase);
+        GameObject towerUpExtender = Part("Tower Up Extender", rocketBase);
+        GameObject sound = Part("Sound", rocketBase);
+        GameObject flight = Part("Rocket", rocketBase);
+        GameObject selectCollider = Part("Select Collider", flight);
+        GameObject rocketModel = Part("Rocket Model", flight);
+        GameObject rocketDoor = Part("Rocket Door", flight);
+        GameObject flightSound = Part("Rocket Sound", flight);
+
+        cast.AddComponent<BoxCollider>().size = new Vector3(3.2f, 1f, 3.2f);
+        RocketContainer container = rocketBase.GetComponent<RocketContainer>();
+        container._castForSurroundingEntranceTunnelsTransform = cast.transform;
+        container._consumeCrateAudio = sound.AddComponent<AudioSource>();
+        container._boxElevatorAudio = sound.AddComponent<AudioSource>();
+        container._towerAudio = sound.AddComponent<AudioSource>();
+        container._rocketOpenAnim = RobotsAnimatedModel(openModel);
+        container._rocketClosedAnim = RobotsAnimatedModel(closedModel);
+        container._boxesAnim = RobotsAnimatedModel(boxes);
+        container._boxesAnim10 = RobotsAnimatedModel(boxes10);
+        container._launchTowerFirstFrameDownAnim = RobotsAnimatedModel(towerDown);
+        container._launchTowerFirstFrameUp = RobotsAnimatedModel(towerUp);
+        container._launchTowerFirstFrameDownExtender = RobotsModel(towerDownExtender);
+        container._launchTowerFirstFrameUpExtender = RobotsModel(towerUpExtender);
+        container._rocketOpenDoor = RobotsModel(openDoor);
+        container._rocketCloseDoor = RobotsModel(closedDoor);
+        RobotsModel(boxModel);
+        container._boxParentTransforms.Add(boxParent.transform);
+
+        ConveyorUnloadingStation entryStation = entry.AddComponent<ConveyorUnloadingStation>();
+        ConveyorUnloadingStation consumeStation = consume.AddComponent<ConveyorUnloadingStation>();
+        entryStation._loadingStation = true;
+        entryStation._findOtherConveyorUnloadingStations = false;
+        entryStation._forwardUnloadingStation = consumeStation;
+        consumeStation._loadingStation = true;
+        consumeStation._findOtherConveyorUnloadingStations = false;
+        consumeStation._backwardUnloadingStation = entryStation;
+        consumeStation._myRocketBase = container;
+        container._entryCLS = entryStation;
+        container._myConsumeStation = consumeStation;
+
+        RocketBaseRocket rocket = flight.AddComponent<RocketBaseRocket>();
+        container._myRocket = rocket;
+        rocket._myBase = container;
+        rocket._launchLandAudio = flightSound.AddComponent<AudioSource>();
+        rocket._rocketFlameAudio = flightSound.AddComponent<AudioSource>();
+        selectCollider.AddComponent<BoxCollider>();
+        rocket._rocketSelectCollider = selectCollider;
+        rocket._enableDisableRenderer = RobotsModel(rocketModel);
+        rocket._enableDisableRendererDoor = RobotsModel(rocketDoor);
+        rocket._mainRocketFlame = RobotsEffect("Main Flame", flight);
+        rocket._mainRocketSmokeTrail = RobotsEffect("Main Smoke Trail", flight);
+        rocket._mainRocketGroundSmokeFollowRocket = RobotsEffect("Main Ground Smoke Follow", flight);
+        rocket._mainRocketGroundSmoke = RobotsEffect("Main Ground Smoke", flight);
+        rocket._mainRocketLandSmoke = RobotsEffect("Main Land Smoke", flight);
+        rocket._smallRocketFlame0 = RobotsEffect("Small Flame 0", flight);
+        rocket._smallRocketGroundSmokeFollowRocket0 = RobotsEffect("Small Ground Smoke Follow 0", flight);
+        rocket._smallRocketSmokeTrail0 = RobotsEffect("Small Smoke Trail 0", flight);
+        rocket._smallRocketGroundSmoke0 = RobotsEffect("Small Ground Smoke 0", flight);
+        rocket._smallRocketLight0 = rocket._smallRocketFlame0.AddComponent<Light>();
+        rocket._smallRocketFlame1 = RobotsEffect("Small Flame 1", flight);
+        rocket._smallRocketGroundSmokeFollowRocket1 = RobotsEffect("Small Ground Smoke Follow 1", flight);
+        rocket._smallRocketSmokeTrail1 = RobotsEffect("Small Smoke Trail 1", flight);
+        rocket._smallRocketGroundSmoke1 = RobotsEffect("Small Ground Smoke 1", flight);
+        rocket._smallRocketLight1 = rocket._smallRocketFlame1.AddComponent<Light>();
+    }
+
+    // A blank model: a renderer with its material.
+    private static MeshRenderer RobotsModel(GameObject part)
+    {
+        MeshRenderer renderer = part.AddComponent<MeshRenderer>();
+        renderer.material = BlankMaterial();
+        return renderer;
+    }
+
+    // A blank model with its animation (RocketContainer reads the renderer on the animated object).
+    private static Animation RobotsAnimatedModel(GameObject part)
+    {
+        RobotsModel(part);
+        return part.AddComponent<Animation>();
+    }
+
+    // A flame or smoke: off until launch, its particles on child 0 (RocketBaseRocket sorts their
+    // renderers).
+    private static GameObject RobotsEffect(string name, GameObject rocket)
+    {
+        GameObject effect = Part(name, rocket);
+        GameObject particles = Part("Particles", effect);
+        particles.AddComponent<ParticleSystem>();
+        particles.AddComponent<ParticleSystemRenderer>();
+        effect.SetActive(false);
+        return effect;
+    }
+}
