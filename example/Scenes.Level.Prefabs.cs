@@ -10,6 +10,9 @@ public static partial class Scenes
 {
     private static Transform s_Ghosts;
 
+    // What pieces inside a factory cast up to: the factory building's own collider.
+    private const int LevelCeilingMask = 1 << BuildingLayer;
+
     private static void LevelPrefabs(Level level)
     {
         s_Ghosts = Child("Ghosts", null).transform;
@@ -20,7 +23,7 @@ public static partial class Scenes
         drag._groundMask = 1 << GroundLayer;
         drag._maxWallLength = 8;
         drag._maxWallHeight = 3;
-        drag._pavementSize = 1f;
+        drag._pavementSize = 3f;
         drag._levelHeight = 0f;
         drag._minXDimensionGridUnit = -500f;
         drag._maxXDimensionGridUnit = 500f;
@@ -30,7 +33,7 @@ public static partial class Scenes
         level.PowerLine = Host.Prefab("Power Line");
         level.PowerLine.AddComponent<LineRenderer>();
         level.PowerLine.AddComponent<LineParabola>();
-        level.Box = BoxPrefab(level);
+        level.Box = BoxPrefab();
         MineTrackPrefabs(level);
         TrainTrackPrefabs(level);
         TruckTrackPrefabs(level);
@@ -84,7 +87,7 @@ public static partial class Scenes
         return piece;
     }
 
-    private static GameObject BoxPrefab(Level level)
+    private static GameObject BoxPrefab()
     {
         GameObject box = Host.Prefab("Box");
         box.AddComponent<BoxCollider>();
@@ -182,7 +185,6 @@ public static partial class Scenes
     private static GameObject TruckTrack(Level level, string saveType)
     {
         GameObject track = TrackPiece(level, saveType, 2);
-        track.AddComponent<Track>();
         track.AddComponent<TruckTrack>();
         track.AddComponent<TrackIDHolder>()._truckTrack = true;
         return track;
@@ -225,6 +227,7 @@ public static partial class Scenes
         drag._conveyorTurnRightPrefab = Conveyor(level, "ConveyorTurnRight");
         drag._conveyorTurnRightGhost = Ghost(drag._conveyorTurnRightPrefab).gameObject;
         drag._loadStationPrefab = Station(level, "LoadStation");
+        drag._loadStationPrefab.GetComponent<ConveyorUnloadingStation>()._loadingStation = true;
         drag._loadStationGhost = Ghost(drag._loadStationPrefab).gameObject;
         drag._unloadStationPrefab = Station(level, "UnloadStation");
         drag._unloadStationGhost = Ghost(drag._unloadStationPrefab).gameObject;
@@ -238,17 +241,39 @@ public static partial class Scenes
         drag._transfterTubeT2D = Ghost(Tube(level, "TransferTubeT2D"));
     }
 
+    // A one-unit belt along its forward axis: its front and back ends, where it finds its
+    // neighbours, the belt mesh that scrolls and the parent that runs a belt line inside a factory.
     private static GameObject Conveyor(Level level, string saveType)
     {
         GameObject conveyor = TrackPiece(level, saveType, 2);
-        conveyor.AddComponent<ConveyorTrigger>();
+        ConveyorTrigger trigger = conveyor.AddComponent<ConveyorTrigger>();
+        trigger._myItems = new List<Transform>();
+        trigger._frontTransform = Part("Front", conveyor).transform;
+        trigger._frontTransform.localPosition = new Vector3(0f, 0f, 0.5f);
+        trigger._backTransform = Part("Back", conveyor).transform;
+        trigger._backTransform.localPosition = new Vector3(0f, 0f, -0.5f);
+        trigger._myMesh = LevelTrainMesh("Mesh", conveyor);
+        conveyor.GetComponent<TrainMeshReference>()._myTrainMesh = trigger._myMesh;
+        conveyor.GetComponent<TrainMeshReference>()._conveyor = trigger;
+        GameObject belt = Part("Belt", conveyor);
+        belt.AddComponent<MeshFilter>().mesh = new Mesh();
+        belt.AddComponent<MeshRenderer>().material = BlankMaterial();
+        trigger._myTextureScroll = belt.AddComponent<ConveyorTextureScroll>();
+        trigger._conveyorParentPrefab = Host.Prefab("Conveyor Line");
+        trigger._conveyorParentPrefab.AddComponent<MeshFilter>();
+        trigger._conveyorParentPrefab.AddComponent<MeshRenderer>().material = BlankMaterial();
+        trigger._conveyorParentPrefab.AddComponent<ConveyorParent>()._ceilingCastMask = LevelCeilingMask;
+        trigger._ceilingCastMask = LevelCeilingMask;
+        trigger._conveyorTriggerMask = 1;
+        trigger._transferTubeMask = 1;
+        trigger._armMask = 1;
         return conveyor;
     }
 
     private static GameObject Station(Level level, string saveType)
     {
         GameObject station = TrackPiece(level, saveType, 2);
-        station.AddComponent<ConveyorUnloadingStation>();
+        StationPart(station);
         return station;
     }
 
@@ -262,10 +287,7 @@ public static partial class Scenes
     private static void BuildingPrefabs(Level level)
     {
         DragSelecter drag = level.Drag;
-        GameObject boxCreator = Piece(level, "BoxCreator", 1);
-        boxCreator.AddComponent<TrainMeshReference>();
-        boxCreator.AddComponent<BoxCreator>()._boxPrefab = level.Box;
-        drag._boxMakerGhost = Ghost(boxCreator);
+        drag._boxMakerGhost = Ghost(BoxCreatorPrefab(level));
 
         drag._container1x1Ghost = Ghost(Container(level, "ContainerSmall"));
         drag._container2x2Ghost = Ghost(Container(level, "ContainerBig"));
@@ -303,6 +325,74 @@ public static partial class Scenes
         drag._waterReservoirGhost = Ghost(Piece(level, "WaterReservoir", 1));
         drag._droneBayGhost = Ghost(Piece(level, "DroneBay", 1));
         drag._powerStationGhost = Ghost(Piece(level, "PowerStation", 1));
+    }
+
+    // The crate maker: its two pistons, power, the two stations it puts crates on and the three
+    // containers it takes items from.
+    private static GameObject BoxCreatorPrefab(Level level)
+    {
+        GameObject piece = Piece(level, "BoxCreator", 1);
+        piece.AddComponent<TrainMeshReference>();
+        BoxCreator creator = piece.AddComponent<BoxCreator>();
+        creator._boxPrefab = level.Box;
+        creator._frontCylinder = Part("Front Piston", piece);
+        creator._backCylinder = Part("Back Piston", piece);
+        creator._backCylinder.transform.localPosition = new Vector3(0f, 1f, 0f);
+        creator._offModel = Part("Off Model", piece);
+        creator._loopAudio = Part("Loop Audio", piece).AddComponent<AudioSource>();
+        creator._createBoxAudio = Part("Create Audio", piece).AddComponent<AudioSource>();
+        creator._shutdownAudio = Part("Shutdown Audio", piece).AddComponent<AudioSource>();
+        creator._myFactoryPowerConsumer = piece.AddComponent<FactoryPowerConsumer>();
+        creator._myFactoryPowerConsumer._factoryCeilingCastMask = LevelCeilingMask;
+        creator._powerWireNubModel = Part("Power Nub", piece);
+        GameObject wire = Part("Power Wire", piece);
+        creator._powerWireTransform = wire;
+        creator._myWire = PowerWirePart(level, wire);
+        creator._loadStation0 = StationPart(Part("Load Station 0", piece));
+        creator._loadStation0.transform.localPosition = new Vector3(-1f, 0f, 1f);
+        creator._loadStation1 = StationPart(Part("Load Station 1", piece));
+        creator._loadStation1.transform.localPosition = new Vector3(1f, 0f, 1f);
+        creator._myContainer0 = Part("Container 0", piece).AddComponent<BasicContainerStandalone>();
+        creator._myContainer1 = Part("Container 1", piece).AddComponent<BasicContainerStandalone>();
+        creator._myContainer2 = Part("Container 2", piece).AddComponent<BasicContainerStandalone>();
+        foreach (BasicContainerStandalone container in new BasicContainerStandalone[] { creator._myContainer0, creator._myContainer1, creator._myContainer2 })
+        {
+            container._maxItemAmount = 20;
+        }
+        creator._myMesh = LevelTrainMesh("Mesh", piece);
+        piece.GetComponent<TrainMeshReference>()._myTrainMesh = creator._myMesh;
+        return piece;
+    }
+
+    // A mesh that registers with the mesh combiner of the factory above it, or the camera's.
+    private static TrainMesh LevelTrainMesh(string name, GameObject parent)
+    {
+        GameObject part = Part(name, parent);
+        part.AddComponent<MeshFilter>().mesh = new Mesh();
+        part.AddComponent<MeshRenderer>().material = BlankMaterial();
+        TrainMesh mesh = part.AddComponent<TrainMesh>();
+        mesh._ceilingCastMask = LevelCeilingMask;
+        mesh._trackCeilingCastMask = LevelCeilingMask;
+        return mesh;
+    }
+
+    // A power connection: where wires to neighbouring poles and buildings attach.
+    private static PowerWire PowerWirePart(Level level, GameObject part)
+    {
+        part.AddComponent<BoxCollider>();
+        PowerWire wire = part.AddComponent<PowerWire>();
+        wire._wireConnectionPointTransform = part.transform;
+        wire._parabolaRendererPrefab = level.PowerLine;
+        return wire;
+    }
+
+    // A station that holds one crate: the conveyor load and unload stations and the stations of
+    // the machines.
+    private static ConveyorUnloadingStation StationPart(GameObject part)
+    {
+        ConveyorUnloadingStation station = part.AddComponent<ConveyorUnloadingStation>();
+        station._ceilingCastMask = LevelCeilingMask;
+        return station;
     }
 
     private static GameObject Container(Level level, string saveType)
@@ -423,7 +513,10 @@ public static partial class Scenes
     // The factory building: the ceiling caster that DragSelecter.CreateBuildingFromColliders copies.
     private static GameObject FactoryBuildingPrefab(Level level)
     {
+        // DragSelecter copies it onto the map already active.
+        // Pieces inside find it by casting up to its collider: the root, on the FactoryFindLayer.
         GameObject factory = Piece(level, "Factory", 0);
+        factory.SetActive(true);
         factory.layer = BuildingLayer;
         // Child 0 is the ceiling that tracks inside the factory look up to, child 1 is scaled
         // like the select collider.
@@ -448,7 +541,10 @@ public static partial class Scenes
         building._centerKeeper = keeper;
         building._noDoorBillboard = centerKeeper._noDoorBillboard;
 
-        // One power connection at each corner of the building.
+        // One power connection at each corner of the building; the building is powered when one
+        // of them is.
+        PowerConsumer consumer = factory.AddComponent<PowerConsumer>();
+        consumer._isMasterConsumer = true;
         for (int i = 0; i < 4; i++)
         {
             GameObject corner = Part("Power Connection " + i, factory);
@@ -459,10 +555,15 @@ public static partial class Scenes
             wire._myFactoryBuilding = building;
             wire._wireConnectionPointTransform = corner.transform;
             wire._parabolaRendererPrefab = level.PowerLine;
+            PowerConsumer sub = corner.AddComponent<PowerConsumer>();
+            sub._isSubConsumer = true;
+            sub._myMasterConsumer = consumer;
+            sub._myWire = wire;
+            wire._myPowerConsumer = sub;
+            consumer._subConsumers.Add(sub);
             building._subPowerConsumerTransforms.Add(corner.transform);
         }
 
-        PowerConsumer consumer = factory.AddComponent<PowerConsumer>();
         GameObject pipe = Part("Water Pipe", factory);
         WaterPipe water = pipe.AddComponent<WaterPipe>();
         water._factoryWaterPipe = true;
@@ -479,6 +580,8 @@ public static partial class Scenes
 
         AudioFactory audio = factory.AddComponent<AudioFactory>();
         audio._audioTilePrefab = FactoryAudioTile();
+
+        factory.AddComponent<StaticMeshCombineMaster>()._myBuilding = building;
 
         ConveyorManagerRunner runner = factory.AddComponent<ConveyorManagerRunner>();
         runner._activeFactory = audio;

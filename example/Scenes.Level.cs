@@ -2,14 +2,14 @@
 // this one builder (SceneLoader loads them by name; level.Name tells which one is being built).
 //
 // How it is organised, and how to extend it for a job:
-//  - BuildLevel makes a Level (the class below) in this order: the layers, the prefab placeholders
-//    (LevelPrefabs: every prefab and ghost that SceneLoader and DragSelecter hold), the main camera
-//    with the managers that the game looks up on Camera.main (LevelCamera), the canvas with the HUD
-//    and, as its last child, the loading screen (LevelCanvas), and the ground (LevelGround). The
-//    prefabs are in Scenes.Level.Prefabs.cs.
+//  - BuildLevel names the layers and makes a Level (the class below) in this order: the main camera
+//    with the managers that the game looks up on Camera.main (LevelCamera), the prefab placeholders
+//    (LevelPrefabs in Scenes.Level.Prefabs.cs: the DragSelecter on the camera with every prefab and
+//    ghost it holds, which SceneLoader gathers), the canvas with the HUD and, as its last child, the
+//    loading screen (LevelCanvas), and the ground (LevelGround).
 //  - Then it calls one partial method per area, in this order:
 //      ExtendBuilding, ExtendFactoryRunning, ExtendVehicles, ExtendRobots, ExtendMarketResearch,
-//      ExtendCameraSoundTools, ExtendFirstPerson.
+//      ExtendCameraSoundTools, ExtendFirstPerson, ExtendInLevelMenus.
 //    A helper who needs more for a job (a component, child or collider on a prefab, a manager's
 //    Inspector value, a HUD element) implements its area's method in its own file
 //    example/Scenes.Level.<Area>.cs as `static partial void ExtendVehicles(Level level) { ... }` and
@@ -26,11 +26,13 @@ using UnityEngine.UI;
 public sealed class Level
 {
     public string Name;
+    public GameObject Player;
     public GameObject Camera;
     public DragSelecter Drag;
     public Transform Canvas;
     public Transform Hud;
     public GameObject LoadingScreen;
+    public GameObject Options;
     public UIButtonSaveAndExit SaveAndExit;
     public UIButtonExitNoSave ExitNoSave;
     public GameObject Ground;
@@ -56,7 +58,9 @@ public static partial class Scenes
     public const int RobotLayer = 10;
     public const int ScaffoldingLayer = 11;
     public const int FactoryFindLayer = 12;
-    public const int BuildingLayer = 13;
+    // The factory building's root, which the pieces inside find by casting up (FactoryFindAwake
+    // casts on "FactoryFindLayer").
+    public const int BuildingLayer = FactoryFindLayer;
     public const int WallLayer = 14;
     public const int CeilingLayer = 15;
 
@@ -67,6 +71,7 @@ public static partial class Scenes
     static partial void ExtendMarketResearch(Level level);
     static partial void ExtendCameraSoundTools(Level level);
     static partial void ExtendFirstPerson(Level level);
+    static partial void ExtendInLevelMenus(Level level);
 
     private static void BuildLevel()
     {
@@ -75,7 +80,6 @@ public static partial class Scenes
         Host.SetLayerName(RobotLayer, "Robot");
         Host.SetLayerName(ScaffoldingLayer, "Scaffolding");
         Host.SetLayerName(FactoryFindLayer, "FactoryFindLayer");
-        Host.SetLayerName(BuildingLayer, "Building");
         Host.SetLayerName(WallLayer, "Wall");
         Host.SetLayerName(CeilingLayer, "Ceiling");
         Level level = new Level();
@@ -91,6 +95,7 @@ public static partial class Scenes
         ExtendMarketResearch(level);
         ExtendCameraSoundTools(level);
         ExtendFirstPerson(level);
+        ExtendInLevelMenus(level);
     }
 
     // A scene object, under parent when one is given.
@@ -127,7 +132,11 @@ public static partial class Scenes
     // The main camera and what the game looks up on it.
     private static void LevelCamera(Level level)
     {
-        GameObject camera = Child("Main Camera", null);
+        // The camera's parent is the player, where the first-person layer's PlayerPerspective goes
+        // (Camera.main.transform.parent). It is the scene's first object, so the camera's managers
+        // wake before the HUD that reads them.
+        level.Player = Child("Player", null);
+        GameObject camera = Child("Main Camera", level.Player.transform);
         level.Camera = camera;
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0f, 40f, -40f);
@@ -276,8 +285,15 @@ public static partial class Scenes
 
         // The goal bar and the mission start, success, medal and fail panels, each in the
         // one-goal layout that MarketSaturation uses.
+        // The goal is the level's revenue goal that the level select shows.
         MarketSaturation market = level.Camera.GetComponent<MarketSaturation>();
-        market._revenueGoal = 500000;
+        foreach (LevelEntry entry in s_Levels)
+        {
+            if (entry.Name == level.Name)
+            {
+                market._revenueGoal = entry.Revenue;
+            }
+        }
         market._goalSelectorTransform = GoalSelector("Goals", level.Hud, true);
         market._missionStartGoalTrasformSelector = GoalSelector("Mission Start", level.Hud, true);
         market._missionSuccessGoalTrasformSelector = GoalSelector("Mission Success", level.Hud, false);
@@ -286,6 +302,7 @@ public static partial class Scenes
 
         // The options panel, closed; its volume slider is what AudioManager and the loader read.
         GameObject options = UIChild("Options", level.Hud);
+        level.Options = options;
         options.SetActive(false);
         GameObject volume = UIChild("Volume", options.transform);
         UIOptionsAudioSlider audioSlider = volume.AddComponent<UIOptionsAudioSlider>();

@@ -4,7 +4,7 @@
 // (UISelectUnlockRedo, UIResearchUnlockButtonRedo), a tool bought with money (UIRocketUnlockButton,
 // UISelectObjectButton, UILockSetStatus) and the research dome with its panel and claim button.
 // Objects a host input file clicks have names without spaces:
-//   Research_<researchType>_<tier>, ResearchBuy, Unlock_<lockType>, UnlockResearch,
+//   Research<researchType>_<tier>, ResearchBuy, Unlock_<lockType>, UnlockResearch,
 //   ToolSelect_ClawTrackPitStop, ToolBuy_ClawTrackPitStop, ResearchClaim.
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,7 +30,8 @@ public static partial class Scenes
 
     private static readonly int[] s_MarketResearchTierCosts = { 2000, 5000, 10000, 20000, 40000 };
 
-    // The unlock tree: one entry per Upgrades flag, its research cost and the researched items it asks.
+    // The unlock tree: one entry per Upgrades flag (but the pit stop's, bought with money), its
+    // research cost and the researched items it asks.
     private class MarketUnlockEntry
     {
         public string LockType;
@@ -255,7 +256,6 @@ public static partial class Scenes
         research._redSignObject = Part("Red Sign", dome);
         research._redSignObject.SetActive(false);
         research._myContainer = Part("Container", dome).AddComponent<BasicContainerStandalone>();
-        research._myContainer._myResearchDome = research;
         research._myPipes = new List<WaterPipe>();
         research._loopAudio = MarketDomeAudio("Loop Audio", dome);
         research._operatingAudio = MarketDomeAudio("Operating Audio", dome);

@@ -1,6 +1,14 @@
-// The level's robots and rockets (jobs J25-J26): what the drone, drone bay and rocket prefabs carry
-// for the code that runs them (Robot, PowerConsumer with RobotSupplyCapIncreaser, RocketContainer
-// with its two stations and its RocketBaseRocket), blank art.
+// The level's robots, rockets and defence (jobs J25-J27): what the drone, drone bay and rocket
+// prefabs carry for the code that runs them (Robot, PowerConsumer with RobotSupplyCapIncreaser,
+// RocketContainer with its two stations and its RocketBaseRocket), blank art; the drone bay's and
+// drone's ghosts and a "Robots" tab with their tools ("TabRobots", "ToolDroneBay", "ToolDrone"), made
+// with the building tools' helpers (example/Scenes.Building.cs). The prefabs are kept inactive, as
+// SceneLoader and DragSelecter activate what they instantiate.
+// Defence: the aliens, military robots, beacons, charging houses and walls find their managers on
+// PlayerPerspective on the main camera's parent ("Player"). Its first-person controls are not used in
+// the level (it is disabled); its managers are. Their prefabs are resources: "Alien" (BugSpawner
+// loads bugs by name), "MilitaryRobot", "MilitaryBeacon", "ChargingHouse" and "AlienWall"; so is the
+// "RobotTransferTube", which no tool places.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
@@ -9,20 +17,36 @@ public static partial class Scenes
 {
     static partial void ExtendRobots(Level level)
     {
-        // What a destroyed robot hands its explosion to (Robot.OnDestroy) and what a drone bay that
-        // loses power plays (RobotSupplyCapIncreaser.DisableParticle).
+        // What a destroyed robot hands its explosion to (Robot.OnDestroy).
         level.Camera.AddComponent<BackupParticleLifeTimeComputer>();
-        level.Camera.AddComponent<ShutDownAudioMain>()._myAudioSource = level.Camera.AddComponent<AudioSource>();
 
         RobotsDrone(level.Prefabs["Robot"]);
         RobotsDroneBay(level, level.Prefabs["DroneBay"]);
         RobotsRocket(level.Prefabs["Rocket"]);
+
+        // The tools: SetPricesEditor's prices; a drone needs a free place under the robot cap.
+        BuildingSingle(level.Drag._droneBayGhost, "DroneBay", 10000);
+        BuildingSingle(level.Drag._droneGhost, "Robot", 5000);
+        level.Drag._droneGhost._isRobotGhost = true;
+        BuildingTab("Robots", level.Hud, level.Camera.GetComponent<Upgrades>(), new string[] { "DroneBay", "Drone" });
+
+        RobotsPlayerManagers(level);
+        Host.AddResource("Alien", RobotsAlien());
+        Host.AddResource("MilitaryRobot", RobotsMilitaryRobot());
+        Host.AddResource("MilitaryBeacon", RobotsPiece("MilitaryBeacon").AddComponent<MilitaryBeacon>().gameObject);
+        GameObject house = RobotsPiece("ChargingHouse");
+        Part("Cap", house);
+        house.AddComponent<ChargingHouse>();
+        Host.AddResource("ChargingHouse", house);
+        Host.AddResource("AlienWall", RobotsWall());
+        Host.AddResource("RobotTransferTube", RobotsTransferTube());
     }
 
     // The drone: the root flies (NavMeshAgent, moved by Robot.AIManualMovement); child 0 is the
     // model that bobs, with the spinning body, the hold point, the arms and the visibility mesh.
     private static void RobotsDrone(GameObject drone)
     {
+        drone.SetActive(false);
         drone.layer = RobotLayer;
         GameObject model = Part("Model", drone);
         GameObject spin = Part("Body", model);
@@ -33,7 +57,6 @@ public static partial class Scenes
 
         Robot robot = drone.GetComponent<Robot>();
         robot._myAgent = drone.AddComponent<NavMeshAgent>();
-        robot._myRB = drone.AddComponent<Rigidbody>();
         robot._bobTransform = model.transform;
         robot._myRotationBody = spin.transform;
         robot._holdBoxTransform = hold.transform;
@@ -43,14 +66,82 @@ public static partial class Scenes
         robot._rotatingBoxes = new List<Box>();
         robot._robotArmsAnim = arms.AddComponent<Animation>();
         robot._randomAudiosource = sound.AddComponent<AudioSource>();
-        robot._armAudiosource = robot._randomAudiosource;
         robot._explosionParticle = explosion.AddComponent<BoxParticleLifeTime>();
         explosion.SetActive(false);
+    }
+
+    // The player (the camera's parent): PlayerPerspective with the managers the defence looks up.
+    private static void RobotsPlayerManagers(Level level)
+    {
+        Transform player = level.Player.transform;
+        PlayerPerspective perspective = level.Player.AddComponent<PlayerPerspective>();
+        perspective.enabled = false;
+        perspective._robotManager = level.Camera.GetComponent<RobotManager>();
+        perspective._alienRobotManager = Child("Alien Robot Manager", player).AddComponent<RobotManager>();
+        perspective._houseGM = Child("House Goal Manager", player).AddComponent<GoalManager>();
+        perspective._alienEatPlantManager = Child("Alien Eat Plant Manager", player).AddComponent<GoalManager>();
+        perspective._alienMilitaryManager = Child("Alien Military Manager", player).AddComponent<GoalManager>();
+        perspective._beaconGoalManager = Child("Beacon Goal Manager", player).AddComponent<BeaconGoalManager>();
+        perspective._militaryRobotConvexHull = Child("Military Convex Hull", player).AddComponent<FindConvexHull>();
+    }
+
+    // A defence piece placed in the level: a prefab with a collider.
+    private static GameObject RobotsPiece(string name)
+    {
+        GameObject piece = Host.Prefab(name);
+        piece.AddComponent<BoxCollider>();
+        return piece;
+    }
+
+    // What every robot of the defence carries for Robot's own code: the agent it moves with, the
+    // model (child 0) that bobs, the lists the Inspector gives, and its explosion.
+    private static T RobotsWalker<T>(string name) where T : Robot
+    {
+        GameObject walker = RobotsPiece(name);
+        walker.layer = RobotLayer;
+        GameObject model = Part("Model", walker);
+        GameObject explosion = Part("Explosion", walker);
+        explosion.SetActive(false);
+        T robot = walker.AddComponent<T>();
+        robot._myAgent = walker.AddComponent<NavMeshAgent>();
+        robot._bobTransform = model.transform;
+        robot._myRenderers = new List<MeshRenderer>();
+        robot._rotatingBoxes = new List<Box>();
+        robot._explosionParticle = explosion.AddComponent<BoxParticleLifeTime>();
+        return robot;
+    }
+
+    // An alien: it eats up to three plants before it looks for somewhere to bring them.
+    private static GameObject RobotsAlien()
+    {
+        Alien alien = RobotsWalker<Alien>("Alien");
+        alien.gameObject.AddComponent<Rigidbody>();
+        alien.gameObject.AddComponent<CapsuleCollider>().radius = 0.5f;
+        alien._maxBringFromCollectionCount = 3;
+        return alien.gameObject;
+    }
+
+    private static GameObject RobotsMilitaryRobot()
+    {
+        return RobotsWalker<MilitaryRobot>("MilitaryRobot").gameObject;
+    }
+
+    // A wall piece: it carves the walkable world and links its two sides (NavMeshLink, whose ends
+    // Wall sets on the ground); 6 long along its forward axis.
+    private static GameObject RobotsWall()
+    {
+        GameObject wall = RobotsPiece("AlienWall");
+        wall.transform.localScale = new Vector3(0.5f, 2f, 6f);
+        wall.AddComponent<NavMeshObstacle>();
+        wall.AddComponent<NavMeshLink>();
+        wall.AddComponent<global::Wall>()._groundMask = 1 << GroundLayer;
+        return wall;
     }
 
     // The drone bay: a power user whose PowerConsumer counts the bay in the robot cap while powered.
     private static void RobotsDroneBay(Level level, GameObject bay)
     {
+        bay.SetActive(false);
         GameObject wirePoint = Part("Wire Point", bay);
         wirePoint.transform.localPosition = new Vector3(0f, 2f, 0f);
         GameObject particle = Part("Particle", bay);
@@ -75,6 +166,7 @@ public static partial class Scenes
     // them to the base; the base loads its rocket (a child) in batches and launches it when full.
     private static void RobotsRocket(GameObject rocketBase)
     {
+        rocketBase.SetActive(false);
         GameObject cast = Part("Neighbour Cast", rocketBase);
         GameObject entry = Part("Entry Station", rocketBase);
         entry.transform.localPosition = new Vector3(0f, 0f, -2f);
@@ -181,5 +273,18 @@ public static partial class Scenes
         particles.AddComponent<ParticleSystemRenderer>();
         effect.SetActive(false);
         return effect;
+    }
+
+    // A robot transfer tube: it takes items from the conveyor, container or track behind it into its
+    // own one-item container.
+    private static GameObject RobotsTransferTube()
+    {
+        GameObject tube = RobotsPiece("RobotTransferTube");
+        tube.AddComponent<BasicContainer>()._maxItemAmount = 1;
+        RobotTransferTube robotTube = tube.AddComponent<RobotTransferTube>();
+        robotTube._conveyorMask = 1;
+        robotTube._containerMask = 1;
+        robotTube._trackMask = 1;
+        return tube;
     }
 }

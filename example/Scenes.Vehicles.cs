@@ -1,166 +1,133 @@
 // The level's vehicles (jobs J22-J24): what the mine cart, claw train, truck and big train prefabs
-// and their track pieces carry for the code that runs them, the track panels the player opens on
-// a selected track, and placement of a track network as SceneLoader.LoadFromStringArray places
-// saved pieces (Instantiate of its prefab at the saved pose, then the saved values).
+// and their track pieces carry for the code that runs them, the track panels the player opens on a
+// selected track, and placement of track networks as SceneLoader.LoadFromStringArray places saved
+// pieces (Instantiate of its prefab at the saved pose, the saved values, then SetActive).
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    // Track pieces link to the pieces their end probes find on this mask: the default layer.
-    private const int TrackMask = 1;
+    // Track pieces, and the stations and tubes they reach, are found on the default layer.
+    private const int VehicleTrackMask = 1;
 
     public const int MineCartPrice = 2000;
     public const int ClawTrainPrice = 3000;
+    // Claw track turns are quarter circles of this radius about the piece's origin.
+    public const float ClawLoopRadius = 3f;
+    public const float TrainTrackLength = 10f;
 
     static partial void ExtendVehicles(Level level)
     {
         MineCartParts(level);
         ClawTrainParts(level);
-    }
-
-    // Children 1-5 of a track piece are its arrows from start to end, each facing along the piece
-    // (Track.SetUpDirectionArrows skips child 0); ahead of them a blank model as child 0.
-    private static void VehicleStraightArrows(GameObject piece, float length)
-    {
-        Part("Model", piece);
-        for (int i = 0; i < 5; i++)
-        {
-            Part("Arrow " + i, piece).transform.localPosition = new Vector3(0f, 0f, length * (i / 4f - 0.5f));
-        }
-        foreach (Transform child in piece.transform)
-        {
-            if (child.name.StartsWith("Arrow"))
-            {
-                child.gameObject.AddComponent<TrackArrow>();
-            }
-        }
-        piece.GetComponent<BoxCollider>().size = new Vector3(1f, 0.5f, length);
-    }
-
-    // A track's sound tile, from the level's audio grid.
-    private static AudioRegister VehicleTrackAudio(GameObject piece)
-    {
-        return piece.AddComponent<AudioRegister>();
+        TruckParts(level);
+        BigTrainParts(level);
     }
 
     private static void MineCartParts(Level level)
     {
         GameObject track = level.Prefabs["MineTrackSingle"];
-        VehicleStraightArrows(track, 3f);
+        GameObject[] points = VehicleStraightPiece(track, 3f, true);
         Track mine = track.GetComponent<Track>();
-        mine._trackMask = TrackMask;
-        mine._myAudioRegister = VehicleTrackAudio(track);
+        mine._trackMask = VehicleTrackMask;
+        mine._transferTubeMask = VehicleTrackMask;
+        for (int i = 6; i < 9; i++)
+        {
+            mine._transferTubeCheckTransforms.Add(points[i].transform);
+        }
+        mine._myAudioRegister = track.AddComponent<AudioRegister>();
         track.GetComponent<TrackIDHolder>()._myMineCartTrack = mine;
-        PlayerSelectionAndHover select = track.AddComponent<PlayerSelectionAndHover>();
-        select._myObjectType = "MineCart";
-        select._trackThatSelectsTrainsToo = true;
-        select._selectionObject = Part("Selection", track);
-        select._selectionObject.SetActive(false);
+        VehicleTrackSelection(track, "MineCart");
 
         GameObject cart = level.Prefabs["MineCart"];
-        GameObject plane = Part("Item Plane", cart);
-        MeshRenderer planeRenderer = plane.AddComponent<MeshRenderer>();
-        planeRenderer.material = BlankMaterial();
-        BasicContainer load = cart.AddComponent<BasicContainer>();
-        load._itemPlane = plane.transform;
-        load._matPlaneRend = planeRenderer;
-        load._maxItemAmount = 4;
-        Train train = cart.GetComponent<Train>();
-        train._myVariableRenderer = plane.AddComponent<ShouldEnableRenderer>();
-        PlayerSelectionAndHover cartSelect = cart.GetComponent<PlayerSelectionAndHover>();
-        cartSelect._purchaseAmount = MineCartPrice;
-        cartSelect._myObjectSalePrice = MineCartPrice;
-        cartSelect._selectionObject.SetActive(false);
+        BasicContainer load = VehicleLoad(cart, 4);
+        Train cartTrain = cart.GetComponent<Train>();
+        cartTrain._myVariableRenderer = load._itemPlane.gameObject.AddComponent<ShouldEnableRenderer>();
+        VehicleParticles(cartTrain, new string[] { "Take", "Give" });
+        VehiclePrice(cart, MineCartPrice);
 
         // The mine cart panel: buy, sell, reverse, and the run switch that the loader applies.
-        GameObject menu = UIChild("Mine Cart Menu", level.Hud);
-        UIAcceptedResourcesLoader loader = menu.AddComponent<UIAcceptedResourcesLoader>();
-        loader._myLoadType = "MineCart";
-        UIChild("AddMineCart", menu.transform).AddComponent<UIAddMineCart>()._loader = loader;
-        UIChild("RemoveMineCart", menu.transform).AddComponent<UIRemoveMineCartButton>()._loader = loader;
-        VehicleSwitch("MineCartReverse", menu.transform, "MineCartReverse", loader);
-        UIOnOffButton run = VehicleSwitch("MineCartRun", menu.transform, "", loader);
-        loader._onOffDragger = run._myDragger;
-        loader._onButtonSet = run._onButton;
-        loader._offButtonSet = run._offButton;
-        menu.SetActive(false);
-        level.Camera.GetComponent<PlayerSelectionUIMenus>()._minecartMenu = menu;
+        UIAcceptedResourcesLoader loader = VehiclePanel(level, "Mine Cart Menu", "MineCart", "MineCartRun", "MineCartReverse");
+        UIChild("AddMineCart", loader.transform).AddComponent<UIAddMineCart>()._loader = loader;
+        UIChild("RemoveMineCart", loader.transform).AddComponent<UIRemoveMineCartButton>()._loader = loader;
+        level.Camera.GetComponent<PlayerSelectionUIMenus>()._minecartMenu = loader.gameObject;
     }
-
-    // The claw track turn: a quarter circle of ClawLoopRadius about the piece's origin, so four of
-    // them turned by 90 degrees about one point close a loop. Children 6-8 are the back, middle and
-    // front points under which a station links (ClawTrack.CheckForLoadStation).
-    public const float ClawLoopRadius = 3f;
 
     private static void ClawTrainParts(Level level)
     {
-        GameObject track = level.Prefabs["ClawTrackTurn"];
-        Part("Model", track);
+        GameObject turn = level.Prefabs["ClawTrackTurn"];
+        GameObject[] turnPoints = VehicleTrackChildren(turn, true);
         for (int i = 0; i < 5; i++)
         {
-            ClawQuarterPoint(Part("Arrow " + i, track), 22.5f * i);
+            ClawQuarterPoint(turnPoints[i + 1], 22.5f * i);
         }
-        ClawQuarterPoint(Part("Back Point", track), 90f * 0.16f);
-        ClawQuarterPoint(Part("Middle Point", track), 45f);
-        ClawQuarterPoint(Part("Front Point", track), 90f * 0.84f);
-        for (int i = 1; i < 6; i++)
-        {
-            track.transform.GetChild(i).gameObject.AddComponent<TrackArrow>();
-        }
-        BoxCollider box = track.GetComponent<BoxCollider>();
+        ClawQuarterPoint(turnPoints[6], 90f * 0.16f);
+        ClawQuarterPoint(turnPoints[7], 45f);
+        ClawQuarterPoint(turnPoints[8], 90f * 0.84f);
+        BoxCollider box = turn.GetComponent<BoxCollider>();
         box.center = new Vector3(-ClawLoopRadius / 2f, 0f, ClawLoopRadius / 2f);
         box.size = new Vector3(ClawLoopRadius + 1f, 0.5f, ClawLoopRadius + 1f);
-        ClawTrack claw = track.GetComponent<ClawTrack>();
-        claw._trackMask = TrackMask;
-        claw._loadStationMask = TrackMask;
+        ClawPiece(turn);
+        VehicleTrackSelection(turn, "ClawTrain");
+
+        GameObject single = level.Prefabs["ClawTrackSingle"];
+        VehicleStraightPiece(single, 3f, true);
+        ClawPiece(single);
+        VehicleTrackSelection(single, "ClawTrain");
+
+        GameObject train = level.Prefabs["ClawTrain"];
+        GameObject grabber = VehiclePart("Grabber", train);
+        grabber.transform.localPosition = new Vector3(0f, -0.5f, 0f);
+        train.GetComponent<ClawTrain>()._grabberPart = grabber.transform;
+        VehiclePrice(train, ClawTrainPrice);
+
+        // The claw train panel: buy, sell, reverse, and the run switch.
+        UIAcceptedResourcesLoader loader = VehiclePanel(level, "Claw Train Menu", "ClawTrain", "ClawTrainRun", "ClawTrainReverse");
+        UIChild("AddClawTrain", loader.transform).AddComponent<UIAddClawTrain>()._loader = loader;
+        UIAddClawTrain sell = UIChild("RemoveClawTrain", loader.transform).AddComponent<UIAddClawTrain>();
+        sell._loader = loader;
+        sell._increase = false;
+        level.Camera.GetComponent<PlayerSelectionUIMenus>()._clawtrainMenu = loader.gameObject;
+    }
+
+    // A claw track piece whose children 1-8 are placed: it links on the default layer, serves the
+    // stations under its three points, marks each point's pickup and putdown state, and holds at
+    // each point a bounce station the player may build there (inactive until then).
+    private static void ClawPiece(GameObject piece)
+    {
+        ClawTrack claw = piece.GetComponent<ClawTrack>();
+        claw._trackMask = VehicleTrackMask;
+        claw._loadStationMask = VehicleTrackMask;
         claw._turnOnBackLoadStation = true;
         claw._turnOnMiddleLoadStation = true;
         claw._turnOnFrontLoadStation = true;
-        claw._backPickupStation = track.transform.GetChild(6).gameObject;
-        claw._middlePickupStation = track.transform.GetChild(7).gameObject;
-        claw._frontPickupStation = track.transform.GetChild(8).gameObject;
+        claw._backPickupStation = piece.transform.GetChild(6).gameObject;
+        claw._middlePickupStation = piece.transform.GetChild(7).gameObject;
+        claw._frontPickupStation = piece.transform.GetChild(8).gameObject;
         claw._backPutdownStation = claw._backPickupStation;
         claw._middlePutdownStation = claw._middlePickupStation;
         claw._frontPutdownStation = claw._frontPickupStation;
-        claw._redPickUpBack = Part("Red Pickup", claw._backPickupStation);
-        claw._redPickUpMiddle = Part("Red Pickup", claw._middlePickupStation);
-        claw._redPickUpFront = Part("Red Pickup", claw._frontPickupStation);
-        claw._redPutdownBack = Part("Red Putdown", claw._backPutdownStation);
-        claw._redPutdownMiddle = Part("Red Putdown", claw._middlePutdownStation);
-        claw._redPutdownFront = Part("Red Putdown", claw._frontPutdownStation);
-        track.GetComponent<TrackIDHolder>()._myClawTrack = claw;
-        PlayerSelectionAndHover select = track.AddComponent<PlayerSelectionAndHover>();
-        select._myObjectType = "ClawTrain";
-        select._trackThatSelectsTrainsToo = true;
-        select._selectionObject = Part("Selection", track);
-        select._selectionObject.SetActive(false);
+        claw._redPickUpBack = VehiclePart("Red Pickup", claw._backPickupStation);
+        claw._redPickUpMiddle = VehiclePart("Red Pickup", claw._middlePickupStation);
+        claw._redPickUpFront = VehiclePart("Red Pickup", claw._frontPickupStation);
+        claw._redPutdownBack = VehiclePart("Red Putdown", claw._backPutdownStation);
+        claw._redPutdownMiddle = VehiclePart("Red Putdown", claw._middlePutdownStation);
+        claw._redPutdownFront = VehiclePart("Red Putdown", claw._frontPutdownStation);
+        claw._backBounceStation = ClawBounceStation(claw._backPickupStation);
+        claw._middleBounceStation = ClawBounceStation(claw._middlePickupStation);
+        claw._frontBounceStation = ClawBounceStation(claw._frontPickupStation);
+        piece.GetComponent<TrackIDHolder>()._myClawTrack = claw;
+    }
 
-        GameObject train = level.Prefabs["ClawTrain"];
-        GameObject grabber = Part("Grabber", train);
-        grabber.transform.localPosition = new Vector3(0f, -0.5f, 0f);
-        train.GetComponent<ClawTrain>()._grabberPart = grabber.transform;
-        PlayerSelectionAndHover trainSelect = train.GetComponent<PlayerSelectionAndHover>();
-        trainSelect._purchaseAmount = ClawTrainPrice;
-        trainSelect._myObjectSalePrice = ClawTrainPrice;
-        trainSelect._selectionObject.SetActive(false);
-
-        // The claw train panel: buy, sell, reverse, and the run switch.
-        GameObject menu = UIChild("Claw Train Menu", level.Hud);
-        UIAcceptedResourcesLoader loader = menu.AddComponent<UIAcceptedResourcesLoader>();
-        loader._myLoadType = "ClawTrain";
-        UIChild("AddClawTrain", menu.transform).AddComponent<UIAddClawTrain>()._loader = loader;
-        UIAddClawTrain sell = UIChild("RemoveClawTrain", menu.transform).AddComponent<UIAddClawTrain>();
-        sell._loader = loader;
-        sell._increase = false;
-        VehicleSwitch("ClawTrainReverse", menu.transform, "ClawTrainReverse", loader);
-        UIOnOffButton run = VehicleSwitch("ClawTrainRun", menu.transform, "", loader);
-        loader._onOffDragger = run._myDragger;
-        loader._onButtonSet = run._onButton;
-        loader._offButtonSet = run._offButton;
-        menu.SetActive(false);
-        level.Camera.GetComponent<PlayerSelectionUIMenus>()._clawtrainMenu = menu;
+    private static ClawTrackBounceStation ClawBounceStation(GameObject point)
+    {
+        GameObject station = VehiclePart("Bounce Station", point);
+        GameObject off = VehiclePart("Off Model", station);
+        ClawTrackBounceStation bounce = station.AddComponent<ClawTrackBounceStation>();
+        bounce._offModel = off;
+        bounce._onModel = VehiclePart("On Model", station);
+        station.SetActive(false);
+        return bounce;
     }
 
     // A point of the quarter circle at the given angle from the piece's start, facing along it.
@@ -171,27 +138,279 @@ public static partial class Scenes
         point.transform.localRotation = Quaternion.Euler(0f, angle, 0f);
     }
 
-    // Four claw track turns about center, piece k turned by 90k degrees.
-    public static List<GameObject> PlaceClawLoop(Vector3 center)
+    // Truck road pieces are straight, 3 long. The pit stop is its entrance piece (the prefab's
+    // root) with the bay in front of it as a child piece, where the truck stops under the pit
+    // stop's claw track; a claw train on it fills the truck's load slot.
+    private static void TruckParts(Level level)
     {
-        List<GameObject> pieces = new List<GameObject>();
-        for (int k = 0; k < 4; k++)
+        foreach (string type in new string[] { "TruckTrackSingle", "TruckTrackTunnelEntrance", "TruckTrackTunnelExit", "TruckPitStopStation" })
         {
-            GameObject piece = Object.Instantiate(VehicleLoader()._clawTrackTurnPrefab, center, Quaternion.Euler(0f, 90f * k, 0f));
-            piece.GetComponent<TrackForwardBackwardTransformHolder>()._myBuildLevel = Mathf.RoundToInt(center.y);
-            pieces.Add(piece);
+            TruckRoadPiece(level.Prefabs[type]);
         }
-        return pieces;
+        level.Prefabs["TruckTrackTunnelExit"].GetComponent<TruckTrack>()._truckTunnelExit = true;
+
+        GameObject entrance = level.Prefabs["TruckTrackTunnelEntrance"];
+        entrance.GetComponent<TruckTrack>()._truckTunnelEntrance = true;
+        TruckTunnelEntrance tunnel = entrance.GetComponent<TruckTunnelEntrance>();
+        tunnel._myTrack = entrance.GetComponent<TruckTrack>();
+        tunnel._castForSurroundingEntranceTunnelsTransform = VehiclePart("Entrance Cast", entrance).transform;
+        tunnel._castForSurroundingEntranceTunnelsTransform.gameObject.AddComponent<BoxCollider>().enabled = false;
+        tunnel._redSignObject = VehiclePart("Red Sign", entrance);
+        tunnel._redSignObject.SetActive(false);
+
+        GameObject pitStop = level.Prefabs["TruckPitStopStation"];
+        GameObject bay = VehiclePart("Bay", pitStop);
+        bay.transform.localPosition = new Vector3(0f, 0f, 3f);
+        bay.AddComponent<BoxCollider>();
+        bay.AddComponent<TrackForwardBackwardTransformHolder>();
+        bay.AddComponent<TruckTrack>();
+        bay.AddComponent<TrackIDHolder>()._truckTrack = true;
+        TruckRoadPiece(bay);
+        TruckTrack bayTrack = bay.GetComponent<TruckTrack>();
+        bayTrack._isLoadStation = true;
+        TruckTrack pitEntrance = pitStop.GetComponent<TruckTrack>();
+        pitEntrance._loadStationEntrance = true;
+        pitEntrance._myLoadStation = bayTrack;
+        pitEntrance._trackRedirect = pitEntrance;
+        TruckPitStopTrackCollection pit = pitStop.GetComponent<TruckPitStopTrackCollection>();
+        pit._trackCollection.Add(pitEntrance);
+        pit._trackCollection.Add(bayTrack);
+
+        // The pit stop's claw track, 5 above the bay, which the bay detaches on Awake.
+        GameObject clawStop = VehiclePart("Claw Pit Stop", bay);
+        ClawTrackCollection collection = clawStop.AddComponent<ClawTrackCollection>();
+        collection._redModel = VehiclePart("Red Model", clawStop);
+        GameObject overBay = VehiclePart("Claw Track", clawStop);
+        overBay.transform.localPosition = new Vector3(0f, 5f, 0f);
+        overBay.AddComponent<BoxCollider>();
+        overBay.AddComponent<TrackForwardBackwardTransformHolder>();
+        ClawTrack overBayTrack = overBay.AddComponent<ClawTrack>();
+        overBay.AddComponent<TrackIDHolder>()._clawTrainPrefab = level.Prefabs["ClawTrain"];
+        VehicleStraightPiece(overBay, 3f, true);
+        ClawPiece(overBay);
+        overBayTrack._turnOnBackLoadStation = false;
+        overBayTrack._turnOnMiddleLoadStation = false;
+        overBayTrack._turnOnFrontLoadStation = false;
+        collection._containedTracks.Add(overBayTrack);
+        collection._forwardCLS1 = overBayTrack;
+        bayTrack._currentClawTrackTrack = clawStop;
+
+        // The truck: its sound, and one load slot.
+        GameObject truck = level.Prefabs["Truck"];
+        Truck truckScript = truck.GetComponent<Truck>();
+        truckScript._myAudioSourceTransform = VehiclePart("Truck Audio", truck).transform;
+        GameObject slot = VehiclePart("Load Slot", truck);
+        slot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+        ConveyorUnloadingStation slotStation = slot.AddComponent<ConveyorUnloadingStation>();
+        slotStation._isTruckLoadStation = true;
+        slotStation._loadingStation = true;
+        truckScript._myLoadStations.Add(slotStation);
     }
 
-    // An on/off switch: its knob and the two buttons that move it; a click on the switch object
+    // A straight truck road piece of length 3, with its sound tile.
+    private static void TruckRoadPiece(GameObject piece)
+    {
+        VehicleStraightPiece(piece, 3f, false);
+        TruckTrack road = piece.GetComponent<TruckTrack>();
+        road._trackMask = VehicleTrackMask;
+        road._trackTypeInt = 1;
+        road._myAudioRegister = piece.AddComponent<AudioRegister>();
+        piece.GetComponent<TrackIDHolder>()._myMineCartTrack = road;
+    }
+
+    // Train track pieces are straight, TrainTrackLength long, with three transfer points along
+    // them where a train silo's tube feeds the train. The tunnel entrance releases an engine and
+    // cabooses while its power wire is connected.
+    private static void BigTrainParts(Level level)
+    {
+        foreach (string type in new string[] { "TrainTrackSingle", "TrainTrackTunnelEntrance", "TrainTrackTunnelExit" })
+        {
+            GameObject piece = level.Prefabs[type];
+            GameObject[] points = VehicleStraightPiece(piece, TrainTrackLength, true);
+            Track track = piece.GetComponent<Track>();
+            track._trackMask = VehicleTrackMask;
+            track._trackTypeInt = 2;
+            track._transferTubeMask = VehicleTrackMask;
+            for (int i = 6; i < 9; i++)
+            {
+                track._transferTubeCheckTransforms.Add(points[i].transform);
+            }
+            track._myAudioRegister = piece.AddComponent<AudioRegister>();
+            piece.GetComponent<TrackIDHolder>()._myMineCartTrack = track;
+        }
+        Track exit = level.Prefabs["TrainTrackTunnelExit"].GetComponent<Track>();
+        exit._bigTrainExit = true;
+        exit._bigTrainExitBackTrack = exit;
+
+        GameObject entrance = level.Prefabs["TrainTrackTunnelEntrance"];
+        entrance.GetComponent<Track>()._bigTrainEntrance = true;
+        BigTrainTunnelEntrance tunnel = entrance.GetComponent<BigTrainTunnelEntrance>();
+        tunnel._myTrack = entrance.GetComponent<Track>();
+        tunnel._castForSurroundingEntranceTunnelsTransform = VehiclePart("Entrance Cast", entrance).transform;
+        tunnel._castForSurroundingEntranceTunnelsTransform.gameObject.AddComponent<BoxCollider>().enabled = false;
+        tunnel._redSignObject = VehiclePart("Red Sign", entrance);
+        tunnel._redSignObject.SetActive(false);
+        GameObject connection = VehiclePart("Power Connection", entrance);
+        connection.AddComponent<BoxCollider>();
+        tunnel._myWire = connection.AddComponent<PowerWire>();
+        tunnel._myWire._wireConnectionPointTransform = connection.transform;
+        tunnel._myWire._parabolaRendererPrefab = level.PowerLine;
+
+        BigTrain engine = tunnel._enginePrefab.GetComponent<BigTrain>();
+        engine._engine = true;
+        engine._trainEngine = true;
+        BigTrainAudio(engine);
+        BigTrain caboose = tunnel._caboosePrefab.GetComponent<BigTrain>();
+        BigTrainAudio(caboose);
+        VehicleLoad(caboose.gameObject, 20);
+        caboose._maxTransferAmount = 20f;
+        caboose._maxTransferStopTime = 2f;
+        caboose.gameObject.AddComponent<PlayerSale>();
+        VehicleParticles(caboose, new string[] { "Take" });
+
+        // The train silo: a container whose tube feeds the track beside it.
+        GameObject silo = level.Prefabs["TrainSilo"];
+        silo.GetComponent<BasicContainerStandalone>()._maxItemAmount = 40;
+        GameObject siloTube = VehiclePart("Silo Tube", silo);
+        siloTube.transform.localPosition = new Vector3(-1.5f, 0f, 0f);
+        siloTube.transform.localRotation = Quaternion.Euler(0f, -90f, 0f);
+        siloTube.AddComponent<BasicContainer>();
+        TransferTubeSimple tube = siloTube.AddComponent<TransferTubeSimple>();
+        GameObject input = VehiclePart("Input", siloTube);
+        input.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
+        tube._inputLocationTransform = input.transform;
+        tube._outputLocationTransform = VehiclePart("Output", siloTube).transform;
+        tube._containerMask = VehicleTrackMask;
+        tube._trackMask = VehicleTrackMask;
+        tube._desiredTrackType = 2;
+    }
+
+    // A big train car's rolling sound, which its movement parents to the track's sound tile.
+    private static void BigTrainAudio(BigTrain car)
+    {
+        GameObject audio = VehiclePart("Train Audio", car.gameObject);
+        audio.AddComponent<AudioSource>().clip = AudioClip.Create("Train Audio", 4410, 1, 44100, false);
+        car._myAudioSourceTransform = audio.transform;
+    }
+
+    // The particle a car shows while it takes (or gives) each item type at a tube, one per type
+    // (the Train fields _<type>BoxParticleTake/Give), and the planes the particles land on.
+    private static void VehicleParticles(Train car, string[] sides)
+    {
+        car._collisionPlane = VehiclePart("Collision Plane", car.gameObject).transform;
+        car._particleCollisionPlane = VehiclePart("Particle Collision Plane", car.gameObject);
+        foreach (string side in sides)
+        {
+            for (int i = 0; i < FactoryItemTypes.GetLength(0); i++)
+            {
+                GameObject particle = VehiclePart(FactoryItemTypes[i, 1] + " " + side, car.gameObject);
+                BoxParticleLifeTime lifeTime = particle.AddComponent<BoxParticleLifeTime>();
+                lifeTime._myParticleSystem = particle.AddComponent<ParticleSystem>();
+                typeof(Train).GetField("_" + FactoryItemTypes[i, 0] + "BoxParticle" + side).SetValue(car, lifeTime);
+            }
+        }
+    }
+
+    // What a vehicle carries its items in: the container and the plane that shows its level.
+    private static BasicContainer VehicleLoad(GameObject vehicle, int capacity)
+    {
+        GameObject plane = VehiclePart("Item Plane", vehicle);
+        MeshRenderer planeRenderer = plane.AddComponent<MeshRenderer>();
+        planeRenderer.material = BlankMaterial();
+        BasicContainer load = vehicle.AddComponent<BasicContainer>();
+        load._itemPlane = plane.transform;
+        load._matPlaneRend = planeRenderer;
+        load._maxItemAmount = capacity;
+        return load;
+    }
+
+    // A vehicle the player buys from its track's panel and sells back at the same price; it
+    // lights up with the track the pointer is over.
+    private static void VehiclePrice(GameObject vehicle, int price)
+    {
+        PlayerSelectionAndHover selection = vehicle.GetComponent<PlayerSelectionAndHover>();
+        selection._purchaseAmount = price;
+        selection._myObjectSalePrice = price;
+        selection._selectionObject.SetActive(false);
+        selection._hoverObject = VehiclePart("Hover", vehicle);
+        selection._hoverObject.SetActive(false);
+    }
+
+    // Selecting a track piece opens its vehicles' panel and selects the vehicles on it too.
+    private static void VehicleTrackSelection(GameObject piece, string objectType)
+    {
+        PlayerSelectionAndHover selection = piece.GetComponent<PlayerSelectionAndHover>();
+        if (selection == null)
+        {
+            selection = piece.AddComponent<PlayerSelectionAndHover>();
+            selection._selectionObject = VehiclePart("Selection", piece);
+            selection._selectionObject.SetActive(false);
+            selection._hoverObject = VehiclePart("Hover", piece);
+            selection._hoverObject.SetActive(false);
+        }
+        selection._myObjectType = objectType;
+        selection._trackThatSelectsTrainsToo = true;
+    }
+
+    // Child 0 of a track piece is its model and children 1-5 its arrows (Track and ClawTrack
+    // SetUpDirectionArrows); claw and train pieces have their three station points as children
+    // 6-8. They take those places before anything else the prefab holds.
+    private static GameObject[] VehicleTrackChildren(GameObject piece, bool points)
+    {
+        GameObject[] children = new GameObject[points ? 9 : 6];
+        for (int i = 0; i < children.Length; i++)
+        {
+            children[i] = VehiclePart(i == 0 ? "Model" : i < 6 ? "Arrow " + (i - 1) : "Point " + (i - 6), piece);
+            children[i].transform.SetSiblingIndex(i);
+            if (i > 0 && i < 6)
+            {
+                children[i].AddComponent<TrackArrow>();
+            }
+        }
+        return children;
+    }
+
+    // A straight piece of the given length along its local z: its arrows from start to end, its
+    // three station points (when it has them) at bezier times 0.16, 0.5 and 0.84, and its collider.
+    private static GameObject[] VehicleStraightPiece(GameObject piece, float length, bool points)
+    {
+        GameObject[] children = VehicleTrackChildren(piece, points);
+        for (int i = 0; i < 5; i++)
+        {
+            children[i + 1].transform.localPosition = new Vector3(0f, 0f, length * (i / 4f - 0.5f));
+        }
+        if (points)
+        {
+            children[6].transform.localPosition = new Vector3(0f, 0f, length * (0.16f - 0.5f));
+            children[8].transform.localPosition = new Vector3(0f, 0f, length * (0.84f - 0.5f));
+        }
+        piece.GetComponent<BoxCollider>().size = new Vector3(1f, 0.5f, length);
+        return children;
+    }
+
+    // A track panel: the loader that reads and applies the selected track, its run switch (the
+    // loader's on/off), and the reverse switch.
+    private static UIAcceptedResourcesLoader VehiclePanel(Level level, string name, string loadType, string run, string reverse)
+    {
+        GameObject menu = UIChild(name, level.Hud);
+        UIAcceptedResourcesLoader loader = menu.AddComponent<UIAcceptedResourcesLoader>();
+        loader._myLoadType = loadType;
+        UIOnOffButton runSwitch = VehicleSwitch(run, menu.transform, "", loader);
+        loader._onOffDragger = runSwitch._myDragger;
+        loader._onButtonSet = runSwitch._onButton;
+        loader._offButtonSet = runSwitch._offButton;
+        VehicleSwitch(reverse, menu.transform, reverse, loader);
+        menu.SetActive(false);
+        return loader;
+    }
+
+    // An on/off switch: its knob and the two buttons that move it; a press on the switch object
     // (its On button) flips it.
     private static UIOnOffButton VehicleSwitch(string name, Transform parent, string type, UIAcceptedResourcesLoader loader)
     {
-        GameObject knob = UIChild(name + " Knob", parent);
-        UIOnOffDrag drag = knob.AddComponent<UIOnOffDrag>();
+        UIOnOffDrag drag = UIChild(name + "Knob", parent).AddComponent<UIOnOffDrag>();
         UIOnOffButton on = UIChild(name, parent).AddComponent<UIOnOffButton>();
-        UIOnOffButton off = UIChild(name + " Off", parent).AddComponent<UIOnOffButton>();
+        UIOnOffButton off = UIChild(name + "Off", parent).AddComponent<UIOnOffButton>();
         foreach (UIOnOffButton button in new UIOnOffButton[] { on, off })
         {
             button._type = type;
@@ -205,21 +424,95 @@ public static partial class Scenes
         return on;
     }
 
-    // Places pieces of a track prefab end to end from start along +z, as saved pieces are loaded.
-    public static List<GameObject> PlaceTrackLine(GameObject prefab, Vector3 start, int count, float length)
+    // A child of a prefab at its parent's origin (Part keeps the new object's world place, the
+    // origin, under a parent that may sit elsewhere).
+    private static GameObject VehiclePart(string name, GameObject parent)
     {
-        List<GameObject> pieces = new List<GameObject>();
-        for (int i = 0; i < count; i++)
-        {
-            GameObject piece = Object.Instantiate(prefab, start + Vector3.forward * (length * i), Quaternion.identity);
-            piece.GetComponent<TrackForwardBackwardTransformHolder>()._myBuildLevel = Mathf.RoundToInt(piece.transform.position.y);
-            pieces.Add(piece);
-        }
-        return pieces;
+        GameObject part = Part(name, parent);
+        part.transform.localPosition = Vector3.zero;
+        part.transform.localRotation = Quaternion.identity;
+        return part;
     }
 
     public static SceneLoader VehicleLoader()
     {
         return GameObject.FindGameObjectWithTag("SaveLoader").GetComponent<SceneLoader>();
+    }
+
+    // A saved piece loaded: its prefab at the saved pose, then activated.
+    public static GameObject VehiclePlace(GameObject prefab, Vector3 position, float yaw)
+    {
+        GameObject piece = Object.Instantiate(prefab, position, Quaternion.Euler(0f, yaw, 0f));
+        piece.SetActive(true);
+        return piece;
+    }
+
+    // Pieces of a track prefab end to end from start along +z.
+    public static List<GameObject> PlaceTrackLine(GameObject prefab, Vector3 start, int count, float length)
+    {
+        List<GameObject> pieces = new List<GameObject>();
+        for (int i = 0; i < count; i++)
+        {
+            pieces.Add(VehiclePlace(prefab, start + Vector3.forward * (length * i), 0f));
+        }
+        return pieces;
+    }
+
+    // A claw track loop: four turns about center, piece k turned by 90k degrees.
+    public static List<GameObject> VehicleClawLoop(Vector3 center)
+    {
+        List<GameObject> pieces = new List<GameObject>();
+        for (int k = 0; k < 4; k++)
+        {
+            pieces.Add(VehiclePlace(VehicleLoader()._clawTrackTurnPrefab, center, 90f * k));
+        }
+        return pieces;
+    }
+
+    // A truck road from a tunnel entrance at start along +z: entrance, road, pit stop (entrance
+    // and bay), road, exit.
+    public static List<GameObject> VehicleTruckRoad(Vector3 start)
+    {
+        SceneLoader loader = VehicleLoader();
+        List<GameObject> pieces = new List<GameObject>();
+        GameObject[] prefabs = { loader._truckTrackTunnelEntrancePrefab, loader._truckTrackStraightPrefab, loader._truckPitStopPrefab, null, loader._truckTrackStraightPrefab, loader._truckTrackTunnelExitPrefab };
+        for (int i = 0; i < prefabs.Length; i++)
+        {
+            if (prefabs[i] != null)
+            {
+                pieces.Add(VehiclePlace(prefabs[i], start + Vector3.forward * (3f * i), 0f));
+            }
+        }
+        return pieces;
+    }
+
+    // A claw loop through a placed pit stop's claw track (running +z over the bay at x): two turns
+    // round to a straight piece 2r to its right (running -z), two turns back.
+    public static List<GameObject> VehicleClawLoopOverPitStop(GameObject pitStop)
+    {
+        SceneLoader loader = VehicleLoader();
+        Vector3 over = pitStop.transform.GetChild(6).position + Vector3.up * 5f;
+        Vector3 top = over + new Vector3(ClawLoopRadius, 0f, 1.5f);
+        Vector3 bottom = over + new Vector3(ClawLoopRadius, 0f, -1.5f);
+        List<GameObject> pieces = new List<GameObject>();
+        pieces.Add(VehiclePlace(loader._clawTrackTurnPrefab, top, 0f));
+        pieces.Add(VehiclePlace(loader._clawTrackTurnPrefab, top, 90f));
+        pieces.Add(VehiclePlace(loader._clawTrackSinglePrefab, over + new Vector3(2f * ClawLoopRadius, 0f, 0f), 180f));
+        pieces.Add(VehiclePlace(loader._clawTrackTurnPrefab, bottom, 180f));
+        pieces.Add(VehiclePlace(loader._clawTrackTurnPrefab, bottom, 270f));
+        return pieces;
+    }
+
+    // A train line from a tunnel entrance at start along +z: entrance, count road pieces, exit.
+    public static List<GameObject> VehicleTrainLine(Vector3 start, int count)
+    {
+        SceneLoader loader = VehicleLoader();
+        List<GameObject> pieces = new List<GameObject>();
+        for (int i = 0; i < count + 2; i++)
+        {
+            GameObject prefab = i == 0 ? loader._trainTrackTunnelEntrancePrefab : i == count + 1 ? loader._trainTrackTunnelExitPrefab : loader._trainTrackSinglePrefab;
+            pieces.Add(VehiclePlace(prefab, start + Vector3.forward * (TrainTrackLength * i), 0f));
+        }
+        return pieces;
     }
 }

@@ -133,14 +133,14 @@ public partial class DragSelecter : MonoBehaviour
                     {
                         innerPiece1 = _northTopInsideWallLeftCornerPrefab[0];
                         outerPiece1 = _northWallTopRightCornerOutsidePrefab[0];
-                        _northTopInsideWallRightCornerPrefab.RemoveAt(0);
+                        _northTopInsideWallLeftCornerPrefab.RemoveAt(0);
                         _northWallTopRightCornerOutsidePrefab.RemoveAt(0);
                     }
                     else if(buildingIndex == 1)
                     {
                         innerPiece1 = _northTopInsideWallRightCornerPrefab[0];
                         outerPiece1 = _northWallTopLeftCornerOutsidePrefab[0];
-                        _northTopInsideWallLeftCornerPrefab.RemoveAt(0);
+                        _northTopInsideWallRightCornerPrefab.RemoveAt(0);
                         _northWallTopLeftCornerOutsidePrefab.RemoveAt(0);
                     }
                     else if(buildingIndex == 2)
@@ -246,14 +246,14 @@ public partial class DragSelecter : MonoBehaviour
                     {
                         innerPiece1 = _southTopInsideWallRightCornerPrefab[0];
                         outerPiece1 = _southWallTopLeftCornerOutsidePrefab[0];
-                        _southTopInsideWallLeftCornerPrefab.RemoveAt(0);
+                        _southTopInsideWallRightCornerPrefab.RemoveAt(0);
                         _southWallTopLeftCornerOutsidePrefab.RemoveAt(0);
                     }
                     else if (buildingIndex == 1)
                     {
                         innerPiece1 = _southTopInsideWallLeftCornerPrefab[0];
                         outerPiece1 = _southWallTopRightCornerOutsidePrefab[0];
-                        _southTopInsideWallRightCornerPrefab.RemoveAt(0);
+                        _southTopInsideWallLeftCornerPrefab.RemoveAt(0);
                         _southWallTopRightCornerOutsidePrefab.RemoveAt(0);
                     }
                     else if(buildingIndex == 2)
@@ -359,14 +359,14 @@ public partial class DragSelecter : MonoBehaviour
                     {
                         innerPiece1 = _eastTopInsideWallRightCornerPrefab[0];
                         outerPiece1 = _eastWallTopLeftCornerOutsidePrefab[0];
-                        _eastTopInsideWallLeftCornerPrefab.RemoveAt(0);
+                        _eastTopInsideWallRightCornerPrefab.RemoveAt(0);
                         _eastWallTopLeftCornerOutsidePrefab.RemoveAt(0);
                     }
                     else if(buildingIndex == 1)
                     {
                         innerPiece1 = _eastTopInsideWallLeftCornerPrefab[0];
                         outerPiece1 = _eastWallTopRightCornerOutsidePrefab[0];
-                        _eastTopInsideWallRightCornerPrefab.RemoveAt(0);
+                        _eastTopInsideWallLeftCornerPrefab.RemoveAt(0);
                         _eastWallTopRightCornerOutsidePrefab.RemoveAt(0);
                     }
                     else if (buildingIndex == 2)
@@ -469,14 +469,14 @@ public partial class DragSelecter : MonoBehaviour
                     {
                         innerPiece1 = _westTopInsideWallLeftCornerPrefab[0];
                         outerPiece1 = _westWallTopRightCornerOutsidePrefab[0];
-                        _westTopInsideWallRightCornerPrefab.RemoveAt(0);
+                        _westTopInsideWallLeftCornerPrefab.RemoveAt(0);
                         _westWallTopRightCornerOutsidePrefab.RemoveAt(0);
                     }
                     else if(buildingIndex == 1)
                     {
                         innerPiece1 = _westTopInsideWallRightCornerPrefab[0];
                         outerPiece1 = _westWallTopLeftCornerOutsidePrefab[0];
-                        _westTopInsideWallLeftCornerPrefab.RemoveAt(0);
+                        _westTopInsideWallRightCornerPrefab.RemoveAt(0);
                         _westWallTopLeftCornerOutsidePrefab.RemoveAt(0);
                     }
                     else if (buildingIndex == 2)

@@ -23,7 +23,7 @@ public class PermanentPlant : Plant
     /// Grows only before fruit appears; fruit becomes collectable after _doneGrowingThreshold
     /// seconds.
     /// </summary>
-    public virtual void FixedUpdateBehavior ()
+    public override void FixedUpdateBehavior ()
     {
         if (!_fruitMade)
         {

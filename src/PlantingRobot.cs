@@ -221,7 +221,7 @@ public class PlantingRobot : Robot
                         Debug.Log(_requestBringToType);
                         if (_requestBringToType != string.Empty)
                         {
-                            _goalManager.RequestBringToCoTypePriorityStart(transform.gameObject, _requestBringFromType);
+                            _goalManager.RequestBringToCoTypePriorityStart(transform.gameObject, _requestBringToType);
                         }
                         else
                         {

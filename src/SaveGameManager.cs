@@ -328,7 +328,7 @@ public class SaveGameManager : MonoBehaviour {
 		if(levelName.Contains("STARTER"))
 		{
 			string levelWithoutStarter = levelName.Remove(0,7);
-			string tempFullPath = Path.Combine(Path.Combine ( Path.Combine (Application.dataPath ,"Saves") , levelWithoutStarter ),"STARTER" + levelName  + saveName.Trim() + ".sav");
+			string tempFullPath = Path.Combine(Path.Combine ( Path.Combine (Application.dataPath ,"Saves") , levelWithoutStarter ),levelName  + saveName.Trim() + ".sav");
 			
 			File.Delete(tempFullPath);
 		}

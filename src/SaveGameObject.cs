@@ -85,6 +85,12 @@ public class SaveGameObject : MonoBehaviour
 					Camera.main.transform.GetComponent<SaveGameManager>()._saveDict4.Remove(this.transform.GetInstanceID());
 				}
 				break;
+			case 5:
+				if(Camera.main.transform.GetComponent<SaveGameManager>()._saveDict5.ContainsKey(this.transform.GetInstanceID()))
+				{
+					Camera.main.transform.GetComponent<SaveGameManager>()._saveDict5.Remove(this.transform.GetInstanceID());
+				}
+				break;
 			}
 		}
 	}
@@ -282,7 +288,7 @@ public class SaveGameObject : MonoBehaviour
 			saveString = saveString + "~"+track._frontPickupStation.transform.parent.gameObject.activeSelf;
 			saveString = saveString + "~"+track._redPickUpFront.activeSelf;
 			saveString = saveString + "~"+track._frontPutdownStation.transform.parent.gameObject.activeSelf;
-			saveString = saveString + "~"+track._redPickUpFront.activeSelf;
+			saveString = saveString + "~"+track._redPutdownFront.activeSelf;
 			saveString = saveString + "~"+track._middlePickupStation.transform.parent.gameObject.activeSelf;
 			saveString = saveString + "~"+track._redPickUpMiddle.activeSelf;
 			saveString = saveString + "~"+track._middlePutdownStation.transform.parent.gameObject.activeSelf;

@@ -33,7 +33,7 @@ public class SaveLoader : MonoBehaviour
     public void Save()
     {
         SaveGamePro.SaveGame.Save(_player.transform.position, _playerIdentifier + "_position");
-        SaveGamePro.SaveGame.Save(transform.rotation, _playerIdentifier + "_rotation");
+        SaveGamePro.SaveGame.Save(_player.transform.rotation, _playerIdentifier + "_rotation");
         _existingObjectsStringPriority1 = string.Empty;
         _existingObjectsStringPriority2 = string.Empty;
         // Highest ids report first; a failing report is skipped so the rest still save.
@@ -232,13 +232,14 @@ public class SaveLoader : MonoBehaviour
         _player.GetComponent<PlayerPerspective>()._invManager.SaveCurrenciesSaveGamePro();
 
         SaveGamePro.SaveGame.Save(_player.transform.position, _playerIdentifier + "_position");
-        SaveGamePro.SaveGame.Save(transform.rotation, _playerIdentifier + "_rotation");
+        SaveGamePro.SaveGame.Save(_player.transform.rotation, _playerIdentifier + "_rotation");
         // Starts the next cycle.
         StartCoroutine(SaveOverTime());
     }
     void Awake()
     {
         Load();
+        StartCoroutine(SaveOverTime());
     }
 
     void FixedUpdate()

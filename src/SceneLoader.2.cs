@@ -2023,9 +2023,9 @@ public partial class SceneLoader : MonoBehaviour
 				keyList = new List<Transform>();
 				TransformReferencesTrack(spawnObject.transform,checkDict,keyList);
 				arrayIndexCount = 9;
-				// The loop stops at "break" or one field short of the end, whichever comes first.
-				// The field it stops on is then registered as the entrance's own id.
-				while (arrayIndexCount < passedArray.Length - 1 && passedArray[arrayIndexCount] != "break")
+				// The track ids run up to the entrance's own id, the field before "break"; the loop
+				// stops on it, and it is registered below as the entrance's id.
+				while (arrayIndexCount < passedArray.Length - 1 && passedArray[arrayIndexCount + 1] != "break")
 				{
 					if (!_idToTransformReferences.ContainsKey(passedArray[arrayIndexCount]))
 					{
@@ -2055,6 +2055,8 @@ public partial class SceneLoader : MonoBehaviour
 				{
 					_idToTransformReferences.Add(passedArray[arrayIndexCount].Trim(),spawnObject.transform);
 				}
+				// The wait time follows "break".
+				spawnObject.transform.GetComponent<BigTrainTunnelEntrance>().SetCurrentWaitTime(float.Parse(passedArray[arrayIndexCount + 2]));
 				break;
 			case "TrainTrackTunnelExit":
 				spawnObject = Instantiate(_trainTrackTunnelExitPrefab,new Vector3(float.Parse(passedArray[1]),
@@ -2361,14 +2363,14 @@ public partial class SceneLoader : MonoBehaviour
                 intCache = int.Parse(passedArray[16]);
                 if (intCache > 0)
                 {
-                    thisBoxCreator._myContainer0._singleItemType = passedArray[17];
-                    thisBoxCreator._myContainer0._ItemAmount = intCache;
+                    thisBoxCreator._myContainer1._singleItemType = passedArray[17];
+                    thisBoxCreator._myContainer1._ItemAmount = intCache;
                 }
                 intCache = int.Parse(passedArray[18]);
                 if (intCache > 0)
                 {
-                    thisBoxCreator._myContainer0._singleItemType = passedArray[19];
-                    thisBoxCreator._myContainer0._ItemAmount = intCache;
+                    thisBoxCreator._myContainer2._singleItemType = passedArray[19];
+                    thisBoxCreator._myContainer2._ItemAmount = intCache;
                 }
                 // The on flag is optional. Shorter records keep the prefab's default.
                 if (passedArray.Length > 20)

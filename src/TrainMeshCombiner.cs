@@ -78,7 +78,6 @@ public class TrainMeshCombiner : MonoBehaviour
 
                 addMesh.transform.SetParent(sMeshCombine.transform);
                 sMeshCombine.RegenChildren();
-                sMeshCombine._vertexCount += addVertexCount;
                 addMesh.GetComponent<TrainMesh>()._myCombiner = sMeshCombine;
                 return sMeshCombine.GetComponent<MeshRenderer>();
             }

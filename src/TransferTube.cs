@@ -83,11 +83,10 @@ public class TransferTube : MonoBehaviour {
 			}
 			
 			fruitCount--;
-			// Each frame subtracts the running total, not just the one new item. After three
-			// accepted items the pool has dropped by 1+2+3=6, and a refusal stops the loop before
-			// any further subtraction.
+			// The accepted item leaves the pool after the physics step; a refusal stops the loop
+			// before any further subtraction.
 			yield return new WaitForFixedUpdate();
-			_contents[itemTypeGive] -= fruitReduction[itemTypeGive];
+			_contents[itemTypeGive] -= 1;
 		}
 	}
 

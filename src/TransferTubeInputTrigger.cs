@@ -146,9 +146,7 @@ public class TransferTubeInputTrigger : MonoBehaviour {
 						_myTube.GiveToCart(_myTube._outputTrigger._myCurrentCart, thisConveyorContainer._storedItemType);
 						thisConveyorContainer._myConveyorTrigger.EnableMyTrack();
 						_myTube._outputTrigger._myCurrentCart.GetFrontTrain()._triggerForceStop = false;
-						// Here the cart flags are cleared, but this trigger's _conveyorInside
-						// stays true.
-						_cartInside = false;
+						_conveyorInside = false;
 						_myTube._outputTrigger._cartInside = false;
 					}
 					

@@ -103,12 +103,10 @@ public class TransferTubeOutputTrigger : MonoBehaviour {
 							_myTube.TakeFromContainer(_myTube._inputContainer, _myTube._inputContainer._singleItemType, thisConveyorContainer._maxStoreAmount);
 							_myTube.GiveToConveyorContainer(thisConveyorContainer, _myTube._inputContainer._singleItemType);
 							thisConveyorContainer._myConveyorTrigger.EnableMyTrack();
-							// These branches clear _cartInside, not _conveyorInside, so this
-							// trigger still marks a conveyor as inside.
-							_cartInside = false;
+							_conveyorInside = false;
 						} else {
 							thisConveyorContainer._myConveyorTrigger.EnableMyTrack();
-							_cartInside = false;
+							_conveyorInside = false;
 						}
 					}
 				//ROCKET
@@ -118,10 +116,10 @@ public class TransferTubeOutputTrigger : MonoBehaviour {
 							_myTube.TakeFromContainer(_myTube._inputContainer, _myTube._inputContainer._singleItemType, thisConveyorContainer._maxStoreAmount);
 							_myTube.GiveToConveyorContainer(thisConveyorContainer, _myTube._inputContainer._singleItemType);
 							thisConveyorContainer._myConveyorTrigger.EnableMyTrack();
-							_cartInside = false;
+							_conveyorInside = false;
 						} else {
 							thisConveyorContainer._myConveyorTrigger.EnableMyTrack();
-							_cartInside = false;
+							_conveyorInside = false;
 						}
 					}
 				//CONVEYOR
@@ -133,7 +131,7 @@ public class TransferTubeOutputTrigger : MonoBehaviour {
 						_myTube.GiveToConveyorContainer(thisConveyorContainer, thisConveyorContainer._storedItemType);
 						thisConveyorContainer._myConveyorTrigger.EnableMyTrack();
 						_myTube._inputTrigger._myCurrentConveyorContainer._myConveyorTrigger.EnableMyTrack();
-						_cartInside = false;
+						_conveyorInside = false;
 						_myTube._inputTrigger._conveyorInside = false;
 
 					}
@@ -144,8 +142,8 @@ public class TransferTubeOutputTrigger : MonoBehaviour {
 						_myTube.GiveToConveyorContainer(thisConveyorContainer, _myTube._inputTrigger._myCurrentCart._storedOreType);
 						thisConveyorContainer._myConveyorTrigger.EnableMyTrack();
 						_myTube._inputTrigger._myCurrentCart.GetFrontTrain()._triggerForceStop = false;
-						_cartInside = false;
-						_myTube._inputTrigger._conveyorInside = false;
+						_conveyorInside = false;
+						_myTube._inputTrigger._cartInside = false;
 					}
 					
 				} else {	//NOTHING

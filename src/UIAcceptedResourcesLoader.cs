@@ -1024,7 +1024,7 @@ public class UIAcceptedResourcesLoader : UILoaderGeneral
 					}
 				}
 
-				if(_acceptedResources.Count == 0)
+				if(_acceptedTransfers.Count == 0)
 				{
 					_acceptedTransfers.Add("emptyValue", true);
 				}

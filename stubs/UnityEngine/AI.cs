@@ -67,20 +67,82 @@ namespace UnityEngine.AI
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
         {
             path.SetStraight(sourcePosition, targetPosition);
+            Vector3 blocked;
+            if (NavMeshObstacle.Blocks(sourcePosition, targetPosition, out blocked))
+            {
+                path.m_Corners = new Vector3[] { sourcePosition, blocked };
+                path.m_Status = NavMeshPathStatus.PathPartial;
+            }
             return true;
         }
 
-        // Nothing bounds the walkable world, so the line always reaches the target.
+        // The line reaches the target unless an obstacle carves it.
         public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int areaMask)
         {
             hit = new NavMeshHit();
             hit.m_Position = targetPosition;
+            Vector3 blocked;
+            if (NavMeshObstacle.Blocks(sourcePosition, targetPosition, out blocked))
+            {
+                hit.m_Position = blocked;
+                return true;
+            }
             return false;
         }
     }
 
+    // An enabled obstacle carves the walkable world: the solid colliders of its object block a path.
     public sealed class NavMeshObstacle : Behaviour
     {
+        private static readonly List<NavMeshObstacle> s_Obstacles = new List<NavMeshObstacle>();
+
+        internal override void OnEngineAdded()
+        {
+            s_Obstacles.Add(this);
+        }
+
+        internal override void OnEngineRemoved()
+        {
+            s_Obstacles.Remove(this);
+        }
+
+        // Where the straight segment first enters an obstacle, if it does.
+        internal static bool Blocks(Vector3 source, Vector3 target, out Vector3 entry)
+        {
+            entry = target;
+            Vector3 delta = target - source;
+            float length = delta.magnitude;
+            if (length < 1E-06f)
+            {
+                return false;
+            }
+            Vector3 direction = delta / length;
+            float nearest = length;
+            bool found = false;
+            foreach (NavMeshObstacle obstacle in s_Obstacles)
+            {
+                if (obstacle.m_GameObject.IsAsset || !obstacle.isActiveAndEnabled)
+                {
+                    continue;
+                }
+                foreach (Collider c in obstacle.GetComponents<Collider>())
+                {
+                    WorldBox box;
+                    float distance;
+                    Vector3 normal;
+                    if (!c.isTrigger && c.IsLive && c.GetWorldBox(out box) && box.Cast(source, direction, 0f, out distance, out normal) && distance <= nearest)
+                    {
+                        nearest = distance;
+                        found = true;
+                    }
+                }
+            }
+            if (found)
+            {
+                entry = source + direction * nearest;
+            }
+            return found;
+        }
     }
 
     public sealed class OffMeshLink : Behaviour
@@ -253,8 +315,7 @@ namespace UnityEngine.AI
 
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
         {
-            path.SetStraight(Position, targetPosition);
-            return true;
+            return NavMesh.CalculatePath(Position, targetPosition, m_AreaMask, path);
         }
 
         public void CompleteOffMeshLink()
@@ -266,10 +327,12 @@ namespace UnityEngine.AI
             Position = Position + offset;
         }
 
+        // As in Unity, a new path sets a stopped agent going again.
         public bool SetDestination(Vector3 target)
         {
             m_Destination = target;
             m_HasPath = true;
+            m_IsStopped = false;
             return true;
         }
 

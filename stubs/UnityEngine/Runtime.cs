@@ -892,6 +892,7 @@ namespace UnityEngine
         // Forgets every object, time, input and pending work (used between tests).
         public static void Reset()
         {
+            FrameTime = 0.02f;
             Runtime.Reset();
             PointerOverUI = false;
             SelectedUI = null;

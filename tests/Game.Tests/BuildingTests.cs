@@ -1,39 +1,516 @@
-using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
+    // Jobs J11-J17: the building tools, driven through DragSelecter by the host's mouse, buttons,
+    // keys and the build menu's UI handlers, in a loaded level.
     public class BuildingTests
     {
-        private readonly ITestOutputHelper _out;
-        public BuildingTests(ITestOutputHelper output) { _out = output; }
+        private static DragSelecter Drag
+        {
+            get { return Camera.main.GetComponent<DragSelecter>(); }
+        }
 
-        [Fact]
-        public void Scratch()
+        private static int Money
+        {
+            get { return Camera.main.GetComponent<PlayerMoney>()._money; }
+        }
+
+        private static void StartLevel()
         {
             GameHost.Start();
-            GameHost.LoadColony("Level_Craters", "Alpha");
-            Host.Errors.Clear();
-            DragSelecter drag = Camera.main.GetComponent<DragSelecter>();
-            string[] tools = { "Container1x1", "BoxMaker", "Combiner", "Refiner", "MiningRig", "PowerPole", "TransferTubeD2D", "TransferClaw" };
-            float x = -20f;
-            foreach (string tool in tools)
+            GameHost.LoadColony("Level_Craters", "Builders");
+        }
+
+        // Points the mouse at a world point and lets the tools follow it.
+        private static void MouseAt(float x, float y, float z)
+        {
+            Vector3 screen = Camera.main.WorldToScreenPoint(new Vector3(x, y, z));
+            InputScript.Run("mouse", screen.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + screen.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            Host.Run(2);
+        }
+
+        private static void Press(string button)
+        {
+            InputScript.Run("button", button + " down");
+            Host.Run(1);
+            InputScript.Run("button", button + " up");
+            Host.Run(1);
+        }
+
+        // Chooses a tool from its tab of the build menu.
+        private static void Tool(string tab, string tool)
+        {
+            if (!Host.Find(tab + " Menu").activeSelf)
             {
-                x += 6f;
-                Host.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(x, 0f, 5f)));
-                drag._currentlySelectedObject = tool;
-                drag._cursorSetter._attemptingBuild = true;
-                Host.Run(3);
-                Host.SetButton("Mouse 1", true);
-                Host.Run(1);
-                Host.SetButton("Mouse 1", false);
-                Host.Run(3);
-                _out.WriteLine(tool + ": money " + Camera.main.GetComponent<PlayerMoney>()._money + " err '" + drag._cursorSetter._attemptBuildingErrorKey + "' errors " + Host.Errors.Count);
-                foreach (string e in Host.Errors) _out.WriteLine("   " + e.Split('\n')[0] + " | " + (e.Split('\n').Length > 1 ? e.Split('\n')[1] : ""));
-                Host.Errors.Clear();
+                InputScript.Run("click", "Tab" + tab);
             }
+            InputScript.Run("click", "Tool" + tool);
+            Host.Run(1);
+        }
+
+        private static void PlaceAt(float x, float z)
+        {
+            MouseAt(x, 0f, z);
+            Press("Mouse 1");
+        }
+
+        // The placed pieces of a save type that are in the scene and active.
+        private static List<GameObject> Placed(string saveType)
+        {
+            List<GameObject> found = new List<GameObject>();
+            foreach (SaveGameObject piece in Object.FindObjectsOfType<SaveGameObject>())
+            {
+                if (piece._saveGameType == saveType)
+                {
+                    found.Add(piece.gameObject);
+                }
+            }
+            return found;
+        }
+
+        // A pole's wire, on its connection child.
+        private static PowerWire Wire(GameObject pole)
+        {
+            foreach (Transform child in pole.transform)
+            {
+                if (child.GetComponent<PowerWire>() != null)
+                {
+                    return child.GetComponent<PowerWire>();
+                }
+            }
+            return null;
+        }
+
+        // The cursor's hint for an error key, as the player sees it.
+        private static GameObject Hint(string key)
+        {
+            return Drag._cursorSetter._loader._englishKeyToUIElement[key];
+        }
+
+        // A factory dragged from one corner tile to the other, 6 x 5 tiles of 3 units.
+        private static FactoryBuilding BuildFactory()
+        {
+            Tool("Buildings", "Factory");
+            PlaceAt(-31.5f, -10.5f);
+            MouseAt(-16.5f, 0f, 1.5f);
+            Press("Mouse 1");
+            Host.Run(1);
+            return Drag._mostRecentlyCreatedFactory;
+        }
+
+        [Fact]
+        public void J11_SelectedBuildingsOpenTheirPanelsAndTheControlsChangeThem()
+        {
+            StartLevel();
+            Camera.main.GetComponent<Upgrades>()._unlockedConveyor = true;
+            Tool("Buildings", "Container1x1");
+            PlaceAt(-8.5f, 5.5f);
+            Tool("Buildings", "TransferClaw");
+            PlaceAt(-4.5f, 5.5f);
+            Tool("Buildings", "TransferTubeD2D");
+            PlaceAt(-0.5f, 5.5f);
+            Press("Mouse 2");
+            Assert.Equal("", Drag._currentlySelectedObject);
+
+            // Hover, then select: the container's panel shows it and sets its item type.
+            GameObject container = Placed("ContainerSmall")[0];
+            PlayerSelectionAndHover containerSelection = container.GetComponent<PlayerSelectionAndHover>();
+            MouseAt(-8.5f, 0f, 5.5f);
+            Assert.True(containerSelection._hoverObject.activeSelf);
+            Press("Mouse 1");
+            Assert.Same(containerSelection, Drag._currentlySelectedNonFactoryObject);
+            Assert.True(containerSelection._selectionObject.activeSelf);
+            GameObject containerPanel = Host.Find("Container Panel");
+            Assert.True(containerPanel.activeSelf);
+            Assert.Same(container, containerPanel.GetComponent<UIAcceptedResourcesLoader>()._myLoadedGO);
+            InputScript.Run("click", "ContainerTypeIronOre");
+            Host.Run(1);
+            Assert.Equal("Iron Ore", container.GetComponent<BasicContainerStandalone>()._singleItemType);
+            Assert.False(container.GetComponent<BasicContainerStandalone>()._resetItemTypeOnEmpty);
+            Assert.True(Host.Find("ContainerTypeIronOre").GetComponent<UIButtonAcceptedRESOURCESelector>()._selectionHighlight.enabled);
+            Assert.False(Host.Find("ContainerTypeAny").GetComponent<UIButtonAcceptedRESOURCESelector>()._selectionHighlight.enabled);
+
+            // A click on empty ground deselects it.
+            PlaceAt(-12.5f, 10.5f);
+            Assert.Null(Drag._currentlySelectedNonFactoryObject);
+            Assert.False(containerPanel.activeSelf);
+            Assert.False(containerSelection._selectionObject.activeSelf);
+
+            // The transfer claw: the types it moves, its skip count, off.
+            RobotArm arm = Placed("TransferClaw")[0].GetComponent<RobotArm>();
+            PlaceAt(-4.5f, 5.5f);
+            Assert.True(Host.Find("Claw Panel").activeSelf);
+            foreach (string type in new string[] { "IronOre", "CoalOre", "Coal" })
+            {
+                InputScript.Run("click", "ClawType" + type + " OnMouseDown");
+            }
+            Host.Run(1);
+            Assert.Equal(new string[] { "Iron" }, new List<string>(arm._acceptedTransferTypes.Keys).ToArray());
+            InputScript.Run("click", "ClawSkipUp");
+            InputScript.Run("click", "ClawSkipUp");
+            Host.Run(1);
+            Assert.Equal(2, arm._skipNumber);
+            Assert.Equal("2", Host.Find("ClawSkipText").GetComponent<UnityEngine.UI.Text>().text);
+            InputScript.Run("click", "ClawOff OnMouseDownBehave");
+            Host.Run(1);
+            Assert.False(arm._onValue);
+            InputScript.Run("click", "ClawClose");
+            Assert.False(Host.Find("Claw Panel").activeSelf);
+
+            // The transfer tube: off.
+            TransferTubeSimple tube = Placed("TransferTubeD2D")[0].GetComponent<TransferTubeSimple>();
+            PlaceAt(-0.5f, 5.5f);
+            Assert.True(Host.Find("Tube Panel").activeSelf);
+            InputScript.Run("click", "TubeOff OnMouseDownBehave");
+            Host.Run(1);
+            Assert.False(tube._onValue);
+
+            // A load station in a factory: its types and its priority. The first click selects the
+            // factory, the next one what is inside it.
+            Camera.main.GetComponent<Upgrades>()._unlockedRefinerFactory = true;
+            BuildFactory();
+            Tool("Transport", "ConveyorLoadingStation");
+            PlaceAt(-24f, -4.5f);
+            DragRun(-22.5f, -7.5f, -22.5f, -5.5f);
+            Press("Mouse 2");
+            Press("Mouse 2");
+            ConveyorUnloadingStation station = Placed("LoadStation")[0].GetComponent<ConveyorUnloadingStation>();
+            PlaceAt(-22.5f, -7.5f);
+            Assert.True(Host.Find("Load Panel").activeSelf);
+            InputScript.Run("click", "LoadTypeCoal OnMouseDown");
+            InputScript.Run("click", "LoadPriorityLow OnMouseDownBehave");
+            Host.Run(1);
+            Assert.Equal(1, station._reportPriority);
+            Assert.False(station._acceptedResourceDict.ContainsKey("Coal"));
+            Assert.True(station._acceptedResourceDict.ContainsKey("Iron"));
+        }
+
+        [Fact]
+        public void J12_DeleteModeRemovesOnClickAndWhileHeldAndRefunds()
+        {
+            StartLevel();
+            Tool("Buildings", "Container1x1");
+            PlaceAt(-8.5f, 5.5f);
+            PlaceAt(-6.5f, 5.5f);
+            Tool("Buildings", "BoxMaker");
+            PlaceAt(-2.5f, 5.5f);
+            Assert.Equal(2, Placed("ContainerSmall").Count);
+            Assert.Single(Placed("BoxCreator"));
+
+            InputScript.Run("click", "DeleteButton");
+            Assert.True(Drag._cursorSetter._attemptingDelete);
+            Assert.Equal("", Drag._currentlySelectedObject);
+
+            // Hovering shows the refund; a click removes the building and pays it back.
+            int money = Money;
+            MouseAt(-8.5f, 0f, 5.5f);
+            Assert.True(Host.Find("Cursor Delete Hover").activeSelf);
+            Assert.Equal(Scenes.ContainerSmallPrice.ToString("N0"), Host.Find("Cursor Delete Hover").transform.GetChild(1).GetComponent<UnityEngine.UI.Text>().text);
+            Press("Mouse 1");
+            Assert.Single(Placed("ContainerSmall"));
+            Assert.Equal(money + Scenes.ContainerSmallPrice, Money);
+
+            // Held down, the button deletes what it passes over once it has been held 30 frames.
+            MouseAt(-6.5f, 0f, 5.5f);
+            InputScript.Run("button", "Mouse 1 down");
+            Host.Run(1);
+            Assert.Empty(Placed("ContainerSmall"));
+            MouseAt(-2.5f, 0f, 5.5f);
+            Assert.Single(Placed("BoxCreator"));
+            Host.Run(30);
+            Assert.Empty(Placed("BoxCreator"));
+            InputScript.Run("button", "Mouse 1 up");
+            Assert.Equal(money + 2 * Scenes.ContainerSmallPrice + Scenes.CrateMakerPrice, Money);
+
+            // A right click leaves delete mode.
+            Press("Mouse 2");
+            Assert.False(Drag._cursorSetter._attemptingDelete);
+        }
+
+        [Fact]
+        public void J13_BuildMenuTabsToolsLocksHeightsAndFactoryColour()
+        {
+            StartLevel();
+            Upgrades upgrades = Camera.main.GetComponent<Upgrades>();
+            InputScript.Run("click", "TabBuildings");
+            Host.Run(1);
+            Assert.True(Host.Find("Buildings Menu").activeSelf);
+            Assert.Same(Host.Find("TabBuildings").GetComponent<UIOpenMenu>(), Drag._cachedOpenMenu);
+
+            // A tool stays locked until its upgrade is owned.
+            Assert.False(upgrades._unlockedCombiner);
+            Assert.True(Host.Find("Lock Combiner").activeSelf);
+            InputScript.Run("click", "ToolCombiner");
+            Host.Run(1);
+            Assert.Equal("", Drag._currentlySelectedObject);
+            upgrades._unlockedCombiner = true;
+            Host.Run(1);
+            Assert.False(Host.Find("Lock Combiner").activeSelf);
+            InputScript.Run("click", "ToolCombiner");
+            Host.Run(1);
+            Assert.Equal("Combiner", Drag._currentlySelectedObject);
+            Assert.True(Drag._cursorSetter._attemptingBuild);
+
+            // The other tab closes this one.
+            InputScript.Run("click", "TabTransport");
+            Host.Run(1);
+            Assert.False(Host.Find("Buildings Menu").activeSelf);
+            Assert.True(Host.Find("Transport Menu").activeSelf);
+
+            // Height buttons set the build level, one at a time.
+            InputScript.Run("click", "Height2");
+            Assert.Equal(2.5f, Drag._playerSetBuildLevel);
+            Assert.True(Host.Find("Height2").GetComponent<UIHeightButton>()._selectionHighlight.enabled);
+            Assert.False(Host.Find("Height1").GetComponent<UIHeightButton>()._selectionHighlight.enabled);
+
+            // The colour chosen is the colour of the next factory.
+            upgrades._unlockedRefinerFactory = true;
+            InputScript.Run("click", "FactoryColor1");
+            Assert.Same(Host.Find("FactoryColor1").transform, Host.Find("Factory Color Marker").transform.parent);
+            Assert.Equal(1, BuildFactory()._buildingColor);
+
+            // Clicking the open tab again closes it and drops the tool.
+            InputScript.Run("click", "TabBuildings");
+            Host.Run(1);
+            Assert.False(Host.Find("Buildings Menu").activeSelf);
+            Assert.Equal("", Drag._currentlySelectedObject);
+        }
+
+        [Fact]
+        public void J14_SingleBuildingsArePlacedChargedAndRefusedWithTheirErrors()
+        {
+            StartLevel();
+            Upgrades upgrades = Camera.main.GetComponent<Upgrades>();
+            upgrades._unlockedRefinerFactory = true;
+            upgrades._unlockedCombiner = true;
+
+            int money = Money;
+            Tool("Buildings", "Container1x1");
+            PlaceAt(-8.5f, 5.5f);
+            Assert.Single(Placed("ContainerSmall"));
+            Assert.Equal(new Vector3(-8.5f, -0.5f, 5.5f), Placed("ContainerSmall")[0].transform.position);
+            Assert.Equal(money - Scenes.ContainerSmallPrice, Money);
+
+            Tool("Buildings", "BoxMaker");
+            PlaceAt(-4.5f, 5.5f);
+            Assert.Single(Placed("BoxCreator"));
+
+            Tool("Buildings", "TransferTubeD2D");
+            PlaceAt(-8.5f, 6.5f);
+            Assert.Single(Placed("TransferTubeD2D"));
+
+            // A mining rig snaps onto the ore deposit under the cursor.
+            Tool("Buildings", "MiningRig");
+            PlaceAt(Scenes.IronOreDeposit.x + 0.3f, Scenes.IronOreDeposit.z - 0.3f);
+            Assert.Single(Placed("MiningRig"));
+            Assert.Equal(Scenes.IronOreDeposit.x, Placed("MiningRig")[0].transform.position.x);
+            Assert.Equal(Scenes.IronOreDeposit.z, Placed("MiningRig")[0].transform.position.z);
+
+            // The second pole is tethered to the first: it snaps to the 9-unit grid around it and
+            // links to it.
+            Tool("Buildings", "PowerPole");
+            PlaceAt(0.5f, 10.5f);
+            PlaceAt(10.5f, 10.5f);
+            List<GameObject> poles = Placed("PowerPole");
+            Assert.Equal(2, poles.Count);
+            Assert.Equal(9.5f, poles[1].transform.position.x);
+            Assert.Equal(10.5f, poles[1].transform.position.z);
+            Assert.Contains(Wire(poles[0]), Wire(poles[1])._neighbors);
+
+            // Combiners and refiners are built inside a factory and join it; a tool's first click
+            // on a factory that is not selected selects it.
+            FactoryBuilding factory = BuildFactory();
+            Tool("Buildings", "Combiner");
+            PlaceAt(-27.5f, -4.5f);
+            Assert.Empty(Placed("Combiner"));
+            Press("Mouse 1");
+            Tool("Buildings", "Refiner");
+            PlaceAt(-21.5f, -4.5f);
+            Assert.Single(Placed("Combiner"));
+            Assert.Single(Placed("Refiner"));
+            Assert.Equal(2, factory.GetComponent<PlayerSelectionAndHover>()._factoryHoldingDict.Count);
+
+            // A taken spot shows its error and builds nothing.
+            money = Money;
+            Tool("Buildings", "Container1x1");
+            PlaceAt(-8.5f, 5.5f);
+            Assert.Single(Placed("ContainerSmall"));
+            Assert.Equal(money, Money);
+            Assert.True(Hint("Can't build here.").activeSelf);
+
+            // So does a building the player can't pay for.
+            Camera.main.GetComponent<PlayerMoney>()._money = 100;
+            PlaceAt(-12.5f, 5.5f);
+            Assert.Single(Placed("ContainerSmall"));
+            Assert.Equal(100, Money);
+            Assert.True(Hint("Insufficient funds.").activeSelf);
+            Assert.Equal("Insufficient funds.", Hint("Insufficient funds.").GetComponent<TextElementLoader>()._myTextElement.text);
+        }
+
+        // Drags a tool's run from one point to another: the first click anchors it, the second builds.
+        private static void DragRun(float x0, float z0, float x1, float z1)
+        {
+            PlaceAt(x0, z0);
+            MouseAt(x1, 0f, z1);
+            Host.Run(2);
+            Press("Mouse 1");
+            Host.Run(1);
+        }
+
+        // What the pieces of the given types in the scene cost, at each piece's price.
+        private static int PiecesCost(Dictionary<string, int> prices)
+        {
+            int cost = 0;
+            foreach (KeyValuePair<string, int> price in prices)
+            {
+                cost += Placed(price.Key).Count * price.Value;
+            }
+            return cost;
+        }
+
+        [Fact]
+        public void J15_DraggedTracksRoadsClawTracksConveyorsAndStationsAreBuiltAndChargedPerPiece()
+        {
+            StartLevel();
+            Upgrades upgrades = Camera.main.GetComponent<Upgrades>();
+            upgrades._unlockedRefinerFactory = true;
+            upgrades._unlockedConveyor = true;
+            upgrades._unlockedClawTrain = true;
+
+            // Conveyors and stations go inside a factory; the tool's first click selects it.
+            BuildFactory();
+            int money = Money;
+            Tool("Transport", "Conveyor");
+            PlaceAt(-24f, -4.5f);
+            DragRun(-28.5f, -7.5f, -25.5f, -1.5f);
+            Assert.Single(Placed("ConveyorTurnRight"));
+            Assert.Equal(9, Placed("ConveyorStraight").Count);
+            Assert.Equal(money - 9 * Scenes.ConveyorPrice - Scenes.ConveyorTurnPrice, Money);
+            Tool("Transport", "ConveyorLoadingStation");
+            DragRun(-22.5f, -7.5f, -22.5f, -5.5f);
+            Tool("Transport", "ConveyorUnloadingStation");
+            DragRun(-19.5f, -7.5f, -19.5f, -5.5f);
+            Assert.Single(Placed("LoadStation"));
+            Assert.Single(Placed("UnloadStation"));
+            Assert.Equal(money - 9 * Scenes.ConveyorPrice - Scenes.ConveyorTurnPrice - 2 * Scenes.StationPrice, Money);
+
+            // A mine cart track, a road and a claw track, each dragged round a corner: what they
+            // charge is the price of the pieces laid, as the cursor showed while dragging.
+            Dictionary<string, int> mine = new Dictionary<string, int> { { "MineTrackSingle", Scenes.MineTrackSinglePrice }, { "MineTrackTriple", 3 * Scenes.MineTrackSinglePrice }, { "MineTrackTurn", Scenes.MineTrackTurnPrice } };
+            Dictionary<string, int> road = new Dictionary<string, int> { { "TruckTrackSingle", Scenes.RoadPrice }, { "TruckTrackTurn", Scenes.RoadTurnPrice } };
+            Dictionary<string, int> claw = new Dictionary<string, int> { { "ClawTrackSingle", Scenes.ClawPrice }, { "ClawTrackTriple", 3 * Scenes.ClawPrice }, { "ClawTrackTurn", Scenes.ClawTurnPrice } };
+            string[] tools = { "MinecartSingle", "TruckTrackSingle", "ClawTrackSingle" };
+            Dictionary<string, int>[] pieces = { mine, road, claw };
+            string[] turns = { "MineTrackTurn", "TruckTrackTurn", "ClawTrackTurn" };
+            for (int i = 0; i < 3; i++)
+            {
+                money = Money;
+                float z = 20.5f + 20f * i;
+                Tool("Transport", tools[i]);
+                PlaceAt(0.5f, z);
+                MouseAt(9.5f, 0f, z + 12f);
+                Host.Run(2);
+                int shown = Drag._cursorSetter._attemptBuildingCost;
+                Press("Mouse 1");
+                Host.Run(1);
+                Assert.Single(Placed(turns[i]));
+                Assert.True(PiecesCost(pieces[i]) > pieces[i][turns[i]]);
+                Assert.Equal(money - PiecesCost(pieces[i]), Money);
+                Assert.Equal(shown, PiecesCost(pieces[i]));
+            }
+
+            // A right click cancels a drag: nothing is built or charged.
+            money = Money;
+            int mineSingles = Placed("MineTrackSingle").Count;
+            Tool("Transport", "MinecartSingle");
+            PlaceAt(30.5f, 20.5f);
+            MouseAt(30.5f, 0f, 28.5f);
+            Press("Mouse 2");
+            Host.Run(1);
+            Assert.Equal(mineSingles, Placed("MineTrackSingle").Count);
+            Assert.Equal(money, Money);
+        }
+
+        [Fact]
+        public void J16_DraggedWaterPipeRunWithATurnIsBuiltAndChargedPerPiece()
+        {
+            StartLevel();
+            Camera.main.GetComponent<Upgrades>()._unlockedWaterworks = true;
+            int money = Money;
+            Tool("Transport", "StraightPipe");
+            DragRun(30.5f, 0.5f, 36.5f, 8.5f);
+            Assert.Single(Placed("WaterPipeTurn"));
+            int singles = Placed("WaterPipeSingle").Count;
+            int triples = Placed("WaterPipeTriple").Count;
+            Assert.True(singles + triples > 2);
+            Assert.Equal(money - (singles + 3 * triples + 1) * Scenes.PipePrice, Money);
+            foreach (GameObject pipe in Placed("WaterPipeTriple"))
+            {
+                Assert.NotNull(pipe.GetComponent<WaterPipe>());
+                Assert.Equal(-0.5f, pipe.transform.position.y);
+            }
+        }
+
+        [Fact]
+        public void J17_FactoryIsBuiltByTwoClicksViewedInsideGivenADoorAndDemolished()
+        {
+            StartLevel();
+            Camera.main.GetComponent<Upgrades>()._unlockedRefinerFactory = true;
+            int money = Money;
+
+            FactoryBuilding factory = BuildFactory();
+            Assert.NotNull(factory);
+            Assert.Equal(money - 30 * Scenes.FactoryFloorPrice, Money);
+            // Each wall tile holds one piece per row inside and outside, all taken from the pools.
+            int rows = Drag._desiredBuildingHeight;
+            Assert.Equal(6 * rows, factory._northWallInterior.childCount);
+            Assert.Equal(6 * rows, factory._southWallInterior.childCount);
+            Assert.Equal(5 * rows, factory._eastWallInterior.childCount);
+            Assert.Equal(5 * rows, factory._westWallInterior.childCount);
+            Assert.Equal(22 * rows, factory._exterior.childCount);
+            Assert.Equal(30, factory._floor.childCount);
+            Assert.Equal(30, factory._ceilingParent.childCount);
+            Assert.Equal(26, factory._pavement.childCount);
+
+            // Tab shows every factory's interior while it is held.
+            InputScript.Run("key", "Tab down");
+            Host.Run(2);
+            Assert.True(factory._renderingInterior);
+            InputScript.Run("key", "Tab up");
+            Host.Run(2);
+            Assert.False(factory._renderingInterior);
+
+            // Selected, the factory takes a door in its south wall: both faces of the opening.
+            Press("Mouse 2");
+            PlaceAt(-24f, -4.5f);
+            Assert.Same(factory.GetComponent<PlayerSelectionAndHover>(), Drag._currentlySelectedFactoryObject);
+            Assert.True(Host.Find("Factory Panel").activeSelf);
+            money = Money;
+            Tool("Buildings", "Door");
+            MouseAt(-24f, 1.5f, -9f);
+            Press("Mouse 1");
+            Assert.True(factory._hasDoor);
+            Assert.Equal(money - Scenes.DoorPrice, Money);
+            int doorFaces = 0;
+            foreach (WallTag wall in Object.FindObjectsOfType<WallTag>())
+            {
+                if (wall._isDoor)
+                {
+                    doorFaces++;
+                }
+            }
+            Assert.Equal(2, doorFaces);
+
+            // Demolished from its panel, it refunds its floor and is gone.
+            money = Money;
+            InputScript.Run("click", "FactoryDemolish");
+            InputScript.Run("click", "FactoryDemolishYes");
+            Host.Run(2);
+            Assert.Empty(Object.FindObjectsOfType<FactoryBuilding>());
+            Assert.Equal(money + 30 * Scenes.FactoryFloorPrice, Money);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -10,29 +11,34 @@ namespace Game.Tests
     {
         public static string DataPath;
 
-        // Host.Reset, data/ copied to a temp folder, the scenes registered, "MainMenuLevelSelect" loaded.
+        // Host.Reset, data/ as the repository ships it copied to a temp folder (the language files
+        // and each level's default saves: not what a run of the program left there), the scenes
+        // registered, "MainMenuLevelSelect" loaded.
         public static void Start()
         {
             Host.Reset();
+            string data = Scenes.FindDataFolder();
             DataPath = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
-            CopyFolder(Scenes.FindDataFolder(), DataPath);
+            Directory.CreateDirectory(Path.Combine(DataPath, "Languages"));
+            foreach (string file in Directory.GetFiles(Path.Combine(data, "Languages")))
+            {
+                File.Copy(file, Path.Combine(DataPath, "Languages", Path.GetFileName(file)));
+            }
+            foreach (string folder in Directory.GetDirectories(Path.Combine(data, "Saves")))
+            {
+                string level = Path.GetFileName(folder);
+                Directory.CreateDirectory(Path.Combine(DataPath, "Saves", level));
+                foreach (string name in new string[] { level, "STARTER" + level })
+                {
+                    File.Copy(Path.Combine(folder, name + ".sav"), Path.Combine(DataPath, "Saves", level, name + ".sav"));
+                }
+            }
             Host.DataPath = DataPath;
             Host.PersistentDataPath = Path.Combine(DataPath, "Persistent");
+            // The pointer rests mid-screen, off the edges that pan the level's camera.
+            Host.SetMousePosition(new Vector3(Host.ScreenWidth / 2f, Host.ScreenHeight / 2f, 0f));
             Scenes.Register();
             Host.Start("MainMenuLevelSelect");
-        }
-
-        private static void CopyFolder(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from))
-            {
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            }
-            foreach (string folder in Directory.GetDirectories(from))
-            {
-                CopyFolder(folder, Path.Combine(to, Path.GetFileName(folder)));
-            }
         }
 
         // Runs frames until the condition holds; false if it still doesn't after maxFrames.
@@ -50,6 +56,30 @@ namespace Game.Tests
                 }
             }
             return condition();
+        }
+
+        // Writes a colony's save as SaveGameManager.SaveScene does: each record Base64-encoded on its
+        // own, back to back.
+        public static void WriteSave(string levelName, string colonyName, params string[] records)
+        {
+            StringBuilder file = new StringBuilder();
+            foreach (string record in records)
+            {
+                file.Append(Convert.ToBase64String(Encoding.UTF8.GetBytes(record + "\n")));
+            }
+            File.WriteAllText(SavePath(levelName, colonyName), file.ToString());
+        }
+
+        // The records of a colony's save, in file order.
+        public static string[] ReadSave(string levelName, string colonyName)
+        {
+            string file = Encoding.UTF8.GetString(SaveGameManager.FromBase64Records(File.ReadAllText(SavePath(levelName, colonyName))));
+            return file.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        public static string SavePath(string levelName, string colonyName)
+        {
+            return Path.Combine(DataPath, "Saves", levelName, levelName + colonyName + ".sav");
         }
 
         // Loads a colony as the menu's load button does (UILoadColony: the level name, "STARTER" in

@@ -1,0 +1,770 @@
+// The level's building tools (jobs J11-J17): DragSelecter's Inspector values for them, the cursor
+// hints, the build menu (tabs, tool buttons with their locks, delete, height and factory colour
+// buttons), the panels a selected building opens, and what the placed pieces and their ghosts
+// carry for selecting, deleting and placing them: selection children, prices, colliders, the
+// ghosts' collision-test boxes, ends and ports, and the factory's wall pieces. Blank art.
+//
+// Clickable names (InputScript "click <name> [method]"): "TabBuildings", "TabTransport",
+// "Tool<tool>" (the DragSelecter tool names, e.g. "ToolContainer1x1", "ToolConveyor"),
+// "DeleteButton", "Height1".."Height3", "FactoryColor0".."FactoryColor4"; panel controls are named
+// in BuildingPanels.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    // The ore deposits' layer: hit by the selection ray, left out of the ghosts' collision tests.
+    public const int ResourceLayer = 16;
+
+    // The prices of SetPricesEditor's defaults; roads and claw tracks have none there.
+    public const int ContainerSmallPrice = 10000;
+    public const int CrateMakerPrice = 20000;
+    public const int CombinerPrice = 20000;
+    public const int RefinerPrice = 10000;
+    public const int MiningRigPrice = 15000;
+    public const int PowerPolePrice = 500;
+    public const int TransferTubeD2DPrice = 1000;
+    public const int TransferClawPrice = 250;
+    public const int FactoryFloorPrice = 500;
+    public const int DoorPrice = 1000;
+    public const int MineTrackSinglePrice = 25;
+    public const int MineTrackTurnPrice = 200;
+    public const int ConveyorPrice = 25;
+    public const int ConveyorTurnPrice = 25;
+    public const int RoadPrice = 50;
+    public const int RoadTurnPrice = 200;
+    public const int ClawPrice = 100;
+    public const int ClawTurnPrice = 300;
+    public const int StationPrice = 500;
+    public const int PipePrice = 30;
+
+    static partial void ExtendBuilding(Level level)
+    {
+        Host.SetLayerName(ResourceLayer, "Resource");
+        BuildingDragValues(level);
+        BuildingCursor(level);
+        BuildingMenu(level);
+        BuildingDestroyDisplays(level);
+        BuildingPanels(level);
+        BuildingPlaceables(level);
+        BuildingDragPieces(level);
+        BuildingFactory(level);
+    }
+
+    // DragSelecter's Inspector values for the tools: grid, masks, prices, ghost colours.
+    private static void BuildingDragValues(Level level)
+    {
+        DragSelecter drag = level.Drag;
+        // The factory tools count tiles as span / 3 + 1 (DragSelecter.7.cs:159), so a tile is 3.
+        drag._pavementSize = 3f;
+        drag._levelChange = 3f;
+        drag._desiredBuildingHeight = 3;
+        drag._playerSetBuildLevel = -0.5f;
+        drag._selectionRaycast = (1 << 0) | (1 << GroundLayer) | (1 << ResourceLayer) | (1 << FactoryPlayerSelectLayer);
+        drag._deletionRaycast = (1 << 0) | (1 << GroundLayer);
+        drag._tileMask = 1 << GroundLayer;
+        drag._greenGhostColor = new Color(0f, 1f, 0f);
+        drag._redGhostColor = new Color(1f, 0f, 0f);
+        drag._costOfBuildingFloorUnit = FactoryFloorPrice;
+        drag._factoryMaterial0 = BuildingMaterial("Factory 0");
+        drag._factoryMaterial1 = BuildingMaterial("Factory 1");
+        drag._factoryMaterial3 = BuildingMaterial("Factory 3");
+        drag._factoryMaterial4 = BuildingMaterial("Factory 4");
+        drag._factoryMaterialInt0 = BuildingMaterial("Factory Inside 0");
+        drag._factoryMaterialInt1 = BuildingMaterial("Factory Inside 1");
+        drag._factoryMaterialInt3 = BuildingMaterial("Factory Inside 3");
+        drag._factoryMaterialInt4 = BuildingMaterial("Factory Inside 4");
+        drag._mineTrackSinglePrice = MineTrackSinglePrice;
+        drag._mineTrackTurnPrice = MineTrackTurnPrice;
+        drag._conveyorPrice = ConveyorPrice;
+        drag._conveyorTurnPrice = ConveyorTurnPrice;
+        drag._roadPrice = RoadPrice;
+        drag._roadTurnPrice = RoadTurnPrice;
+        drag._clawPrice = ClawPrice;
+        drag._clawTurnPrice = ClawTurnPrice;
+        drag._clsPrice = StationPrice;
+        // The drag tools lay pieces along z (up/down) or x (left/right); the turns join them.
+        drag._upDownRotationStraightTrack = Quaternion.Euler(0f, 0f, 0f);
+        drag._upDownRotationStraightTrackFlip = Quaternion.Euler(0f, 180f, 0f);
+        drag._leftRightRotationStraightTrack = Quaternion.Euler(0f, 90f, 0f);
+        drag._leftRightRotationStraightTrackFlip = Quaternion.Euler(0f, 270f, 0f);
+        drag._turnRightUpORTurnDownLeftRot = Quaternion.Euler(0f, 0f, 0f);
+        drag._turnLeftUpORTurnDownRightRot = Quaternion.Euler(0f, 90f, 0f);
+        drag._turnLeftDownORTurnUpRight = Quaternion.Euler(0f, 180f, 0f);
+        drag._turnRightDownORTurnUpLeft = Quaternion.Euler(0f, 270f, 0f);
+        drag._canBuildMinecartTrackMask = 1 << 0;
+        drag._shouldRenderMinecartTrackMask = 1 << 0;
+        drag._mineCartTrackMask = 1 << 0;
+    }
+
+    private static Material BuildingMaterial(string name)
+    {
+        Material material = BlankMaterial();
+        material.name = name;
+        return material;
+    }
+
+    // The cursor hints: a panel (child 0) and its cost text (child 1), as CurosorSetter reads them.
+    private static void BuildingCursor(Level level)
+    {
+        CurosorSetter cursor = level.Drag._cursorSetter;
+        cursor._cursorFollowBuilding = BuildingCursorHint("Cursor Building", level.Hud);
+        cursor._cursorFollowBuildingMineCart = BuildingCursorHint("Cursor Building Track", level.Hud);
+        cursor._cursorFollowBuildingPole = BuildingCursorHint("Cursor Building Pole", level.Hud);
+        cursor._cursorFollowBuildingCant = BuildingCursorHint("Cursor Building Cant", level.Hud);
+        cursor._cursorFollowDelete = BuildingCursorHint("Cursor Delete", level.Hud);
+        cursor._cursorFollowDeleteHover = BuildingCursorHint("Cursor Delete Hover", level.Hud);
+    }
+
+    private static GameObject BuildingCursorHint(string name, Transform parent)
+    {
+        GameObject hint = UIChild(name, parent);
+        UIChild("Panel", hint.transform);
+        UIText("Cost", hint.transform, "");
+        hint.SetActive(false);
+        return hint;
+    }
+
+    // A button's selection highlight: an image child, off until the button is chosen.
+    private static Image BuildingHighlight(GameObject button)
+    {
+        Image highlight = UIChild("Highlight", button.transform).AddComponent<Image>();
+        highlight.enabled = false;
+        return highlight;
+    }
+
+    // The build menu: two tabs, each opening its panel of tool buttons; delete, height and colour
+    // buttons beside them.
+    private static void BuildingMenu(Level level)
+    {
+        DragSelecter drag = level.Drag;
+        Upgrades upgrades = level.Camera.GetComponent<Upgrades>();
+
+        UIOpenMenu buildings = BuildingTab("Buildings", level.Hud, upgrades, new string[]
+        {
+            "Container1x1", "BoxMaker", "Combiner", "Refiner", "MiningRig", "PowerPole", "TransferTubeD2D",
+            "TransferClaw", "Factory", "Door"
+        });
+        BuildingTab("Transport", level.Hud, upgrades, new string[]
+        {
+            "MinecartSingle", "TruckTrackSingle", "ClawTrackSingle", "Conveyor", "ConveyorLoadingStation",
+            "ConveyorUnloadingStation", "StraightPipe"
+        });
+        buildings._alwaysForcesUnselectOfAttemptBuild = true;
+
+        GameObject delete = UIChild("DeleteButton", level.Hud);
+        UIDeleteButton deleteButton = delete.AddComponent<UIDeleteButton>();
+        deleteButton._selectionHighlight = BuildingHighlight(delete);
+        drag._deleteButton = deleteButton;
+
+        List<UIHeightButton> heights = new List<UIHeightButton>();
+        for (int i = 1; i <= 3; i++)
+        {
+            GameObject height = UIChild("Height" + i, level.Hud);
+            UIHeightButton button = height.AddComponent<UIHeightButton>();
+            button._selectionHighlight = BuildingHighlight(height);
+            button._myHeightLevel = -0.5f + 3f * (i - 1);
+            button._heightChooseOption = i;
+            button._isDefaultHeight = i == 1;
+            heights.Add(button);
+        }
+        foreach (UIHeightButton button in heights)
+        {
+            button._otherHeightButtons = heights.FindAll(other => other != button);
+        }
+        drag._mineCartUIHeightButton2 = heights[1];
+        drag._mineCartUIHeightButton3 = heights[2];
+
+        GameObject marker = UIChild("Factory Color Marker", level.Hud);
+        for (int i = 0; i < 5; i++)
+        {
+            UISelectFactoryColor color = UIChild("FactoryColor" + i, level.Hud).AddComponent<UISelectFactoryColor>();
+            color._colorSelectNumber = i;
+            color._colorSelectObject = marker;
+        }
+    }
+
+    // A tab and its panel of tool buttons; a tool whose upgrade is not owned shows its lock.
+    private static UIOpenMenu BuildingTab(string name, Transform hud, Upgrades upgrades, string[] tools)
+    {
+        GameObject tab = UIChild("Tab" + name, hud);
+        UIOpenMenu menu = tab.AddComponent<UIOpenMenu>();
+        menu._selectionHighlight = BuildingHighlight(tab);
+        GameObject panel = UIChild(name + " Menu", hud);
+        menu._uiOpenObject = panel;
+        foreach (string tool in tools)
+        {
+            GameObject button = UIChild("Tool" + tool, panel.transform);
+            UISelectObjectButton select = button.AddComponent<UISelectObjectButton>();
+            select._selectionHighlight = BuildingHighlight(button);
+            select._mySelectedObjectName = tool;
+            select._playerUpgrades = upgrades;
+            GameObject lockObject = UIChild("Lock " + tool, button.transform);
+            select._lockImage = lockObject.AddComponent<Image>();
+            UILockSetStatus lockStatus = lockObject.AddComponent<UILockSetStatus>();
+            lockStatus._mySelectedObjectName = tool;
+            lockStatus._playerUpgrades = upgrades;
+            menu._mySelectObjectButtons.Add(select);
+        }
+        panel.SetActive(false);
+        return menu;
+    }
+
+    // What the delete cursor swaps: the main info and the destroy display with the refund.
+    private static void BuildingDestroyDisplays(Level level)
+    {
+        PlayerSelectionUIMenus menus = level.Camera.GetComponent<PlayerSelectionUIMenus>();
+        menus._notHoveringAnythingDestroyDisplay = UIChild("Main Info", level.Hud);
+        menus._hoveringDestroyDisplay = UIChild("Destroy Display", level.Hud);
+        menus._hoveringDestroyDisplay.AddComponent<PlayerSelectionDestroyHover>();
+        menus._hoveringDestroyDisplay.SetActive(false);
+    }
+
+    // The item types the panels offer.
+    private static readonly string[] BuildingPanelTypes = { "Iron Ore", "Coal Ore", "Iron", "Coal" };
+
+    // The panels of the buildings the tools place. Control names start with the panel's prefix.
+    private static void BuildingPanels(Level level)
+    {
+        PlayerSelectionUIMenus menus = level.Camera.GetComponent<PlayerSelectionUIMenus>();
+
+        // A container: one item type, or any ("ContainerTypeAny"); what it holds.
+        UIAcceptedResourcesLoader container = BuildingPanel(level, "Container", "Container");
+        GameObject header = UIChild("Header", container.transform);
+        header.transform.SetAsFirstSibling();
+        UIBackImageSwap back = UIChild("Back", header.transform).AddComponent<UIBackImageSwap>();
+        back._parentImage = header.AddComponent<Image>();
+        back._myImage = back.gameObject.AddComponent<Image>();
+        back._activateObject = BuildingInactivePart("Underground Row", header);
+        container._undergroundInfo = BuildingInactivePart("Underground Info", container.gameObject);
+        BuildingSelectors<UIButtonAcceptedRESOURCESelector>(container, "Container", true);
+        UIResourceDisplay contents = UIChild("Contents", container.transform).AddComponent<UIResourceDisplay>();
+        contents._empty = BuildingIcon("Empty", contents);
+        contents._ironOre = BuildingIcon("Iron Ore", contents);
+        contents._coalOre = BuildingIcon("Coal Ore", contents);
+        contents._iron = BuildingIcon("Iron", contents);
+        contents._coal = BuildingIcon("Coal", contents);
+        container._containedResourceDisplay = contents;
+        menus._containerMenu = container.gameObject;
+
+        // A transfer claw: the types it moves, every how many crates it skips, on or off.
+        UIAcceptedResourcesLoader claw = BuildingPanel(level, "TransferClaw", "Claw");
+        BuildingSelectors<UIButtonAcceptedResourcesSelector>(claw, "Claw", false);
+        BuildingSkip(claw, "Claw");
+        BuildingSwitch(claw, "Claw");
+        menus._transferClawMenu = claw.gameObject;
+
+        // A transfer tube: skip count, on or off.
+        UIAcceptedResourcesLoader tube = BuildingPanel(level, "TransferTube", "Tube");
+        BuildingSkip(tube, "Tube");
+        BuildingSwitch(tube, "Tube");
+        menus._transferTubeMenu = tube.gameObject;
+
+        // A load station: the types it takes, its priority.
+        UIAcceptedResourcesLoader load = BuildingPanel(level, "LoadStation", "Load");
+        BuildingSelectors<UIButtonAcceptedResourcesSelector>(load, "Load", false);
+        BuildingPriority(load, "Load");
+        menus._loadStationMenu = load.gameObject;
+
+        // An unload station: its priority, and whether it destroys every crate.
+        UIAcceptedResourcesLoader unload = BuildingPanel(level, "UnloadStation", "Unload");
+        BuildingPriority(unload, "Unload");
+        BuildingSwitch(unload, "Unload");
+        menus._unloadStationMenu = unload.gameObject;
+    }
+
+    // A panel under the HUD, hidden until a building of its type is selected, with its close button.
+    private static UIAcceptedResourcesLoader BuildingPanel(Level level, string loadType, string prefix)
+    {
+        GameObject panel = UIChild(prefix + " Panel", level.Hud);
+        UIAcceptedResourcesLoader loader = panel.AddComponent<UIAcceptedResourcesLoader>();
+        loader._myLoadType = loadType;
+        UIChild(prefix + "Close", panel.transform).AddComponent<UIXButton>()._myCloseMenu = panel;
+        panel.SetActive(false);
+        return loader;
+    }
+
+    private static Image BuildingIcon(string name, UIResourceDisplay display)
+    {
+        GameObject icon = UIChild(name, display.transform);
+        icon.SetActive(false);
+        return icon.AddComponent<Image>();
+    }
+
+    // The item type buttons: one set of boxes, each with its button as child 0, named
+    // prefix + "Type" + the type without spaces; a single-type panel also offers "Any" (the empty type).
+    private static void BuildingSelectors<T>(UIAcceptedResourcesLoader loader, string prefix, bool any) where T : UIButtonGeneral
+    {
+        GameObject collection = UIChild(prefix + " Types", loader.transform);
+        GameObject set = UIChild("Set", collection.transform);
+        List<string> types = new List<string>(BuildingPanelTypes);
+        if (any)
+        {
+            types.Insert(0, "");
+        }
+        foreach (string type in types)
+        {
+            string name = type == "" ? "Any" : type.Replace(" ", "");
+            GameObject box = UIChild(prefix + "Box" + name, set.transform);
+            GameObject button = UIChild(prefix + "Type" + name, box.transform);
+            T selector = button.AddComponent<T>();
+            selector._selectionHighlight = BuildingHighlight(button);
+            UIButtonAcceptedRESOURCESelector single = selector as UIButtonAcceptedRESOURCESelector;
+            if (single != null)
+            {
+                single._myItemType = type;
+                single._acceptedResourcesLoader = loader;
+            }
+            UIButtonAcceptedResourcesSelector many = selector as UIButtonAcceptedResourcesSelector;
+            if (many != null)
+            {
+                many._myItemType = type;
+                many._acceptedResourcesLoader = loader;
+            }
+        }
+        loader._selectorCollection = collection.transform;
+    }
+
+    // The skip count row: its number and the buttons that step it.
+    private static void BuildingSkip(UIAcceptedResourcesLoader loader, string prefix)
+    {
+        GameObject row = UIChild(prefix + " Skip", loader.transform);
+        loader._skipEveryText = UIText(prefix + "SkipText", row.transform, "0");
+        foreach (int step in new int[] { 1, -1 })
+        {
+            UISkipEveryChange button = UIChild(prefix + (step > 0 ? "SkipUp" : "SkipDown"), row.transform).AddComponent<UISkipEveryChange>();
+            button._changeValue = step;
+            button._textField = loader._skipEveryText;
+            button._loader = loader;
+        }
+    }
+
+    // The on/off switch: its knob and the two buttons that flip it.
+    private static void BuildingSwitch(UIAcceptedResourcesLoader loader, string prefix)
+    {
+        UIOnOffDrag knob = UIChild(prefix + "SwitchKnob", loader.transform).AddComponent<UIOnOffDrag>();
+        UIOnOffButton on = UIChild(prefix + "On", loader.transform).AddComponent<UIOnOffButton>();
+        UIOnOffButton off = UIChild(prefix + "Off", loader.transform).AddComponent<UIOnOffButton>();
+        foreach (UIOnOffButton button in new UIOnOffButton[] { on, off })
+        {
+            button._myDragger = knob;
+            button._myResourceLoader = loader;
+            button._onButton = on;
+            button._offButton = off;
+        }
+        on._mySetPos = new Vector3(20f, 0f, 0f);
+        off._mySetPos = new Vector3(-20f, 0f, 0f);
+        loader._onOffDragger = knob;
+        loader._onButtonSet = on;
+        loader._offButtonSet = off;
+    }
+
+    // The priority slider: its knob and the off, low, medium and high steps.
+    private static void BuildingPriority(UIAcceptedResourcesLoader loader, string prefix)
+    {
+        UIPriorityDrag knob = UIChild(prefix + "PriorityKnob", loader.transform).AddComponent<UIPriorityDrag>();
+        loader._priorityDragger = knob;
+        string[] names = { "Off", "Low", "Medium", "High" };
+        UIPriorityButton[] steps = new UIPriorityButton[4];
+        for (int i = 0; i < 4; i++)
+        {
+            steps[i] = UIChild(prefix + "Priority" + names[i], loader.transform).AddComponent<UIPriorityButton>();
+            steps[i]._priority = i;
+            steps[i]._mySetPos = new Vector3(20f * i, 0f, 0f);
+            steps[i]._myDragger = knob;
+            steps[i]._myResourceLoader = loader;
+        }
+        loader._offButton = steps[0];
+        loader._lowButton = steps[1];
+        loader._mediumButton = steps[2];
+        loader._highButton = steps[3];
+    }
+
+    // The placed pieces and their ghosts.
+    private static void BuildingPlaceables(Level level)
+    {
+        DragSelecter drag = level.Drag;
+        BuildingSingle(drag._container1x1Ghost, "Container", ContainerSmallPrice);
+        BuildingSingle(drag._boxMakerGhost, "CrateMaker", CrateMakerPrice);
+        drag._boxMakerGhost._isBoxMakerGhost = true;
+        drag._boxMakerGhost._myPowerWireNub = Part("Wire Nub", drag._boxMakerGhost.gameObject);
+        BuildingSingle(drag._combinerGhost, "Combiner", CombinerPrice);
+        drag._combinerGhost._requiresInside = true;
+        BuildingSingle(drag._refinerGhost, "Refiner", RefinerPrice);
+        drag._refinerGhost._requiresInside = true;
+        BuildingSingle(drag._miningRigGhost, "MiningRig", MiningRigPrice);
+        drag._miningRigGhost._isMiningRigGhost = true;
+        BuildingSingle(drag._powerPoleGhost, "PowerPole", PowerPolePrice);
+        BuildingPowerPole(level, drag._powerPoleGhost);
+        BuildingSingle(drag._transfterTubeD2DGhost, "TransferTubeD2D", TransferTubeD2DPrice);
+        BuildingPorts(drag._transfterTubeD2DGhost);
+        drag._transfterTubeD2DGhost._isTransferTube = true;
+        drag._transfterTubeD2DGhost._inputPortCheckLayerMask = 1 << 0;
+        drag._transfterTubeD2DGhost._outputPortCheckLayerMask = 1 << 0;
+        BuildingSingle(drag._transfterClawGhost, "TransferClaw", TransferClawPrice);
+        BuildingPorts(drag._transfterClawGhost);
+        drag._transfterClawGhost._isTransferClaw = true;
+        drag._transfterClawGhost._transferClawCheckMask = 1 << 0;
+    }
+
+    // A single building: its prefab selectable (hover, selection and destroy-hover children,
+    // charged on placement, refunded on deletion) and standing on its cell; its ghost priced, with
+    // a collision-test box over the cell.
+    private static void BuildingSingle(GhostTrackInfo ghost, string objectType, int price)
+    {
+        GameObject prefab = ghost._prefabReference;
+        BoxCollider body = prefab.GetComponent<BoxCollider>();
+        body.center = new Vector3(0f, 1f, 0f);
+        body.size = new Vector3(0.9f, 2f, 0.9f);
+        PlayerSelectionAndHover selection = prefab.AddComponent<PlayerSelectionAndHover>();
+        selection._myObjectType = objectType;
+        selection._hoverObject = BuildingInactivePart("Hover", prefab);
+        selection._selectionObject = BuildingInactivePart("Selection", prefab);
+        selection._destroyHover = BuildingInactivePart("Destroy Hover", prefab);
+        selection._purchaseAmount = price;
+        selection._myObjectSalePrice = price;
+        selection._myObjectSalePriceFactoryOriginal = price;
+
+        ghost._price = price;
+        ghost._myCollisionTestMaskGeneral = 1 << 0;
+        ghost._factoryCeilingMask = 1 << BuildingLayer;
+        selection._ceilingCastMask = 1 << BuildingLayer;
+        GameObject test = Part("Collision Test", ghost.gameObject);
+        test.transform.localPosition = new Vector3(0f, 1f, 0f);
+        test.transform.localScale = new Vector3(0.8f, 1.6f, 0.8f);
+        // Its box gives the size that CheckInsideFactory tests; the box itself collides with nothing.
+        test.AddComponent<BoxCollider>().enabled = false;
+        ghost._testCollisionTransform.Add(test.transform);
+    }
+
+    private static GameObject BuildingInactivePart(string name, GameObject parent)
+    {
+        GameObject part = Part(name, parent);
+        part.SetActive(false);
+        return part;
+    }
+
+    // The ports of a transfer tube or claw: input behind, output ahead, each one cell wide.
+    private static void BuildingPorts(GhostTrackInfo ghost)
+    {
+        GameObject input = Part("Input Port", ghost.gameObject);
+        input.transform.localPosition = new Vector3(0f, 0.5f, -0.5f);
+        input.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
+        input.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
+        ghost._inputPortCheck = input.transform;
+        GameObject output = Part("Output Port", ghost.gameObject);
+        output.transform.localPosition = new Vector3(0f, 0.5f, 0.5f);
+        output.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
+        ghost._outputPortCheck = output.transform;
+    }
+
+    // The power pole ghost shows the wires the pole would make and tethers the next pole to the
+    // last one placed.
+    private static void BuildingPowerPole(Level level, GhostTrackInfo ghost)
+    {
+        // The ghost tints the wires it shows through their first material.
+        level.PowerLine.GetComponent<LineRenderer>().material = BlankMaterial();
+        ghost._isPowerPole = true;
+        ghost._hasPowerPole = true;
+        ghost._parabolaRendererPrefab = level.PowerLine;
+        GameObject ghostPoint = Part("Wire Point", ghost.gameObject);
+        ghostPoint.transform.localPosition = new Vector3(0f, 3f, 0f);
+        ghost._powerPoleConnectionPoints.Add(ghostPoint.transform);
+    }
+
+    // The pieces the drag tools lay: each prefab registers its mesh when built and can be selected;
+    // each ghost has its length, ends, neighbour checks and collision box, and the price of one
+    // piece, which is what building it charges.
+    private static void BuildingDragPieces(Level level)
+    {
+        DragSelecter drag = level.Drag;
+        // A conveyor's mesh is its ConveyorTrigger's (the level's prefab).
+        foreach (GameObject conveyor in new GameObject[] { drag._conveyorPrefab, drag._conveyorTurnRightPrefab, drag._conveyorTurnLeftPrefab })
+        {
+            BuildingSelectable(conveyor, "Conveyor");
+            conveyor.AddComponent<ScaffoldingCheck>();
+            conveyor.GetComponent<TrainMeshReference>()._conveyor = conveyor.GetComponent<ConveyorTrigger>();
+            BuildingAboveGround(conveyor);
+        }
+        BuildingDragGhost(drag._conveyorGhost, 0.5f, ConveyorPrice);
+        BuildingDragGhost(drag._conveyorTurnRightGhost, 0.5f, ConveyorTurnPrice);
+        BuildingDragGhost(drag._conveyorTurnLeftGhost, 0.5f, ConveyorTurnPrice);
+        foreach (GameObject conveyor in new GameObject[] { drag._conveyorGhost, drag._conveyorTurnRightGhost, drag._conveyorTurnLeftGhost })
+        {
+            GhostTrackInfo ghost = conveyor.GetComponent<GhostTrackInfo>();
+            ghost._isConveyorGhost = true;
+            ghost._requiresInside = true;
+            ghost._conveyorTurnRightGhost = drag._conveyorTurnRightGhost;
+            ghost._conveyorTurnLeftGhost = drag._conveyorTurnLeftGhost;
+        }
+        drag._conveyorTurnRightGhost.GetComponent<GhostTrackInfo>()._isConveyorTurnRightGhost = true;
+        drag._conveyorTurnLeftGhost.GetComponent<GhostTrackInfo>()._isConveyorTurnLeftGhost = true;
+        // A turn's two ends face along the run that leaves it on either side.
+        foreach (GameObject turn in new GameObject[] { drag._conveyorTurnRightGhost, drag._conveyorTurnLeftGhost })
+        {
+            GhostTrackInfo ghost = turn.GetComponent<GhostTrackInfo>();
+            ghost._conveyorTurnFrontOrientation = Part("Front Orientation", turn).transform;
+            ghost._conveyorTurnFrontOrientation.localRotation = Quaternion.Euler(0f, 90f, 0f);
+            ghost._conveyorTurnBackOrientation = Part("Back Orientation", turn).transform;
+            ghost._conveyorTurnBackOrientation.localRotation = Quaternion.Euler(0f, -90f, 0f);
+        }
+
+        BuildingDragPiece(drag._loadStationPrefab, "LoadStation");
+        BuildingDragPiece(drag._unloadStationPrefab, "UnloadStation");
+        foreach (GameObject station in new GameObject[] { drag._loadStationPrefab, drag._unloadStationPrefab })
+        {
+            station.GetComponent<TrainMeshReference>()._loadStation = station.GetComponent<ConveyorUnloadingStation>();
+            BuildingAboveGround(station);
+        }
+        foreach (GameObject station in new GameObject[] { drag._loadStationGhost, drag._unloadStationGhost })
+        {
+            BuildingDragGhost(station, 0.5f, StationPrice);
+            GhostTrackInfo ghost = station.GetComponent<GhostTrackInfo>();
+            ghost._isLoadGhost = true;
+            ghost._requiresInside = true;
+        }
+
+        // Mine cart track: singles 1 long, triples 3 long, turns; roads 3 long; claw track singles
+        // and triples, and the turn ghost the claw and road tools are missing.
+        drag._clawTrainTurnGhost = Ghost(drag._clawTrainTurnPrefab).gameObject;
+        drag._truckTrackTurnGhost = Ghost(drag._truckTrackTurnPrefab).gameObject;
+        foreach (GameObject piece in new GameObject[] { drag._singleTrackStraightPrefab, drag._trackStraightPrefab, drag._trackTurnPrefab })
+        {
+            BuildingDragPiece(piece, "MineCart");
+            piece.GetComponent<TrainMeshReference>()._mineCartTrack = piece.GetComponent<Track>();
+        }
+        BuildingDragGhost(drag._singleTrackStraightPrefabGhost, 0.5f, MineTrackSinglePrice);
+        BuildingDragGhost(drag._trackStraightPrefabGhost, 1.5f, MineTrackSinglePrice * 3);
+        BuildingDragGhost(drag._trackTurnPrefabGhost, 2.25f, MineTrackTurnPrice);
+        drag._trackTurnPrefabGhost.GetComponent<GhostTrackInfo>()._isTurn = true;
+        foreach (GameObject piece in new GameObject[] { drag._truckTrackStraightPrefab, drag._truckTrackTurnPrefab })
+        {
+            BuildingDragPiece(piece, "Road");
+            piece.GetComponent<TrainMeshReference>()._mineCartTrack = piece.GetComponent<Track>();
+        }
+        BuildingDragGhost(drag._truckTrackStraightGhost, 1.5f, RoadPrice);
+        BuildingDragGhost(drag._truckTrackTurnGhost, 2.25f, RoadTurnPrice);
+        drag._truckTrackTurnGhost.GetComponent<GhostTrackInfo>()._isTurn = true;
+        foreach (GameObject piece in new GameObject[] { drag._clawTrainSinglePrefab, drag._clawTrainTriplePrefab, drag._clawTrainTurnPrefab })
+        {
+            BuildingDragPiece(piece, "ClawTrain");
+            piece.GetComponent<TrainMeshReference>()._clawTrack = piece.GetComponent<ClawTrack>();
+        }
+        BuildingDragGhost(drag._clawTrainSingleGhost, 0.5f, ClawPrice);
+        BuildingDragGhost(drag._clawTrainTripleGhost, 1.5f, ClawPrice * 3);
+        BuildingDragGhost(drag._clawTrainTurnGhost, 0.25f, ClawTurnPrice);
+        drag._clawTrainTurnGhost.GetComponent<GhostTrackInfo>()._isTurn = true;
+        // Water pipes: singles 1 long, triples 3 long, turns and half pipes.
+        foreach (GameObject piece in new GameObject[] { drag._pipeStraightSinglePrefab, drag._pipeStraightPrefab, drag._pipeTurnPrefab, drag._halfPipeStraightPrefab })
+        {
+            BuildingDragPiece(piece, "WaterPipe");
+            piece.GetComponent<TrainMeshReference>()._waterPipe = piece.GetComponent<WaterPipe>();
+            BuildingAboveGround(piece);
+        }
+        BuildingDragGhost(drag._pipeStraightSingleGhostPrefab, 0.5f, PipePrice);
+        BuildingDragGhost(drag._pipeStraightGhostPrefab, 1.5f, PipePrice * 3);
+        BuildingDragGhost(drag._pipeTurnGhostPrefab, 0.5f, PipePrice);
+        BuildingDragGhost(drag._halfPipeStraightGhostPrefab, 0.25f, PipePrice);
+        foreach (GameObject pipe in new GameObject[] { drag._pipeStraightSingleGhostPrefab, drag._pipeStraightGhostPrefab, drag._pipeTurnGhostPrefab, drag._halfPipeStraightGhostPrefab })
+        {
+            pipe.GetComponent<GhostTrackInfo>()._isPipe = true;
+        }
+        drag._pipeTurnGhostPrefab.GetComponent<GhostTrackInfo>()._isTurn = true;
+
+        // The track tools lower the run by 1 (their heightBugAdjust); the start ghosts lift it back
+        // to the build level.
+        foreach (GameObject first in new GameObject[] { drag._singleTrackStraightPrefabGhost, drag._truckTrackStraightGhost, drag._clawTrainSingleGhost })
+        {
+            first.GetComponent<GhostTrackInfo>()._topOrRightSideHeightModifier = 1f;
+            first.GetComponent<GhostTrackInfo>()._bottomOrLeftSideHeightModifier = 1f;
+        }
+    }
+
+    private static void BuildingSelectable(GameObject prefab, string objectType)
+    {
+        PlayerSelectionAndHover selection = prefab.AddComponent<PlayerSelectionAndHover>();
+        selection._myObjectType = objectType;
+        selection._hoverObject = BuildingInactivePart("Hover", prefab);
+        selection._selectionObject = BuildingInactivePart("Selection", prefab);
+        selection._destroyHover = BuildingInactivePart("Destroy Hover", prefab);
+        selection._chargesPlayerOnCreation = false;
+        selection._ceilingCastMask = 1 << BuildingLayer;
+    }
+
+    // A conveyor, station or pipe piece is built at the build level, half a unit below the ground's
+    // top: its box reaches above the ground so that clicks find it.
+    private static void BuildingAboveGround(GameObject prefab)
+    {
+        BoxCollider box = prefab.GetComponent<BoxCollider>();
+        box.center = new Vector3(0f, 0.25f, 0f);
+        box.size = new Vector3(1f, 1.5f, 1f);
+    }
+
+    // A dragged piece: selectable (the drag charges it), with the mesh it registers with the mesh
+    // combiners.
+    private static void BuildingDragPiece(GameObject prefab, string objectType)
+    {
+        BuildingSelectable(prefab, objectType);
+        prefab.AddComponent<ScaffoldingCheck>();
+        GameObject mesh = Part("Mesh", prefab);
+        mesh.AddComponent<MeshFilter>().mesh = new Mesh();
+        mesh.AddComponent<MeshRenderer>().material = BlankMaterial();
+        TrainMesh trainMesh = mesh.AddComponent<TrainMesh>();
+        trainMesh._ceilingCastMask = 1 << BuildingLayer;
+        trainMesh._trackCeilingCastMask = 1 << CeilingLayer;
+        prefab.GetComponent<TrainMeshReference>()._myTrainMesh = trainMesh;
+    }
+
+    // A drag ghost of a piece halfLength long each way along its local z: its end arrows, the boxes
+    // just past its ends that find the pieces it joins, and its collision box.
+    private static void BuildingDragGhost(GameObject ghostObject, float halfLength, int price)
+    {
+        GhostTrackInfo ghost = ghostObject.GetComponent<GhostTrackInfo>();
+        ghost._price = price;
+        ghost._lengthWiseHalfSize = halfLength;
+        ghost._rotationValues = new List<int> { 0, 1, 2, 3 };
+        ghost._factoryCeilingMask = 1 << BuildingLayer;
+        ghost._frontArrowStandin = Part("Front Arrow", ghostObject).transform;
+        ghost._frontArrowStandin.localPosition = new Vector3(0f, 0f, halfLength);
+        ghost._backArrowStandin = Part("Back Arrow", ghostObject).transform;
+        ghost._backArrowStandin.localPosition = new Vector3(0f, 0f, -halfLength);
+        ghost._backArrowStandin.localRotation = Quaternion.Euler(0f, 180f, 0f);
+        ghost._frontCheckTransform = BuildingTestBox("Front Check", ghostObject, new Vector3(0f, 0f, halfLength + 0.25f), new Vector3(0.4f, 0.4f, 0.4f));
+        ghost._backCheckTransform = BuildingTestBox("Back Check", ghostObject, new Vector3(0f, 0f, -halfLength - 0.25f), new Vector3(0.4f, 0.4f, 0.4f));
+        ghost._testCollisionTransform.Add(BuildingTestBox("Collision Test", ghostObject, new Vector3(0f, 0.5f, 0f), new Vector3(0.8f, 0.8f, halfLength * 2f - 0.2f)));
+    }
+
+    // A box that only gives a test its size: its collider collides with nothing.
+    private static Transform BuildingTestBox(string name, GameObject parent, Vector3 position, Vector3 size)
+    {
+        GameObject box = Part(name, parent);
+        box.transform.localPosition = position;
+        BoxCollider collider = box.AddComponent<BoxCollider>();
+        collider.size = size;
+        collider.enabled = false;
+        return box.transform;
+    }
+
+    // The factory: charged for its floor when it starts, as its price is set when it is built
+    // (DragSelecter.6.cs:895); its wall pieces; the door tool; the panel a selected factory opens.
+    private static void BuildingFactory(Level level)
+    {
+        DragSelecter drag = level.Drag;
+        level.Prefabs["Factory"].GetComponent<PlayerSelectionAndHover>()._chargesPlayerOnCreation = true;
+
+        BuildingWall(drag._factoryExtWallBotPrefab, true, false);
+        BuildingWall(drag._factoryExtWallBotLeftCornerPrefab, true, false);
+        BuildingWall(drag._factoryExtWallBotRightCornerPrefab, true, false);
+        BuildingWall(drag._factoryExtWallBotLeftPillarPrefab, true, false);
+        BuildingWall(drag._factoryExtWallBotRightPillarPrefab, true, false);
+        BuildingWall(drag._factoryExtWallTopPrefab, true, true);
+        BuildingWall(drag._factoryExtWallTopLeftCornerPrefab, true, true);
+        BuildingWall(drag._factoryExtWallTopRightCornerPrefab, true, true);
+        BuildingWall(drag._factoryExtWallTopLeftPillarPrefab, true, true);
+        BuildingWall(drag._factoryExtWallTopRightPillarPrefab, true, true);
+        BuildingWall(drag._factoryIntWallBotPrefab, false, false);
+        BuildingWall(drag._factoryIntWallLeftCornerBotPrefab, false, false);
+        BuildingWall(drag._factoryIntWallRightCornerBotPrefab, false, false);
+        BuildingWall(drag._factoryIntWallTopPrefab, false, true);
+        BuildingWall(drag._factoryIntWallLeftCornerTopPrefab, false, true);
+        BuildingWall(drag._factoryIntWallRightCornerTopPrefab, false, true);
+
+        // The door tool turns the wall under the cursor, and its other face, into doors.
+        GameObject door = Child("Door Ghost", s_Ghosts);
+        door.SetActive(false);
+        GhostTrackInfo doorGhost = door.AddComponent<GhostTrackInfo>();
+        doorGhost._zoneMaterials = new List<Transform>();
+        doorGhost._isDoorGhost = true;
+        doorGhost._chargesPlayerOnGhostCreation = true;
+        doorGhost._requiresCollisionTest = false;
+        doorGhost._price = DoorPrice;
+        Part("Model", door);
+        // The second test box is where a water pipe through the wall would block the door.
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject test = Part("Collision Test " + i, door);
+            test.transform.localScale = new Vector3(2.8f, 0.2f, 2.8f);
+            doorGhost._testCollisionTransform.Add(test.transform);
+        }
+        drag._doorGhost = doorGhost;
+
+        BuildingFactoryPanel(level);
+    }
+
+    // A wall piece. Its up axis is its face's normal, outward on outside walls and inward on inside
+    // ones (local +z is outward once the pool turns the piece to its side), so a door's probe 1.5
+    // along it finds both faces of one opening (DragSelecter.18.cs:390-406). Its box spans its row
+    // (3 high, the lower or upper rows) at that probe. Unused pieces wait below the ground.
+    private static void BuildingWall(GameObject wall, bool outside, bool top)
+    {
+        wall.transform.position = new Vector3(0f, -100f, 0f);
+        wall.transform.rotation = Quaternion.Euler(outside ? 90f : -90f, 0f, 0f);
+        float rowHeight = top ? 4.5f : 1.5f;
+        BoxCollider box = wall.GetComponent<BoxCollider>();
+        box.center = outside ? new Vector3(0f, -1.5f, -rowHeight) : new Vector3(0f, 1.5f, rowHeight);
+        box.size = new Vector3(3f, 0.2f, 3f);
+        WallTag tag = wall.GetComponent<WallTag>();
+        tag._isOutside = outside;
+        tag._isTop = top;
+        GameObject door = Part(wall.name + " Door", wall);
+        door.layer = WallLayer;
+        BuildingMesh(door);
+        BoxCollider doorBox = door.AddComponent<BoxCollider>();
+        doorBox.center = box.center;
+        doorBox.size = box.size;
+        WallTag doorTag = door.AddComponent<WallTag>();
+        doorTag._isDoor = true;
+        doorTag._isOutside = outside;
+        doorTag._isTop = top;
+        door.SetActive(false);
+        tag._doorCounterPart = door;
+        // The edges are meshes: the edge parent combines them (DragSelecter.18.cs:480).
+        BuildingMesh(tag._defaultEdge);
+        if (!outside && !top)
+        {
+            tag._doorEdge = BuildingInactivePart("Door Edge", wall);
+            BuildingMesh(tag._doorEdge);
+        }
+    }
+
+    private static void BuildingMesh(GameObject part)
+    {
+        part.AddComponent<MeshFilter>();
+        part.AddComponent<MeshRenderer>().material = BlankMaterial();
+    }
+
+    // The factory panel: power (child 4) and discount (child 2) rows, the no-door image, and the
+    // demolish button with its yes/no confirmation.
+    private static void BuildingFactoryPanel(Level level)
+    {
+        GameObject panel = UIChild("Factory Panel", level.Hud);
+        UIAcceptedResourcesLoader loader = panel.AddComponent<UIAcceptedResourcesLoader>();
+        loader._myLoadType = "Factory";
+        loader._darkSprite = new Sprite();
+        loader._redSprite = new Sprite();
+        UIChild("Title", panel.transform);
+        UIChild("FactoryClose", panel.transform).AddComponent<UIXButton>()._myCloseMenu = panel;
+        BuildingStatusRow("Discount Row", panel.transform);
+        loader._noDoorFactoryImage = UIChild("No Door", panel.transform).AddComponent<Image>();
+        BuildingStatusRow("Power Row", panel.transform);
+        GameObject confirm = UIChild("Demolish Confirm", panel.transform);
+        UIFactoryDemolishYes yes = UIChild("FactoryDemolishYes", confirm.transform).AddComponent<UIFactoryDemolishYes>();
+        yes._factoryLoader = loader;
+        yes._destroyOptionsGO = confirm;
+        UIFactoryDemolishButton demolish = UIChild("FactoryDemolish", panel.transform).AddComponent<UIFactoryDemolishButton>();
+        demolish._factoryLoader = loader;
+        demolish._destroyOptionsGO = confirm;
+        panel.SetActive(false);
+        level.Camera.GetComponent<PlayerSelectionUIMenus>()._factoryMenu = panel;
+    }
+
+    // A YES/NO status row: an image, its label (child 0) and value (child 1).
+    private static void BuildingStatusRow(string name, Transform parent)
+    {
+        GameObject row = UIChild(name, parent);
+        row.AddComponent<Image>();
+        UIText("Label", row.transform, "");
+        UIText("Value", row.transform, "");
+    }
+}

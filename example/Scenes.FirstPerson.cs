@@ -1,0 +1,366 @@
+// The first-person farming layer (jobs J35-J36): a plain scene of its own, "FirstPerson", as the
+// game's older first-person scene was. It is not part of the level scenes: there the tag
+// "SaveLoader" names the menu's SceneLoader, which SaveReport.AwakeFunction would find instead of
+// the SaveLoader, and a level has no terrain, sky or skill bar.
+// The player ("Player", the camera's parent) carries PlayerPerspective, the inventory and the
+// first-person controller; its skill bar holds a hoe, seeds, fences, gates, fields and containers.
+// The managers the farming classes look up sit under the player; the camera carries what robots
+// look up on Camera.main. The SaveLoader (tagged "SaveLoader") loads the saved objects on Awake.
+// Set in the scene: a fruit robot and a planting robot, a mining machine over an ore deposit with
+// its container, and the legacy transfer tube between two containers, with a full conveyor box in
+// its input trigger and an empty one in its output trigger.
+// Prefabs are blank placeholders; the fruit "OrangeC", the ore "OreC" and the plant a planting
+// robot plants, "OrangeFruitC", are resources.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+using S_Inventory;
+
+public static partial class Scenes
+{
+    public const string FirstPersonScene = "FirstPerson";
+
+    // Where things stand: the player at the origin looks along +z.
+    public static readonly Vector3 FirstPersonMinePosition = new Vector3(-8f, 0f, 10f);
+    public static readonly Vector3 FirstPersonTubePosition = new Vector3(20f, 0.5f, 20f);
+
+    private const int FirstPersonOreLayer = 13;
+    // The keys "E" (open a container in range) and "R" (turn what is built).
+    public const KeyCode FirstPersonActionKey = (KeyCode)101;
+    public const KeyCode FirstPersonRotateKey = (KeyCode)114;
+
+    public static void BuildFirstPerson()
+    {
+        GameObject player = Child("Player", null);
+        player.AddComponent<UnityStandardAssets.Characters.FirstPerson.FirstPersonController>();
+        InventoryManager inventory = player.AddComponent<InventoryManager>();
+        inventory.ActionKey = FirstPersonActionKey;
+        PlayerPerspective perspective = player.AddComponent<PlayerPerspective>();
+
+        GameObject camera = Child("Main Camera", player.transform);
+        camera.tag = "MainCamera";
+        camera.transform.localPosition = new Vector3(0f, 1.6f, 0f);
+        camera.transform.localRotation = Quaternion.Euler(40f, 0f, 0f);
+        camera.AddComponent<Camera>();
+        camera.AddComponent<AudioListener>();
+        camera.AddComponent<Upgrades>();
+        camera.AddComponent<GoalManager>();
+        camera.AddComponent<RobotSupplyCapManager>();
+        camera.AddComponent<BackupParticleLifeTimeComputer>();
+        perspective._robotManager = camera.AddComponent<RobotManager>();
+
+        GameObject plantManager = Child("Plant Manager", player.transform);
+        plantManager.AddComponent<GoalManager>();
+        perspective._plantManager = plantManager.AddComponent<PlantManager>();
+        perspective._dirtManager = Child("Dirt Manager", player.transform).AddComponent<GoalManager>();
+        perspective._alienRobotManager = Child("Alien Robot Manager", player.transform).AddComponent<RobotManager>();
+        perspective._houseGM = Child("House Goal Manager", player.transform).AddComponent<GoalManager>();
+        perspective._alienEatPlantManager = Child("Alien Eat Plant Manager", player.transform).AddComponent<GoalManager>();
+        perspective._alienMilitaryManager = Child("Alien Military Manager", player.transform).AddComponent<GoalManager>();
+        perspective._beaconGoalManager = Child("Beacon Goal Manager", player.transform).AddComponent<BeaconGoalManager>();
+        perspective._militaryRobotConvexHull = Child("Military Convex Hull", player.transform).AddComponent<FindConvexHull>();
+        perspective._mineManager = Child("Mine Manager", player.transform).AddComponent<MiningMachineManager>();
+
+        // The ground the tools cast at, and the terrain they sample.
+        GameObject ground = Child("Ground", null);
+        ground.tag = "Ground";
+        ground.transform.position = new Vector3(0f, -0.5f, 0f);
+        ground.transform.localScale = new Vector3(200f, 1f, 200f);
+        ground.AddComponent<BoxCollider>();
+        GameObject terrain = Child("Terrain", null);
+        terrain.transform.position = new Vector3(-250f, 0f, -250f);
+        perspective._terrainData = terrain.AddComponent<Terrain>().terrainData;
+
+        AzureSkyLiteController sky = Child("Azure Sky", null).AddComponent<AzureSkyLiteController>();
+        sky.Azure_TimeOfDayByCurve = 12f;
+        perspective._skyController = sky;
+
+        // The HUD: the skill bar over the inventory's first slots and the container panel.
+        GameObject canvas = UIChild("Canvas", null);
+        canvas.AddComponent<Canvas>();
+        SkillBar skillBar = UIChild("SkillBar", canvas.transform).AddComponent<SkillBar>();
+        skillBar._invManager = inventory;
+        skillBar._selectionImage = UIChild("Selection", skillBar.transform).transform;
+        skillBar._selectionImage.gameObject.AddComponent<SelectionImageSlot>();
+        perspective._mySkillBar = skillBar;
+        perspective._invManager = inventory;
+        GameObject panel = UIChild("ContainerPanel", canvas.transform);
+        ContainerUI containerUI = panel.AddComponent<ContainerUI>();
+        containerUI.ItemsText = UIText("Items", panel.transform, "");
+        containerUI.ToggleInfo = UIText("ToggleInfo", canvas.transform, "Open").gameObject;
+        containerUI.ToggleInfo.SetActive(false);
+        panel.SetActive(false);
+        perspective._containerUI = containerUI;
+        player.GetComponent<UnityStandardAssets.Characters.FirstPerson.FirstPersonController>()._containerPanel = panel;
+
+        // Items: the fruit a plant drops and robots deliver, the seed, the ore.
+        GameObject orange = FirstPersonItem("Orange", 20);
+        Host.AddResource("OrangeC", orange);
+        GameObject seed = FirstPersonItem("Seed", 20);
+        GameObject ore = FirstPersonItem("Ore", 20);
+        Host.AddResource("OreC", ore);
+
+        // The plant the seed grows: a fruit tree that grows its stem and then its fruit, and
+        // that leaves a sapling when it goes.
+        PermanentPlant tree = FirstPersonPlant("OrangeTree", orange);
+        PermanentPlant sapling = FirstPersonPlant("OrangeSapling", orange);
+        tree._myReplacement = sapling.gameObject;
+        sapling._myReplacement = tree.gameObject;
+        Host.AddResource("OrangeFruitC", tree.gameObject);
+
+        GameObject dirt = Host.Prefab("Dirt");
+        dirt.tag = "Dirt";
+        dirt.transform.localScale = new Vector3(1f, 0.1f, 1f);
+        dirt.AddComponent<BoxCollider>();
+        dirt.AddComponent<Dirt>();
+        // Dirt is saved in the first group: plants name their dirt.
+        dirt.AddComponent<DirtSaveReport>()._priority = 1;
+
+        GameObject fence = Host.Prefab("Fence");
+        fence.transform.localScale = new Vector3(1f, 1f, 0.1f);
+        fence.AddComponent<BoxCollider>();
+        fence.AddComponent<FenceSaveReport>();
+
+        GameObject gate = Host.Prefab("Gate");
+        gate.tag = "Gate";
+        gate.transform.localScale = new Vector3(2f, 1f, 0.1f);
+        gate.AddComponent<BoxCollider>();
+        Gate gateScript = gate.AddComponent<Gate>();
+        gateScript._gatePart0 = Part("Leaf 0", gate);
+        gateScript._gatePart0.transform.localPosition = new Vector3(-0.25f, 0f, 0f);
+        gateScript._gatePart0.transform.localScale = new Vector3(0.5f, 1f, 1f);
+        gateScript._gatePart1 = Part("Leaf 1", gate);
+        gateScript._gatePart1.transform.localPosition = new Vector3(0.25f, 0f, 0f);
+        gateScript._gatePart1.transform.localScale = new Vector3(0.5f, 1f, 1f);
+        gate.AddComponent<GateSaveReport>();
+
+        // A field: a patch of dirt plots.
+        GameObject field = Host.Prefab("Field");
+        field.transform.localScale = new Vector3(2f, 0.1f, 2f);
+        field.AddComponent<BoxCollider>();
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject plot = Part("Plot " + i, field);
+            plot.tag = "Dirt";
+            plot.transform.localPosition = new Vector3(i % 2 == 0 ? -0.25f : 0.25f, 0.5f, i < 2 ? -0.25f : 0.25f);
+            plot.transform.localScale = new Vector3(0.45f, 0.1f, 0.45f);
+            plot.AddComponent<BoxCollider>();
+            plot.AddComponent<Dirt>();
+        }
+        field.AddComponent<Field>();
+
+        // A container offers itself to the robots' goal managers.
+        List<GoalManager> bringTos = new List<GoalManager> { plantManager.GetComponent<GoalManager>(), perspective._dirtManager };
+        GameObject container = FirstPersonContainer(Host.Prefab("Container"), inventory, containerUI, bringTos);
+        container.tag = "Container";
+        container.AddComponent<ContainerSaveReport>();
+
+        GameObject fruitRobot = FirstPersonRobot<FruitRobot>("FruitRobot", perspective);
+        fruitRobot.GetComponent<Robot>()._maxBringFromCollectionCount = 2;
+        fruitRobot.AddComponent<FruitRobotSaveReport>();
+
+        perspective._dirt = dirt;
+        perspective._plant = tree.gameObject;
+        perspective._fence = fence;
+        perspective._gate = gate;
+        perspective._field0 = field;
+        perspective._container = container;
+        perspective._defaultGhostCubeModel = Child("Ghost", player.transform);
+        perspective._buildLayer = 1;
+        perspective._rotateButton = FirstPersonRotateKey;
+        perspective._groundLayer = 1 << GroundLayer;
+
+        GameObject saveLoaderObject = Child("SaveLoader", null);
+        saveLoaderObject.tag = "SaveLoader";
+        SaveLoader saveLoader = saveLoaderObject.AddComponent<SaveLoader>();
+        saveLoader._player = player;
+        saveLoader._playerIdentifier = "Player";
+        saveLoader._dirt = dirt;
+        saveLoader._plant = tree.gameObject;
+        saveLoader._fence = fence;
+        saveLoader._gate = gate;
+        saveLoader._container = container;
+        saveLoader._fruitRobot = fruitRobot;
+        perspective._saveLoader = saveLoader;
+
+        // What the player starts with on the skill bar: keys 1 to 6.
+        FirstPersonStock(inventory, 0, FirstPersonItem("Ho", 1), 1);
+        FirstPersonStock(inventory, 1, seed, 10);
+        FirstPersonStock(inventory, 2, FirstPersonItem("Fence", 20), 5);
+        FirstPersonStock(inventory, 3, FirstPersonItem("Gate", 20), 2);
+        FirstPersonStock(inventory, 4, FirstPersonItem("Field", 20), 2);
+        FirstPersonStock(inventory, 5, FirstPersonItem("Container", 20), 2);
+
+        // The robots that work the farm.
+        Object.Instantiate(fruitRobot, new Vector3(-8f, 0f, 2f), Quaternion.identity).name = "FruitRobot";
+        GameObject plantingRobot = FirstPersonRobot<PlantingRobot>("PlantingRobot", perspective);
+        plantingRobot.GetComponent<Robot>()._maxBringFromCollectionCount = 3;
+        Object.Instantiate(plantingRobot, new Vector3(8f, 0f, -4f), Quaternion.identity).name = "PlantingRobot";
+
+        // A mining machine over an ore deposit.
+        GameObject deposit = Child("Ore", null);
+        deposit.layer = FirstPersonOreLayer;
+        deposit.transform.position = FirstPersonMinePosition + new Vector3(0f, -0.5f, 0f);
+        deposit.AddComponent<BoxCollider>();
+        GameObject mine = FirstPersonContainer(Child("MiningMachine", null), inventory, containerUI, new List<GoalManager>());
+        mine.transform.position = FirstPersonMinePosition + new Vector3(0f, 1f, 0f);
+        mine.GetComponent<Container>()._singleItemContainer = true;
+        MiningMachine miner = mine.AddComponent<MiningMachine>();
+        miner._oreLayer = 1 << FirstPersonOreLayer;
+        miner._myContainer = mine.GetComponent<Container>();
+        miner._possibleOres.Add(ore);
+
+        FirstPersonTransferTube(inventory, containerUI, ore);
+    }
+
+    // An item: an inventory Item named after its type, with a collider to land with.
+    private static GameObject FirstPersonItem(string name, int maxAmount)
+    {
+        GameObject item = Host.Prefab(name);
+        item.AddComponent<BoxCollider>();
+        Item theItem = item.AddComponent<Item>();
+        theItem.Name = name;
+        theItem.MaxAmount = maxAmount;
+        theItem._growthRate = 0.05f;
+        return item;
+    }
+
+    // Puts amount of an item into a slot, as the Inspector fills a starting inventory.
+    private static void FirstPersonStock(InventoryManager inventory, int slot, GameObject itemPrefab, int amount)
+    {
+        inventory.Slots[slot] = FirstPersonStack(inventory.transform, itemPrefab, amount);
+    }
+
+    private static void FirstPersonStock(Container container, int slot, GameObject itemPrefab, int amount)
+    {
+        container.Slots[slot] = FirstPersonStack(container.transform, itemPrefab, amount);
+    }
+
+    private static Item FirstPersonStack(Transform holder, GameObject itemPrefab, int amount)
+    {
+        GameObject stack = Object.Instantiate(itemPrefab, holder);
+        stack.name = itemPrefab.name;
+        stack.SetActive(false);
+        Item item = stack.GetComponent<Item>();
+        item.Amount = amount;
+        return item;
+    }
+
+    // A fruit plant: child 0 the stem, child 1 the fruit (shown once grown); it drops two of its
+    // fruit when harvested.
+    private static PermanentPlant FirstPersonPlant(string name, GameObject fruit)
+    {
+        GameObject plant = Host.Prefab(name);
+        plant.tag = "Plant";
+        plant.AddComponent<BoxCollider>();
+        GameObject stem = Part("Stem", plant);
+        GameObject fruitHolder = Part("Fruit", plant);
+        fruitHolder.SetActive(false);
+        PermanentPlant permanent = plant.AddComponent<PermanentPlant>();
+        permanent._stem = stem;
+        permanent._fruit = fruitHolder;
+        permanent._mutationSizePlant = true;
+        permanent._mutationRate = 0f;
+        permanent._dropItem0 = fruit;
+        permanent._lowDropAmount0 = 2;
+        permanent._highDropAmount0 = 2;
+        DropItemsRB drops = plant.AddComponent<DropItemsRB>();
+        drops._dropItem0 = fruit;
+        drops._lowDropAmount0 = 2;
+        drops._highDropAmount0 = 2;
+        plant.AddComponent<PlantSaveReport>();
+        return permanent;
+    }
+
+    // A container the player opens in range with the action key, and robots bring to.
+    private static GameObject FirstPersonContainer(GameObject container, InventoryManager inventory, ContainerUI panel, List<GoalManager> bringTos)
+    {
+        container.AddComponent<BoxCollider>();
+        container.AddComponent<AudioSource>();
+        Container theContainer = container.AddComponent<Container>();
+        theContainer.InvManager = inventory;
+        theContainer.Panel = panel;
+        theContainer._bringToManagers = bringTos;
+        return container;
+    }
+
+    // A robot of the farm: it walks with its agent, child 0 its model.
+    private static GameObject FirstPersonRobot<T>(string name, PlayerPerspective perspective) where T : Robot
+    {
+        GameObject robot = Host.Prefab(name);
+        robot.layer = RobotLayer;
+        GameObject model = Part("Model", robot);
+        GameObject explosion = Part("Explosion", robot);
+        explosion.SetActive(false);
+        robot.AddComponent<CapsuleCollider>();
+        T script = robot.AddComponent<T>();
+        script._myAgent = robot.AddComponent<NavMeshAgent>();
+        script._bobTransform = model.transform;
+        script._myRenderers = new List<MeshRenderer>();
+        script._rotatingBoxes = new List<Box>();
+        script._explosionParticle = explosion.AddComponent<BoxParticleLifeTime>();
+        script._houseManager = perspective._houseGM;
+        return robot;
+    }
+
+    // The legacy transfer tube: its input trigger on its right, its output trigger on its left.
+    // Its Inspector names the containers it feeds and takes from.
+    private static void FirstPersonTransferTube(InventoryManager inventory, ContainerUI panel, GameObject ore)
+    {
+        GameObject tubeObject = Child("TransferTube", null);
+        tubeObject.transform.position = FirstPersonTubePosition;
+        TransferTube tube = tubeObject.AddComponent<TransferTube>();
+
+        GameObject input = Child("Input", tubeObject.transform);
+        input.transform.localPosition = new Vector3(1f, 0f, 0f);
+        input.AddComponent<BoxCollider>().isTrigger = true;
+        tube._inputTrigger = input.AddComponent<TransferTubeInputTrigger>();
+        tube._inputTrigger._myTube = tube;
+        GameObject output = Child("Output", tubeObject.transform);
+        output.transform.localPosition = new Vector3(-1f, 0f, 0f);
+        output.AddComponent<BoxCollider>().isTrigger = true;
+        tube._outputTrigger = output.AddComponent<TransferTubeOutputTrigger>();
+        tube._outputTrigger._myTube = tube;
+
+        GameObject from = FirstPersonContainer(Child("TubeSource", null), inventory, panel, new List<GoalManager>());
+        from.transform.position = FirstPersonTubePosition + new Vector3(0f, 0f, 4f);
+        Container source = from.GetComponent<Container>();
+        source._singleItemContainer = true;
+        source._singleItemType = "Ore";
+        FirstPersonStock(source, 0, ore, 8);
+        GameObject to = FirstPersonContainer(Child("TubeTarget", null), inventory, panel, new List<GoalManager>());
+        to.transform.position = FirstPersonTubePosition + new Vector3(0f, 0f, -4f);
+        Container target = to.GetComponent<Container>();
+        target._singleItemContainer = true;
+        target._singleItemType = "Ore";
+        tube._hasInputContainer = true;
+        tube._inputContainer = source;
+        tube._hasOutputContainer = true;
+        tube._outputContainer = target;
+
+        // The conveyor the boxes ride, stopped while a box is handed over (kept inactive: only its
+        // track switch is used here).
+        GameObject belt = Child("Conveyor", null);
+        belt.SetActive(false);
+        ConveyorTrigger conveyor = belt.AddComponent<ConveyorTrigger>();
+        conveyor._forwardConveyor = conveyor;
+
+        FirstPersonConveyorBox("FullConveyorBox", input.transform.position, conveyor, 5);
+        FirstPersonConveyorBox("EmptyConveyorBox", output.transform.position, conveyor, 0);
+    }
+
+    private static void FirstPersonConveyorBox(string name, Vector3 at, ConveyorTrigger conveyor, int amount)
+    {
+        GameObject box = Child(name, null);
+        box.transform.position = at;
+        box.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+        box.AddComponent<BoxCollider>();
+        box.AddComponent<Rigidbody>().isKinematic = true;
+        ConveyorContainer conveyorContainer = box.AddComponent<ConveyorContainer>();
+        conveyorContainer._storedItemType = "Ore";
+        conveyorContainer._storedAmount = amount;
+        conveyorContainer._maxStoreAmount = 5;
+        conveyorContainer._myConveyorTrigger = conveyor;
+    }
+}

@@ -1,0 +1,357 @@
+// The camera, sound and tool part of the level scene (jobs J30-J34, J38): the Inspector values of
+// the RTS camera and its mouse and key controls, the terrain its height check reads, the clips of
+// the camera's sound effects, the audio registers of conveyors and claws, and the ghosts that
+// SetPricesEditor prices. Also the developer and editor tools a test adds to a loaded level
+// (AddDeveloperTools, AddEditorTools), and two small scenes of their own: the asset demos
+// (BuildToolsDemo) and the tile grid (BuildToolsTileGrid).
+using System.Collections.Generic;
+using LeTai.Asset.TranslucentImage.Demo;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static partial void ExtendCameraSoundTools(Level level)
+    {
+        ToolsCamera(level);
+        ToolsSounds(level);
+        ToolsAudioRegisters(level);
+        ToolsPriceGhosts(level);
+    }
+
+    // The values RtsCamera, RtsCameraMouse and RtsCameraKeys get in the Inspector.
+    private static void ToolsCamera(Level level)
+    {
+        RtsCamera rts = level.Camera.GetComponent<RtsCamera>();
+        rts.Smoothing = true;
+        rts.MoveDampening = 5f;
+        rts.ZoomDampening = 5f;
+        rts.RotationDampening = 5f;
+        rts.TiltDampening = 5f;
+        rts.TerrainHeightViaPhysics = true;
+        rts.TerrainPhysicsLayerMask = -1;
+        rts.CameraRadius = 1f;
+
+        RtsCameraMouse mouse = level.Camera.GetComponent<RtsCameraMouse>();
+        mouse.MouseOrbitButton = KeyCode.Mouse2;
+        mouse.AllowScreenEdgeMove = true;
+        mouse.ScreenEdgeMoveBreaksFollow = true;
+        mouse.ScreenEdgeBorderWidth = 4;
+        mouse.MoveSpeed = 30f;
+        mouse.AllowPan = true;
+        mouse.PanBreaksFollow = true;
+        mouse.PanSpeed = 50f;
+        mouse.AllowRotate = true;
+        mouse.RotateSpeed = 360f;
+        mouse.AllowTilt = true;
+        mouse.TiltSpeed = 200f;
+        mouse.AllowZoom = true;
+        mouse.ZoomSpeed = 500f;
+
+        RtsCameraKeys keys = level.Camera.GetComponent<RtsCameraKeys>();
+        keys.MoveSpeed = 30f;
+        keys.FastMoveSpeed = 90f;
+        keys.RotateSpeed = 90f;
+        keys.TiltSpeed = 45f;
+        keys.ZoomSpeed = 30f;
+
+        // RtsCamera.GetTerrainHeightAtWorldPos reads the active terrain.
+        Child("Terrain", null).AddComponent<Terrain>();
+    }
+
+    // Short blank clips for the camera's interface and build sounds.
+    private static void ToolsSounds(Level level)
+    {
+        CameraOrientedSoundEffects sounds = level.Camera.GetComponent<CameraOrientedSoundEffects>();
+        sounds._selectionClip = ToolsClip("Selection");
+        sounds._menuSelectionClip = ToolsClip("Menu Selection");
+        sounds._menuCloseClip = ToolsClip("Menu Close");
+        sounds._deletionClip = ToolsClip("Deletion");
+        sounds._cantDoClip = ToolsClip("Can't Do");
+        sounds._buildClipSmall = ToolsClip("Build Small");
+        sounds._buildClipMedium = ToolsClip("Build Medium");
+        sounds._buildClipLarge = ToolsClip("Build Large");
+        sounds._buildClipHuge = ToolsClip("Build Huge");
+    }
+
+    // Half a second of silence.
+    private static AudioClip ToolsClip(string name)
+    {
+        return AudioClip.Create(name, 22050, 1, 44100, false);
+    }
+
+    // A conveyor counts itself into the factory above it; a transfer claw's loop sound joins the
+    // factory's audio tile. Added only where the factory's part has not added them already.
+    private static void ToolsAudioRegisters(Level level)
+    {
+        foreach (string conveyor in new string[] { "ConveyorStraight", "ConveyorTurnLeft", "ConveyorTurnRight" })
+        {
+            GameObject prefab = level.Prefabs[conveyor];
+            if (prefab.transform.GetComponentsInChildren<AudioRegister>().Length == 0)
+            {
+                ToolsAudioRegister("Conveyor Audio", prefab, "conveyor");
+            }
+        }
+        RobotArm arm = level.Prefabs["TransferClaw"].GetComponent<RobotArm>();
+        if (arm._loopAudio == null)
+        {
+            AudioRegister loop = ToolsAudioRegister("Claw Audio", arm.gameObject, "robotArm");
+            loop._setTileAsParent = true;
+            arm._loopAudio = loop.GetComponent<AudioSource>();
+        }
+    }
+
+    private static AudioRegister ToolsAudioRegister(string name, GameObject parent, string audioType)
+    {
+        GameObject audio = Part(name, parent);
+        audio.AddComponent<AudioSource>();
+        AudioRegister register = audio.AddComponent<AudioRegister>();
+        register._audioType = audioType;
+        register._registerToFactory = true;
+        register._ceilingCastMask = 1 << BuildingLayer;
+        return register;
+    }
+
+    // SetPricesEditor prices every ghost DragSelecter lists; these four have no piece here yet.
+    private static void ToolsPriceGhosts(Level level)
+    {
+        DragSelecter drag = level.Drag;
+        if (drag._clawPickUpGhost == null)
+        {
+            drag._clawPickUpGhost = Ghost(Host.Prefab("Claw Pick Up"));
+        }
+        if (drag._clawPutDownGhost == null)
+        {
+            drag._clawPutDownGhost = Ghost(Host.Prefab("Claw Put Down"));
+        }
+        if (drag._greenHouseGhost == null)
+        {
+            drag._greenHouseGhost = Ghost(Host.Prefab("Green House"));
+        }
+        if (drag._doorGhost == null)
+        {
+            drag._doorGhost = Ghost(Host.Prefab("Door"));
+        }
+    }
+
+    // The developer rig a trailer session adds to a loaded level: TrailerCameraControls on the
+    // main camera (its P key presses the level's pause button), the stop-motion rig with its
+    // screenshot camera, the log writer, the time-scale and FPS tools, and a sky time slider.
+    // Returns the rig's root.
+    public static GameObject AddDeveloperTools()
+    {
+        GameObject camera = Camera.main.gameObject;
+        GameObject root = Child("Developer Tools", null);
+
+        GameObject rig = Child("Stop Motion Rig", root.transform);
+        StopMotionCamera stopMotion = rig.AddComponent<StopMotionCamera>();
+        GameObject shotCamera = Child("Screenshot Camera", rig.transform);
+        shotCamera.AddComponent<Camera>();
+        HiResScreenshots shots = shotCamera.AddComponent<HiResScreenshots>();
+        shots.resWidth = 16;
+        shots.resHeight = 9;
+        shotCamera.SetActive(false);
+        stopMotion._screenShotCameraTransform = shotCamera.transform;
+
+        TrailerCameraControls trailer = camera.AddComponent<TrailerCameraControls>();
+        trailer._stopMotionCamera = rig;
+        trailer._pauseButton = Object.FindObjectsOfType<UIPauseButton>()[0];
+
+        root.AddComponent<DebugWriteToFile>();
+        root.AddComponent<DeveloperSetTimeScale>();
+        root.AddComponent<FPSCounter>();
+        UIText("HUD FPS", camera.GetComponent<CanvasReferenceWorldSprite>()._canvasReference, "").gameObject.AddComponent<HUDFPS>();
+
+        GameObject sky = Child("Sky", root.transform);
+        AzureSkyLiteController skyController = sky.AddComponent<AzureSkyLiteController>();
+        GameObject time = UIChild("Time Slider", camera.GetComponent<CanvasReferenceWorldSprite>()._canvasReference);
+        time.AddComponent<Slider>().maxValue = 24f;
+        time.AddComponent<TimeSlider>().sky = skyController;
+        return root;
+    }
+
+    // The editor tools of a level, each with its Inspector tick off, and what they work on. A
+    // test ticks one and runs a frame, as the editor's update would. Returns their root.
+    public static GameObject AddEditorTools(Vector3 resourceArea)
+    {
+        GameObject root = Child("Editor Tools", null);
+        root.AddComponent<SetPricesEditor>();
+        root.AddComponent<RemoveShadowsInEditor>();
+
+        // Resource deposits generated in a 100 x 100 map area outlined by its edge highlight.
+        GameObject master = Child("Resource Grid", root.transform);
+        master.AddComponent<ResourceGridGeneratorMaster>();
+        GameObject generator = Child("Resource Grid Generator", master.transform);
+        ResourceGridGenerator grid = generator.AddComponent<ResourceGridGenerator>();
+        GameObject edges = Child("Map Edge", null);
+        edges.transform.position = resourceArea;
+        MapEdgeHighlight highlight = edges.AddComponent<MapEdgeHighlight>();
+        highlight._top = Child("Top", edges.transform);
+        highlight._bottom = Child("Bottom", edges.transform);
+        highlight._left = Child("Left", edges.transform);
+        highlight._right = Child("Right", edges.transform);
+        highlight._xDimension = 100;
+        highlight._zDimension = 100;
+        grid._mapEdgeHighlight = highlight;
+        grid._validPointCheckmask = 1;
+        grid._mapResource = Host.Prefab("Map Resource");
+        grid._mapResource.AddComponent<BoxCollider>();
+        grid._mapResource.AddComponent<Resource>()._singleItemType = "Iron Ore";
+
+        // A group of deposits as an artist lays them out: each holds its model and its ore.
+        GameObject setup = Child("Resource Setup", root.transform);
+        setup.AddComponent<ResourceSetupScript>();
+        GameObject group = Child("Resource Group", setup.transform);
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject deposit = Child("Deposit " + i, group.transform);
+            deposit.transform.position = resourceArea + new Vector3(i * 10f, 0f, -80f);
+            Child("Model", deposit.transform);
+            GameObject ore = Child("Ore", deposit.transform);
+            ore.AddComponent<MeshFilter>();
+            ore.AddComponent<MeshRenderer>().material = BlankMaterial();
+            ore.AddComponent<DirtPlane>();
+            ore.AddComponent<Resource>()._singleItemType = "Coal Ore";
+        }
+
+        // Power connection effects, one nested a level deeper, and one other sound.
+        GameObject wires = Child("Wire Connections", root.transform);
+        wires.AddComponent<ChangeElectricConnectAudio>();
+        Child("FX_WireConnect_Glow", wires.transform).AddComponent<AudioSource>();
+        Child("FX_WireConnect_Glow (1)", Child("Pole", wires.transform).transform).AddComponent<AudioSource>();
+        Child("Hum", wires.transform).AddComponent<AudioSource>();
+
+        // Ravine planes laid by hand, to be replaced by the ravine plane prefab.
+        GameObject ravines = Child("Ravines", root.transform);
+        ravines.AddComponent<RavinePlaneFix>()._ravinePlane = Host.Prefab("Ravine Plane");
+        ravines.GetComponent<RavinePlaneFix>()._ravinePlane.AddComponent<BoxCollider>();
+        ravines.GetComponent<RavinePlaneFix>()._ravinePlane.AddComponent<RavinePlane>();
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject plane = Child("Ravine " + i, ravines.transform);
+            plane.transform.position = resourceArea + new Vector3(i * 4f, 2f, -60f);
+            plane.transform.localScale = new Vector3(4f, 1f, 2f + i);
+        }
+
+        // A panel whose texts are fitted: two tagged by TextElementLoaderNoAdjust.
+        Transform canvas = Camera.main.GetComponent<CanvasReferenceWorldSprite>()._canvasReference;
+        GameObject panel = UIChild("Best Fit Panel", canvas);
+        panel.transform.SetSiblingIndex(0);
+        panel.AddComponent<UIBestFitTextSetter>();
+        panel.AddComponent<UISetAllTextBestFit>();
+        for (int i = 0; i < 2; i++)
+        {
+            Text text = UIText("Tagged " + i, panel.transform, "Tagged");
+            text.fontSize = 14 + i * 16;
+            text.gameObject.AddComponent<TextElementLoaderNoAdjust>()._myTextElement = text;
+        }
+        UIText("Untagged", UIChild("Row", panel.transform).transform, "Untagged").fontSize = 40;
+        return root;
+    }
+
+    // The asset demos: the translucent image control center with its handle and a value label, an
+    // FXV jet with its shield and a drone bobbing beside it, a character with its reset trigger,
+    // and the wheel of the post-processing example.
+    public static void BuildToolsDemo()
+    {
+        GameObject camera = Child("Main Camera", null);
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.transform.position = new Vector3(0f, 2f, -20f);
+
+        GameObject canvas = UIChild("Demo Canvas", null);
+        canvas.AddComponent<Canvas>();
+        GameObject center = UIChild("Control Center", canvas.transform);
+        ((RectTransform)center.transform).sizeDelta = new Vector2(400f, 600f);
+        ControlCenter control = center.AddComponent<ControlCenter>();
+        GameObject handle = UIChild("Handle", center.transform);
+        ((RectTransform)handle.transform).sizeDelta = new Vector2(400f, 40f);
+        control.handle = (RectTransform)handle.transform;
+        UIText("Blur Size", center.transform, "").gameObject.AddComponent<SetText>();
+
+        GameObject jet = Child("Jet", null);
+        jet.AddComponent<FXVRotate>().rotationSpeed = new Vector3(0f, 90f, 0f);
+        GameObject shieldObject = Child("Shield", jet.transform);
+        shieldObject.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
+        FXVShield shield = shieldObject.AddComponent<FXVShield>();
+        shield.hitPrefab = Host.Prefab("Shield Hit");
+        shield.hitPrefab.AddComponent<MeshFilter>();
+        shield.hitPrefab.AddComponent<MeshRenderer>().material = BlankMaterial();
+        shield.hitPrefab.AddComponent<FXVShieldHit>();
+        jet.AddComponent<FXVJetWithShield>().shield = shield;
+        GameObject drone = Child("Drone", null);
+        drone.transform.position = new Vector3(10f, 0f, 0f);
+        drone.AddComponent<FXVSinPos>();
+
+        GameObject character = Child("Character", null);
+        character.transform.position = new Vector3(-10f, 0f, 0f);
+        character.AddComponent<Animator>();
+        character.AddComponent<FXVCharacter>();
+        character.AddComponent<BoxCollider>();
+        character.AddComponent<Rigidbody>().isKinematic = true;
+        GameObject reset = Child("Reset Trigger", null);
+        reset.transform.position = new Vector3(-10f, 0f, 10f);
+        reset.AddComponent<BoxCollider>().isTrigger = true;
+        reset.AddComponent<FXVResetTrigger>();
+
+        GameObject wheel = Child("Wheel", null);
+        wheel.transform.position = new Vector3(0f, 0f, 10f);
+        wheel.AddComponent<Rigidbody>();
+        ExampleWheelController controller = wheel.AddComponent<ExampleWheelController>();
+        controller.acceleration = 1f;
+        GameObject blur = Child("Motion Vectors", wheel.transform);
+        blur.AddComponent<MeshFilter>();
+        controller.motionVectorRenderer = blur.AddComponent<MeshRenderer>();
+        controller.motionVectorRenderer.material = BlankMaterial();
+    }
+
+    // A tile grid: TileMeshGenMaster lays out its blocks of tiles from the tile parent prefab, each
+    // tile with a fence on every side, and builds blockers along the edges of land.
+    public static void BuildToolsTileGrid()
+    {
+        GameObject camera = Child("Main Camera", null);
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+
+        GameObject tileParent = Host.Prefab("Tile Parent");
+        GameObject tile = Part("Tile", tileParent);
+        GameObject[] fences = { Part("Left Fence", tile), Part("Right Fence", tile), Part("Up Fence", tile), Part("Down Fence", tile) };
+        tileParent.AddComponent<MeshFilter>();
+        tileParent.AddComponent<MeshRenderer>().material = BlankMaterial();
+        tileParent.AddComponent<TileMeshGen>();
+        ToolsQuad(tile);
+        tile.AddComponent<BoxCollider>().size = new Vector3(2f, 0.1f, 2f);
+        TileToggle toggle = tile.AddComponent<TileToggle>();
+        TileToggleFence[] fenceToggles = new TileToggleFence[4];
+        Vector3[] sides = { Vector3.left, Vector3.right, Vector3.forward, Vector3.back };
+        for (int i = 0; i < 4; i++)
+        {
+            fences[i].transform.localPosition = sides[i];
+            fences[i].transform.localRotation = Quaternion.LookRotation(sides[i]);
+            ToolsQuad(fences[i]);
+            fenceToggles[i] = fences[i].AddComponent<TileToggleFence>();
+            fenceToggles[i]._myCollider = fences[i].AddComponent<BoxCollider>();
+            fenceToggles[i]._myCollider.enabled = false;
+            fenceToggles[i]._myTile = toggle;
+        }
+        toggle._leftFence = fenceToggles[0];
+        toggle._rightFence = fenceToggles[1];
+        toggle._upFence = fenceToggles[2];
+        toggle._downFence = fenceToggles[3];
+
+        TileMeshGenMaster master = Child("Tile Grid", null).AddComponent<TileMeshGenMaster>();
+        master._tileParent = tileParent;
+        master._carvePrefab = Host.Prefab("Carver");
+        master._carvePrefab.AddComponent<BoxCollider>();
+    }
+
+    // A four-vertex square mesh with a material.
+    private static void ToolsQuad(GameObject go)
+    {
+        Mesh quad = new Mesh();
+        quad.vertices = new Vector3[] { new Vector3(-1f, 0f, -1f), new Vector3(1f, 0f, -1f), new Vector3(-1f, 0f, 1f), new Vector3(1f, 0f, 1f) };
+        quad.triangles = new int[] { 0, 2, 1, 1, 2, 3 };
+        go.AddComponent<MeshFilter>().mesh = quad;
+        go.AddComponent<MeshRenderer>().material = BlankMaterial();
+    }
+}
