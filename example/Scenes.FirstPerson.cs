@@ -21,9 +21,9 @@ public static partial class Scenes
 {
     public const string FirstPersonScene = "FirstPerson";
 
-    // Where things stand: the player at the origin looks along +z.
-    public static readonly Vector3 FirstPersonMinePosition = new Vector3(-8f, 0f, 10f);
-    public static readonly Vector3 FirstPersonTubePosition = new Vector3(20f, 0.5f, 20f);
+    // Where things stand.
+    private static readonly Vector3 FirstPersonMinePosition = new Vector3(-8f, 0f, 10f);
+    private static readonly Vector3 FirstPersonTubePosition = new Vector3(20f, 0.5f, 20f);
 
     private const int FirstPersonOreLayer = 13;
     // The keys "E" (open a container in range) and "R" (turn what is built).
@@ -32,7 +32,9 @@ public static partial class Scenes
 
     public static void BuildFirstPerson()
     {
+        // The player starts at the origin, turned a little to the right.
         GameObject player = Child("Player", null);
+        player.transform.rotation = Quaternion.Euler(0f, 10f, 0f);
         player.AddComponent<UnityStandardAssets.Characters.FirstPerson.FirstPersonController>();
         InventoryManager inventory = player.AddComponent<InventoryManager>();
         inventory.ActionKey = FirstPersonActionKey;
@@ -43,7 +45,6 @@ public static partial class Scenes
         camera.transform.localPosition = new Vector3(0f, 1.6f, 0f);
         camera.transform.localRotation = Quaternion.Euler(40f, 0f, 0f);
         camera.AddComponent<Camera>();
-        camera.AddComponent<AudioListener>();
         camera.AddComponent<Upgrades>();
         camera.AddComponent<GoalManager>();
         camera.AddComponent<RobotSupplyCapManager>();
@@ -91,13 +92,13 @@ public static partial class Scenes
         containerUI.ToggleInfo = UIText("ToggleInfo", canvas.transform, "Open").gameObject;
         containerUI.ToggleInfo.SetActive(false);
         panel.SetActive(false);
-        perspective._containerUI = containerUI;
-        player.GetComponent<UnityStandardAssets.Characters.FirstPerson.FirstPersonController>()._containerPanel = panel;
 
         // Items: the fruit a plant drops and robots deliver, the seed, the ore.
         GameObject orange = FirstPersonItem("Orange", 20);
         Host.AddResource("OrangeC", orange);
+        // A seed's growth rate is what the tree grown from it grows by.
         GameObject seed = FirstPersonItem("Seed", 20);
+        seed.GetComponent<Item>()._growthRate = 0.05f;
         GameObject ore = FirstPersonItem("Ore", 20);
         Host.AddResource("OreC", ore);
 
@@ -166,10 +167,8 @@ public static partial class Scenes
         perspective._gate = gate;
         perspective._field0 = field;
         perspective._container = container;
-        perspective._defaultGhostCubeModel = Child("Ghost", player.transform);
         perspective._buildLayer = 1;
         perspective._rotateButton = FirstPersonRotateKey;
-        perspective._groundLayer = 1 << GroundLayer;
 
         GameObject saveLoaderObject = Child("SaveLoader", null);
         saveLoaderObject.tag = "SaveLoader";
@@ -222,7 +221,6 @@ public static partial class Scenes
         Item theItem = item.AddComponent<Item>();
         theItem.Name = name;
         theItem.MaxAmount = maxAmount;
-        theItem._growthRate = 0.05f;
         return item;
     }
 
@@ -273,7 +271,9 @@ public static partial class Scenes
         return permanent;
     }
 
-    // A container the player opens in range with the action key, and robots bring to.
+    // A container the player opens in range with the action key, and robots bring to. The S_Inventory
+    // stand-in looks up neither its panel nor the player's inventory, so these are Inspector values,
+    // on the container prefab too.
     private static GameObject FirstPersonContainer(GameObject container, InventoryManager inventory, ContainerUI panel, List<GoalManager> bringTos)
     {
         container.AddComponent<BoxCollider>();
@@ -293,7 +293,6 @@ public static partial class Scenes
         GameObject model = Part("Model", robot);
         GameObject explosion = Part("Explosion", robot);
         explosion.SetActive(false);
-        robot.AddComponent<CapsuleCollider>();
         T script = robot.AddComponent<T>();
         script._myAgent = robot.AddComponent<NavMeshAgent>();
         script._bobTransform = model.transform;
@@ -362,5 +361,50 @@ public static partial class Scenes
         conveyorContainer._storedAmount = amount;
         conveyorContainer._maxStoreAmount = 5;
         conveyorContainer._myConveyorTrigger = conveyor;
+    }
+
+    // SaveGamePro's demo scene (job J37), the save library the legacy SaveLoader uses: a cube the
+    // axes move whose position Example01 saves and loads (and saves when the scene goes, if its
+    // toggle says so), Example02's score and its amount per click, Example03's three cubes saved as
+    // one array and Example04's achievements, one text row each. The buttons call the examples'
+    // handlers.
+    public const string SaveGameProExamplesScene = "SaveGameProExamples";
+
+    public static void BuildSaveGameProExamples()
+    {
+        GameObject camera = Child("Main Camera", null);
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        GameObject canvas = UIChild("Canvas", null);
+        canvas.AddComponent<Canvas>();
+
+        GameObject cube = Child("Cube", null);
+        cube.AddComponent<SaveGamePro.Examples.ExampleCube>();
+        GameObject example01 = Child("Example01", null);
+        SaveGamePro.Examples.Example01 first = example01.AddComponent<SaveGamePro.Examples.Example01>();
+        first.cube = cube.transform;
+        first.defaultPosition = Child("Default Position", null).transform;
+        first.toggle = UIChild("Save On Destroy", canvas.transform).AddComponent<Toggle>();
+
+        SaveGamePro.Examples.Example02 second = Child("Example02", null).AddComponent<SaveGamePro.Examples.Example02>();
+        second.scoreText = UIText("Score", canvas.transform, "Score: 0");
+        second.inputField = UIChild("ScoreToAdd", canvas.transform).AddComponent<InputField>();
+        second.saveOnScoreChangedToggle = UIChild("Save On Score Changed", canvas.transform).AddComponent<Toggle>();
+
+        SaveGamePro.Examples.Example03 third = Child("Example03", null).AddComponent<SaveGamePro.Examples.Example03>();
+        third.transforms = new Transform[3];
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject arrayCube = Child("Array Cube " + i, null);
+            arrayCube.transform.position = new Vector3(3f * i, 0f, 5f);
+            arrayCube.AddComponent<SaveGamePro.Examples.ExampleCube>();
+            third.transforms[i] = arrayCube.transform;
+        }
+
+        SaveGamePro.Examples.Example04 fourth = Child("Example04", null).AddComponent<SaveGamePro.Examples.Example04>();
+        fourth.achievementsContainer = UIChild("Achievements", canvas.transform).transform;
+        GameObject row = Host.Prefab("Achievement");
+        row.AddComponent<RectTransform>();
+        fourth.achievementTextPrefab = row.AddComponent<Text>();
     }
 }

@@ -531,6 +531,20 @@ namespace UnityEngine
                 return messages;
             }
 
+            private readonly Dictionary<MethodInfo, bool> m_Plain = new Dictionary<MethodInfo, bool>();
+
+            // A void method without parameters.
+            internal bool IsPlain(MethodInfo method)
+            {
+                bool plain;
+                if (!m_Plain.TryGetValue(method, out plain))
+                {
+                    plain = method.ReturnType == typeof(void) && method.GetParameters().Length == 0;
+                    m_Plain[method] = plain;
+                }
+                return plain;
+            }
+
             internal MethodInfo Find(string name)
             {
                 MethodInfo method;
@@ -573,9 +587,25 @@ namespace UnityEngine
             {
                 return false;
             }
-            object[] args = method.GetParameters().Length == 0 ? null : new object[] { argument };
             try
             {
+                if (m_Messages.IsPlain(method))
+                {
+                    // Messages sent every frame are called through a delegate kept per script.
+                    if (m_Delegates == null)
+                    {
+                        m_Delegates = new Dictionary<MethodInfo, Action>();
+                    }
+                    Action call;
+                    if (!m_Delegates.TryGetValue(method, out call))
+                    {
+                        call = (Action)method.CreateDelegate(typeof(Action), this);
+                        m_Delegates[method] = call;
+                    }
+                    call();
+                    return true;
+                }
+                object[] args = method.GetParameters().Length == 0 ? null : new object[] { argument };
                 object result = method.Invoke(this, args);
                 IEnumerator routine = result as IEnumerator;
                 if (routine != null)
@@ -587,8 +617,14 @@ namespace UnityEngine
             {
                 Debug.LogException(e.InnerException ?? e);
             }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
             return true;
         }
+
+        private Dictionary<MethodInfo, Action> m_Delegates;
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

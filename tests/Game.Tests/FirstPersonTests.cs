@@ -20,17 +20,18 @@ namespace Game.Tests
             _out = output;
         }
 
-        // Starts the game on the first-person scene; a restart keeps the saves (the persistent folder).
-        private static void StartFarm(string persistent = null)
+        // Starts the game on the first-person scene, in a temp folder (the scene reads nothing from
+        // data/); a restart on the same folder keeps the saves.
+        private static void StartFarm(string folder = null)
         {
             Host.Reset();
-            if (persistent == null)
+            if (folder == null)
             {
-                persistent = Path.Combine(Path.GetTempPath(), "farm-" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(persistent);
+                folder = Path.Combine(Path.GetTempPath(), "farm-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(folder);
             }
-            Host.DataPath = Scenes.FindDataFolder();
-            Host.PersistentDataPath = persistent;
+            Host.DataPath = folder;
+            Host.PersistentDataPath = folder;
             Scenes.Register();
             Host.RegisterScene(Scenes.FirstPersonScene, Scenes.BuildFirstPerson);
             Host.Start(Scenes.FirstPersonScene);
@@ -82,9 +83,8 @@ namespace Game.Tests
             InventoryManager inventory = Host.Find("Player").GetComponent<InventoryManager>();
 
             Select(1);
-            Click(0, new Vector3(-1.5f, 0f, 3.5f));
+            Click(0, new Vector3(-2.5f, 0f, 3.5f));
             Click(0, new Vector3(1.5f, 0f, 3.5f));
-            foreach (Dirt d in Placed<Dirt>()) _out.WriteLine("dirt " + d.transform.position.x + " " + d.transform.position.y + " " + d.transform.position.z);
             Dirt plotA = Placed<Dirt>(new Vector3(-2f, 0.05f, 3f));
             Dirt plotB = Placed<Dirt>(new Vector3(1f, 0.05f, 3f));
             Select(2);
@@ -103,7 +103,7 @@ namespace Game.Tests
             Click(0, new Vector3(3.5f, 0f, 4.5f));
             Select(6);
             Click(0, new Vector3(2.5f, 0f, 1.5f));
-            Assert.Single(Placed<SaveReport>().Where(r => r is FenceSaveReport && r.transform.position == new Vector3(-2f, 0.5f, 6f)));
+            Assert.Single(Placed<SaveReport>().Where(r => r is FenceSaveReport && r.transform.position == new Vector3(-1f, 0.5f, 6f)));
             Gate gate = Placed<Gate>(new Vector3(1f, 0.5f, 6f));
             Field field = Placed<Field>(new Vector3(3f, 0.05f, 4f));
             Container container = Placed<Container>(new Vector3(2f, 0.5f, 1f));
@@ -146,6 +146,111 @@ namespace Game.Tests
 
             Assert.True(Host.Find("MiningMachine").GetComponent<Container>().GetTotalItemCount() > 10);
             Assert.Empty(Host.Errors);
+        }
+    
+        // J36: what the player placed is saved with key 8 (the SaveLoader's records, by SaveGamePro)
+        // and again by the quit button; the next start loads it back on Awake: the plots (one
+        // planted, with its growing tree), the sapling the harvested tree left, the fence, the open
+        // gate, the container and the fruit robot with the fruit it carries, which it then delivers;
+        // the player keeps the way it faced.
+        [Fact]
+        public void SaveLoaderSavesThePlacedObjectsAndLoadsThemOnTheNextStart()
+        {
+            StartFarm();
+            string persistent = Host.PersistentDataPath;
+            Quaternion facing = Host.Find("Player").transform.rotation;
+            Select(1);
+            Click(0, new Vector3(-2.5f, 0f, 3.5f));
+            Click(0, new Vector3(1.5f, 0f, 3.5f));
+            Select(2);
+            Click(0, new Vector3(-2f, 0.1f, 3f));
+            Select(3);
+            Click(0, new Vector3(-1.5f, 0f, 6.5f));
+            Select(4);
+            Click(0, new Vector3(1.5f, 0f, 6.5f));
+            Select(6);
+            Click(0, new Vector3(2.5f, 0f, 1.5f));
+            Click(1, new Vector3(1f, 0.5f, 6f));
+            FruitRobot robot = Host.Find("FruitRobot").GetComponent<FruitRobot>();
+            Assert.True(GameHost.RunUntil(() => robot._currentCollectionCount > 0, 1500));
+            Select(2);
+            Click(0, new Vector3(1f, 0.1f, 3f));
+
+            Host.SetKey(KeyCode.Alpha8, true);
+            Host.Run(1);
+            Host.SetKey(KeyCode.Alpha8, false);
+            string first = SaveGamePro.SaveGame.Load<string>("Player+1");
+            string second = SaveGamePro.SaveGame.Load<string>("Player+2");
+            Assert.Equal(2, first.Split(new[] { "++Dirt+" }, StringSplitOptions.None).Length - 1);
+            Assert.Equal(new[] { "Plant", "Plant", "Gate", "FruitRobot", "Fence", "Container" }.OrderBy(k => k), second.Split(new[] { "++" }, StringSplitOptions.RemoveEmptyEntries).Select(r => r.Split('+')[0]).OrderBy(k => k));
+            Assert.Contains("+True", second.Split(new[] { "++" }, StringSplitOptions.None).Single(r => r.StartsWith("Gate+")));
+            Assert.EndsWith("+2+1+Orange+2", second.Split(new[] { "++" }, StringSplitOptions.None).Single(r => r.StartsWith("FruitRobot+")));
+            Assert.Equal(8, SaveGamePro.SaveGame.LoadArray<int>("Inventory_itemAmounts")[1]);
+
+            InputScript.Run("click", "SaveLoader QuitButton");
+            Assert.False(Host.Step());
+            Assert.Empty(Host.Errors);
+
+            StartFarm(persistent);
+            Dirt plotA = Placed<Dirt>(new Vector3(-2f, 0.05f, 3f));
+            Dirt plotB = Placed<Dirt>(new Vector3(1f, 0.05f, 3f));
+            Assert.False(plotA.planted);
+            Assert.True(plotB.planted);
+            PermanentPlant tree = Placed<PermanentPlant>(new Vector3(1f, 0.1f, 3f));
+            Assert.Same(plotB, tree._myDirt);
+            Assert.False(tree._fruitMade);
+            Assert.StartsWith("OrangeTree", Placed<PermanentPlant>(new Vector3(-2f, 0.1f, 3f)).name);
+            Assert.Single(Placed<FenceSaveReport>().Where(r => r.transform.position == new Vector3(-1f, 0.5f, 6f)));
+            Assert.True(Placed<Gate>(new Vector3(1f, 0.5f, 6f))._opened);
+            Assert.Single(Placed<ContainerSaveReport>().Where(r => r.transform.position == new Vector3(2f, 0.5f, 1f)));
+            FruitRobot loaded = Placed<FruitRobot>().Single(r => r._currentCollectionCount > 0);
+            Assert.Equal(2, loaded._storedItems["Orange"]);
+            Assert.Equal(facing, Host.Find("Player").transform.rotation);
+
+            // The loaded robot, full, takes its fruit to the next container built, where the player
+            // sees it.
+            Select(6);
+            Click(0, new Vector3(0.5f, 0f, 1.5f));
+            Container container = Placed<Container>(new Vector3(0f, 0.5f, 1f));
+            Assert.True(GameHost.RunUntil(() => loaded._currentCollectionCount == 0, 500));
+            Click(1, container.transform.position);
+            Host.SetKey(Scenes.FirstPersonActionKey, true);
+            Host.Run(2);
+            Host.SetKey(Scenes.FirstPersonActionKey, false);
+            Assert.Equal("Orange x2\n", Host.Find("Items").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Empty(Host.Errors);
+        }
+
+        // Without a key pressed, the SaveLoader saves on its own every 300 seconds.
+        [Fact]
+        public void SaveLoaderSavesEveryFiveMinutes()
+        {
+            StartFarm();
+            Select(3);
+            Click(0, new Vector3(-1.5f, 0f, 6.5f));
+            Host.FrameTime = 0.5f;
+            Host.Run(590);
+            Assert.False(SaveGamePro.SaveGame.Exists("Player+2"));
+            Host.Run(20);
+            Assert.StartsWith("++Fence+-1+0.5+6+", SaveGamePro.SaveGame.Load<string>("Player+2"));
+        }
+
+        // The legacy transfer tube: the full conveyor box in its input trigger is emptied into the
+        // container at its output, one item a physics step; the empty box in its output trigger is
+        // filled from the container at its input. Each trigger lets its box go.
+        [Fact]
+        public void TransferTubeMovesOreBetweenConveyorBoxesAndContainers()
+        {
+            StartFarm();
+            Host.Run(20);
+            TransferTube tube = Host.Find("TransferTube").GetComponent<TransferTube>();
+            Assert.Equal(5, Host.Find("TubeTarget").GetComponent<Container>().GetTotalItemCount());
+            Assert.Equal(3, Host.Find("TubeSource").GetComponent<Container>().GetTotalItemCount());
+            Assert.Equal(0, Host.Find("FullConveyorBox").GetComponent<ConveyorContainer>()._storedAmount);
+            Assert.Equal(5, Host.Find("EmptyConveyorBox").GetComponent<ConveyorContainer>()._storedAmount);
+            Assert.Equal(0, tube._contents["Ore"]);
+            Assert.False(tube._inputTrigger._conveyorInside);
+            Assert.False(tube._outputTrigger._conveyorInside);
         }
     }
 }

@@ -165,7 +165,8 @@ namespace Game.Tests
             field.transform.localScale = new Vector3(4f, 1f, 4f);
             field.AddComponent<Field>();
             MilitaryRobot guard = Place<MilitaryRobot>("MilitaryRobot", new Vector3(0f, 0f, 10f));
-            FindConvexHull hull = Camera.main.transform.parent.GetComponent<PlayerPerspective>()._militaryRobotConvexHull;
+            PlayerPerspective player = Camera.main.transform.parent.GetComponent<PlayerPerspective>();
+            FindConvexHull hull = player._militaryRobotConvexHull;
             Assert.True(GameHost.RunUntil(() => hull._convexHullList.Any(point => Near(guard, point, 10f)), 1000));
 
             MilitaryBeacon beacon = Place<MilitaryBeacon>("MilitaryBeacon", guard.transform.position + new Vector3(8f, 0f, 0f));
@@ -174,6 +175,7 @@ namespace Game.Tests
             ChargingHouse house = Place<ChargingHouse>("ChargingHouse", guard.transform.position + new Vector3(0f, 0f, -10f));
             Alien alien = Place<Alien>("Alien", house.transform.position + new Vector3(-8f, 0f, 0f));
             Assert.True(GameHost.RunUntil(() => house._healthPoints < 100, 1000));
+            Assert.True(player._houseGM._bringFrom.ContainsKey(house.transform.GetInstanceID()));
             Assert.Same(house.gameObject, alien._bringFromTarget);
             Assert.Same(alien.gameObject, guard._bringFromTarget);
             Assert.True(guard._fightingAliens);

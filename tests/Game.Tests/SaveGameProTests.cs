@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using SaveGamePro;
+using SaveGamePro.Examples;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -36,6 +39,96 @@ namespace Game.Tests
             Assert.Equal(new List<int> { 3, 1, 2 }, SaveGame.LoadList<int>("list"));
             Assert.Equal(new Dictionary<string, bool> { { "a", true }, { "b", false } }, SaveGame.LoadDictionary<string, bool>("dictionary"));
 
+            Directory.Delete(folder, true);
+        }
+
+        // The demo scene, started on a save folder (it reads nothing from data/); starting again on
+        // the same folder ends the running one first (its scripts' OnDestroy saves), as quitting
+        // does.
+        private static void StartExamples(string folder)
+        {
+            Host.Reset();
+            Host.PersistentDataPath = folder;
+            Host.DataPath = folder;
+            Scenes.Register();
+            Host.RegisterScene(Scenes.SaveGameProExamplesScene, Scenes.BuildSaveGameProExamples);
+            Host.Start(Scenes.SaveGameProExamplesScene);
+            Host.Run(1);
+        }
+
+        private static void Move(string axis, int frames)
+        {
+            Host.SetAxis(axis, 1f);
+            Host.Run(frames);
+            Host.SetAxis(axis, 0f);
+        }
+
+        private static Vector3 Position(string name)
+        {
+            return Host.Find(name).transform.position;
+        }
+
+        // J37: SaveGamePro's examples round-trip through files: the cube's Transform (Example01) and
+        // the three cubes as one array (Example03) come back where they were saved; the score and
+        // the amount per click (Example02), the achievements dictionary (Example04) and a Toggle
+        // through the example converter SaveGameTypeToggle are restored; what Example01 and
+        // Example02 save when the scene goes is there on the next start.
+        [Fact]
+        public void ExamplesSaveAndLoadTheirValuesThroughFiles()
+        {
+            string folder = NewSaveFolder();
+            StartExamples(folder);
+            Move("Horizontal", 2);
+            InputScript.Run("click", "Example01 SaveCubePosition");
+            InputScript.Run("click", "Example03 Save");
+            Move("Vertical", 3);
+            Assert.Equal(new Vector3(2f, 3f, 0f), Position("Cube"));
+            InputScript.Run("click", "Example01 LoadCubePosition");
+            InputScript.Run("click", "Example03 Load");
+            Assert.Equal(new Vector3(2f, 0f, 0f), Position("Cube"));
+            Assert.Equal(new Vector3(8f, 0f, 5f), Position("Array Cube 2"));
+
+            // No amount per click saved yet: it starts at 0 until one is typed.
+            Example02 score = Host.Find("Example02").GetComponent<Example02>();
+            Assert.Equal("0", Host.Find("ScoreToAdd").GetComponent<InputField>().text);
+            score.OnInputFieldValueChanged("2");
+            InputScript.Run("click", "Example02 AddScore");
+            InputScript.Run("click", "Example02 AddScore");
+            InputScript.Run("click", "Example02 SaveScore");
+            score.OnInputFieldValueChanged("5");
+            InputScript.Run("click", "Example02 AddScore");
+            Assert.Equal("Score: 9", Host.Find("Score").GetComponent<Text>().text);
+
+            Example04 achievements = Host.Find("Example04").GetComponent<Example04>();
+            achievements.UnlockAchievement("Achievement 2");
+            InputScript.Run("click", "Example04 Save");
+            achievements.UnlockAchievement("Achievement 2");
+            InputScript.Run("click", "Example04 Load");
+            Host.Run(1);
+            Transform rows = achievements.achievementsContainer;
+            Assert.Equal(new[] { "Achievement 1: Locked", "Achievement 2: Unlocked", "Achievement 3: Locked" },
+                Enumerable.Range(0, rows.childCount).Select(i => rows.GetChild(i)).Where(row => row.gameObject != null).Select(row => row.GetComponent<Text>().text));
+
+            Toggle saveOnDestroy = Host.Find("Save On Destroy").GetComponent<Toggle>();
+            Assert.False(saveOnDestroy.isOn);
+            saveOnDestroy.isOn = true;
+            Host.Find("Example01").GetComponent<Example01>().OnToggleValueChanged(true);
+            SaveGame.Save(saveOnDestroy, "toggle");
+            Toggle other = Host.Find("Save On Score Changed").GetComponent<Toggle>();
+            other.isOn = false;
+            SaveGame.Load("toggle", other);
+            Assert.True(other.isOn);
+            Move("Horizontal", 1);
+            Assert.Empty(Host.Errors);
+
+            StartExamples(folder);
+            Assert.True(Host.Find("Save On Destroy").GetComponent<Toggle>().isOn);
+            Assert.Equal("5", Host.Find("ScoreToAdd").GetComponent<InputField>().text);
+            InputScript.Run("click", "Example02 LoadScore");
+            Assert.Equal("Score: 4", Host.Find("Score").GetComponent<Text>().text);
+            InputScript.Run("click", "Example01 LoadCubePosition");
+            Assert.Equal(new Vector3(3f, 0f, 0f), Position("Cube"));
+            Assert.Empty(Host.Errors);
             Directory.Delete(folder, true);
         }
 
