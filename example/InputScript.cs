@@ -4,6 +4,7 @@
 //   click <object> [method]      calls the object's UI handler (OnMouseClickBehavior by default),
 //                                as the Inspector-hooked button would
 //   type <object> <text>         sets the InputField on that object
+//   slider <object> <value>      moves the Slider on that object (its hooked handlers hear it)
 //   pointer over|off             whether the pointer is over the UI
 // Lines starting with # are comments.
 using System;
@@ -73,6 +74,9 @@ public class InputScript
                     int space = args.IndexOf(' ');
                     Host.Find(args.Substring(0, space)).GetComponent<InputField>().text = args.Substring(space + 1);
                 }
+                break;
+            case "slider":
+                Host.Find(a[0]).GetComponent<Slider>().value = float.Parse(a[1], CultureInfo.InvariantCulture);
                 break;
             case "pointer":
                 Host.PointerOverUI = a[0] == "over";

@@ -3230,6 +3230,11 @@ public partial class SceneLoader : MonoBehaviour
                 Camera.main.transform.GetComponent<Upgrades>()._truckArrivalRate = Camera.main.transform.GetComponent<Upgrades>()._MAXtruckArrivalRate - Camera.main.transform.GetComponent<Upgrades>()._truckArrivalUpgradeLevel * 1.5f;
                 break;
 		}
+		// A rebuilt object was paid for when it was first built.
+		if (spawnObject != null && spawnObject.GetComponent<PlayerSelectionAndHover>() != null)
+		{
+			spawnObject.GetComponent<PlayerSelectionAndHover>()._loadedFromSave = true;
+		}
         _loadedFromStringArray = true;
 	}
 }

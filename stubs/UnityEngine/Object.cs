@@ -80,11 +80,11 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             Object otherObject = other as Object;
-            if (otherObject == null && other != null)
+            if ((object)otherObject == null && other != null)
             {
                 return false;
             }
-            return this == otherObject;
+            return CompareBaseObjects(this, otherObject);
         }
 
         public override int GetHashCode()
@@ -97,15 +97,19 @@ namespace UnityEngine
             return (object)o == null || o.m_Destroyed;
         }
 
-        public static bool operator ==(Object x, Object y)
+        // As in Unity: a destroyed object equals null, and an object always equals itself.
+        private static bool CompareBaseObjects(Object x, Object y)
         {
-            bool xNull = IsNull(x);
-            bool yNull = IsNull(y);
-            if (xNull || yNull)
+            if ((object)x == null || (object)y == null)
             {
-                return xNull && yNull;
+                return IsNull(x) && IsNull(y);
             }
             return ReferenceEquals(x, y);
+        }
+
+        public static bool operator ==(Object x, Object y)
+        {
+            return CompareBaseObjects(x, y);
         }
 
         public static bool operator !=(Object x, Object y)

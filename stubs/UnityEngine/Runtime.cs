@@ -1232,9 +1232,11 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; }
 
+        // As the player does when it quits, the preferences are written to disk.
         public static void Quit()
         {
             Runtime.s_QuitRequested = true;
+            PlayerPrefs.Save();
         }
 
         internal static void CallLogCallback(string condition, string stackTrace, LogType type)
@@ -1565,7 +1567,27 @@ namespace UnityEngine
 
 namespace UnityEngine.Events
 {
+    public delegate void UnityAction<T0>(T0 arg0);
+
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public abstract class UnityEvent<T0>
+    {
+        private readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            m_Calls.Add(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in m_Calls.ToArray())
+            {
+                call(arg0);
+            }
+        }
+    }
 }
 
 namespace UnityEngine.SceneManagement

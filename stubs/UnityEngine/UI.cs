@@ -343,7 +343,27 @@ namespace UnityEngine.UI
         public virtual float value
         {
             get { return m_Value; }
-            set { m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); }
+            set
+            {
+                float clamped = Mathf.Clamp(value, m_MinValue, m_MaxValue);
+                if (clamped != m_Value)
+                {
+                    m_Value = clamped;
+                    m_OnValueChanged.Invoke(clamped);
+                }
+            }
+        }
+
+        public class SliderEvent : UnityEngine.Events.UnityEvent<float>
+        {
+        }
+
+        private SliderEvent m_OnValueChanged = new SliderEvent();
+
+        // The handlers hooked to the slider in the Inspector (by the host here) hear each change.
+        public SliderEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
         }
     }
 

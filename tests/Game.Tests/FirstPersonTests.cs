@@ -62,6 +62,7 @@ namespace Game.Tests
             return UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.transform.parent == null).ToArray();
         }
 
+        // The one placed at that point (fails if there is none or more).
         private static T Placed<T>(Vector3 at) where T : Component
         {
             return Placed<T>().Single(c => (c.transform.position - at).sqrMagnitude < 0.01f);
@@ -103,9 +104,9 @@ namespace Game.Tests
             Click(0, new Vector3(3.5f, 0f, 4.5f));
             Select(6);
             Click(0, new Vector3(2.5f, 0f, 1.5f));
-            Assert.Single(Placed<SaveReport>().Where(r => r is FenceSaveReport && r.transform.position == new Vector3(-1f, 0.5f, 6f)));
+            Placed<FenceSaveReport>(new Vector3(-1f, 0.5f, 6f));
             Gate gate = Placed<Gate>(new Vector3(1f, 0.5f, 6f));
-            Field field = Placed<Field>(new Vector3(3f, 0.05f, 4f));
+            Placed<Field>(new Vector3(3f, 0.05f, 4f));
             Container container = Placed<Container>(new Vector3(2f, 0.5f, 1f));
             Assert.Equal(new[] { 4, 1, 1, 1 }, new[] { Amount(inventory, "Fence"), Amount(inventory, "Gate"), Amount(inventory, "Field"), Amount(inventory, "Container") });
 
@@ -147,7 +148,7 @@ namespace Game.Tests
             Assert.True(Host.Find("MiningMachine").GetComponent<Container>().GetTotalItemCount() > 10);
             Assert.Empty(Host.Errors);
         }
-    
+
         // J36: what the player placed is saved with key 8 (the SaveLoader's records, by SaveGamePro)
         // and again by the quit button; the next start loads it back on Awake: the plots (one
         // planted, with its growing tree), the sapling the harvested tree left, the fence, the open
@@ -200,9 +201,9 @@ namespace Game.Tests
             Assert.Same(plotB, tree._myDirt);
             Assert.False(tree._fruitMade);
             Assert.StartsWith("OrangeTree", Placed<PermanentPlant>(new Vector3(-2f, 0.1f, 3f)).name);
-            Assert.Single(Placed<FenceSaveReport>().Where(r => r.transform.position == new Vector3(-1f, 0.5f, 6f)));
+            Placed<FenceSaveReport>(new Vector3(-1f, 0.5f, 6f));
             Assert.True(Placed<Gate>(new Vector3(1f, 0.5f, 6f))._opened);
-            Assert.Single(Placed<ContainerSaveReport>().Where(r => r.transform.position == new Vector3(2f, 0.5f, 1f)));
+            Placed<ContainerSaveReport>(new Vector3(2f, 0.5f, 1f));
             FruitRobot loaded = Placed<FruitRobot>().Single(r => r._currentCollectionCount > 0);
             Assert.Equal(2, loaded._storedItems["Orange"]);
             Assert.Equal(facing, Host.Find("Player").transform.rotation);
