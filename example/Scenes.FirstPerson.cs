@@ -11,6 +11,7 @@
 // its input trigger and an empty one in its output trigger.
 // Prefabs are blank placeholders; the fruit "OrangeC", the ore "OreC" and the plant a planting
 // robot plants, "OrangeFruitC", are resources.
+// Also here: SaveGamePro's demo scene, "SaveGameProExamples" (job J37).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
@@ -21,14 +22,14 @@ public static partial class Scenes
 {
     public const string FirstPersonScene = "FirstPerson";
 
-    // Where things stand.
+    // Where the mine and the tube stand.
     private static readonly Vector3 FirstPersonMinePosition = new Vector3(-8f, 0f, 10f);
     private static readonly Vector3 FirstPersonTubePosition = new Vector3(20f, 0.5f, 20f);
 
     private const int FirstPersonOreLayer = 13;
     // The keys "E" (open a container in range) and "R" (turn what is built).
-    public const KeyCode FirstPersonActionKey = (KeyCode)101;
-    public const KeyCode FirstPersonRotateKey = (KeyCode)114;
+    public const KeyCode FirstPersonActionKey = KeyCode.E;
+    public const KeyCode FirstPersonRotateKey = KeyCode.R;
 
     public static void BuildFirstPerson()
     {
@@ -103,11 +104,9 @@ public static partial class Scenes
         Host.AddResource("OreC", ore);
 
         // The plant the seed grows: a fruit tree that grows its stem and then its fruit, and
-        // that leaves a sapling when it goes.
-        PermanentPlant tree = FirstPersonPlant("OrangeTree", orange);
-        PermanentPlant sapling = FirstPersonPlant("OrangeSapling", orange);
-        tree._myReplacement = sapling.gameObject;
-        sapling._myReplacement = tree.gameObject;
+        // that leaves a bush when it goes, which fruits when its stem has played.
+        PermanentPlant tree = FirstPersonPlant<PermanentPlant>("OrangeTree", orange);
+        tree._myReplacement = FirstPersonPlant<Plant>("OrangeBush", orange).gameObject;
         Host.AddResource("OrangeFruitC", tree.gameObject);
 
         GameObject dirt = Host.Prefab("Dirt");
@@ -245,30 +244,35 @@ public static partial class Scenes
         return item;
     }
 
-    // A fruit plant: child 0 the stem, child 1 the fruit (shown once grown); it drops two of its
-    // fruit when harvested.
-    private static PermanentPlant FirstPersonPlant(string name, GameObject fruit)
+    // A fruit plant: child 0 the stem, children 1 to 3 the fruit (shown once grown, each with its
+    // animated fruit); it drops two of its fruit when harvested.
+    private static T FirstPersonPlant<T>(string name, GameObject fruit) where T : Plant
     {
         GameObject plant = Host.Prefab(name);
         plant.tag = "Plant";
         plant.AddComponent<BoxCollider>();
         GameObject stem = Part("Stem", plant);
-        GameObject fruitHolder = Part("Fruit", plant);
-        fruitHolder.SetActive(false);
-        PermanentPlant permanent = plant.AddComponent<PermanentPlant>();
-        permanent._stem = stem;
-        permanent._fruit = fruitHolder;
-        permanent._mutationSizePlant = true;
-        permanent._mutationRate = 0f;
-        permanent._dropItem0 = fruit;
-        permanent._lowDropAmount0 = 2;
-        permanent._highDropAmount0 = 2;
+        stem.AddComponent<Animator>();
+        for (int i = 1; i <= 3; i++)
+        {
+            GameObject fruitHolder = Part("Fruit " + i, plant);
+            fruitHolder.SetActive(false);
+            Part(fruit.name, fruitHolder).AddComponent<Animator>().enabled = false;
+        }
+        T grower = plant.AddComponent<T>();
+        grower._stem = stem;
+        grower._fruit = plant.transform.GetChild(1).gameObject;
+        grower._mutationSizePlant = true;
+        grower._mutationRate = 0f;
+        grower._dropItem0 = fruit;
+        grower._lowDropAmount0 = 2;
+        grower._highDropAmount0 = 2;
         DropItemsRB drops = plant.AddComponent<DropItemsRB>();
         drops._dropItem0 = fruit;
         drops._lowDropAmount0 = 2;
         drops._highDropAmount0 = 2;
         plant.AddComponent<PlantSaveReport>();
-        return permanent;
+        return grower;
     }
 
     // A container the player opens in range with the action key, and robots bring to. The S_Inventory

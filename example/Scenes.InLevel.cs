@@ -63,6 +63,9 @@ public static partial class Scenes
         masterVolume._audioMixer = level.Camera.GetComponent<AudioSource>().outputAudioMixerGroup.audioMixer;
         masterVolume._masterAudioSlider = InLevelSlider(master, 0f, 100f, 0f);
         masterVolume._useString = "Master_vol";
+        // Each slider's On Value Changed calls its script's handler, as hooked in the Inspector.
+        effectsVolume._masterAudioSlider.onValueChanged.AddListener(value => effectsVolume.SetMasterVolumeValue());
+        masterVolume._masterAudioSlider.onValueChanged.AddListener(value => masterVolume.SetMasterVolumeValue());
         MainMenuForceVolumeSet volumes = options.AddComponent<MainMenuForceVolumeSet>();
         volumes._slider = effectsVolume;
         volumes._slider2 = masterVolume;
@@ -70,6 +73,7 @@ public static partial class Scenes
         GameObject fov = UIChild("FieldOfView", options.transform);
         UIFieldOfViewSlider fovSlider = fov.AddComponent<UIFieldOfViewSlider>();
         fovSlider._masterAudioSlider = InLevelSlider(fov, 30f, 110f, 60f);
+        fovSlider._masterAudioSlider.onValueChanged.AddListener(value => fovSlider.SetValue());
         UIToolTips fovTip = UIChild("FieldOfViewLabel", options.transform).AddComponent<UIToolTips>();
         fovTip._onMouseEnterGameobject = UIText("FieldOfViewTip", fovTip.transform, "Field of view").gameObject;
         fovTip._onMouseEnterGameobject.SetActive(false);
@@ -78,6 +82,7 @@ public static partial class Scenes
         GameObject focus = UIChild("FocusDistance", options.transform);
         UIDOFFocusSlider focusSlider = focus.AddComponent<UIDOFFocusSlider>();
         focusSlider._masterAudioSlider = InLevelSlider(focus, 1f, 100f, 10f);
+        focusSlider._masterAudioSlider.onValueChanged.AddListener(value => focusSlider.SetValue());
 
         UIReferenceOptionSliders restore = UIChild("OptionsRestore", level.Hud).AddComponent<UIReferenceOptionSliders>();
         restore._fovSlider = fovSlider;

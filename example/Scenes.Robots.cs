@@ -30,6 +30,12 @@ public static partial class Scenes
         level.Drag._droneGhost._isRobotGhost = true;
         BuildingTab("Robots", level.Hud, level.Camera.GetComponent<Upgrades>(), new string[] { "DroneBay", "Drone" });
 
+        // A station reports itself to the camera's GoalManager, where drones take their jobs, only
+        // with its hover objects (ConveyorUnloadingStation.ReportToGM); added unless the station
+        // prefabs already carry them.
+        RobotsStationHover(level.Prefabs["LoadStation"]);
+        RobotsStationHover(level.Prefabs["UnloadStation"]);
+
         RobotsPlayerManagers(level);
         Host.AddResource("Alien", RobotsAlien());
         Host.AddResource("MilitaryRobot", RobotsMilitaryRobot());
@@ -68,6 +74,18 @@ public static partial class Scenes
         robot._randomAudiosource = sound.AddComponent<AudioSource>();
         robot._explosionParticle = explosion.AddComponent<BoxParticleLifeTime>();
         explosion.SetActive(false);
+    }
+
+    private static void RobotsStationHover(GameObject station)
+    {
+        ConveyorUnloadingStation unloading = station.GetComponent<ConveyorUnloadingStation>();
+        if (unloading._myHoverObjects == null)
+        {
+            unloading._myHoverObjects = Part("Hover Objects", station).AddComponent<HoverSelectObjects>();
+            unloading._myHoverObjects._myLoadStation = unloading;
+            unloading._mySelectObjects = Part("Select Objects", station).AddComponent<HoverSelectObjects>();
+            unloading._mySelectObjects._myLoadStation = unloading;
+        }
     }
 
     // The player (the camera's parent): PlayerPerspective with the managers the defence looks up.

@@ -1,10 +1,9 @@
 // The camera, sound and tool part of the level scene (jobs J30-J34, J38): the Inspector values of
 // the RTS camera and its mouse and key controls, the terrain its height check reads, the clips of
-// the camera's sound effects, the audio registers of conveyors and claws, and the ghosts that
-// SetPricesEditor prices. Also the developer and editor tools a test adds to a loaded level
+// the camera's sound effects, the audio registers of conveyors (and of claws, where the factory
+// part has not added them), and the ghosts that SetPricesEditor prices. Also the developer and editor tools a test adds to a loaded level
 // (AddDeveloperTools, AddEditorTools), and two small scenes of their own: the asset demos
 // (BuildToolsDemo) and the tile grid (BuildToolsTileGrid).
-using System.Collections.Generic;
 using LeTai.Asset.TranslucentImage.Demo;
 using UnityEngine;
 using UnityEngine.UI;
@@ -160,11 +159,13 @@ public static partial class Scenes
         root.AddComponent<DebugWriteToFile>();
         root.AddComponent<DeveloperSetTimeScale>();
         root.AddComponent<FPSCounter>();
-        UIText("HUD FPS", camera.GetComponent<CanvasReferenceWorldSprite>()._canvasReference, "").gameObject.AddComponent<HUDFPS>();
+        // Under the HUD: the loading screen stays the canvas's last child.
+        Transform hud = Host.Find("HUD").transform;
+        UIText("HUD FPS", hud, "").gameObject.AddComponent<HUDFPS>();
 
         GameObject sky = Child("Sky", root.transform);
         AzureSkyLiteController skyController = sky.AddComponent<AzureSkyLiteController>();
-        GameObject time = UIChild("Time Slider", camera.GetComponent<CanvasReferenceWorldSprite>()._canvasReference);
+        GameObject time = UIChild("Time Slider", hud);
         time.AddComponent<Slider>().maxValue = 24f;
         time.AddComponent<TimeSlider>().sky = skyController;
         return root;
@@ -223,9 +224,10 @@ public static partial class Scenes
 
         // Ravine planes laid by hand, to be replaced by the ravine plane prefab.
         GameObject ravines = Child("Ravines", root.transform);
-        ravines.AddComponent<RavinePlaneFix>()._ravinePlane = Host.Prefab("Ravine Plane");
-        ravines.GetComponent<RavinePlaneFix>()._ravinePlane.AddComponent<BoxCollider>();
-        ravines.GetComponent<RavinePlaneFix>()._ravinePlane.AddComponent<RavinePlane>();
+        GameObject ravinePlane = Host.Prefab("Ravine Plane");
+        ravinePlane.AddComponent<BoxCollider>();
+        ravinePlane.AddComponent<RavinePlane>();
+        ravines.AddComponent<RavinePlaneFix>()._ravinePlane = ravinePlane;
         for (int i = 0; i < 2; i++)
         {
             GameObject plane = Child("Ravine " + i, ravines.transform);
@@ -233,10 +235,8 @@ public static partial class Scenes
             plane.transform.localScale = new Vector3(4f, 1f, 2f + i);
         }
 
-        // A panel whose texts are fitted: two tagged by TextElementLoaderNoAdjust.
-        Transform canvas = Camera.main.GetComponent<CanvasReferenceWorldSprite>()._canvasReference;
-        GameObject panel = UIChild("Best Fit Panel", canvas);
-        panel.transform.SetSiblingIndex(0);
+        // A HUD panel whose texts are fitted: two tagged by TextElementLoaderNoAdjust.
+        GameObject panel = UIChild("Best Fit Panel", Host.Find("HUD").transform);
         panel.AddComponent<UIBestFitTextSetter>();
         panel.AddComponent<UISetAllTextBestFit>();
         for (int i = 0; i < 2; i++)
@@ -320,7 +320,6 @@ public static partial class Scenes
         tileParent.AddComponent<MeshRenderer>().material = BlankMaterial();
         tileParent.AddComponent<TileMeshGen>();
         ToolsQuad(tile);
-        tile.AddComponent<BoxCollider>().size = new Vector3(2f, 0.1f, 2f);
         TileToggle toggle = tile.AddComponent<TileToggle>();
         TileToggleFence[] fenceToggles = new TileToggleFence[4];
         Vector3[] sides = { Vector3.left, Vector3.right, Vector3.forward, Vector3.back };

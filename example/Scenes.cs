@@ -31,5 +31,7 @@ public static partial class Scenes
         {
             Host.RegisterScene(level, BuildLevel);
         }
+        Host.RegisterScene(FirstPersonScene, BuildFirstPerson);
+        Host.RegisterScene(SaveGameProExamplesScene, BuildSaveGameProExamples);
     }
 }

@@ -240,7 +240,8 @@ namespace UnityEngine
 
         internal override void OnEngineRemoved()
         {
-            Physics.s_Colliders.Remove(this);
+            // Left in the list (queries skip destroyed colliders) until the loop sweeps it.
+            Physics.s_DeadColliders++;
         }
 
         // Enabled, in the scene and active: the colliders that physics sees.
@@ -584,6 +585,7 @@ namespace UnityEngine
         private const int k_AllLayers = -1;
 
         internal static readonly List<Collider> s_Colliders = new List<Collider>();
+        internal static int s_DeadColliders;
 
         private sealed class Contact
         {

@@ -24,6 +24,10 @@ namespace UnityEngine
         internal static string s_ActiveScene = "";
         internal static bool s_QuitRequested;
         private static int s_Suspended;
+        // Destroyed objects stay in the registries (everything that walks them skips them) until
+        // a sweep, so that destroying many objects costs no more than making them.
+        private static int s_DeadGameObjects;
+        private static int s_DeadBehaviours;
         private static int s_FixedStepCount;
 
         private sealed class InvokeEntry
@@ -252,7 +256,7 @@ namespace UnityEngine
                         FinishDestroy(c);
                     }
                     g.m_Destroyed = true;
-                    s_GameObjects.Remove(g);
+                    s_DeadGameObjects++;
                     List<GameObject> tagged;
                     if (s_Tagged.TryGetValue(g.tag, out tagged))
                     {
@@ -300,10 +304,10 @@ namespace UnityEngine
                     mono.SendMessageInternal("OnDestroy", null);
                 }
                 StopAllCoroutines(mono);
-                s_Behaviours.Remove(mono);
+                s_DeadBehaviours++;
             }
-            c.OnEngineRemoved();
             c.m_Destroyed = true;
+            c.OnEngineRemoved();
         }
 
         private static void ProcessPendingDestroy()
@@ -316,6 +320,26 @@ namespace UnityEngine
                 {
                     DestroyNow(obj);
                 }
+            }
+            Sweep();
+        }
+
+        private static void Sweep()
+        {
+            if (s_DeadGameObjects > 256 && s_DeadGameObjects * 2 > s_GameObjects.Count)
+            {
+                s_GameObjects.RemoveAll(go => go.m_Destroyed);
+                s_DeadGameObjects = 0;
+            }
+            if (s_DeadBehaviours > 256 && s_DeadBehaviours * 2 > s_Behaviours.Count)
+            {
+                s_Behaviours.RemoveAll(mono => mono.m_Destroyed);
+                s_DeadBehaviours = 0;
+            }
+            if (Physics.s_DeadColliders > 256 && Physics.s_DeadColliders * 2 > Physics.s_Colliders.Count)
+            {
+                Physics.s_Colliders.RemoveAll(c => c.m_Destroyed);
+                Physics.s_DeadColliders = 0;
             }
         }
 
@@ -704,7 +728,6 @@ namespace UnityEngine
             }
             s_Invokes.RemoveAll(e => e.m_Target == null);
             s_ActiveScene = name;
-            int before = s_GameObjects.Count;
             s_Suspended++;
             try
             {
@@ -812,6 +835,11 @@ namespace UnityEngine
             }
             s_GameObjects.Clear();
             s_Behaviours.Clear();
+            s_DeadGameObjects = 0;
+            s_DeadBehaviours = 0;
+            Physics.s_Colliders.RemoveAll(c => c.m_Destroyed);
+            Physics.s_DeadColliders = 0;
+            Random.InitState(1);
             s_Tagged.Clear();
             s_PendingDestroy.Clear();
             s_Invokes.Clear();
@@ -1070,11 +1098,13 @@ namespace UnityEngine
         Alpha5 = 53,
         Alpha6 = 54,
         Alpha8 = 56,
+        E = 101,
         I = 105,
         K = 107,
         M = 109,
         N = 110,
         P = 112,
+        R = 114,
         T = 116,
         Delete = 127,
         UpArrow = 273,

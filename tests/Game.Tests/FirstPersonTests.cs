@@ -33,7 +33,6 @@ namespace Game.Tests
             Host.DataPath = folder;
             Host.PersistentDataPath = folder;
             Scenes.Register();
-            Host.RegisterScene(Scenes.FirstPersonScene, Scenes.BuildFirstPerson);
             Host.Start(Scenes.FirstPersonScene);
             Host.Run(2);
         }
@@ -75,8 +74,9 @@ namespace Game.Tests
 
         // J35: the player hoes two plots and seeds them; the fruit trees grow their stems and fruit;
         // the fruit robot harvests the first ripe tree and the player the other, whose oranges drop
-        // to the ground; each tree leaves a sapling. The player builds a fence, a gate that opens, a
-        // field and a container that opens in range; the mining machine fills its container meanwhile.
+        // to the ground; each tree leaves a bush that fruits once its stem has played. The player
+        // builds a fence, a gate that opens, a field and a container that opens in range; the mining
+        // machine fills its container meanwhile.
         [Fact]
         public void PlayerFarmsAndBuildsWhileTheRobotHarvestsAndTheMineFills()
         {
@@ -143,7 +143,10 @@ namespace Game.Tests
             Item[] oranges = Placed<Item>().Where(i => i.Name == "Orange").ToArray();
             Assert.Equal(2, oranges.Length);
             Assert.All(oranges, o => Assert.Null(o.GetComponent<Rigidbody>()));
-            Assert.Equal(2, Placed<PermanentPlant>().Count(p => p.name.StartsWith("OrangeSapling")));
+            Plant[] bushes = Placed<Plant>().Where(p => p.name.StartsWith("OrangeBush")).ToArray();
+            Assert.Equal(2, bushes.Length);
+            Assert.True(GameHost.RunUntil(() => bushes.All(b => b._fruitMade), 100));
+            Assert.All(bushes, b => Assert.True(b.transform.GetChild(3).gameObject.activeSelf));
 
             Assert.True(Host.Find("MiningMachine").GetComponent<Container>().GetTotalItemCount() > 10);
             Assert.Empty(Host.Errors);
@@ -151,7 +154,7 @@ namespace Game.Tests
 
         // J36: what the player placed is saved with key 8 (the SaveLoader's records, by SaveGamePro)
         // and again by the quit button; the next start loads it back on Awake: the plots (one
-        // planted, with its growing tree), the sapling the harvested tree left, the fence, the open
+        // planted, with its growing tree), the bush the harvested tree left, the fence, the open
         // gate, the container and the fruit robot with the fruit it carries, which it then delivers;
         // the player keeps the way it faced.
         [Fact]
@@ -200,7 +203,8 @@ namespace Game.Tests
             PermanentPlant tree = Placed<PermanentPlant>(new Vector3(1f, 0.1f, 3f));
             Assert.Same(plotB, tree._myDirt);
             Assert.False(tree._fruitMade);
-            Assert.StartsWith("OrangeTree", Placed<PermanentPlant>(new Vector3(-2f, 0.1f, 3f)).name);
+            // The bush's record comes back as the SaveLoader's one plant, without dirt.
+            Assert.Null(Placed<Plant>(new Vector3(-2f, 0.1f, 3f))._myDirt);
             Placed<FenceSaveReport>(new Vector3(-1f, 0.5f, 6f));
             Assert.True(Placed<Gate>(new Vector3(1f, 0.5f, 6f))._opened);
             Placed<ContainerSaveReport>(new Vector3(2f, 0.5f, 1f));

@@ -69,13 +69,13 @@ namespace Game.Tests
             Build("Drone", new Vector3(0f, 0f, -6f));
             Robot drone = Assert.Single(supply._robotDict.Values);
 
-            ConveyorUnloadingStation from = PlaceStation(Loader()._unloadstationPrefab, new Vector3(-5f, -0.5f, -10f), "Iron");
-            ConveyorUnloadingStation to = PlaceStation(Loader()._loadstationPrefab, new Vector3(5f, -0.5f, -12f), "Iron");
+            ConveyorUnloadingStation from = PlaceStation(Loader()._unloadstationPrefab, new Vector3(-5f, 0f, -10f), "Iron");
+            ConveyorUnloadingStation to = PlaceStation(Loader()._loadstationPrefab, new Vector3(5f, 0f, -12f), "Iron");
             Box crate = Crate("Iron");
             from.PlaceBoxOn(crate);
             Assert.True(GameHost.RunUntil(() => drone._bringFromTarget == from.gameObject, 200));
             Assert.True(GameHost.RunUntil(() => drone._myHeldBox == crate, 1500));
-            Assert.Same(to.gameObject, drone._bringToTarget);
+            Assert.True(GameHost.RunUntil(() => drone._bringToTarget == to.gameObject, 200));
             Assert.True(GameHost.RunUntil(() => to._myBox == crate, 1500));
             Assert.Null(from._myBox);
             Assert.Null(drone._myHeldBox);

@@ -51,7 +51,6 @@ namespace Game.Tests
             Host.PersistentDataPath = folder;
             Host.DataPath = folder;
             Scenes.Register();
-            Host.RegisterScene(Scenes.SaveGameProExamplesScene, Scenes.BuildSaveGameProExamples);
             Host.Start(Scenes.SaveGameProExamplesScene);
             Host.Run(1);
         }
@@ -107,7 +106,7 @@ namespace Game.Tests
             Host.Run(1);
             Transform rows = achievements.achievementsContainer;
             Assert.Equal(new[] { "Achievement 1: Locked", "Achievement 2: Unlocked", "Achievement 3: Locked" },
-                Enumerable.Range(0, rows.childCount).Select(i => rows.GetChild(i)).Where(row => row.gameObject != null).Select(row => row.GetComponent<Text>().text));
+                Enumerable.Range(0, rows.childCount).Select(i => rows.GetChild(i).GetComponent<Text>().text));
 
             Toggle saveOnDestroy = Host.Find("Save On Destroy").GetComponent<Toggle>();
             Assert.False(saveOnDestroy.isOn);
