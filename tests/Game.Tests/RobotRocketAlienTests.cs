@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
@@ -10,13 +9,6 @@ namespace Game.Tests
     // rocket, aliens and military robots find their targets.
     public class RobotRocketAlienTests
     {
-        private readonly ITestOutputHelper _out;
-
-        public RobotRocketAlienTests(ITestOutputHelper output)
-        {
-            _out = output;
-        }
-
         private static SceneLoader Loader()
         {
             return GameObject.FindGameObjectWithTag("SaveLoader").GetComponent<SceneLoader>();
