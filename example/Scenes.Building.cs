@@ -2,7 +2,8 @@
 // hints, the build menu (tabs, tool buttons with their locks, delete, height and factory colour
 // buttons), the panels a selected building opens, and what the placed pieces and their ghosts
 // carry for selecting, deleting and placing them: selection children, prices, colliders, the
-// ghosts' collision-test boxes, ends and ports, and the factory's wall pieces. Blank art.
+// ghosts' collision-test boxes, ends and ports, the factory's wall pieces, the build menu's
+// keyboard navigation and the map edge. Blank art.
 //
 // Clickable names (InputScript "click <name> [method]"): "TabBuildings", "TabTransport",
 // "Tool<tool>" (the DragSelecter tool names, e.g. "ToolContainer1x1", "ToolConveyor"),
@@ -50,6 +51,7 @@ public static partial class Scenes
         BuildingPlaceables(level);
         BuildingDragPieces(level);
         BuildingFactory(level);
+        BuildingMapEdge();
     }
 
     // DragSelecter's Inspector values for the tools: grid, masks, prices, ghost colours.
@@ -141,12 +143,13 @@ public static partial class Scenes
         DragSelecter drag = level.Drag;
         Upgrades upgrades = level.Camera.GetComponent<Upgrades>();
 
+        // The copy input (UIMenuToggle) picks a factory's tool as the fifth of the first tab.
         UIOpenMenu buildings = BuildingTab("Buildings", level.Hud, upgrades, new string[]
         {
-            "Container1x1", "BoxMaker", "Combiner", "Refiner", "MiningRig", "PowerPole", "TransferTubeD2D",
-            "TransferClaw", "Factory", "Door"
+            "Container1x1", "BoxMaker", "Combiner", "Refiner", "Factory", "MiningRig", "PowerPole",
+            "TransferTubeD2D", "TransferClaw", "Door"
         });
-        BuildingTab("Transport", level.Hud, upgrades, new string[]
+        UIOpenMenu transport = BuildingTab("Transport", level.Hud, upgrades, new string[]
         {
             "MinecartSingle", "TruckTrackSingle", "ClawTrackSingle", "Conveyor", "ConveyorLoadingStation",
             "ConveyorUnloadingStation", "StraightPipe"
@@ -183,6 +186,15 @@ public static partial class Scenes
             color._colorSelectNumber = i;
             color._colorSelectObject = marker;
         }
+
+        // Keyboard navigation: the shoulder inputs step through the open tab's tools, or through
+        // the tabs with the modifier held; the copy input picks the tool of what is under the
+        // cursor; Delete is the delete button and Escape the game menu's.
+        UIMenuToggle toggle = UIChild("Menu Toggle", level.Hud).AddComponent<UIMenuToggle>();
+        toggle._uiOpenMenuList.Add(buildings);
+        toggle._uiOpenMenuList.Add(transport);
+        toggle._uiDeleteButton = deleteButton;
+        toggle._optionsMenu = Host.Find("GameMenuButton").GetComponent<UIOpenMenu>();
     }
 
     // A tab and its panel of tool buttons; a tool whose upgrade is not owned shows its lock.
@@ -246,6 +258,19 @@ public static partial class Scenes
         contents._iron = BuildingIcon("Iron", contents);
         contents._coal = BuildingIcon("Coal", contents);
         container._containedResourceDisplay = contents;
+        // In a factory, with the underground unlocked: the factory's three colours, each joined or
+        // left by a click and shown taken while another container holds it.
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject colour = UIChild("ContainerColor" + i, container._undergroundInfo.transform);
+            UIContainerColorConnectButton connect = colour.AddComponent<UIContainerColorConnectButton>();
+            connect._myResourceLoader = container;
+            connect._myColorType = i;
+            connect._selectedImage = BuildingHighlight(colour);
+            connect._unavailableImage = UIChild("Unavailable", colour.transform).AddComponent<Image>();
+            connect._unavailableImage.enabled = false;
+        }
+        UIChild("ContainerEmpty", container.transform).AddComponent<UIDestroyContainerContentsButton>()._loader = container;
         menus._containerMenu = container.gameObject;
 
         // A transfer claw: the types it moves, every how many crates it skips, on or off.
@@ -272,6 +297,41 @@ public static partial class Scenes
         BuildingPriority(unload, "Unload");
         BuildingSwitch(unload, "Unload");
         menus._unloadStationMenu = unload.gameObject;
+
+        // A claw track's pickup and putdown stations: on or off, every how many crates they skip.
+        UIAcceptedResourcesLoader pickup = BuildingPanel(level, "ClawTrainPickup", "Pickup");
+        BuildingSkip(pickup, "Pickup");
+        BuildingSwitch(pickup, "Pickup");
+        menus._clawTrainPickupMenu = pickup.gameObject;
+        UIAcceptedResourcesLoader putdown = BuildingPanel(level, "ClawTrainPutdown", "Putdown");
+        BuildingSkip(putdown, "Putdown");
+        BuildingSwitch(putdown, "Putdown");
+        menus._clawTrainPutdownMenu = putdown.gameObject;
+
+        // A claw bounce station: on or off, the way of the trains it turns, and when it turns
+        // them: always ("BounceNever" let through), or below its minimum or above its maximum of
+        // crates held.
+        UIAcceptedResourcesLoader bounce = BuildingPanel(level, "ClawBounce", "Bounce");
+        BuildingSwitch(bounce, "Bounce");
+        VehicleSwitch("BounceDirection", bounce.transform, "ClawBounce", bounce);
+        bounce._neverButton = BuildingMinMaxNever(bounce, "BounceNever");
+        bounce._minButton = BuildingMinMaxNever(bounce, "BounceMin");
+        bounce._maxButton = BuildingMinMaxNever(bounce, "BounceMax");
+        bounce._neverButton._minReference = bounce._minButton;
+        bounce._neverButton._maxReference = bounce._maxButton;
+        bounce._minButton._neverReference = bounce._neverButton;
+        bounce._maxButton._neverReference = bounce._neverButton;
+        bounce._minCrateText = BuildingCount(bounce, "BounceMinCount");
+        bounce._maxCrateText = BuildingCount(bounce, "BounceMaxCount");
+        menus._clawTrainBounceMenu = bounce.gameObject;
+    }
+
+    private static UIMinMaxNeverButton BuildingMinMaxNever(UIAcceptedResourcesLoader loader, string name)
+    {
+        UIMinMaxNeverButton button = UIChild(name, loader.transform).AddComponent<UIMinMaxNeverButton>();
+        button._selectionHighlight = BuildingHighlight(button.gameObject);
+        button._myResourceLoader = loader;
+        return button;
     }
 
     // A panel under the HUD, hidden until a building of its type is selected, with its close button.
@@ -329,15 +389,22 @@ public static partial class Scenes
     // The skip count row: its number and the buttons that step it.
     private static void BuildingSkip(UIAcceptedResourcesLoader loader, string prefix)
     {
-        GameObject row = UIChild(prefix + " Skip", loader.transform);
-        loader._skipEveryText = UIText(prefix + "SkipText", row.transform, "0");
+        loader._skipEveryText = BuildingCount(loader, prefix + "Skip");
+    }
+
+    // A count row: its number (name + "Text") and the buttons that step it (name + "Up", "Down").
+    private static Text BuildingCount(UIAcceptedResourcesLoader loader, string name)
+    {
+        GameObject row = UIChild(name + " Row", loader.transform);
+        Text count = UIText(name + "Text", row.transform, "0");
         foreach (int step in new int[] { 1, -1 })
         {
-            UISkipEveryChange button = UIChild(prefix + (step > 0 ? "SkipUp" : "SkipDown"), row.transform).AddComponent<UISkipEveryChange>();
+            UISkipEveryChange button = UIChild(name + (step > 0 ? "Up" : "Down"), row.transform).AddComponent<UISkipEveryChange>();
             button._changeValue = step;
-            button._textField = loader._skipEveryText;
+            button._textField = count;
             button._loader = loader;
         }
+        return count;
     }
 
     // The on/off switch: its knob and the two buttons that flip it.
@@ -386,6 +453,9 @@ public static partial class Scenes
     {
         DragSelecter drag = level.Drag;
         BuildingSingle(drag._container1x1Ghost, "Container", ContainerSmallPrice);
+        // The plane that shows the container's fill; its panel offers the underground colours only
+        // to a container that has one.
+        drag._container1x1Ghost._prefabReference.GetComponent<BasicContainerStandalone>()._itemPlane = Part("Item Plane", drag._container1x1Ghost._prefabReference).transform;
         BuildingSingle(drag._boxMakerGhost, "CrateMaker", CrateMakerPrice);
         drag._boxMakerGhost._isBoxMakerGhost = true;
         drag._boxMakerGhost._myPowerWireNub = Part("Wire Nub", drag._boxMakerGhost.gameObject);
@@ -766,5 +836,20 @@ public static partial class Scenes
         row.AddComponent<Image>();
         UIText("Label", row.transform, "");
         UIText("Value", row.transform, "");
+    }
+
+    // The map edge: MapEdgeDisplay at the origin, with its Inspector sizes left at 500 by 500 and
+    // its pieces 10 apart, shown near where the player builds; along each edge a no-build barrier.
+    private static void BuildingMapEdge()
+    {
+        MapEdgeDisplay edge = Child("Map Edge Display", null).AddComponent<MapEdgeDisplay>();
+        edge._myLayer = 1 << GroundLayer;
+        edge._topLeftCornerPrefab = Host.Prefab("Map Edge Corner");
+        edge._topLeftCornerPrefab.SetActive(false);
+        edge._topSideGoPrefab = Host.Prefab("Map Edge Piece");
+        edge._topSideGoPrefab.SetActive(false);
+        edge._noBuildCollider = Host.Prefab("Map Edge Barrier");
+        edge._noBuildCollider.AddComponent<BoxCollider>();
+        edge._noBuildCollider.AddComponent<NoBuildZoneTag>();
     }
 }

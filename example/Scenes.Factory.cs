@@ -1,7 +1,8 @@
 // The running factory's part of the level scene (jobs J18-J21): what conveyors, stations, box
 // makers, containers, transfer tubes and claws, combiners, refiners, farms, mining rigs, power and
 // water pieces reach into on their prefabs, with the Inspector values they need; the ore deposits
-// the map holds; the power station and reservoir panels with their capacity text.
+// the map holds; the power station and reservoir panels with their capacity text; the legacy pipe
+// grid and a vertical door the map holds.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,6 +18,10 @@ public static partial class Scenes
     public static readonly Vector3 IronOreDeposit = new Vector3(40f, 0f, 40f);
     public static readonly Vector3 CoalOreDeposit = new Vector3(40f, 0f, 20f);
 
+    // The legacy pipe grid's storage and the vertical door, away from where pieces are placed.
+    public static readonly Vector3 LegacyPowerStorage = new Vector3(-200f, 0f, -200f);
+    public static readonly Vector3 VerticalDoor = new Vector3(-200f, 0f, -180f);
+
     // The 18 item types and the field-name stem the game's scripts give each one.
     private static readonly string[,] FactoryItemTypes =
     {
@@ -30,6 +35,7 @@ public static partial class Scenes
     static partial void ExtendFactoryRunning(Level level)
     {
         level.Camera.AddComponent<ShutDownAudioMain>()._myAudioSource = level.Camera.AddComponent<AudioSource>();
+        level.Camera.GetComponent<ShutDownAudioMain>()._myAudioSource.clip = AudioClip.Create("Shut Down", 44100, 1, 44100, false);
         Host.AddResource("TrainMeshCombiner", FactoryMeshCombinerPrefab());
         level.Prefabs["Factory"].AddComponent<FactoryTransferTubes>();
         FactoryWiresIn(level.Prefabs["Factory"]);
@@ -61,6 +67,8 @@ public static partial class Scenes
         FactoryReservoir(level.Prefabs["WaterReservoir"]);
         FactoryPipe(level.Prefabs["WaterPipeSingle"]);
         FactoryCapacityPanels(level);
+        FactoryLegacyPowerGrid();
+        FactoryVerticalDoor();
     }
 
     // What StaticMeshCombineMaster loads from Resources to combine the placed pieces' meshes.
@@ -508,5 +516,45 @@ public static partial class Scenes
         capacity._textElement = UIText("Capacity Value", capacity.transform, "");
         panel.SetActive(false);
         return panel;
+    }
+
+    // The legacy pipe grid: a storage whose gauge (its child 0) shows the net charge, a generator
+    // two pipes ahead of it, one a pipe to its right, and a user a pipe behind it. Pipes find what
+    // sits one unit ahead and behind them.
+    private static void FactoryLegacyPowerGrid()
+    {
+        GameObject storage = Child("Power Storage", null);
+        FactoryMesh("Charge Gauge", storage);
+        storage.transform.position = LegacyPowerStorage;
+        storage.AddComponent<BoxCollider>();
+        storage.AddComponent<PowerStorage>();
+        FactoryLegacyPiece("Generator Pipe", LegacyPowerStorage + Vector3.forward, 0f).AddComponent<PowerGeneratorPipe>()._pipeLayer = FactoryPartMask;
+        FactoryLegacyPiece("Generator Pipe", LegacyPowerStorage + 2f * Vector3.forward, 0f).AddComponent<PowerGeneratorPipe>()._pipeLayer = FactoryPartMask;
+        FactoryLegacyPiece("Power Generator", LegacyPowerStorage + 3f * Vector3.forward, 0f).AddComponent<PowerGenerator>();
+        FactoryLegacyPiece("Generator Pipe", LegacyPowerStorage + Vector3.right, 90f).AddComponent<PowerGeneratorPipe>()._pipeLayer = FactoryPartMask;
+        FactoryLegacyPiece("Power Generator", LegacyPowerStorage + 2f * Vector3.right, 0f).AddComponent<PowerGenerator>();
+        FactoryLegacyPiece("User Pipe", LegacyPowerStorage + Vector3.back, 0f).AddComponent<PowerUserPipe>()._pipeLayer = FactoryPartMask;
+        FactoryLegacyPiece("Power User", LegacyPowerStorage + 2f * Vector3.back, 0f).AddComponent<PowerUser>();
+    }
+
+    private static GameObject FactoryLegacyPiece(string name, Vector3 position, float yaw)
+    {
+        GameObject piece = Child(name, null);
+        piece.transform.position = position;
+        piece.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+        piece.AddComponent<BoxCollider>();
+        return piece;
+    }
+
+    // A door that slides up when anything enters the trigger in front of it.
+    private static void FactoryVerticalDoor()
+    {
+        GameObject trigger = Child("Vertical Door Trigger", null);
+        DoorVert door = FactoryMesh("Vertical Door", trigger).AddComponent<DoorVert>();
+        trigger.transform.position = VerticalDoor;
+        trigger.AddComponent<BoxCollider>().isTrigger = true;
+        door._openHeight = 3f;
+        door._openSpeed = 2f;
+        trigger.AddComponent<VertDoorManager>().door1 = door;
     }
 }

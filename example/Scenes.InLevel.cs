@@ -1,5 +1,7 @@
 // The level's in-level menus (jobs J7-J10): the pause button, the options panel's controls, the
-// tips and finance panels and the bottom-left HUD with its cash-fly labels.
+// tips and finance panels, the bottom-left HUD with its cash-fly labels, the top-right goals panel,
+// the build menu's cost labels and the deposits' hover hints.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.PostProcessing;
 using UnityEngine.UI;
@@ -21,6 +23,9 @@ public static partial class Scenes
         InLevelBottomLeft(level);
         InLevelCashFlies(level.Camera.GetComponent<PlayerMoney>()._cashFlyParent.transform, "CashFly");
         InLevelCashFlies(level.Camera.GetComponent<PlayerMoney>()._cashFlyAtMouseParent.transform, "CashFlyAtMouse");
+        InLevelTopRightGoals(level);
+        InLevelCostLabels();
+        InLevelDepositHovers();
     }
 
     private static Image InLevelHighlight(string name, Transform parent)
@@ -189,6 +194,7 @@ public static partial class Scenes
         loader._yearTextBack = UIText("HudMonthYearShadow", bottomLeft.transform, "");
         loader._supplyText = UIText("HudRobotSupply", bottomLeft.transform, "");
         loader._supplyTextBack = UIText("HudRobotSupplyShadow", bottomLeft.transform, "");
+        loader._supplyText.gameObject.AddComponent<UIHoverExplanation>()._englishKey = "Robot supply";
         loader._gainMoneyColor = new Color(0.4f, 1f, 0.4f);
         loader._loseMoneyColor = new Color(1f, 0.4f, 0.4f);
         loader._gainResearchColor = new Color(0.4f, 0.8f, 1f);
@@ -216,6 +222,69 @@ public static partial class Scenes
             fly._electricSymbol = UIChild(name + i + "Electric", label.transform);
             fly._electricSymbol.AddComponent<Image>();
             label.SetActive(false);
+        }
+    }
+
+    // The top-right goals panel, closed until its button opens it: the medallion's progress (the
+    // 3-month weight record against the badge goal, the map's exhausted deposits against all of
+    // them) and the red X of a mission whose time has run out.
+    private static void InLevelTopRightGoals(Level level)
+    {
+        GameObject panel = UIChild("TopRightGoals", level.Hud);
+        UIMedallionTopRUpdateProgress medallion = panel.AddComponent<UIMedallionTopRUpdateProgress>();
+        medallion._revenueGoalBar = InLevelGoalBar("MedallionWeight", panel.transform);
+        medallion._depositGoalBar = InLevelGoalBar("MedallionDeposits", panel.transform);
+        GameObject redX = UIChild("GoalsRedX", panel.transform);
+        redX.AddComponent<Image>();
+        redX.SetActive(false);
+        panel.AddComponent<UITopRGoalsShowRedX>()._redX = redX;
+        panel.SetActive(false);
+        InLevelOpener("GoalsButton", level.Hud, panel);
+    }
+
+    private static GoalBarStretch InLevelGoalBar(string name, Transform parent)
+    {
+        GoalBarStretch bar = UIChild(name, parent).AddComponent<GoalBarStretch>();
+        bar._textFieldUpdate = UIText(name + "Progress", bar.transform, "");
+        bar._stretchTransform = UIChild(name + "Fill", bar.transform).transform;
+        return bar;
+    }
+
+    // The cost label of each priced tool of the build menu, red while the colony can't pay it.
+    private static void InLevelCostLabels()
+    {
+        InLevelCostLabel("Container1x1", ContainerSmallPrice);
+        InLevelCostLabel("BoxMaker", CrateMakerPrice);
+        InLevelCostLabel("Combiner", CombinerPrice);
+        InLevelCostLabel("Refiner", RefinerPrice);
+        InLevelCostLabel("MiningRig", MiningRigPrice);
+        InLevelCostLabel("PowerPole", PowerPolePrice);
+        InLevelCostLabel("TransferTubeD2D", TransferTubeD2DPrice);
+        InLevelCostLabel("TransferClaw", TransferClawPrice);
+        InLevelCostLabel("Door", DoorPrice);
+    }
+
+    private static void InLevelCostLabel(string tool, int price)
+    {
+        Text label = UIText("Cost " + tool, Host.Find("Tool" + tool).transform, price.ToString("N0"));
+        label.color = Color.white;
+        UICostColorSetter setter = label.gameObject.AddComponent<UICostColorSetter>();
+        setter._haveEnoughMoneyColor = Color.white;
+        setter._notHaveMoneyColor = new Color(1f, 0.4f, 0.4f);
+    }
+
+    // The hover hint keys (englishHoverGenerate.txt) of the map's deposits, by ore.
+    private static readonly Dictionary<string, string> InLevelDepositKeys = new Dictionary<string, string>
+    {
+        { "Iron Ore", "Iron deposit" }, { "Coal Ore", "Coal deposit" }, { "Gold Ore", "Gold deposit" }, { "Crude Oil", "Oil deposit" }
+    };
+
+    // Each deposit of the map shows its hint while the mouse is over it.
+    private static void InLevelDepositHovers()
+    {
+        foreach (Resource deposit in Object.FindObjectsOfType<Resource>())
+        {
+            deposit.gameObject.AddComponent<ResourceHoverDisplay>()._englishKey = InLevelDepositKeys[deposit._singleItemType];
         }
     }
 }

@@ -91,8 +91,9 @@ public static partial class Scenes
     }
 
     // A claw track piece whose children 1-8 are placed: it links on the default layer, serves the
-    // stations under its three points, marks each point's pickup and putdown state, and holds at
-    // each point a bounce station the player may build there (inactive until then).
+    // stations under its three points, and holds at each point the stations the player may build
+    // there, inactive until then: a pickup and a putdown station, each beside its red marker (shown
+    // while the station is paused) under a holder that shows once it is built, and a bounce station.
     private static void ClawPiece(GameObject piece)
     {
         ClawTrack claw = piece.GetComponent<ClawTrack>();
@@ -101,22 +102,50 @@ public static partial class Scenes
         claw._turnOnBackLoadStation = true;
         claw._turnOnMiddleLoadStation = true;
         claw._turnOnFrontLoadStation = true;
-        claw._backPickupStation = piece.transform.GetChild(6).gameObject;
-        claw._middlePickupStation = piece.transform.GetChild(7).gameObject;
-        claw._frontPickupStation = piece.transform.GetChild(8).gameObject;
-        claw._backPutdownStation = claw._backPickupStation;
-        claw._middlePutdownStation = claw._middlePickupStation;
-        claw._frontPutdownStation = claw._frontPickupStation;
-        claw._redPickUpBack = VehiclePart("Red Pickup", claw._backPickupStation);
-        claw._redPickUpMiddle = VehiclePart("Red Pickup", claw._middlePickupStation);
-        claw._redPickUpFront = VehiclePart("Red Pickup", claw._frontPickupStation);
-        claw._redPutdownBack = VehiclePart("Red Putdown", claw._backPutdownStation);
-        claw._redPutdownMiddle = VehiclePart("Red Putdown", claw._middlePutdownStation);
-        claw._redPutdownFront = VehiclePart("Red Putdown", claw._frontPutdownStation);
-        claw._backBounceStation = ClawBounceStation(claw._backPickupStation);
-        claw._middleBounceStation = ClawBounceStation(claw._middlePickupStation);
-        claw._frontBounceStation = ClawBounceStation(claw._frontPickupStation);
+        GameObject back = piece.transform.GetChild(6).gameObject;
+        GameObject middle = piece.transform.GetChild(7).gameObject;
+        GameObject front = piece.transform.GetChild(8).gameObject;
+        claw._backPickupStation = ClawStation(back, "ClawTrainPickup", 0, out claw._redPickUpBack);
+        claw._middlePickupStation = ClawStation(middle, "ClawTrainPickup", 1, out claw._redPickUpMiddle);
+        claw._frontPickupStation = ClawStation(front, "ClawTrainPickup", 2, out claw._redPickUpFront);
+        claw._backPutdownStation = ClawStation(back, "ClawTrainPutdown", 0, out claw._redPutdownBack);
+        claw._middlePutdownStation = ClawStation(middle, "ClawTrainPutdown", 1, out claw._redPutdownMiddle);
+        claw._frontPutdownStation = ClawStation(front, "ClawTrainPutdown", 2, out claw._redPutdownFront);
+        claw._backBounceStation = ClawBounceStation(back);
+        claw._middleBounceStation = ClawBounceStation(middle);
+        claw._frontBounceStation = ClawBounceStation(front);
         piece.GetComponent<TrackIDHolder>()._myClawTrack = claw;
+    }
+
+    // A pickup or putdown station at a point (slot 0 back, 1 middle, 2 front, which its panel's
+    // skip count follows) and its red marker, under their holder.
+    private static GameObject ClawStation(GameObject point, string objectType, int slot, out GameObject red)
+    {
+        GameObject holder = VehiclePart(objectType + " Holder", point);
+        GameObject station = VehiclePart(objectType, holder);
+        PlayerSelectionAndHover selection = ClawSelectable(station, objectType);
+        selection._backPickup = slot == 0;
+        selection._middlePickup = slot == 1;
+        selection._frontPickup = slot == 2;
+        red = VehiclePart("Red Marker", holder);
+        holder.SetActive(false);
+        return station;
+    }
+
+    // A station hangs below its point; a click on it opens its panel.
+    private static PlayerSelectionAndHover ClawSelectable(GameObject station, string objectType)
+    {
+        BoxCollider box = station.AddComponent<BoxCollider>();
+        box.center = new Vector3(0f, -1f, 0f);
+        box.size = new Vector3(1f, 1.5f, 1f);
+        PlayerSelectionAndHover selection = station.AddComponent<PlayerSelectionAndHover>();
+        selection._myObjectType = objectType;
+        selection._chargesPlayerOnCreation = false;
+        selection._hoverObject = VehiclePart("Hover", station);
+        selection._hoverObject.SetActive(false);
+        selection._selectionObject = VehiclePart("Selection", station);
+        selection._selectionObject.SetActive(false);
+        return selection;
     }
 
     private static ClawTrackBounceStation ClawBounceStation(GameObject point)
@@ -126,6 +155,7 @@ public static partial class Scenes
         ClawTrackBounceStation bounce = station.AddComponent<ClawTrackBounceStation>();
         bounce._offModel = off;
         bounce._onModel = VehiclePart("On Model", station);
+        ClawSelectable(station, "ClawBounce");
         station.SetActive(false);
         return bounce;
     }

@@ -186,6 +186,78 @@ namespace Game.Tests
             Assert.Equal(1, station._reportPriority);
             Assert.False(station._acceptedResourceDict.ContainsKey("Coal"));
             Assert.True(station._acceptedResourceDict.ContainsKey("Iron"));
+
+            // A container in the factory joins one of its underground colours and leaves it on the
+            // second click; its button destroys what it holds.
+            Camera.main.GetComponent<Upgrades>()._unlockedUnderground = true;
+            Tool("Buildings", "Container1x1");
+            PlaceAt(-27.5f, -4.5f);
+            Press("Mouse 2");
+            BasicContainerStandalone store = Placed("ContainerSmall").Find(placed => placed.transform.position.x == -27.5f).GetComponent<BasicContainerStandalone>();
+            AddContainerToUndergroundFactory underground = store.GetComponent<AddContainerToUndergroundFactory>();
+            FactoryTransferTubes tubes = underground._currentFactoryBuilding.GetComponent<FactoryTransferTubes>();
+            PlaceAt(-27.5f, -4.5f);
+            Assert.Same(store.gameObject, containerPanel.GetComponent<UIAcceptedResourcesLoader>()._myLoadedGO);
+            Assert.True(Host.Find("Underground Info").activeSelf);
+            InputScript.Run("click", "ContainerColor1");
+            Host.Run(1);
+            Assert.Same(store, tubes._1typeContainer);
+            Assert.True(underground._displayUndergroundType1.gameObject.activeSelf);
+            Assert.True(Host.Find("ContainerColor1").GetComponent<UIContainerColorConnectButton>()._selectedImage.enabled);
+            InputScript.Run("click", "ContainerColor1");
+            Host.Run(1);
+            Assert.Null(tubes._1typeContainer);
+            Assert.False(underground._currentlyAddedToUndergroundFactory);
+            Assert.False(underground._displayUndergroundType1.gameObject.activeSelf);
+            Assert.False(Host.Find("ContainerColor1").GetComponent<UIContainerColorConnectButton>()._selectedImage.enabled);
+            // Filled as a tube would fill it.
+            store._singleItemType = "Iron";
+            store._ItemAmount = 6;
+            InputScript.Run("click", "ContainerEmpty");
+            Assert.Equal(0, store._ItemAmount);
+
+            // A claw track piece with a putdown station at its middle, as a save loads it. Clicked,
+            // the station's panel shows and sets it.
+            ClawTrack claw = Scenes.VehiclePlace(Scenes.VehicleLoader()._clawTrackSinglePrefab, new Vector3(10f, 4f, 10f), 0f).GetComponent<ClawTrack>();
+            claw.SetOnPutdownStationAtPoint(claw._middlePutdownStation.transform.position, true);
+            Host.Run(2);
+            MouseAt(10f, 2.5f, 9.5f);
+            Press("Mouse 1");
+            GameObject putdownPanel = Host.Find("Putdown Panel");
+            Assert.True(putdownPanel.activeSelf);
+            Assert.Same(claw._middlePutdownStation, putdownPanel.GetComponent<UIAcceptedResourcesLoader>()._myLoadedGO);
+            Assert.True(Host.Find("PutdownSwitchKnob").GetComponent<UIOnOffDrag>()._onValue);
+            InputScript.Run("click", "PutdownOff OnMouseDownBehave");
+            InputScript.Run("click", "PutdownSkipUp");
+            Assert.False(claw._middleLoadingStationOn);
+            Assert.True(claw._redPutdownMiddle.activeSelf);
+            Assert.Equal(1, claw._skipNumberMiddle);
+            InputScript.Run("click", "PutdownClose");
+            Press("Mouse 1");
+            Assert.False(Host.Find("PutdownSwitchKnob").GetComponent<UIOnOffDrag>()._onValue);
+
+            // A bounce station built at its back point: its panel turns it on, the other way, and
+            // to turn trains that hold fewer than its minimum of crates; never and the limits
+            // exclude each other.
+            ClawTrackBounceStation bounce = claw._backBounceStation;
+            bounce.gameObject.SetActive(true);
+            MouseAt(10f, 2.5f, 8.5f);
+            Press("Mouse 1");
+            Assert.True(Host.Find("Bounce Panel").activeSelf);
+            Assert.Equal("16", Host.Find("BounceMinCountText").GetComponent<UnityEngine.UI.Text>().text);
+            InputScript.Run("click", "BounceOn OnMouseDownBehave");
+            InputScript.Run("click", "BounceDirection OnMouseDownBehave");
+            InputScript.Run("click", "BounceNever");
+            Assert.True(bounce._on);
+            Assert.False(bounce._offModel.activeSelf);
+            Assert.False(bounce._forwardConcerned);
+            Assert.True(bounce._neverAllow);
+            InputScript.Run("click", "BounceMin");
+            InputScript.Run("click", "BounceMinCountUp");
+            Assert.False(bounce._neverAllow);
+            Assert.True(bounce._minimumConcerned);
+            Assert.Equal(17, bounce._minimumNumber);
+            Assert.False(Host.Find("BounceNever").GetComponent<UIMinMaxNeverButton>()._selectionHighlight.enabled);
         }
 
         [Fact]
@@ -277,6 +349,45 @@ namespace Game.Tests
             Host.Run(1);
             Assert.False(Host.Find("Buildings Menu").activeSelf);
             Assert.Equal("", Drag._currentlySelectedObject);
+
+            // From the keyboard: with the modifier held the shoulder inputs step through the tabs
+            // (with none open, right opens the last), without it through the open tab's unlocked
+            // tools (with none chosen, right picks the last).
+            Host.SetAxis("Modifier", 1f);
+            Nudge("MenuToggleRight");
+            Host.SetAxis("Modifier", 0f);
+            Assert.True(Host.Find("Transport Menu").activeSelf);
+            Nudge("MenuToggleRight");
+            Assert.Equal("ConveyorUnloadingStation", Drag._currentlySelectedObject);
+            Nudge("MenuToggleLeft");
+            Nudge("MenuToggleLeft");
+            Assert.Equal("TruckTrackSingle", Drag._currentlySelectedObject);
+            Host.SetAxis("Modifier", 1f);
+            Nudge("MenuToggleRight");
+            Host.SetAxis("Modifier", 0f);
+            Assert.True(Host.Find("Buildings Menu").activeSelf);
+            Assert.False(Host.Find("Transport Menu").activeSelf);
+
+            // The copy input picks the tool of what is under the cursor; Delete is the delete
+            // button and Escape the game menu's.
+            MouseAt(-24f, 0f, -4.5f);
+            Nudge("CopySelect");
+            Assert.Equal("Factory", Drag._currentlySelectedObject);
+            Nudge("Delete");
+            Assert.True(Drag._cursorSetter._attemptingDelete);
+            InputScript.Run("key", "Escape down");
+            Host.Run(1);
+            InputScript.Run("key", "Escape up");
+            Assert.True(Host.Find("GameMenu").activeSelf);
+        }
+
+        // An axis pressed for a frame and let go, as a key or a pad button does.
+        private static void Nudge(string axis)
+        {
+            Host.SetAxis(axis, 1f);
+            Host.Run(1);
+            Host.SetAxis(axis, 0f);
+            Host.Run(1);
         }
 
         [Fact]
@@ -511,6 +622,40 @@ namespace Game.Tests
             Host.Run(2);
             Assert.Empty(Object.FindObjectsOfType<FactoryBuilding>());
             Assert.Equal(money + 30 * Scenes.FactoryFloorPrice, Money);
+
+            // Building near the map's top edge (z = 250) shows the seven edge pieces nearest the
+            // ghost, and none once it is back inside. The keys take the camera there, three times
+            // as fast with the modifier.
+            Host.SetAxis("Modifier", 1f);
+            Host.SetAxis("Vertical", 1f);
+            Host.Run(130);
+            Host.SetAxis("Vertical", 0f);
+            Host.SetAxis("Modifier", 0f);
+            Tool("Buildings", "Container1x1");
+            MouseAt(0.5f, 0f, 248.5f);
+            List<Vector3> shown = EdgeShown();
+            Assert.Equal(7, shown.Count);
+            foreach (Vector3 piece in shown)
+            {
+                Assert.Equal(250f, piece.z);
+                Assert.True(Mathf.Abs(piece.x) <= 30f);
+            }
+            MouseAt(0.5f, 0f, 240.5f);
+            Assert.Empty(EdgeShown());
+        }
+
+        // Where the map edge pieces that show are.
+        private static List<Vector3> EdgeShown()
+        {
+            List<Vector3> shown = new List<Vector3>();
+            foreach (Transform piece in Host.Find("Map Edge Display").transform)
+            {
+                if (piece.gameObject.activeSelf)
+                {
+                    shown.Add(piece.position);
+                }
+            }
+            return shown;
         }
     }
 }
