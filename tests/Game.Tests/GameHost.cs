@@ -17,6 +17,11 @@ namespace Game.Tests
         public static void Start()
         {
             Host.Reset();
+            // The previous test's copy is no longer used.
+            if (DataPath != null && Directory.Exists(DataPath))
+            {
+                Directory.Delete(DataPath, true);
+            }
             string data = Scenes.FindDataFolder();
             DataPath = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(DataPath, "Languages"));
