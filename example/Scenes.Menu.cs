@@ -293,20 +293,9 @@ public static partial class Scenes
     // An on/off switch: the knob and the on and off buttons that move it.
     private static void OnOffSwitch(string name, string type, Transform parent, UINameColonyStart start, List<Text> translated)
     {
-        GameObject root = UIObject(name + "Switch", parent);
-        Label(name + "Label", root.transform, type, translated);
-        UIOnOffDrag knob = UIObject(name + "Knob", root.transform).AddComponent<UIOnOffDrag>();
-        UIOnOffButton on = UIObject(name + "On", root.transform).AddComponent<UIOnOffButton>();
-        UIOnOffButton off = UIObject(name + "Off", root.transform).AddComponent<UIOnOffButton>();
-        on._mySetPos = new Vector3(10f, 0f, 0f);
-        off._mySetPos = new Vector3(-10f, 0f, 0f);
-        foreach (UIOnOffButton button in new UIOnOffButton[] { on, off })
-        {
-            button._type = type;
-            button._myDragger = knob;
-            button._onButton = on;
-            button._offButton = off;
-            button._colonyStart = start;
-        }
+        UIOnOffButton on = InLevelSwitch(name, type, parent);
+        Label(name + "Label", on.transform.parent, type, translated);
+        on._colonyStart = start;
+        on._offButton._colonyStart = start;
     }
 }
