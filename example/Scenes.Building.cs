@@ -39,6 +39,26 @@ public static partial class Scenes
     public const int ClawTurnPrice = 300;
     public const int StationPrice = 500;
     public const int PipePrice = 30;
+    public const int PowerStationPrice = 25000;
+    public const int WaterReservoirPrice = 20000;
+    public const int ResearchDomePrice = 5000;
+    public const int RocketPrice = 100000;
+    public const int TrainSiloPrice = 5000;
+    public const int FarmPrice = 15000;
+    public const int GreenHousePrice = 10000;
+    public const int OilRigPrice = 15000;
+    public const int TransferTubeD2D3LPrice = 3000;
+    public const int TransferTubeD2TPrice = 1000;
+    public const int TransferTubeT2DPrice = 1000;
+    public const int ClawStationPrice = 1000;
+    public const int TunnelPrice = 10000;
+    // What SetPricesEditor has no default for: the host's own values.
+    public const int ContainerBigPrice = 40000;
+    public const int ContainerUndergroundPrice = 10000;
+    public const int ClawBouncePrice = 1000;
+    public const int PitStopPrice = 5000;
+    public const int TrainTrackPrice = 250;
+    public const int TrainTrackTurnPrice = 1000;
 
     static partial void ExtendBuilding(Level level)
     {
@@ -50,8 +70,10 @@ public static partial class Scenes
         BuildingPanels(level);
         BuildingPlaceables(level);
         BuildingDragPieces(level);
+        BuildingVehiclePieces(level);
         BuildingFactory(level);
         BuildingMapEdge();
+        BuildingCanyon();
     }
 
     // DragSelecter's Inspector values for the tools: grid, masks, prices, ghost colours.
@@ -136,24 +158,41 @@ public static partial class Scenes
         return highlight;
     }
 
-    // The build menu: two tabs, each opening its panel of tool buttons; delete, height and colour
+    // The build menu's tabs and their tools, in the order that UIMenuToggle reads them: its copy
+    // input picks a tab and a tool by position (UIMenuToggle.cs:36-400). The claw trains' sixth
+    // tool, the pit stop's claw track, is bought with money (Scenes.Market.cs).
+    public static readonly string[] BuildingTabNames =
+    {
+        "Buildings", "Storage", "Utilities", "Production", "Farms", "Transport", "MineCarts", "ClawTrains", "Trains", "Trucks"
+    };
+
+    private static readonly string[][] s_BuildingTabTools =
+    {
+        new string[] { "Drone", "DroneBay", "ResearchBay", "Door", "Factory" },
+        new string[] { "TransferTubeT2D", "TransferTubeD2T", "TransferTubeD2D", "TransferTubeD2D3L", "Container1x1", "Container2x2", "UndergroundYellow", "UndergroundBlue", "UndergroundGreen" },
+        new string[] { "PowerPole", "PowerStation", "StraightPipe", "UpLevelPipe", "WaterReservoir" },
+        new string[] { "BoxMaker", "MiningRig", "Refiner", "Combiner", "OilRig", "Rocket" },
+        new string[] { "GreenFarm", "RedFarm", "GreenHouse" },
+        new string[] { "ConveyorLoadingStation", "ConveyorUnloadingStation", "Conveyor", "TransferClaw" },
+        new string[] { "MinecartSingle", "MinecartSMove", "MinecartUpLevel" },
+        new string[] { "ClawTrackSingle", "ClawTrackTurn", "ClawTrackUpLevel", "ClawTrackPutDown", "ClawTrackPickUp", "ClawTrackBounce" },
+        new string[] { "TrainTrackSingle", "TrainTrackSMoveL", "TrainSilo", "TrainTunnelEntrance", "TrainTunnelExit" },
+        new string[] { "TruckTrackSingle", "TruckTrackSMoveL", "PitStop", "TruckTunnelEntrance", "TruckTunnelExit" }
+    };
+
+    // The build menu: the tabs, each opening its panel of tool buttons; delete, height and colour
     // buttons beside them.
     private static void BuildingMenu(Level level)
     {
         DragSelecter drag = level.Drag;
         Upgrades upgrades = level.Camera.GetComponent<Upgrades>();
 
-        // The copy input (UIMenuToggle) picks a factory's tool as the fifth of the first tab.
-        UIOpenMenu buildings = BuildingTab("Buildings", level.Hud, upgrades, new string[]
+        List<UIOpenMenu> tabs = new List<UIOpenMenu>();
+        for (int i = 0; i < BuildingTabNames.Length; i++)
         {
-            "Container1x1", "BoxMaker", "Combiner", "Refiner", "Factory", "MiningRig", "PowerPole",
-            "TransferTubeD2D", "TransferClaw", "Door"
-        });
-        UIOpenMenu transport = BuildingTab("Transport", level.Hud, upgrades, new string[]
-        {
-            "MinecartSingle", "TruckTrackSingle", "ClawTrackSingle", "Conveyor", "ConveyorLoadingStation",
-            "ConveyorUnloadingStation", "StraightPipe"
-        });
+            tabs.Add(BuildingTab(BuildingTabNames[i], level.Hud, upgrades, s_BuildingTabTools[i]));
+        }
+        UIOpenMenu buildings = tabs[0];
         buildings._alwaysForcesUnselectOfAttemptBuild = true;
 
         GameObject delete = UIChild("DeleteButton", level.Hud);
@@ -191,8 +230,7 @@ public static partial class Scenes
         // the tabs with the modifier held; the copy input picks the tool of what is under the
         // cursor; Delete is the delete button and Escape the game menu's.
         UIMenuToggle toggle = UIChild("Menu Toggle", level.Hud).AddComponent<UIMenuToggle>();
-        toggle._uiOpenMenuList.Add(buildings);
-        toggle._uiOpenMenuList.Add(transport);
+        toggle._uiOpenMenuList.AddRange(tabs);
         toggle._uiDeleteButton = deleteButton;
         toggle._optionsMenu = Host.Find("GameMenuButton").GetComponent<UIOpenMenu>();
     }
@@ -476,6 +514,104 @@ public static partial class Scenes
         BuildingPorts(drag._transfterClawGhost);
         drag._transfterClawGhost._isTransferClaw = true;
         drag._transfterClawGhost._transferClawCheckMask = 1 << 0;
+
+        BuildingSingle(drag._powerStationGhost, "PowerStation", PowerStationPrice);
+        BuildingSingle(drag._waterReservoirGhost, "WaterReservoir", WaterReservoirPrice);
+        BuildingCapsuleTest(drag._waterReservoirGhost, 0.4f);
+        drag._waterReservoirGhost._isWaterReservoir = true;
+        BuildingSingle(drag._researchBayGhost, "ResearchBay", ResearchDomePrice);
+        BuildingZone(drag._researchBayGhost);
+        drag._researchBayGhost._isResearchDomeGhost = true;
+        BuildingSingle(drag._rocketGhost, "LaunchPad", RocketPrice);
+        BuildingZone(drag._rocketGhost);
+        drag._rocketGhost._isRocketGhost = true;
+        // The silo's tube feeds the track on its left; a turn there refuses it.
+        BuildingSingle(drag._trainSiloGhost, "Train Silo", TrainSiloPrice);
+        drag._trainSiloGhost._isTrainSilo = true;
+        drag._trainSiloGhost._collisionFindTrackTrainSilo = Part("Track Check", drag._trainSiloGhost.gameObject).transform;
+        drag._trainSiloGhost._collisionFindTrackTrainSilo.localPosition = new Vector3(-2.5f, 0f, 0f);
+        BuildingSingle(drag._oilRigGhost, "OilRig", OilRigPrice);
+        drag._oilRigGhost._isOilRigGhost = true;
+        BuildingSingle(drag._container2x2Ghost, "BigContainer", ContainerBigPrice);
+        BuildingCapsuleTest(drag._container2x2Ghost, 0.9f);
+        drag._container2x2Ghost._isLargeContainer = true;
+        drag._container2x2Ghost._gridSizeX = 2f;
+        drag._container2x2Ghost._gridSizeZ = 2f;
+        BoxCollider big = drag._container2x2Ghost._prefabReference.GetComponent<BoxCollider>();
+        big.size = new Vector3(1.8f, 2f, 1.8f);
+        drag._container2x2Ghost._prefabReference.GetComponent<BasicContainerStandalone>()._itemPlane = Part("Item Plane", drag._container2x2Ghost._prefabReference).transform;
+        BuildingSingle(drag._undergroundYellowGhost, "ContainerUndergroundYellow", ContainerUndergroundPrice);
+        BuildingSingle(drag._undergroundBlueGhost, "ContainerUndergroundBlue", ContainerUndergroundPrice);
+        BuildingSingle(drag._undergroundGreenGhost, "ContainerUndergroundGreen", ContainerUndergroundPrice);
+        // Each farm holds its greenhouse, hidden until the greenhouse tool switches it on.
+        BuildingSingle(drag._greenFarmGhost, "FarmGreen", FarmPrice);
+        BuildingSingle(drag._redFarmGhost, "FarmRed", FarmPrice);
+        foreach (GhostTrackInfo farm in new GhostTrackInfo[] { drag._greenFarmGhost, drag._redFarmGhost })
+        {
+            farm._prefabReference.GetComponent<Farm>()._attachedGreenhouse = BuildingInactivePart("Greenhouse", farm._prefabReference);
+        }
+        drag._greenHouseGhost = BuildingTurnOnGhost("Green House Ghost", GreenHousePrice);
+        drag._greenHouseGhost._isGreenHouse = true;
+
+        // The other tubes: into a mine track (D2T), out of one (T2D), and three long (D2D3L).
+        BuildingSingle(drag._transfterTubeD2T, "TransferTubeD2T", TransferTubeD2TPrice);
+        BuildingSingle(drag._transfterTubeT2D, "TransferTubeT2D", TransferTubeT2DPrice);
+        BuildingSingle(drag._transfterTubeD2D3Ghost, "TransferTubeD2D3", TransferTubeD2D3LPrice);
+        foreach (GhostTrackInfo tube in new GhostTrackInfo[] { drag._transfterTubeD2T, drag._transfterTubeT2D, drag._transfterTubeD2D3Ghost })
+        {
+            BuildingPorts(tube);
+            tube._isTransferTube = true;
+            tube._inputPortCheckLayerMask = 1 << 0;
+            tube._outputPortCheckLayerMask = 1 << 0;
+        }
+        drag._transfterTubeD2T._outputForConveyorOrMineTracks = true;
+        drag._transfterTubeT2D._inputForConveyorOrMineTracks = true;
+        drag._transfterTubeD2D3Ghost._inputPortCheck.localPosition += new Vector3(0f, 0f, -1f);
+        drag._transfterTubeD2D3Ghost._outputPortCheck.localPosition += new Vector3(0f, 0f, 1f);
+        drag._transfterTubeD2D3Ghost._prefabReference.GetComponent<BoxCollider>().size = new Vector3(0.9f, 2f, 2.9f);
+        drag._transfterTubeD2D3Ghost._testCollisionTransform[0].localScale = new Vector3(0.8f, 1.6f, 2.8f);
+
+        // The claw track's stations: each switches on the one at the track's point nearest the
+        // cursor.
+        drag._clawPickUpGhost = BuildingTurnOnGhost("Claw Pick Up Ghost", ClawStationPrice);
+        drag._clawPickUpGhost._isClawTrainPickupStation = true;
+        drag._clawPutDownGhost = BuildingTurnOnGhost("Claw Put Down Ghost", ClawStationPrice);
+        drag._clawPutDownGhost._isClawTrainPutdownStation = true;
+        drag._bounceGhost = BuildingTurnOnGhost("Claw Bounce Ghost", ClawBouncePrice);
+        drag._bounceGhost._isClawBounceStation = true;
+    }
+
+    // The tests of a ghost whose collision check is a capsule about its pivot (a large container
+    // or a reservoir): its test box also carries the capsule's radius.
+    private static void BuildingCapsuleTest(GhostTrackInfo ghost, float radius)
+    {
+        CapsuleCollider capsule = ghost._testCollisionTransform[0].gameObject.AddComponent<CapsuleCollider>();
+        capsule.radius = radius;
+        capsule.enabled = false;
+    }
+
+    // A building that must stand near another of its kind once one exists: the zone around it
+    // where the other is looked for, on the buildings' layer.
+    private static void BuildingZone(GhostTrackInfo ghost)
+    {
+        ghost._zoneCheckTransform = BuildingTestBox("Zone Check", ghost.gameObject, Vector3.zero, new Vector3(40f, 4f, 40f));
+        ghost._usesSpecialZoneCheckMask = true;
+        ghost._specialZoneCheckMask = 1 << 0;
+    }
+
+    // A ghost that builds nothing: it switches on a part of what is under the cursor and charges
+    // its price for it.
+    private static GhostTrackInfo BuildingTurnOnGhost(string name, int price)
+    {
+        GameObject ghostObject = Child(name, s_Ghosts);
+        ghostObject.SetActive(false);
+        GhostTrackInfo ghost = ghostObject.AddComponent<GhostTrackInfo>();
+        ghost._zoneMaterials = new List<Transform>();
+        ghost._requiresTurnOnGo = true;
+        ghost._requiresCollisionTest = false;
+        ghost._chargesPlayerOnGhostCreation = true;
+        ghost._price = price;
+        return ghost;
     }
 
     // A single building: its prefab selectable (hover, selection and destroy-hover children,
@@ -610,7 +746,7 @@ public static partial class Scenes
         drag._trackTurnPrefabGhost.GetComponent<GhostTrackInfo>()._isTurn = true;
         foreach (GameObject piece in new GameObject[] { drag._truckTrackStraightPrefab, drag._truckTrackTurnPrefab })
         {
-            BuildingDragPiece(piece, "Road");
+            BuildingDragPiece(piece, "TruckRoad");
             piece.GetComponent<TrainMeshReference>()._mineCartTrack = piece.GetComponent<Track>();
         }
         BuildingDragGhost(drag._truckTrackStraightGhost, 1.5f, RoadPrice);
@@ -648,6 +784,73 @@ public static partial class Scenes
         {
             first.GetComponent<GhostTrackInfo>()._topOrRightSideHeightModifier = 1f;
             first.GetComponent<GhostTrackInfo>()._bottomOrLeftSideHeightModifier = 1f;
+        }
+    }
+
+    // The train track and its turn, the lane-shift first pieces of the track tools, and the pieces
+    // placed one at a time at a track's ends: the tunnels into the canyon's cliffs and the truck
+    // pit stop.
+    private static void BuildingVehiclePieces(Level level)
+    {
+        DragSelecter drag = level.Drag;
+        drag._trainTrackTurnGhost = Ghost(drag._trainTrackTurnPrefab).gameObject;
+        drag._trainTrackPrice = TrainTrackPrice;
+        drag._trainTrackTurnPrice = TrainTrackTurnPrice;
+        foreach (GameObject piece in new GameObject[] { drag._trainTrackStraightPrefab, drag._trainTrackTurnPrefab })
+        {
+            BuildingDragPiece(piece, "TrainTrack");
+            piece.GetComponent<TrainMeshReference>()._mineCartTrack = piece.GetComponent<Track>();
+        }
+        BuildingDragGhost(drag._trainTrackStraightGhost, TrainTrackLength / 2f, TrainTrackPrice);
+        BuildingDragGhost(drag._trainTrackTurnGhost, TrainTrackLength / 2f, TrainTrackTurnPrice);
+        drag._trainTrackTurnGhost.GetComponent<GhostTrackInfo>()._isTurn = true;
+        drag._clawTrainUpLevelGhost = Ghost(drag._clawTrainUpLevelPrefab).gameObject;
+        BuildingDragGhost(drag._clawTrainUpLevelGhost, 1.5f, ClawPrice * 3);
+        BuildingDragGhost(drag._trackUpLevelPrefabGhost, 1.5f, MineTrackSinglePrice * 3);
+        BuildingDragGhost(drag._pipeUpLevelGhostPrefab, 0.5f, PipePrice);
+        drag._pipeUpLevelGhostPrefab.GetComponent<GhostTrackInfo>()._isPipe = true;
+        BuildingDragGhost(drag._trackSMoveLPrefabGhost, 0.5f, MineTrackSinglePrice);
+        BuildingDragGhost(drag._trainTrackSLGhost, TrainTrackLength / 2f, TrainTrackPrice);
+        BuildingDragGhost(drag._truckSMoveLGhost, 1.5f, RoadPrice);
+        BuildingDragGhost(drag._truckPitStopStraightGhost, 1.5f, PitStopPrice);
+        BuildingSelectable(drag._truckPitStopStraightGhost.GetComponent<GhostTrackInfo>()._prefabReference, "PitStop");
+
+        BuildingTunnel(drag._truckTunnelEntranceGhost, "TruckTunnelEntrance", 1.5f, true);
+        BuildingTunnel(drag._truckTunnelExitGhost, "TruckTunnelExit", 1.5f, false);
+        BuildingTunnel(drag._trainTunnelEntranceGhost, "TrainTunnelEntrance", TrainTrackLength / 2f, true);
+        BuildingTunnel(drag._trainTunnelExitGhost, "TrainTunnelExit", TrainTrackLength / 2f, false);
+        drag._truckTunnelEntranceGhost._isTruckTunnelEntrance = true;
+        drag._truckTunnelExitGhost._isTruckTunnelExit = true;
+        drag._trainTunnelEntranceGhost._isTrainTunnelEntrance = true;
+        drag._trainTunnelExitGhost._isTrainTunnelExit = true;
+    }
+
+    // A tunnel piece halfLength long each way: charged when placed, its panel's type. Vehicles
+    // leave an entrance ahead, out of the cliff behind it, and drive into the cliff ahead of an
+    // exit: the box on that side must reach into rock, the box over the open end must be clear.
+    // Entrances are built near each other once one exists.
+    private static void BuildingTunnel(GhostTrackInfo ghost, string objectType, float halfLength, bool entrance)
+    {
+        BuildingSelectable(ghost._prefabReference, objectType);
+        PlayerSelectionAndHover selection = ghost._prefabReference.GetComponent<PlayerSelectionAndHover>();
+        selection._chargesPlayerOnCreation = true;
+        selection._purchaseAmount = TunnelPrice;
+        selection._myObjectSalePrice = TunnelPrice;
+        selection._myObjectSalePriceFactoryOriginal = TunnelPrice;
+        BuildingDragGhost(ghost.gameObject, halfLength, TunnelPrice);
+        ghost._myCollisionTestMaskGeneral = 1 << 0;
+        float rockSide = entrance ? -1f : 1f;
+        Transform rock = Part("Rock Test", ghost.gameObject).transform;
+        rock.localPosition = new Vector3(0f, 1f, rockSide * (halfLength + 2f));
+        rock.localScale = new Vector3(0.8f, 0.8f, 3f);
+        ghost._buildTunnelPositionTestTransforms.Add(rock);
+        Transform open = Part("Open Test", ghost.gameObject).transform;
+        open.localPosition = new Vector3(0f, 2f, -rockSide * (halfLength - 0.5f));
+        open.localScale = new Vector3(0.8f, 0.8f, 0.8f);
+        ghost._buildTunnelNoRockAllowedTestTransforms.Add(open);
+        if (entrance)
+        {
+            BuildingZone(ghost);
         }
     }
 
@@ -836,6 +1039,24 @@ public static partial class Scenes
         row.AddComponent<Image>();
         UIText("Label", row.transform, "");
         UIText("Value", row.transform, "");
+    }
+
+    // The canyon that the tunnels are built into: a cliff on each side of a corridor 62 long
+    // (from z CanyonSouth to CanyonNorth), rock that nothing else is built on.
+    public const float CanyonSouth = 40f;
+    public const float CanyonNorth = 102f;
+    public const float CanyonX = -57.5f;
+
+    private static void BuildingCanyon()
+    {
+        foreach (float z in new float[] { CanyonSouth - 10f, CanyonNorth + 10f })
+        {
+            GameObject cliff = Child("Cliff", null);
+            cliff.transform.position = new Vector3(CanyonX, 4.5f, z);
+            cliff.transform.localScale = new Vector3(25f, 10f, 20f);
+            cliff.AddComponent<BoxCollider>();
+            cliff.AddComponent<RockTag>();
+        }
     }
 
     // The map edge: MapEdgeDisplay at the origin, with its Inspector sizes left at 500 by 500 and

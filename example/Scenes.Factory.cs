@@ -17,6 +17,7 @@ public static partial class Scenes
     // The ore deposits of the map, by item type and position.
     public static readonly Vector3 IronOreDeposit = new Vector3(40f, 0f, 40f);
     public static readonly Vector3 CoalOreDeposit = new Vector3(40f, 0f, 20f);
+    public static readonly Vector3 CrudeOilDeposit = new Vector3(40f, 0f, 0f);
 
     // The legacy pipe grid's storage and the vertical door, away from where pieces are placed.
     public static readonly Vector3 LegacyPowerStorage = new Vector3(-200f, 0f, -200f);
@@ -42,6 +43,7 @@ public static partial class Scenes
 
         FactoryDeposit("Iron Ore Deposit North", "Iron Ore", IronOreDeposit);
         FactoryDeposit("Coal Ore Deposit", "Coal Ore", CoalOreDeposit);
+        FactoryDeposit("Crude Oil Deposit", "Crude Oil", CrudeOilDeposit);
 
         FactoryBox(level.Box);
         GameObject conveyorParent = FactoryConveyorParentPrefab();
@@ -56,10 +58,19 @@ public static partial class Scenes
         FactoryRefiner(level.Prefabs["Refiner"]);
         FactoryStorage(level.Prefabs["ContainerSmall"], 20);
         FactoryStorage(level.Prefabs["ContainerBig"], 80);
+        foreach (string colour in new string[] { "Yellow", "Blue", "Green" })
+        {
+            FactoryStorage(level.Prefabs["ContainerUnderground" + colour], 20);
+        }
         FactoryTube(level.Prefabs["TransferTubeD2D"]);
         FactoryTube(level.Prefabs["TransferTubeD2T"]);
         FactoryTube(level.Prefabs["TransferTubeT2D"]);
+        FactoryTube(level.Prefabs["TransferTubeD2D3L"]);
+        TransferTubeSimple longTube = level.Prefabs["TransferTubeD2D3L"].GetComponent<TransferTubeSimple>();
+        longTube._inputLocationTransform.localPosition = new Vector3(0f, 0f, -1f);
+        longTube._outputLocationTransform.localPosition = new Vector3(0f, 0f, 1f);
         FactoryMiningRig(level, level.Prefabs["MiningRig"]);
+        FactoryMiningRig(level, level.Prefabs["OilRig"]);
         FactoryFarm(level.Prefabs["GreenFarm"], "Green Grass");
         FactoryFarm(level.Prefabs["RedFarm"], "Red Grass");
         FactoryPowerStation(level, level.Prefabs["PowerStation"]);
@@ -449,7 +460,6 @@ public static partial class Scenes
         PowerWire wire = FactoryWire(level, prefab, false);
         wire._immediateConnectWaterSupply = true;
         wire._mainSource = true;
-        FactorySelectable(prefab, "PowerStation");
     }
 
     private static void FactoryPowerPole(Level level, GameObject prefab)
@@ -468,7 +478,6 @@ public static partial class Scenes
         pipe._buildingPipe = true;
         pipe._waterPipeMask = FactoryPartMask;
         pipe._findWaterPipeLocations.Add(new Vector3(0f, 0f, 1f));
-        FactorySelectable(prefab, "WaterReservoir");
     }
 
     // A one-unit pipe along its forward axis that links to the pipes at both of its ends.
@@ -480,16 +489,6 @@ public static partial class Scenes
         pipe._findWaterPipeLocations.Add(new Vector3(0f, 0f, 1f));
         pipe._findWaterPipeLocations.Add(new Vector3(0f, 0f, -1f));
         prefab.GetComponent<TrainMeshReference>()._waterPipe = pipe;
-    }
-
-    // A building the player selects to open its panel.
-    private static void FactorySelectable(GameObject prefab, string objectType)
-    {
-        PlayerSelectionAndHover selection = prefab.AddComponent<PlayerSelectionAndHover>();
-        selection._myObjectType = objectType;
-        selection._selectionObject = Part("Selection", prefab);
-        selection._selectionObject.SetActive(false);
-        selection._ceilingCastMask = FactoryCeilingMask;
     }
 
     // The power station and reservoir panels: the network's used and total capacity.

@@ -262,6 +262,33 @@ public static partial class Scenes
         InLevelCostLabel("TransferTubeD2D", TransferTubeD2DPrice);
         InLevelCostLabel("TransferClaw", TransferClawPrice);
         InLevelCostLabel("Door", DoorPrice);
+        InLevelCostLabel("Drone", 5000);
+        InLevelCostLabel("DroneBay", 10000);
+        InLevelCostLabel("ResearchBay", ResearchDomePrice);
+        InLevelCostLabel("PowerStation", PowerStationPrice);
+        InLevelCostLabel("WaterReservoir", WaterReservoirPrice);
+        InLevelCostLabel("Rocket", RocketPrice);
+        InLevelCostLabel("OilRig", OilRigPrice);
+        InLevelCostLabel("GreenFarm", FarmPrice);
+        InLevelCostLabel("RedFarm", FarmPrice);
+        InLevelCostLabel("GreenHouse", GreenHousePrice);
+        InLevelCostLabel("Container2x2", ContainerBigPrice);
+        InLevelCostLabel("UndergroundYellow", ContainerUndergroundPrice);
+        InLevelCostLabel("UndergroundBlue", ContainerUndergroundPrice);
+        InLevelCostLabel("UndergroundGreen", ContainerUndergroundPrice);
+        InLevelCostLabel("TransferTubeD2T", TransferTubeD2TPrice);
+        InLevelCostLabel("TransferTubeT2D", TransferTubeT2DPrice);
+        InLevelCostLabel("TransferTubeD2D3L", TransferTubeD2D3LPrice);
+        InLevelCostLabel("ClawTrackPickUp", ClawStationPrice);
+        InLevelCostLabel("ClawTrackPutDown", ClawStationPrice);
+        InLevelCostLabel("ClawTrackBounce", ClawBouncePrice);
+        InLevelCostLabel("TrainTrackSingle", TrainTrackPrice);
+        InLevelCostLabel("TrainSilo", TrainSiloPrice);
+        InLevelCostLabel("TrainTunnelEntrance", TunnelPrice);
+        InLevelCostLabel("TrainTunnelExit", TunnelPrice);
+        InLevelCostLabel("PitStop", PitStopPrice);
+        InLevelCostLabel("TruckTunnelEntrance", TunnelPrice);
+        InLevelCostLabel("TruckTunnelExit", TunnelPrice);
     }
 
     private static void InLevelCostLabel(string tool, int price)

@@ -70,7 +70,7 @@ public static partial class Scenes
         MarketPrices(level);
         MarketResearchRows(level);
         MarketUnlockTree(level);
-        MarketToolUnlock(level, "ClawTrackPitStop", 50000);
+        MarketToolUnlock(level, "ClawTrains", 5, "ClawTrackPitStop", 50000);
         MarketResearchDome(level);
     }
 
@@ -212,12 +212,14 @@ public static partial class Scenes
         }
     }
 
-    // A build-menu tool that is bought with money: its select button with the lock, and the unlock
-    // panel with the buy button.
-    private static void MarketToolUnlock(Level level, string tool, int cost)
+    // A build-menu tool that is bought with money: its select button with the lock, in its tab at
+    // the place UIMenuToggle reads it from, and the unlock panel with the buy button.
+    private static void MarketToolUnlock(Level level, string tab, int index, string tool, int cost)
     {
         Upgrades upgrades = level.Camera.GetComponent<Upgrades>();
-        UISelectObjectButton select = UIChild("ToolSelect_" + tool, level.Hud).AddComponent<UISelectObjectButton>();
+        UIOpenMenu menu = Host.Find("Tab" + tab).GetComponent<UIOpenMenu>();
+        UISelectObjectButton select = UIChild("ToolSelect_" + tool, menu._uiOpenObject.transform).AddComponent<UISelectObjectButton>();
+        menu._mySelectObjectButtons.Insert(index, select);
         select._mySelectedObjectName = tool;
         select._playerUpgrades = upgrades;
         select._highlight = MarketImage("Highlight", select.transform, false);
@@ -243,15 +245,17 @@ public static partial class Scenes
     }
 
     // The research dome: its entrance cast box, container, power wire, sounds and particles, and the
-    // selection that opens the research bay panel with the claim button.
+    // research bay panel with the claim button that its selection (its build tool's,
+    // Scenes.Building.cs) opens.
     private static void MarketResearchDome(Level level)
     {
         GameObject dome = level.Prefabs["ResearchDome"];
         ResearchDome research = dome.GetComponent<ResearchDome>();
         GameObject cast = Part("Entrance Cast", dome);
+        // The box only gives the cast its size: it collides with nothing.
         BoxCollider castBox = cast.AddComponent<BoxCollider>();
         castBox.size = new Vector3(14f, 2f, 14f);
-        castBox.isTrigger = true;
+        castBox.enabled = false;
         research._castForSurroundingEntranceTunnelsTransform = cast.transform;
         research._redSignObject = Part("Red Sign", dome);
         research._redSignObject.SetActive(false);
@@ -276,11 +280,6 @@ public static partial class Scenes
         PowerConsumer consumer = dome.AddComponent<PowerConsumer>();
         consumer._myWire = wire;
         wire._myPowerConsumer = consumer;
-
-        PlayerSelectionAndHover selection = dome.AddComponent<PlayerSelectionAndHover>();
-        selection._myObjectType = "ResearchBay";
-        selection._selectionObject = Part("Selection", dome);
-        selection._selectionObject.SetActive(false);
 
         // The research bay panel: UIAcceptedResourcesLoader shows the power and water state on the
         // texts under its child 3 (children 1 and 2, each an image over two texts).

@@ -1,9 +1,9 @@
 // The level's robots, rockets and defence (jobs J25-J27): what the drone, drone bay and rocket
 // prefabs carry for the code that runs them (Robot, PowerConsumer with RobotSupplyCapIncreaser,
 // RocketContainer with its two stations and its RocketBaseRocket), blank art; the drone bay's and
-// drone's ghosts and a "Robots" tab with their tools ("TabRobots", "ToolDroneBay", "ToolDrone"), made
-// with the building tools' helpers (example/Scenes.Building.cs). The prefabs are kept inactive, as
-// SceneLoader and DragSelecter activate what they instantiate.
+// drone's ghosts, made with the building tools' helpers (example/Scenes.Building.cs), whose tools
+// lead the build menu's "Buildings" tab ("ToolDrone", "ToolDroneBay"). The prefabs are kept
+// inactive, as SceneLoader and DragSelecter activate what they instantiate.
 // Defence: the aliens, military robots, beacons, charging houses and walls find their managers on
 // PlayerPerspective on the main camera's parent ("Player"). Its first-person controls are not used in
 // the level (it is disabled); its managers are. Their prefabs are resources: "Alien" (BugSpawner
@@ -25,10 +25,9 @@ public static partial class Scenes
         RobotsRocket(level.Prefabs["Rocket"]);
 
         // The tools: SetPricesEditor's prices; a drone needs a free place under the robot cap.
-        BuildingSingle(level.Drag._droneBayGhost, "DroneBay", 10000);
+        BuildingSingle(level.Drag._droneBayGhost, "Drone Bay", 10000);
         BuildingSingle(level.Drag._droneGhost, "Robot", 5000);
         level.Drag._droneGhost._isRobotGhost = true;
-        BuildingTab("Robots", level.Hud, level.Camera.GetComponent<Upgrades>(), new string[] { "DroneBay", "Drone" });
 
         // A station reports itself to the camera's GoalManager, where drones take their jobs, only
         // with its hover objects (ConveyorUnloadingStation.ReportToGM); added unless the station

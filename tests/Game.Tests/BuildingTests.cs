@@ -106,11 +106,11 @@ namespace Game.Tests
         {
             StartLevel();
             Camera.main.GetComponent<Upgrades>()._unlockedConveyor = true;
-            Tool("Buildings", "Container1x1");
+            Tool("Storage", "Container1x1");
             PlaceAt(-8.5f, 5.5f);
-            Tool("Buildings", "TransferClaw");
+            Tool("Transport", "TransferClaw");
             PlaceAt(-4.5f, 5.5f);
-            Tool("Buildings", "TransferTubeD2D");
+            Tool("Storage", "TransferTubeD2D");
             PlaceAt(-0.5f, 5.5f);
             Press("Mouse 2");
             Assert.Equal("", Drag._currentlySelectedObject);
@@ -190,7 +190,7 @@ namespace Game.Tests
             // A container in the factory joins one of its underground colours and leaves it on the
             // second click; its button destroys what it holds.
             Camera.main.GetComponent<Upgrades>()._unlockedUnderground = true;
-            Tool("Buildings", "Container1x1");
+            Tool("Storage", "Container1x1");
             PlaceAt(-27.5f, -4.5f);
             Press("Mouse 2");
             BasicContainerStandalone store = Placed("ContainerSmall").Find(placed => placed.transform.position.x == -27.5f).GetComponent<BasicContainerStandalone>();
@@ -264,10 +264,10 @@ namespace Game.Tests
         public void J12_DeleteModeRemovesOnClickAndWhileHeldAndRefunds()
         {
             StartLevel();
-            Tool("Buildings", "Container1x1");
+            Tool("Storage", "Container1x1");
             PlaceAt(-8.5f, 5.5f);
             PlaceAt(-6.5f, 5.5f);
-            Tool("Buildings", "BoxMaker");
+            Tool("Production", "BoxMaker");
             PlaceAt(-2.5f, 5.5f);
             Assert.Equal(2, Placed("ContainerSmall").Count);
             Assert.Single(Placed("BoxCreator"));
@@ -313,6 +313,9 @@ namespace Game.Tests
             Assert.Same(Host.Find("TabBuildings").GetComponent<UIOpenMenu>(), Drag._cachedOpenMenu);
 
             // A tool stays locked until its upgrade is owned.
+            InputScript.Run("click", "TabProduction");
+            Host.Run(1);
+            Assert.False(Host.Find("Buildings Menu").activeSelf);
             Assert.False(upgrades._unlockedCombiner);
             Assert.True(Host.Find("Lock Combiner").activeSelf);
             InputScript.Run("click", "ToolCombiner");
@@ -329,7 +332,7 @@ namespace Game.Tests
             // The other tab closes this one.
             InputScript.Run("click", "TabTransport");
             Host.Run(1);
-            Assert.False(Host.Find("Buildings Menu").activeSelf);
+            Assert.False(Host.Find("Production Menu").activeSelf);
             Assert.True(Host.Find("Transport Menu").activeSelf);
 
             // Height buttons set the build level, one at a time.
@@ -356,23 +359,36 @@ namespace Game.Tests
             Host.SetAxis("Modifier", 1f);
             Nudge("MenuToggleRight");
             Host.SetAxis("Modifier", 0f);
-            Assert.True(Host.Find("Transport Menu").activeSelf);
+            Assert.True(Host.Find("Trucks Menu").activeSelf);
             Nudge("MenuToggleRight");
-            Assert.Equal("ConveyorUnloadingStation", Drag._currentlySelectedObject);
+            Assert.Equal("TruckTunnelExit", Drag._currentlySelectedObject);
             Nudge("MenuToggleLeft");
             Nudge("MenuToggleLeft");
-            Assert.Equal("TruckTrackSingle", Drag._currentlySelectedObject);
+            Assert.Equal("PitStop", Drag._currentlySelectedObject);
             Host.SetAxis("Modifier", 1f);
             Nudge("MenuToggleRight");
             Host.SetAxis("Modifier", 0f);
             Assert.True(Host.Find("Buildings Menu").activeSelf);
-            Assert.False(Host.Find("Transport Menu").activeSelf);
+            Assert.False(Host.Find("Trucks Menu").activeSelf);
 
-            // The copy input picks the tool of what is under the cursor; Delete is the delete
-            // button and Escape the game menu's.
+            // The copy input opens the tab of what is under the cursor and picks its tool; Delete
+            // is the delete button and Escape the game menu's.
             MouseAt(-24f, 0f, -4.5f);
             Nudge("CopySelect");
             Assert.Equal("Factory", Drag._currentlySelectedObject);
+            Tool("Buildings", "ResearchBay");
+            PlaceAt(6.5f, -2.5f);
+            Tool("Utilities", "PowerStation");
+            PlaceAt(12.5f, -2.5f);
+            Press("Mouse 2");
+            MouseAt(6.5f, 1f, -2.5f);
+            Nudge("CopySelect");
+            Assert.Equal("ResearchBay", Drag._currentlySelectedObject);
+            Assert.True(Host.Find("Buildings Menu").activeSelf);
+            MouseAt(12.5f, 1f, -2.5f);
+            Nudge("CopySelect");
+            Assert.Equal("PowerStation", Drag._currentlySelectedObject);
+            Assert.True(Host.Find("Utilities Menu").activeSelf);
             Nudge("Delete");
             Assert.True(Drag._cursorSetter._attemptingDelete);
             InputScript.Run("key", "Escape down");
@@ -399,22 +415,22 @@ namespace Game.Tests
             upgrades._unlockedCombiner = true;
 
             int money = Money;
-            Tool("Buildings", "Container1x1");
+            Tool("Storage", "Container1x1");
             PlaceAt(-8.5f, 5.5f);
             Assert.Single(Placed("ContainerSmall"));
             Assert.Equal(new Vector3(-8.5f, -0.5f, 5.5f), Placed("ContainerSmall")[0].transform.position);
             Assert.Equal(money - Scenes.ContainerSmallPrice, Money);
 
-            Tool("Buildings", "BoxMaker");
+            Tool("Production", "BoxMaker");
             PlaceAt(-4.5f, 5.5f);
             Assert.Single(Placed("BoxCreator"));
 
-            Tool("Buildings", "TransferTubeD2D");
+            Tool("Storage", "TransferTubeD2D");
             PlaceAt(-8.5f, 6.5f);
             Assert.Single(Placed("TransferTubeD2D"));
 
             // A mining rig snaps onto the ore deposit under the cursor.
-            Tool("Buildings", "MiningRig");
+            Tool("Production", "MiningRig");
             PlaceAt(Scenes.IronOreDeposit.x + 0.3f, Scenes.IronOreDeposit.z - 0.3f);
             Assert.Single(Placed("MiningRig"));
             Assert.Equal(Scenes.IronOreDeposit.x, Placed("MiningRig")[0].transform.position.x);
@@ -422,7 +438,7 @@ namespace Game.Tests
 
             // The second pole is tethered to the first: it snaps to the 9-unit grid around it and
             // links to it.
-            Tool("Buildings", "PowerPole");
+            Tool("Utilities", "PowerPole");
             PlaceAt(0.5f, 10.5f);
             PlaceAt(10.5f, 10.5f);
             List<GameObject> poles = Placed("PowerPole");
@@ -434,11 +450,11 @@ namespace Game.Tests
             // Combiners and refiners are built inside a factory and join it; a tool's first click
             // on a factory that is not selected selects it.
             FactoryBuilding factory = BuildFactory();
-            Tool("Buildings", "Combiner");
+            Tool("Production", "Combiner");
             PlaceAt(-27.5f, -4.5f);
             Assert.Empty(Placed("Combiner"));
             Press("Mouse 1");
-            Tool("Buildings", "Refiner");
+            Tool("Production", "Refiner");
             PlaceAt(-21.5f, -4.5f);
             Assert.Single(Placed("Combiner"));
             Assert.Single(Placed("Refiner"));
@@ -446,7 +462,7 @@ namespace Game.Tests
 
             // A taken spot shows its error and builds nothing.
             money = Money;
-            Tool("Buildings", "Container1x1");
+            Tool("Storage", "Container1x1");
             PlaceAt(-8.5f, 5.5f);
             Assert.Single(Placed("ContainerSmall"));
             Assert.Equal(money, Money);
@@ -513,6 +529,7 @@ namespace Game.Tests
             Dictionary<string, int> mine = new Dictionary<string, int> { { "MineTrackSingle", Scenes.MineTrackSinglePrice }, { "MineTrackTriple", 3 * Scenes.MineTrackSinglePrice }, { "MineTrackTurn", Scenes.MineTrackTurnPrice } };
             Dictionary<string, int> road = new Dictionary<string, int> { { "TruckTrackSingle", Scenes.RoadPrice }, { "TruckTrackTurn", Scenes.RoadTurnPrice } };
             Dictionary<string, int> claw = new Dictionary<string, int> { { "ClawTrackSingle", Scenes.ClawPrice }, { "ClawTrackTriple", 3 * Scenes.ClawPrice }, { "ClawTrackTurn", Scenes.ClawTurnPrice } };
+            string[] tabs = { "MineCarts", "Trucks", "ClawTrains" };
             string[] tools = { "MinecartSingle", "TruckTrackSingle", "ClawTrackSingle" };
             Dictionary<string, int>[] pieces = { mine, road, claw };
             string[] turns = { "MineTrackTurn", "TruckTrackTurn", "ClawTrackTurn" };
@@ -520,7 +537,7 @@ namespace Game.Tests
             {
                 money = Money;
                 float z = 20.5f + 20f * i;
-                Tool("Transport", tools[i]);
+                Tool(tabs[i], tools[i]);
                 PlaceAt(0.5f, z);
                 MouseAt(9.5f, 0f, z + 12f);
                 Host.Run(2);
@@ -536,7 +553,7 @@ namespace Game.Tests
             // A right click cancels a drag: nothing is built or charged.
             money = Money;
             int mineSingles = Placed("MineTrackSingle").Count;
-            Tool("Transport", "MinecartSingle");
+            Tool("MineCarts", "MinecartSingle");
             PlaceAt(30.5f, 20.5f);
             MouseAt(30.5f, 0f, 28.5f);
             Press("Mouse 2");
@@ -551,7 +568,7 @@ namespace Game.Tests
             StartLevel();
             Camera.main.GetComponent<Upgrades>()._unlockedWaterworks = true;
             int money = Money;
-            Tool("Transport", "StraightPipe");
+            Tool("Utilities", "StraightPipe");
             DragRun(30.5f, 0.5f, 36.5f, 8.5f);
             Assert.Single(Placed("WaterPipeTurn"));
             int singles = Placed("WaterPipeSingle").Count;
@@ -631,7 +648,7 @@ namespace Game.Tests
             Host.Run(130);
             Host.SetAxis("Vertical", 0f);
             Host.SetAxis("Modifier", 0f);
-            Tool("Buildings", "Container1x1");
+            Tool("Storage", "Container1x1");
             MouseAt(0.5f, 0f, 248.5f);
             List<Vector3> shown = EdgeShown();
             Assert.Equal(7, shown.Count);
