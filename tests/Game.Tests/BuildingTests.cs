@@ -460,6 +460,79 @@ namespace Game.Tests
             Assert.Single(Placed("Refiner"));
             Assert.Equal(2, factory.GetComponent<PlayerSelectionAndHover>()._factoryHoldingDict.Count);
 
+            // Every other building, each from its tab, stands where the cursor is and is charged
+            // its price; an oil rig snaps onto the oil deposit, tunnels are built into the
+            // canyon's cliffs.
+            foreach (System.Reflection.FieldInfo unlock in typeof(Upgrades).GetFields())
+            {
+                if (unlock.Name.StartsWith("_unlocked"))
+                {
+                    unlock.SetValue(upgrades, true);
+                }
+            }
+            Camera.main.GetComponent<PlayerMoney>()._money = 1000000;
+            float south = Scenes.CanyonSouth;
+            float north = Scenes.CanyonNorth;
+            var buildings = new (string Tab, string Tool, string SaveType, float X, float Z, int Price)[]
+            {
+                ("Utilities", "PowerStation", "PowerStation", -12.5f, 14.5f, Scenes.PowerStationPrice),
+                ("Utilities", "WaterReservoir", "WaterReservoir", -16.5f, 14.5f, Scenes.WaterReservoirPrice),
+                ("Buildings", "ResearchBay", "ResearchDome", -8.5f, 18.5f, Scenes.ResearchDomePrice),
+                ("Production", "Rocket", "Rocket", 0.5f, 24.5f, Scenes.RocketPrice),
+                ("Production", "OilRig", "OilRig", Scenes.CrudeOilDeposit.x + 0.3f, Scenes.CrudeOilDeposit.z - 0.3f, Scenes.OilRigPrice),
+                ("Trains", "TrainSilo", "TrainSilo", 4.5f, 18.5f, Scenes.TrainSiloPrice),
+                ("Farms", "GreenFarm", "GreenFarm", 8.5f, 18.5f, Scenes.FarmPrice),
+                ("Farms", "RedFarm", "RedFarm", 12.5f, 18.5f, Scenes.FarmPrice),
+                ("Storage", "Container2x2", "ContainerBig", 18f, 18f, Scenes.ContainerBigPrice),
+                ("Storage", "UndergroundYellow", "ContainerUndergroundYellow", 22.5f, 18.5f, Scenes.ContainerUndergroundPrice),
+                ("Storage", "UndergroundBlue", "ContainerUndergroundBlue", 24.5f, 18.5f, Scenes.ContainerUndergroundPrice),
+                ("Storage", "UndergroundGreen", "ContainerUndergroundGreen", 26.5f, 18.5f, Scenes.ContainerUndergroundPrice),
+                ("Storage", "TransferTubeD2T", "TransferTubeD2T", -16.5f, 20.5f, Scenes.TransferTubeD2TPrice),
+                ("Storage", "TransferTubeT2D", "TransferTubeT2D", -18.5f, 20.5f, Scenes.TransferTubeT2DPrice),
+                ("Storage", "TransferTubeD2D3L", "TransferTubeD2D3L", -20.5f, 20.5f, Scenes.TransferTubeD2D3LPrice),
+                ("Trucks", "TruckTunnelEntrance", "TruckTrackTunnelEntrance", -67.5f, south + 1.5f, Scenes.TunnelPrice),
+                ("Trucks", "TruckTunnelExit", "TruckTrackTunnelExit", -67.5f, north - 1.5f, Scenes.TunnelPrice),
+                ("Trains", "TrainTunnelEntrance", "TrainTrackTunnelEntrance", -60.5f, south + 5.5f, Scenes.TunnelPrice),
+                ("Trains", "TrainTunnelExit", "TrainTrackTunnelExit", -60.5f, north - 5.5f, Scenes.TunnelPrice)
+            };
+            foreach (var building in buildings)
+            {
+                money = Money;
+                Tool(building.Tab, building.Tool);
+                PlaceAt(building.X, building.Z);
+                Assert.True(Placed(building.SaveType).Count == 1, building.Tool + ": " + Drag._cursorSetter._attemptBuildingErrorKey);
+                Assert.Equal(money - building.Price, Money);
+            }
+            Assert.Equal(Scenes.CrudeOilDeposit.x, Placed("OilRig")[0].transform.position.x);
+            Assert.Equal(Scenes.CrudeOilDeposit.z, Placed("OilRig")[0].transform.position.z);
+
+            // The greenhouse goes on a farm.
+            money = Money;
+            Tool("Farms", "GreenHouse");
+            PlaceAt(8.5f, 18.5f);
+            Assert.True(Placed("GreenFarm")[0].GetComponent<Farm>()._attachedGreenhouse.activeSelf);
+            Assert.Equal(money - Scenes.GreenHousePrice, Money);
+
+            // Refused, each with its message: an oil rig off the deposit, a second research bay
+            // far from the first, a tunnel off the cliffs, a claw station off a claw track.
+            var refusals = new (string Tab, string Tool, string SaveType, float X, float Z, string Error)[]
+            {
+                ("Production", "OilRig", "OilRig", 30.5f, 0.5f, "Can't build here."),
+                ("Buildings", "ResearchBay", "ResearchDome", 30.5f, 30.5f, "Must have another Research Dome in proximity."),
+                ("Trucks", "TruckTunnelEntrance", "TruckTrackTunnelEntrance", 30.5f, 30.5f, "Must be built into a cliffside."),
+                ("ClawTrains", "ClawTrackPickUp", "", 30.5f, 30.5f, "Must be built on Claw Track.")
+            };
+            foreach (var refusal in refusals)
+            {
+                money = Money;
+                Tool(refusal.Tab, refusal.Tool);
+                PlaceAt(refusal.X, refusal.Z);
+                Assert.Equal(refusal.Error, Drag._cursorSetter._attemptBuildingErrorKey);
+                Assert.True(Hint(refusal.Error).activeSelf);
+                Assert.True(refusal.SaveType == "" || Placed(refusal.SaveType).Count == 1);
+                Assert.Equal(money, Money);
+            }
+
             // A taken spot shows its error and builds nothing.
             money = Money;
             Tool("Storage", "Container1x1");
