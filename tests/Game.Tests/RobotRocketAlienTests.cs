@@ -17,12 +17,17 @@ namespace Game.Tests
         // Clicks the ground at a point with a build tool, as the player does.
         private static void Build(string tool, Vector3 at)
         {
-            Host.SetMousePosition(Camera.main.WorldToScreenPoint(at));
             InputScript.Run("click", "Tool" + tool);
+            Click("Mouse 1", at);
+        }
+
+        private static void Click(string button, Vector3 at)
+        {
+            Host.SetMousePosition(Camera.main.WorldToScreenPoint(at));
             Host.Run(3);
-            Host.SetButton("Mouse 1", true);
+            Host.SetButton(button, true);
             Host.Run(1);
-            Host.SetButton("Mouse 1", false);
+            Host.SetButton(button, false);
             Host.Run(3);
         }
 
@@ -49,9 +54,14 @@ namespace Game.Tests
             Host.Errors.Clear();
             RobotSupplyCapManager supply = Camera.main.GetComponent<RobotSupplyCapManager>();
             DragSelecter drag = Camera.main.GetComponent<DragSelecter>();
-            GameObject power = Object.Instantiate(Loader()._powerStationPrefab, new Vector3(-6f, -0.5f, 0f), Quaternion.identity);
-            power.SetActive(true);
-            InputScript.Run("click", "TabRobots");
+            InputScript.Run("click", "TabUtilities");
+            Build("PowerStation", new Vector3(-6f, 0f, 0f));
+            // Clicked once its tool is put away, the station opens its panel.
+            Click("Mouse 2", new Vector3(-6f, 0f, 0f));
+            Click("Mouse 1", new Vector3(-6f, 1f, 0f));
+            Assert.True(Host.Find("Power Station Panel").activeSelf);
+
+            InputScript.Run("click", "TabBuildings");
             Build("Drone", new Vector3(0f, 0f, -6f));
             Assert.Equal("Not enough powered drone bays.", drag._cursorSetter._attemptBuildingErrorKey);
             Assert.Empty(supply._robotDict);
@@ -83,9 +93,9 @@ namespace Game.Tests
             return box.GetComponent<Box>();
         }
 
-        // J26: crates fed one by one onto the rocket base's entry station (as a claw or drone puts
-        // them there) load the rocket; full at 200 it launches, sells its cargo through
-        // MarketSaturation at the top and lands back on its base.
+        // J26: a rocket base built with its tool; crates fed one by one onto its entry station (as
+        // a claw or drone puts them there) load the rocket; full at 200 it launches, sells its
+        // cargo through MarketSaturation at the top and lands back on its base.
         [Fact]
         public void RocketLoadsLaunchesSellsAndLands()
         {
@@ -94,9 +104,11 @@ namespace Game.Tests
             Host.Errors.Clear();
             PlayerMoney money = Camera.main.GetComponent<PlayerMoney>();
             MarketSaturation market = Camera.main.GetComponent<MarketSaturation>();
-            GameObject placed = Object.Instantiate(Loader()._rocketPrefab, new Vector3(10f, -0.5f, 10f), Quaternion.identity);
-            placed.SetActive(true);
-            RocketContainer rocketBase = placed.GetComponent<RocketContainer>();
+            Camera.main.GetComponent<Upgrades>()._unlockedRocket = true;
+            InputScript.Run("click", "TabProduction");
+            Build("Rocket", new Vector3(10f, 0f, 10f));
+            Assert.Equal(200000 - Scenes.RocketPrice, money._money);
+            RocketContainer rocketBase = Assert.Single(Object.FindObjectsOfType<RocketContainer>());
             RocketBaseRocket rocket = rocketBase._myRocket;
             int ironPrice = market._priceDict["Iron"];
 
