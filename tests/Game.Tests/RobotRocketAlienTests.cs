@@ -43,9 +43,10 @@ namespace Game.Tests
             return station;
         }
 
-        // J25: a powered drone bay raises the robot cap, so a drone can be built; the drone takes the
-        // GoalManager's job (a crate waiting at an unload station that a load station accepts), flies
-        // to it, carries the crate over and puts it down.
+        // J25: a drone bay powered by a power station (both built with their tools) raises the robot
+        // cap, so a drone can be built; the drone takes the GoalManager's job (a crate waiting at an
+        // unload station that a load station accepts), flies to it, carries the crate over and puts
+        // it down.
         [Fact]
         public void DroneBayLetsADroneCarryACrateBetweenStations()
         {
