@@ -371,7 +371,7 @@ public static partial class Scenes
     // axes move whose position Example01 saves and loads (and saves when the scene goes, if its
     // toggle says so), Example02's score and its amount per click, Example03's three cubes saved as
     // one array and Example04's achievements, one text row each. The buttons call the examples'
-    // handlers.
+    // handlers; the toggle and the amount's input field tell theirs of each change.
     public const string SaveGameProExamplesScene = "SaveGameProExamples";
 
     public static void BuildSaveGameProExamples()
@@ -389,10 +389,12 @@ public static partial class Scenes
         first.cube = cube.transform;
         first.defaultPosition = Child("Default Position", null).transform;
         first.toggle = UIChild("Save On Destroy", canvas.transform).AddComponent<Toggle>();
+        first.toggle.onValueChanged.AddListener(first.OnToggleValueChanged);
 
         SaveGamePro.Examples.Example02 second = Child("Example02", null).AddComponent<SaveGamePro.Examples.Example02>();
         second.scoreText = UIText("Score", canvas.transform, "Score: 0");
         second.inputField = UIChild("ScoreToAdd", canvas.transform).AddComponent<InputField>();
+        second.inputField.onValueChanged.AddListener(second.OnInputFieldValueChanged);
         second.saveOnScoreChangedToggle = UIChild("Save On Score Changed", canvas.transform).AddComponent<Toggle>();
 
         SaveGamePro.Examples.Example03 third = Child("Example03", null).AddComponent<SaveGamePro.Examples.Example03>();

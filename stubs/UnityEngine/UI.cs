@@ -374,7 +374,26 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get { return m_IsOn; }
-            set { m_IsOn = value; }
+            set
+            {
+                if (value != m_IsOn)
+                {
+                    m_IsOn = value;
+                    m_OnValueChanged.Invoke(value);
+                }
+            }
+        }
+
+        public class ToggleEvent : UnityEngine.Events.UnityEvent<bool>
+        {
+        }
+
+        private ToggleEvent m_OnValueChanged = new ToggleEvent();
+
+        // The handlers hooked to the toggle in the Inspector (by the host here) hear each change.
+        public ToggleEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
         }
     }
 
@@ -385,7 +404,27 @@ namespace UnityEngine.UI
         public string text
         {
             get { return m_Text; }
-            set { m_Text = value ?? ""; }
+            set
+            {
+                string text = value ?? "";
+                if (text != m_Text)
+                {
+                    m_Text = text;
+                    m_OnValueChanged.Invoke(text);
+                }
+            }
+        }
+
+        public class OnChangeEvent : UnityEngine.Events.UnityEvent<string>
+        {
+        }
+
+        private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+
+        // The handlers hooked to the field in the Inspector (by the host here) hear each change.
+        public OnChangeEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
         }
     }
 

@@ -88,13 +88,12 @@ namespace Game.Tests
             Assert.Equal(new Vector3(8f, 0f, 5f), Position("Array Cube 2"));
 
             // No amount per click saved yet: it starts at 0 until one is typed.
-            Example02 score = Host.Find("Example02").GetComponent<Example02>();
             Assert.Equal("0", Host.Find("ScoreToAdd").GetComponent<InputField>().text);
-            score.OnInputFieldValueChanged("2");
+            InputScript.Run("type", "ScoreToAdd 2");
             InputScript.Run("click", "Example02 AddScore");
             InputScript.Run("click", "Example02 AddScore");
             InputScript.Run("click", "Example02 SaveScore");
-            score.OnInputFieldValueChanged("5");
+            InputScript.Run("type", "ScoreToAdd 5");
             InputScript.Run("click", "Example02 AddScore");
             Assert.Equal("Score: 9", Host.Find("Score").GetComponent<Text>().text);
 
@@ -111,7 +110,7 @@ namespace Game.Tests
             Toggle saveOnDestroy = Host.Find("Save On Destroy").GetComponent<Toggle>();
             Assert.False(saveOnDestroy.isOn);
             saveOnDestroy.isOn = true;
-            Host.Find("Example01").GetComponent<Example01>().OnToggleValueChanged(true);
+            Assert.True(Host.Find("Example01").GetComponent<Example01>().saveOnDestroy);
             SaveGame.Save(saveOnDestroy, "toggle");
             Toggle other = Host.Find("Save On Score Changed").GetComponent<Toggle>();
             other.isOn = false;
