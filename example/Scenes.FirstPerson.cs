@@ -6,9 +6,11 @@
 // first-person controller; its skill bar holds a hoe, seeds, fences, gates, fields and containers.
 // The managers the farming classes look up sit under the player; the camera carries what robots
 // look up on Camera.main. The SaveLoader (tagged "SaveLoader") loads the saved objects on Awake.
-// Set in the scene: a fruit robot and a planting robot, a mining machine over an ore deposit with
-// its container, and the legacy transfer tube between two containers, with a full conveyor box in
-// its input trigger and an empty one in its output trigger.
+// Set in the scene: a fruit robot (on a farm's first start; it is saved with the farm) and a
+// planting robot, a mining machine over an ore deposit with its container, and the legacy transfer
+// tube between two containers, with a full conveyor box in its input trigger and an empty one in
+// its output trigger. The container panel's store button ("click ContainerPanel
+// StoreSelectedItem") puts the stack selected on the skill bar into the open container.
 // Prefabs are blank placeholders; the fruit "OrangeC", the ore "OreC" and the plant a planting
 // robot plants, "OrangeFruitC", are resources.
 // Also here: SaveGamePro's demo scene, "SaveGameProExamples" (job J37).
@@ -92,6 +94,7 @@ public static partial class Scenes
         containerUI.ItemsText = UIText("Items", panel.transform, "");
         containerUI.ToggleInfo = UIText("ToggleInfo", canvas.transform, "Open").gameObject;
         containerUI.ToggleInfo.SetActive(false);
+        containerUI.SkillBar = skillBar;
         panel.SetActive(false);
 
         // Items: the fruit a plant drops and robots deliver, the seed, the ore.
@@ -150,10 +153,12 @@ public static partial class Scenes
         }
         field.AddComponent<Field>();
 
-        // A container offers itself to the robots' goal managers.
+        // A container offers itself to the robots' goal managers: for the fruit the fruit robot
+        // brings and the seeds the planting robot fetches.
         List<GoalManager> bringTos = new List<GoalManager> { plantManager.GetComponent<GoalManager>(), perspective._dirtManager };
         GameObject container = FirstPersonContainer(Host.Prefab("Container"), inventory, containerUI, bringTos);
         container.tag = "Container";
+        container.GetComponent<Container>()._bringToItemTypes = new List<string> { "Orange", "Seed" };
         container.AddComponent<ContainerSaveReport>();
 
         GameObject fruitRobot = FirstPersonRobot<FruitRobot>("FruitRobot", perspective);
@@ -190,8 +195,12 @@ public static partial class Scenes
         FirstPersonStock(inventory, 4, FirstPersonItem("Field", 20), 2);
         FirstPersonStock(inventory, 5, FirstPersonItem("Container", 20), 2);
 
-        // The robots that work the farm.
-        Object.Instantiate(fruitRobot, new Vector3(-8f, 0f, 2f), Quaternion.identity).name = "FruitRobot";
+        // The robots that work the farm. The fruit robot is saved with the farm and comes back
+        // through the SaveLoader: only a farm never saved starts with a new one.
+        if (!SaveGamePro.SaveGame.Exists(saveLoader._playerIdentifier + "+2"))
+        {
+            Object.Instantiate(fruitRobot, new Vector3(-8f, 0f, 2f), Quaternion.identity).name = "FruitRobot";
+        }
         GameObject plantingRobot = FirstPersonRobot<PlantingRobot>("PlantingRobot", perspective);
         plantingRobot.GetComponent<Robot>()._maxBringFromCollectionCount = 3;
         Object.Instantiate(plantingRobot, new Vector3(8f, 0f, -4f), Quaternion.identity).name = "PlantingRobot";

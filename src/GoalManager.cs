@@ -1390,8 +1390,8 @@ public class GoalManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Registers a station for a type at one priority. Only objects with a ConveyorUnloadingStation
-	/// are accepted.
+	/// Registers a station for a type at one priority. Other objects (dirt, plants, a robot transfer
+	/// tube) go through AddBringFromCoTypePriority, which also serves a robot waiting for the type.
 	/// </summary>
 	public void AddBringFromTypePriority(GameObject bringFrom,string type,int priority){
 		if (bringFrom != null && bringFrom.GetComponent<ConveyorUnloadingStation> () != null) {
@@ -1430,6 +1430,8 @@ public class GoalManager : MonoBehaviour {
 				_bringFromTypeDict.Add (type, newDictionary);
 				}
 		
+		} else if (bringFrom != null) {
+			StartCoroutine (AddBringFromCoTypePriority (bringFrom, type, priority));
 		}
 	}
 
@@ -1513,7 +1515,8 @@ public class GoalManager : MonoBehaviour {
 
 	/// <summary>
 	/// Registers a drop-off for a type at one priority, clearing it from higher tiers the same way
-	/// as the pickup add.
+	/// as the pickup add. Other objects than stations (containers) go through
+	/// AddBringToCoTypePriority, which also serves the robots waiting for the type.
 	/// </summary>
 	public void AddBringToTypePriority(GameObject bringTo,string type, int priority){
 		if (bringTo != null && bringTo.GetComponent<ConveyorUnloadingStation> () != null) {
@@ -1552,6 +1555,8 @@ public class GoalManager : MonoBehaviour {
 				_bringToTypeDict.Add (type, newDictionary);
 				}
 		
+		} else if (bringTo != null) {
+			StartCoroutine (AddBringToCoTypePriority (bringTo, type, priority));
 		}
 	}
 

@@ -72,6 +72,8 @@ public class PermanentPlant : Plant
     {
         DestroyPlant();
         GameObject _mutatedPlant = (GameObject)Instantiate(_myReplacement, this.transform.position, Quaternion.identity);
+        // The replacement stands on this plant's dirt, which its own harvest frees again.
+        _mutatedPlant.GetComponent<Plant>()._myDirt = _myDirt;
         // The replacement waits 220 seconds before its stem starts growing.
         _mutatedPlant.GetComponent<Plant>()._growStemThreshold = 220f;
     }

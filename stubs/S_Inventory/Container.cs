@@ -32,6 +32,10 @@ namespace S_Inventory
         /// Goal managers that robots ask for a place to deliver to.
         /// </summary>
         public List<GoalManager> _bringToManagers = new List<GoalManager>();
+        /// <summary>
+        /// The item types the container is offered for to robots that ask by type, at priority 2.
+        /// </summary>
+        public List<string> _bringToItemTypes = new List<string>();
 
         void Start()
         {
@@ -123,6 +127,10 @@ namespace S_Inventory
             foreach (GoalManager manager in _bringToManagers)
             {
                 manager.AddBringTo(gameObject);
+                foreach (string itemType in _bringToItemTypes)
+                {
+                    manager.AddBringToTypePriority(gameObject, itemType, 2);
+                }
             }
         }
 
@@ -146,6 +154,10 @@ namespace S_Inventory
             foreach (GoalManager manager in _bringToManagers)
             {
                 manager._bringTo.Remove(transform.GetInstanceID());
+                foreach (string itemType in _bringToItemTypes)
+                {
+                    manager.RemoveBringToTypePriority(gameObject, itemType, 2);
+                }
             }
         }
     }

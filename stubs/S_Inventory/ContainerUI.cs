@@ -1,5 +1,6 @@
 // Stands in for S_Inventory's ContainerUI (an outside inventory asset): the panel that shows the
-// open container's items, and the hint that tells the player a container can be opened.
+// open container's items, takes the stack the player drags onto it (its store button here), and
+// the hint that tells the player a container can be opened.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,6 +17,10 @@ namespace S_Inventory
         /// Lists the open container's items, one slot a line.
         /// </summary>
         public Text ItemsText;
+        /// <summary>
+        /// The player's skill bar: its selected stack is what StoreSelectedItem moves.
+        /// </summary>
+        public SkillBar SkillBar;
 
         void Update()
         {
@@ -31,6 +36,25 @@ namespace S_Inventory
                 }
 
                 ItemsText.text = list;
+            }
+        }
+
+        /// <summary>
+        /// Moves the stack selected on the player's skill bar into the open container, as dragging
+        /// it onto the panel does; a stack the container can't take whole stays with the player.
+        /// </summary>
+        public void StoreSelectedItem()
+        {
+            if (ActiveContainer == null || SkillBar._selectedItemTransform == null)
+            {
+                return;
+            }
+
+            Item[] slots = SkillBar._invManager.Slots;
+            int slot = System.Array.IndexOf(slots, SkillBar._selectedItemTransform.GetComponent<Item>());
+            if (ActiveContainer.AddItemBool(SkillBar._selectedItemTransform))
+            {
+                slots[slot] = null;
             }
         }
 

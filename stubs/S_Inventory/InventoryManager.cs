@@ -1,6 +1,6 @@
 // Stands in for S_Inventory's InventoryManager (an outside inventory asset): the player's own item
 // slots, the key and way a container is opened, and the saving of items and currencies through
-// SaveGamePro.
+// SaveGamePro, which it loads back when it wakes.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -24,6 +24,13 @@ namespace S_Inventory
         /// </summary>
         public Item[] Slots = new Item[20];
         public List<int> Currencies = new List<int>();
+
+        // What the last save holds replaces the starting items and currencies.
+        void Awake()
+        {
+            ItemSlots.Load(Slots, transform, "Inventory");
+            Currencies = SaveGamePro.SaveGame.LoadListIfExists<int>("InventoryCurrencies") ?? Currencies;
+        }
 
         /// <summary>
         /// Stores the item if all of it fits, starting at the given slot; otherwise it stays where

@@ -118,5 +118,42 @@ namespace S_Inventory
             SaveGamePro.SaveGame.Save(names, key + "_itemNames");
             SaveGamePro.SaveGame.Save(amounts, key + "_itemAmounts");
         }
+
+        /// <summary>
+        /// Puts back what Save wrote under key, if anything: each saved slot gets a copy of a held
+        /// item of that name with the saved amount, parented to the holder and hidden; the items
+        /// held before are destroyed. A name no held item carries is left out.
+        /// </summary>
+        internal static void Load(Item[] slots, Transform holder, string key)
+        {
+            string[] names = SaveGamePro.SaveGame.LoadArrayIfExists<string>(key + "_itemNames");
+            int[] amounts = SaveGamePro.SaveGame.LoadArrayIfExists<int>(key + "_itemAmounts");
+            if (names == null || amounts == null)
+            {
+                return;
+            }
+
+            Item[] held = (Item[])slots.Clone();
+            for (int i = 0; i < slots.Length; i++)
+            {
+                slots[i] = null;
+                Item template = i < names.Length && names[i] != string.Empty ? System.Array.Find(held, h => h != null && h.Name == names[i]) : null;
+                if (template != null)
+                {
+                    slots[i] = Object.Instantiate(template.gameObject, holder).GetComponent<Item>();
+                    slots[i].name = template.name;
+                    slots[i].Amount = amounts[i];
+                    slots[i].gameObject.SetActive(false);
+                }
+            }
+
+            foreach (Item item in held)
+            {
+                if (item != null)
+                {
+                    Object.Destroy(item.gameObject);
+                }
+            }
+        }
     }
 }

@@ -1,6 +1,7 @@
 // Stands in for S_Inventory's SkillBar (an outside inventory asset): the bar over the first slots
 // of the player's inventory. A number key selects a slot, the selected item is what the player
-// uses, and using it takes one from the slot.
+// uses, and using it takes one from the slot. The selected slot is saved, and selected again when
+// the bar wakes.
 using UnityEngine;
 
 namespace S_Inventory
@@ -20,6 +21,15 @@ namespace S_Inventory
         // The selected slot's item name (empty when the slot is) and its object
         public string _selectedItem = string.Empty;
         public Transform _selectedItemTransform;
+
+        // The slot selected at the last save is selected again.
+        void Awake()
+        {
+            if (SaveGamePro.SaveGame.Exists("SkillBarSelectedSlot"))
+            {
+                _selectionImage.GetComponent<SelectionImageSlot>()._slot = SaveGamePro.SaveGame.Load<int>("SkillBarSelectedSlot");
+            }
+        }
 
         void Update()
         {

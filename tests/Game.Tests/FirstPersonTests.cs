@@ -73,10 +73,11 @@ namespace Game.Tests
         }
 
         // J35: the player hoes two plots and seeds them; the fruit trees grow their stems and fruit;
-        // the fruit robot harvests the first ripe tree and the player the other, whose oranges drop
-        // to the ground; each tree leaves a bush that fruits once its stem has played. The player
-        // builds a fence, a gate that opens, a field and a container that opens in range; the mining
-        // machine fills its container meanwhile.
+        // the fruit robot harvests the first ripe tree and brings its oranges to the container, the
+        // player harvests the other, whose oranges drop to the ground; each tree leaves a bush that
+        // fruits once its stem has played. The player builds a fence, a gate that opens, a field and
+        // a container that opens in range, and stores the rest of the seeds in it: the planting
+        // robot fetches them and plants the field. The mining machine fills its container meanwhile.
         [Fact]
         public void PlayerFarmsAndBuildsWhileTheRobotHarvestsAndTheMineFills()
         {
@@ -123,6 +124,10 @@ namespace Game.Tests
             Assert.True(panel.gameObject.activeSelf);
             Assert.Same(container, panel.ActiveContainer);
             Assert.True(Host.Find("ToggleInfo").activeSelf);
+            Select(2);
+            InputScript.Run("click", "ContainerPanel StoreSelectedItem");
+            Assert.Equal(0, Amount(inventory, "Seed"));
+            Assert.Equal(8, container.GetTotalItemCount());
 
             // The trees grow: first the stem, then the fruit.
             Vector3 seedling = treeB._stem.transform.localScale;
@@ -148,15 +153,23 @@ namespace Game.Tests
             Assert.True(GameHost.RunUntil(() => bushes.All(b => b._fruitMade), 100));
             Assert.All(bushes, b => Assert.True(b.transform.GetChild(3).gameObject.activeSelf));
 
+            // The robots: the fruit robot's oranges reach the container; the planting robot plants
+            // the field's plots with the seeds stored there.
+            Assert.True(GameHost.RunUntil(() => robot._currentCollectionCount == 0, 500));
+            Assert.Contains("Orange x2\n", Host.Find("Items").GetComponent<UnityEngine.UI.Text>().text);
+            Dirt[] fieldPlots = Placed<Field>(new Vector3(3f, 0.05f, 4f)).GetComponentsInChildren<Dirt>();
+            Assert.True(GameHost.RunUntil(() => fieldPlots.All(d => d.planted), 1500));
+            Assert.All(fieldPlots, d => Assert.Single(Placed<PermanentPlant>(), p => p._myDirt == d));
+
             Assert.True(Host.Find("MiningMachine").GetComponent<Container>().GetTotalItemCount() > 10);
             Assert.Empty(Host.Errors);
         }
 
         // J36: what the player placed is saved with key 8 (the SaveLoader's records, by SaveGamePro)
         // and again by the quit button; the next start loads it back on Awake: the plots (one
-        // planted, with its growing tree), the bush the harvested tree left, the fence, the open
-        // gate, the container and the fruit robot with the fruit it carries, which it then delivers;
-        // the player keeps the way it faced.
+        // planted, with its growing tree), the bush the harvested tree left on its plot, the fence,
+        // the open gate, the container and the one fruit robot with the fruit it carries, which it
+        // then delivers; the player keeps the way it faced and what is left of its items.
         [Fact]
         public void SaveLoaderSavesThePlacedObjectsAndLoadsThemOnTheNextStart()
         {
@@ -203,20 +216,18 @@ namespace Game.Tests
             PermanentPlant tree = Placed<PermanentPlant>(new Vector3(1f, 0.1f, 3f));
             Assert.Same(plotB, tree._myDirt);
             Assert.False(tree._fruitMade);
-            // The bush's record comes back as the SaveLoader's one plant, without dirt.
-            Assert.Null(Placed<Plant>(new Vector3(-2f, 0.1f, 3f))._myDirt);
+            // The bush's record comes back as the SaveLoader's one plant, on the tree's plot.
+            Assert.Same(plotA, Placed<Plant>(new Vector3(-2f, 0.1f, 3f))._myDirt);
             Placed<FenceSaveReport>(new Vector3(-1f, 0.5f, 6f));
             Assert.True(Placed<Gate>(new Vector3(1f, 0.5f, 6f))._opened);
-            Placed<ContainerSaveReport>(new Vector3(2f, 0.5f, 1f));
-            FruitRobot loaded = Placed<FruitRobot>().Single(r => r._currentCollectionCount > 0);
+            Container container = Placed<Container>(new Vector3(2f, 0.5f, 1f));
+            FruitRobot loaded = Assert.Single(Placed<FruitRobot>());
             Assert.Equal(2, loaded._storedItems["Orange"]);
             Assert.Equal(facing, Host.Find("Player").transform.rotation);
+            InventoryManager inventory = Host.Find("Player").GetComponent<InventoryManager>();
+            Assert.Equal(new[] { 1, 8, 4, 1, 2, 1 }, new[] { "Ho", "Seed", "Fence", "Gate", "Field", "Container" }.Select(i => Amount(inventory, i)));
 
-            // The loaded robot, full, takes its fruit to the next container built, where the player
-            // sees it.
-            Select(6);
-            Click(0, new Vector3(0.5f, 0f, 1.5f));
-            Container container = Placed<Container>(new Vector3(0f, 0.5f, 1f));
+            // The loaded robot, full, takes its fruit to the container, where the player sees it.
             Assert.True(GameHost.RunUntil(() => loaded._currentCollectionCount == 0, 500));
             Click(1, container.transform.position);
             Host.SetKey(Scenes.FirstPersonActionKey, true);
