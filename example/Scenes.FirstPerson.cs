@@ -10,7 +10,8 @@
 // planting robot, a mining machine over an ore deposit with its container, and the legacy transfer
 // tube between two containers, with a full conveyor box in its input trigger and an empty one in
 // its output trigger. The container panel's store button ("click ContainerPanel
-// StoreSelectedItem") puts the stack selected on the skill bar into the open container.
+// StoreSelectedItem") puts the stack selected on the skill bar into the open container. Its
+// defence, the aliens' BugSpawner and what fights them, is in example/Scenes.Robots.cs.
 // Prefabs are blank placeholders; the fruit "OrangeC", the ore "OreC" and the plant a planting
 // robot plants, "OrangeFruitC", are resources.
 // Also here: SaveGamePro's demo scene, "SaveGameProExamples" (job J37).
@@ -219,6 +220,7 @@ public static partial class Scenes
         miner._possibleOres.Add(ore);
 
         FirstPersonTransferTube(inventory, containerUI, ore);
+        RobotsFarmDefence(perspective);
     }
 
     // An item: an inventory Item named after its type, with a collider to land with.

@@ -8,7 +8,8 @@
 // PlayerPerspective on the main camera's parent ("Player"). Its first-person controls are not used in
 // the level (it is disabled); its managers are. Their prefabs are resources: "Alien" (BugSpawner
 // loads bugs by name), "MilitaryRobot", "MilitaryBeacon", "ChargingHouse" and "AlienWall"; so is the
-// "RobotTransferTube", which no tool places.
+// "RobotTransferTube", which no tool places. The first-person farm holds the BugSpawner and a set of
+// these pieces (RobotsFarmDefence).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
@@ -142,6 +143,30 @@ public static partial class Scenes
     private static GameObject RobotsMilitaryRobot()
     {
         return RobotsWalker<MilitaryRobot>("MilitaryRobot").gameObject;
+    }
+
+    // The first-person farm's defence (job J27). The BugSpawner ("BugSpawner") sends its swarms up
+    // out of the ground beyond the outline of the fields (the military robots' hull), as many as the
+    // days and the plants call for, loading the "Alien" prefab by name; nothing in the game calls
+    // its SpawnBugs, so a button does ("click BugSpawner SpawnBugs"). Set in the scene: a charging
+    // house with a wall piece before it, a military robot and its beacon.
+    private static void RobotsFarmDefence(PlayerPerspective perspective)
+    {
+        Host.AddResource("Alien", RobotsAlien());
+        BugSpawner spawner = Child("BugSpawner", null).AddComponent<BugSpawner>();
+        spawner._thisHull = perspective._militaryRobotConvexHull;
+        spawner._bug0Name = "Alien";
+        spawner._bug1Name = "Alien";
+
+        GameObject house = RobotsPiece("ChargingHouse");
+        Part("Cap", house);
+        house.AddComponent<ChargingHouse>();
+        Object.Instantiate(house, new Vector3(-6f, 0f, -8f), Quaternion.identity).name = "ChargingHouse";
+        Object.Instantiate(RobotsWall(), new Vector3(-6f, 0f, -12f), Quaternion.Euler(0f, 90f, 0f)).name = "AlienWall";
+        Object.Instantiate(RobotsMilitaryRobot(), new Vector3(6f, 0f, 8f), Quaternion.identity).name = "MilitaryRobot";
+        GameObject beacon = RobotsPiece("MilitaryBeacon");
+        beacon.AddComponent<MilitaryBeacon>();
+        Object.Instantiate(beacon, new Vector3(10f, 0f, 12f), Quaternion.identity).name = "MilitaryBeacon";
     }
 
     // A wall piece: it carves the walkable world and links its two sides (NavMeshLink, whose ends

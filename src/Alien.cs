@@ -218,8 +218,22 @@ public class Alien : Robot
 		_doingAction = false;
 	}
 
+	/// <summary>
+	/// A charging house is hit; a plant (the other kind the alien plant manager lists) is eaten, its
+	/// dirt freed as a harvest frees it, and counts toward the plants the creature can hold.
+	/// </summary>
 	public override void ArriveBringFromAction() {
-		_bringFromTarget.GetComponent<ChargingHouse>()._healthPoints -= _attackDamage;
+		ChargingHouse house = _bringFromTarget.GetComponent<ChargingHouse>();
+		if (house != null) {
+			house._healthPoints -= _attackDamage;
+		} else {
+			_bringFromTarget.GetComponent<Plant>()._myDirt.planted = false;
+			_bringFromTarget.GetComponent<SaveReport>().DestroyFunction();
+			Destroy(_bringFromTarget);
+			_bringFromTarget = null;
+			_inBringFromWaitingList = false;
+			_currentCollectionCount++;
+		}
 	}
 
 	IEnumerator StartAttackingWall() {		
@@ -270,10 +284,11 @@ public class Alien : Robot
 
 	/// <summary>
 	/// Removes waiting requests from the alien plant manager so it never hands a target to a
-	/// disabled creature.
+	/// disabled creature, and the creature from the military manager's targets.
 	/// </summary>
 	void OnDisable () {
 		Camera.main.transform.parent.GetComponent<PlayerPerspective>()._alienRobotManager._robotDict.Remove(transform.GetInstanceID());
+		Camera.main.transform.parent.GetComponent<PlayerPerspective>()._alienMilitaryManager._bringFrom.Remove(transform.GetInstanceID());
 		GoalManager plantGM = Camera.main.transform.parent.GetComponent<PlayerPerspective>()._alienEatPlantManager;
 		if (plantGM._waitingRequestBringFroms.ContainsKey(transform.GetInstanceID())) {
 			plantGM._waitingRequestBringFroms.Remove(transform.GetInstanceID());

@@ -37,7 +37,7 @@ public class BugSpawner : MonoBehaviour
         // swarms; 13 bugs give zero here and one after the remainder check.
         int howManySwarms = _bugCount / _swarmCount;
 
-        if (_bugCount > _swarmCount && ((_bugCount % _swarmCount) != 0))
+        if ((_bugCount % _swarmCount) != 0)
             howManySwarms += 1;
 
         // This and the other per-frame yields spread the work over many frames to avoid a spike

@@ -105,8 +105,14 @@ public class MilitaryRobot : Robot
         {
             Debug.Log("RequestBringFrom");
             Debug.Log(_requestBringFromType);
-            _goalManager.RequestBringFrom(transform.gameObject);
+            // The nearest alien already listed is taken at once; with none, the robot waits for the
+            // next one to be added.
+            GameObject alien = _goalManager.RequestBringFrom(transform.gameObject);
             _inBringFromWaitingList = true;
+            if (alien != null)
+            {
+                SetBringFrom(alien);
+            }
         }
     }
 

@@ -22,7 +22,7 @@ namespace Game.Tests
 
         // Starts the game on the first-person scene, in a temp folder (the scene reads nothing from
         // data/); a restart on the same folder keeps the saves.
-        private static void StartFarm(string folder = null)
+        internal static void StartFarm(string folder = null)
         {
             Host.Reset();
             if (folder == null)
@@ -38,7 +38,7 @@ namespace Game.Tests
         }
 
         // Presses a number key: the skill bar selects that slot.
-        private static void Select(int key)
+        internal static void Select(int key)
         {
             Host.SetKey(KeyCode.Alpha0 + key, true);
             Host.Run(1);
@@ -47,7 +47,7 @@ namespace Game.Tests
         }
 
         // Points at a place and clicks: button 0 uses the selected item, button 1 what is pointed at.
-        private static void Click(int button, Vector3 at)
+        internal static void Click(int button, Vector3 at)
         {
             Host.SetMousePosition(Camera.main.WorldToScreenPoint(at));
             Host.SetMouseButton(button, true);
@@ -56,13 +56,13 @@ namespace Game.Tests
             Host.Run(1);
         }
 
-        private static T[] Placed<T>() where T : Component
+        internal static T[] Placed<T>() where T : Component
         {
             return UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.transform.parent == null).ToArray();
         }
 
         // The one placed at that point (fails if there is none or more).
-        private static T Placed<T>(Vector3 at) where T : Component
+        internal static T Placed<T>(Vector3 at) where T : Component
         {
             return Placed<T>().Single(c => (c.transform.position - at).sqrMagnitude < 0.01f);
         }

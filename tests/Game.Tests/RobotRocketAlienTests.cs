@@ -175,6 +175,44 @@ namespace Game.Tests
             Assert.Empty(Host.Errors);
         }
 
+        // J27 on the farm (the first-person scene, where the BugSpawner is): its button sends up a
+        // swarm beyond the fields, three bugs and one for the one plant; the aliens reach and damage
+        // their targets (the charging house, the tree they eat); the military robot leaves its
+        // beacon for an alien, and when that alien is killed it leaves the managers and the robot
+        // takes one of the others.
+        [Fact]
+        public void BugSpawnerSwarmAttacksTheFarmAndTheMilitaryRobotAnswers()
+        {
+            FirstPersonTests.StartFarm();
+            FirstPersonTests.Select(1);
+            FirstPersonTests.Click(0, new Vector3(-2.5f, 0f, 3.5f));
+            FirstPersonTests.Select(2);
+            FirstPersonTests.Click(0, new Vector3(-2f, 0.1f, 3f));
+            PermanentPlant tree = FirstPersonTests.Placed<PermanentPlant>(new Vector3(-2f, 0.1f, 3f));
+            FirstPersonTests.Select(5);
+            FirstPersonTests.Click(0, new Vector3(3.5f, 0f, 4.5f));
+            MilitaryRobot guard = Host.Find("MilitaryRobot").GetComponent<MilitaryRobot>();
+            Assert.True(GameHost.RunUntil(() => guard._attendingMilitaryBeacon, 100));
+
+            InputScript.Run("click", "BugSpawner SpawnBugs");
+            Assert.True(GameHost.RunUntil(() => Object.FindObjectsOfType<Alien>().Length == 4, 300));
+            ChargingHouse house = Host.Find("ChargingHouse").GetComponent<ChargingHouse>();
+            Assert.True(GameHost.RunUntil(() => house._healthPoints < 100 && tree == null, 1000));
+            Assert.False(guard._attendingMilitaryBeacon);
+            Alien hunted = guard._bringFromTarget.GetComponent<Alien>();
+            Assert.NotNull(hunted);
+
+            int id = hunted.transform.GetInstanceID();
+            PlayerPerspective player = Camera.main.transform.parent.GetComponent<PlayerPerspective>();
+            Object.Destroy(hunted.gameObject);
+            Host.Run(1);
+            Assert.False(player._alienMilitaryManager._bringFrom.ContainsKey(id));
+            Assert.False(player._alienRobotManager._robotDict.ContainsKey(id));
+            Assert.True(GameHost.RunUntil(() => guard._bringFromTarget != null, 50));
+            Assert.NotNull(guard._bringFromTarget.GetComponent<Alien>());
+            Assert.Empty(Host.Errors);
+        }
+
         // A wall between an alien and its target is what it goes for first.
         [Fact]
         public void AlienGoesForTheWallInItsWay()
