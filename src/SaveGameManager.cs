@@ -266,7 +266,8 @@ public class SaveGameManager : MonoBehaviour {
 				temp[z] = temp[z].Trim();
 			}
 
-			if(temp[0] == levelName)
+			// The index is keyed by the level name without the starter prefix.
+			if(temp[0] == levelName.Replace("STARTER", ""))
 			{
 				int saveLinePos = 0;
 				writeLineNum = i;

@@ -181,7 +181,7 @@ public class UIColonyLoader : MonoBehaviour {
         // each entry.
         string levelName = GetCurrentlySelectedButton(_currentSelectedIndex)._mySaveName.text;
 
-		saveManager.LevelInfoDeleteSave (_currentScenarioSelect._levelName, levelName);
+		saveManager.LevelInfoDeleteSave ((GetCurrentlySelectedButton(_currentSelectedIndex)._isStarterLevel ? "STARTER" : "") + _currentScenarioSelect._levelName, levelName);
         int index = 0;
         foreach (List<string> saveInfo in _saveInfos)
         {

@@ -719,7 +719,11 @@ namespace UnityEngine
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
                 return;
             }
-            foreach (GameObject go in SceneGameObjects())
+            // Roots go in reverse order of creation, so the scripts' OnDisable still find the
+            // scene's main camera, made first.
+            List<GameObject> roots = new List<GameObject>(SceneGameObjects());
+            roots.Reverse();
+            foreach (GameObject go in roots)
             {
                 if (go.m_Transform.m_Parent == null && !go.m_DontDestroyOnLoad)
                 {

@@ -69,12 +69,14 @@ namespace Game.Tests
         public void ColonySlotsDeleteASaveRefuseBadNamesAndStartANewColony()
         {
             GameHost.Start();
-            // An index that already lists two colonies of Craters, written in one piece as
-            // UILevelScenarioSelectSetup writes it; read on the first frame.
-            string index = "B~True~False~False\nLevel_BigCliffs~True~False~False\nLevel_Craters~True~False~False~Alpha~False~False~14~True~Gamma~True~False~3~False\n";
+            // An index that already lists two starter colonies of Craters, written in one piece as
+            // UILevelScenarioSelectSetup writes it; read on the first frame. Gamma's save has spent
+            // money.
+            string index = "B~True~False~False\nLevel_BigCliffs~True~False~False\nLevel_Craters~True~False~False~Alpha~False~False~14~True~Gamma~True~False~3~True\n";
             File.WriteAllText(Path.Combine(GameHost.DataPath, "Saves", "MiniSaveInfo.sav"), Convert.ToBase64String(Encoding.UTF8.GetBytes(index)));
-            string gammaSave = Path.Combine(GameHost.DataPath, "Saves", "Level_Craters", "Level_CratersGamma.sav");
-            File.WriteAllText(gammaSave, "");
+            string gammaSave = Path.Combine(GameHost.DataPath, "Saves", "Level_Craters", "STARTERLevel_CratersGamma.sav");
+            string starter = Encoding.UTF8.GetString(SaveGameManager.FromBase64Records(File.ReadAllText(Path.Combine(GameHost.DataPath, "Saves", "Level_Craters", "STARTERLevel_Craters.sav"))));
+            File.WriteAllText(gammaSave, Convert.ToBase64String(Encoding.UTF8.GetBytes(starter.Replace("Player~200000~", "Player~180000~"))));
             Host.Run(3);
 
             InputScript.Run("click", "Select_Level_Craters");
@@ -102,7 +104,8 @@ namespace Game.Tests
             Host.Run(5);
             Assert.Equal("MainMenuLevelSelect", SceneManager.GetActiveScene().name);
 
-            InputScript.Run("type", "ColonyName Beta");
+            // A new colony of the deleted one's name starts fresh.
+            InputScript.Run("type", "ColonyName Gamma");
             InputScript.Run("click", "StartColony");
             Assert.True(GameHost.RunUntil(() => SceneManager.GetActiveScene().name == "IntermediateLoadScene", 10));
             Assert.Equal(GameObject.FindGameObjectWithTag("SteamManager").GetComponent<SteamManager>()._currentGeneratedTip, TextOf("LoadingTip"));
@@ -110,11 +113,12 @@ namespace Game.Tests
             SceneLoader loader = GameObject.FindGameObjectWithTag("SaveLoader").GetComponent<SceneLoader>();
             Assert.True(loader._startLevel);
             Assert.Equal("STARTERLevel_Craters", loader._loadLevelName);
-            Assert.Equal("Beta", loader._loadFileString);
+            Assert.Equal("Gamma", loader._loadFileString);
             Assert.True(GameHost.RunUntil(() => GameHost.LevelLoaded("Level_Craters"), 3000));
-            Assert.True(File.Exists(Path.Combine(GameHost.DataPath, "Saves", "Level_Craters", "STARTERLevel_CratersBeta.sav")));
+            Assert.Equal(200000, Camera.main.GetComponent<PlayerMoney>()._money);
+            Assert.True(File.Exists(gammaSave));
             string saved = Encoding.UTF8.GetString(SaveGameManager.FromBase64Records(File.ReadAllText(Path.Combine(GameHost.DataPath, "Saves", "MiniSaveInfo.sav"))));
-            Assert.Contains("Level_Craters~True~True~False~Alpha~False~False~14~True~Beta~False~False~0~True\n", saved);
+            Assert.Contains("Level_Craters~True~True~False~Alpha~False~False~14~True~Gamma~False~False~0~True\n", saved);
         }
     }
 }
