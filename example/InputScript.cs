@@ -5,7 +5,13 @@
 //                                as the Inspector-hooked button would
 //   type <object> <text>         sets the InputField on that object
 //   slider <object> <value>      moves the Slider on that object (its hooked handlers hear it)
+//   drag <object> <dx> <dy>      drags the pointer that far over the object: its Drag handler
+//                                hears it, as the Inspector-hooked event trigger would
+//   set <object> <field> <value> sets a public field of the object's scripts, as the Inspector
+//                                does (ticks an editor tool's box); field "active" is the object's
+//                                own active box
 //   pointer over|off             whether the pointer is over the UI
+// An object named with spaces is written in double quotes: click "Time Slider".
 // Lines starting with # are comments.
 using System;
 using System.Collections.Generic;
@@ -13,6 +19,7 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public class InputScript
@@ -49,6 +56,7 @@ public class InputScript
     public static void Run(string action, string args)
     {
         string[] a = args.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        string rest;
         switch (action)
         {
             case "key":
@@ -67,16 +75,32 @@ public class InputScript
                 Host.SetMouseButton(int.Parse(a[0]), a[1] == "down");
                 break;
             case "click":
-                Click(a[0], a.Length > 1 ? a[1] : "OnMouseClickBehavior");
-                break;
-            case "type":
                 {
-                    int space = args.IndexOf(' ');
-                    Host.Find(args.Substring(0, space)).GetComponent<InputField>().text = args.Substring(space + 1);
+                    string name = Name(args, out rest);
+                    Click(name, rest.Length > 0 ? rest : "OnMouseClickBehavior");
                 }
                 break;
+            case "type":
+                Find(Name(args, out rest)).GetComponent<InputField>().text = rest;
+                break;
             case "slider":
-                Host.Find(a[0]).GetComponent<Slider>().value = float.Parse(a[1], CultureInfo.InvariantCulture);
+                Find(Name(args, out rest)).GetComponent<Slider>().value = float.Parse(rest, CultureInfo.InvariantCulture);
+                break;
+            case "drag":
+                {
+                    GameObject go = Find(Name(args, out rest));
+                    string[] delta = rest.Split(' ');
+                    PointerEventData drag = new PointerEventData();
+                    drag.delta = new Vector2(float.Parse(delta[0], CultureInfo.InvariantCulture), float.Parse(delta[1], CultureInfo.InvariantCulture));
+                    Call(go, "Drag", new Type[] { typeof(BaseEventData) }, drag);
+                }
+                break;
+            case "set":
+                {
+                    GameObject go = Find(Name(args, out rest));
+                    string field = Name(rest, out rest);
+                    Set(go, field, rest);
+                }
                 break;
             case "pointer":
                 Host.PointerOverUI = a[0] == "over";
@@ -86,23 +110,68 @@ public class InputScript
         }
     }
 
-    // Calls the first public parameterless method of that name on the object's scripts.
-    public static void Click(string objectName, string method)
+    // The first word of args, or a name in double quotes, and what follows it.
+    private static string Name(string args, out string rest)
+    {
+        args = args.Trim();
+        bool quoted = args.StartsWith("\"");
+        int end = quoted ? args.IndexOf('"', 1) : args.IndexOf(' ');
+        if (end < 0)
+        {
+            end = args.Length;
+        }
+        rest = end < args.Length ? args.Substring(end + 1).Trim() : "";
+        return quoted ? args.Substring(1, end - 1) : args.Substring(0, end);
+    }
+
+    private static GameObject Find(string objectName)
     {
         GameObject go = Host.Find(objectName);
         if (go == null)
         {
             throw new ArgumentException("No object named " + objectName);
         }
+        return go;
+    }
+
+    // Sets the first public field of that name on the object's scripts to the value, as typed
+    // into the Inspector; "active" is the object's own box.
+    public static void Set(GameObject go, string field, string value)
+    {
+        if (field == "active")
+        {
+            go.SetActive(bool.Parse(value));
+            return;
+        }
         foreach (MonoBehaviour script in go.transform.GetComponents<MonoBehaviour>())
         {
-            MethodInfo handler = script.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
-            if (handler != null)
+            FieldInfo info = script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public);
+            if (info != null)
             {
-                handler.Invoke(script, null);
+                info.SetValue(script, info.FieldType.IsEnum ? Enum.Parse(info.FieldType, value) : Convert.ChangeType(value, info.FieldType, CultureInfo.InvariantCulture));
                 return;
             }
         }
-        throw new ArgumentException(objectName + " has no handler " + method);
+        throw new ArgumentException(go.name + " has no field " + field);
+    }
+
+    // Calls the first public parameterless method of that name on the object's scripts.
+    public static void Click(string objectName, string method)
+    {
+        Call(Find(objectName), method, Type.EmptyTypes);
+    }
+
+    private static void Call(GameObject go, string method, Type[] parameters, params object[] arguments)
+    {
+        foreach (MonoBehaviour script in go.transform.GetComponents<MonoBehaviour>())
+        {
+            MethodInfo handler = script.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, null, parameters, null);
+            if (handler != null)
+            {
+                handler.Invoke(script, arguments);
+                return;
+            }
+        }
+        throw new ArgumentException(go.name + " has no handler " + method);
     }
 }

@@ -1,8 +1,8 @@
 // The host: does what Unity's player does and no more. It points Application.dataPath at data/,
-// registers the scene builders, loads "MainMenuLevelSelect" and runs frames until the game quits
-// or the frames asked for have run.
+// registers the scene builders, loads "MainMenuLevelSelect" (or the registered scene named) and
+// runs frames until the game quits or the frames asked for have run.
 //
-//   dotnet run --project example [frames] [input-file]
+//   dotnet run --project example [frames] [input-file] [scene]
 //
 // An input file holds lines of "frame action args" (see InputScript.cs and example/start.txt).
 using System;
@@ -15,6 +15,7 @@ public static class Program
     {
         int frames = 600;
         string inputFile = null;
+        string scene = "MainMenuLevelSelect";
         foreach (string arg in args)
         {
             int n;
@@ -22,16 +23,20 @@ public static class Program
             {
                 frames = n;
             }
-            else
+            else if (File.Exists(arg))
             {
                 inputFile = arg;
+            }
+            else
+            {
+                scene = arg;
             }
         }
         Host.DataPath = Scenes.FindDataFolder();
         Host.PersistentDataPath = Path.Combine(Host.DataPath, "Persistent");
         InputScript input = inputFile == null ? new InputScript() : InputScript.Load(inputFile);
         Scenes.Register();
-        Host.Start("MainMenuLevelSelect");
+        Host.Start(scene);
         int frame = 0;
         while (frame < frames)
         {

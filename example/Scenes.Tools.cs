@@ -1,15 +1,24 @@
 // The camera, sound and tool part of the level scene (jobs J30-J34, J38): the Inspector values of
 // the RTS camera and its mouse and key controls, the terrain its height check reads, the clips of
 // the camera's sound effects, the audio registers of conveyors (and of claws, where the factory
-// part has not added them), and the ghosts that SetPricesEditor prices. Also the developer and editor tools a test adds to a loaded level
-// (AddDeveloperTools, AddEditorTools), and two small scenes of their own: the asset demos
-// (BuildToolsDemo) and the tile grid (BuildToolsTileGrid).
+// part has not added them), and the ghosts that SetPricesEditor prices. Also four scenes of their
+// own: "DeveloperTools" and "EditorTools", a level with the developer and trailer tools or the
+// editor tools (their keys and ticks would get in the way of the player's own controls in the
+// level scenes), the asset demos ("ToolsDemo") and the tile grid ("ToolsTileGrid").
 using LeTai.Asset.TranslucentImage.Demo;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static partial class Scenes
 {
+    public const string DeveloperToolsScene = "DeveloperTools";
+    public const string EditorToolsScene = "EditorTools";
+    public const string ToolsDemoScene = "ToolsDemo";
+    public const string ToolsTileGridScene = "ToolsTileGrid";
+    // The level the developer and editor tool scenes are built on.
+    public const string ToolsLevelName = "Level_Craters";
+
     static partial void ExtendCameraSoundTools(Level level)
     {
         ToolsCamera(level);
@@ -133,13 +142,38 @@ public static partial class Scenes
         }
     }
 
-    // The developer rig a trailer session adds to a loaded level: TrailerCameraControls on the
-    // main camera (its P key presses the level's pause button), the stop-motion rig with its
-    // screenshot camera, the log writer, the time-scale and FPS tools, and a sky time slider.
-    // Returns the rig's root.
-    public static GameObject AddDeveloperTools()
+    // A level as a colony started from the menu has it: the objects the start scene keeps across
+    // scenes (the Steam manager with its language, the scene loader), the level, and the loader
+    // reading the level's default save into it as a new colony named after the scene (a later
+    // start loads that colony's save, once the game has saved it).
+    private static void ToolsLevel()
     {
-        GameObject camera = Camera.main.gameObject;
+        GameObject steam = Child("SteamManager", null);
+        steam.tag = "SteamManager";
+        steam.AddComponent<SteamManager>()._currentGameLanguage = "english";
+        BuildLevel();
+        foreach (LevelEntry entry in s_Levels)
+        {
+            if (entry.Name == ToolsLevelName)
+            {
+                Host.Find("Main Camera").GetComponent<MarketSaturation>()._revenueGoal = entry.Revenue;
+            }
+        }
+        GameObject loaderObject = Child("SceneLoader", null);
+        loaderObject.tag = "SaveLoader";
+        SceneLoader loader = loaderObject.AddComponent<SceneLoader>();
+        loader._loadLevelName = ToolsLevelName;
+        loader._loadFileString = SceneManager.GetActiveScene().name;
+        loader.StartCoroutine(loader.LoadFromString(loader._loadLevelName, loader._loadFileString));
+    }
+
+    // "DeveloperTools": the developer rig of a trailer session on a level: TrailerCameraControls on
+    // the main camera (its P key presses the level's pause button), the stop-motion rig with its
+    // screenshot camera, the log writer, the time-scale and FPS tools, and a sky time slider.
+    private static void BuildDeveloperTools()
+    {
+        ToolsLevel();
+        GameObject camera = Host.Find("Main Camera");
         GameObject root = Child("Developer Tools", null);
 
         GameObject rig = Child("Stop Motion Rig", root.transform);
@@ -168,13 +202,15 @@ public static partial class Scenes
         GameObject time = UIChild("Time Slider", hud);
         time.AddComponent<Slider>().maxValue = 24f;
         time.AddComponent<TimeSlider>().sky = skyController;
-        return root;
     }
 
-    // The editor tools of a level, each with its Inspector tick off, and what they work on. A
-    // test ticks one and runs a frame, as the editor's update would. Returns their root.
-    public static GameObject AddEditorTools(Vector3 resourceArea)
+    // "EditorTools": the editor tools of a level, each with its Inspector tick off, and what they
+    // work on. The host's input ticks one (set "Resource Grid" _regenerateResourcesButton true)
+    // and the next frame's update runs it, as the editor's does.
+    private static void BuildEditorTools()
     {
+        ToolsLevel();
+        Vector3 resourceArea = new Vector3(-300f, 0f, -300f);
         GameObject root = Child("Editor Tools", null);
         root.AddComponent<SetPricesEditor>();
         root.AddComponent<RemoveShadowsInEditor>();
@@ -246,13 +282,18 @@ public static partial class Scenes
             text.gameObject.AddComponent<TextElementLoaderNoAdjust>()._myTextElement = text;
         }
         UIText("Untagged", UIChild("Row", panel.transform).transform, "Untagged").fontSize = 40;
-        return root;
+
+        // Switched on, it rewrites data/Languages/englishPreset.txt as it does in the editor.
+        GameObject preset = Child("Preset Tool", root.transform);
+        preset.SetActive(false);
+        preset.AddComponent<ReplaceEnglishPreset>();
     }
 
-    // The asset demos: the translucent image control center with its handle and a value label, an
-    // FXV jet with its shield and a drone bobbing beside it, a character with its reset trigger,
-    // and the wheel of the post-processing example.
-    public static void BuildToolsDemo()
+    // "ToolsDemo", the asset demos: the translucent image control center (dragged by the pointer)
+    // with its handle and its blur size slider and label, an FXV jet with its shield and a drone
+    // bobbing beside it, a character with its reset trigger, and the wheel of the post-processing
+    // example.
+    private static void BuildToolsDemo()
     {
         GameObject camera = Child("Main Camera", null);
         camera.tag = "MainCamera";
@@ -267,7 +308,11 @@ public static partial class Scenes
         GameObject handle = UIChild("Handle", center.transform);
         ((RectTransform)handle.transform).sizeDelta = new Vector2(400f, 40f);
         control.handle = (RectTransform)handle.transform;
-        UIText("Blur Size", center.transform, "").gameObject.AddComponent<SetText>();
+        // The blur size slider shows its value on the label.
+        SetText blurSize = UIText("Blur Size", center.transform, "").gameObject.AddComponent<SetText>();
+        Slider blurSlider = UIChild("Blur Slider", center.transform).AddComponent<Slider>();
+        blurSlider.maxValue = 4f;
+        blurSlider.onValueChanged.AddListener(blurSize.Set);
 
         GameObject jet = Child("Jet", null);
         jet.AddComponent<FXVRotate>().rotationSpeed = new Vector3(0f, 90f, 0f);
@@ -305,9 +350,9 @@ public static partial class Scenes
         controller.motionVectorRenderer.material = BlankMaterial();
     }
 
-    // A tile grid: TileMeshGenMaster lays out its blocks of tiles from the tile parent prefab, each
+    // "ToolsTileGrid", a tile grid: TileMeshGenMaster lays out its blocks of tiles from the tile parent prefab, each
     // tile with a fence on every side, and builds blockers along the edges of land.
-    public static void BuildToolsTileGrid()
+    private static void BuildToolsTileGrid()
     {
         GameObject camera = Child("Main Camera", null);
         camera.tag = "MainCamera";

@@ -33,5 +33,9 @@ public static partial class Scenes
         }
         Host.RegisterScene(FirstPersonScene, BuildFirstPerson);
         Host.RegisterScene(SaveGameProExamplesScene, BuildSaveGameProExamples);
+        Host.RegisterScene(DeveloperToolsScene, BuildDeveloperTools);
+        Host.RegisterScene(EditorToolsScene, BuildEditorTools);
+        Host.RegisterScene(ToolsDemoScene, BuildToolsDemo);
+        Host.RegisterScene(ToolsTileGridScene, BuildToolsTileGrid);
     }
 }
