@@ -25,6 +25,159 @@ public static partial class Scenes
         ToolsSounds(level);
         ToolsAudioRegisters(level);
         ToolsPriceGhosts(level);
+        ToolsAmbience(level);
+        ToolsScaffolding(level);
+        ToolsDirtPlanes(level);
+        ToolsPuffs(level);
+        ToolsSignIcons(level);
+    }
+
+    // Each audio tile of the map plays one of its two ambient takes as the camera comes near.
+    private static void ToolsAmbience(Level level)
+    {
+        GameObject tile = level.Camera.GetComponent<AudioManager>()._audioTilePrefab;
+        tile.AddComponent<AudioSource>();
+        AudioClipRandomizer takes = tile.AddComponent<AudioClipRandomizer>();
+        takes._audioPossibilities.Add(ToolsClip("Ambience 1"));
+        takes._audioPossibilities.Add(ToolsClip("Ambience 2"));
+    }
+
+    // The supports of the dragged pieces: each piece's check box reaches from it down past the
+    // ground's top (it also finds the pieces in its way with it). Pipes and mine cart tracks pick a
+    // model by their height over what is under them: model 0 is the piece's own mesh, the others a
+    // support for each level (pipes: 1 on an object, 2-4 levels; tracks: 1-4 levels, 5 at ground
+    // level or in a factory, 6-7 on an object). CheckMyScaffoldingLevel takes supports only from
+    // objects whose root lies below the piece's, so the ground's root goes as deep again as it
+    // was, its top where it was.
+    private static void ToolsScaffolding(Level level)
+    {
+        Transform ground = level.Ground.transform;
+        ground.position -= new Vector3(0f, ground.localScale.y / 2f, 0f);
+        ground.localScale = Vector3.Scale(ground.localScale, new Vector3(1f, 2f, 1f));
+        foreach (GameObject prefab in level.Prefabs.Values)
+        {
+            ScaffoldingCheck check = prefab.GetComponent<ScaffoldingCheck>();
+            TrainMeshReference reference = prefab.GetComponent<TrainMeshReference>();
+            if (check == null || reference == null)
+            {
+                continue;
+            }
+            check._groundMask = 1 << GroundLayer;
+            check._objectMask = 1;
+            check._scaffoldingMask = 1 << ScaffoldingLayer;
+            check._factoryCeilingMask = 1 << BuildingLayer;
+            check._trackFactoryCeilingMask = 1 << CeilingLayer;
+            GameObject box = Part("Scaffolding Check", prefab);
+            box.layer = ScaffoldingLayer;
+            box.transform.localPosition = new Vector3(0f, -9.5f, 0f);
+            BoxCollider reach = box.AddComponent<BoxCollider>();
+            reach.size = new Vector3(0.8f, 20f, 0.8f);
+            reach.isTrigger = true;
+            check._myScaffoldingCheckBoxes.Add(reach);
+            check._scaffoldingInMyWayCheckBoxes.Add(reach);
+
+            check._isPipe = reference._waterPipe != null;
+            check._isMineCart = prefab.GetComponent<PlayerSelectionAndHover>()._myObjectType == "MineCart";
+            if (!check._isPipe && !check._isMineCart)
+            {
+                continue;
+            }
+            check._iHaveScaffolding = true;
+            check._modelList.Add(reference._myTrainMesh);
+            for (int i = 1; i < (check._isPipe ? 5 : 8); i++)
+            {
+                GameObject model = Part("Support " + i, prefab);
+                model.SetActive(false);
+                model.AddComponent<MeshFilter>().mesh = new Mesh();
+                model.AddComponent<MeshRenderer>().material = BlankMaterial();
+                TrainMesh mesh = model.AddComponent<TrainMesh>();
+                mesh._ceilingCastMask = 1 << BuildingLayer;
+                mesh._trackCeilingCastMask = 1 << CeilingLayer;
+                check._modelList.Add(mesh);
+            }
+            reference._myScaffoldingCheck = check;
+            if (check._isPipe)
+            {
+                reference._waterPipe._myScaffolding = check;
+            }
+            else
+            {
+                reference._mineCartTrack._myScaffolding = check;
+            }
+        }
+    }
+
+    // The dirt a dragged piece leaves on the ground outdoors (the drag tool lays it where there is
+    // pavement and no ceiling), and the dirt under a farm, which registers it as it starts.
+    private static void ToolsDirtPlanes(Level level)
+    {
+        level.Drag._dirtplaneMaterialThisMap = BlankMaterial();
+        level.Drag._resourceMaterialThisMap = BlankMaterial();
+        foreach (GameObject prefab in level.Prefabs.Values)
+        {
+            TrainMeshReference reference = prefab.GetComponent<TrainMeshReference>();
+            Farm farm = prefab.GetComponent<Farm>();
+            if (prefab.GetComponent<ScaffoldingCheck>() != null && reference != null)
+            {
+                reference._dirtPlane = ToolsDirtPlane(prefab);
+                reference._dirtPlane.gameObject.SetActive(false);
+            }
+            else if (farm != null)
+            {
+                farm._myDirtPlane = ToolsDirtPlane(prefab);
+                farm._myDirtPlane._grabsDirtAoPlaneOnAwake = true;
+            }
+        }
+    }
+
+    // A square of dirt just over the ground's top under a piece built at ground level.
+    private static DirtPlane ToolsDirtPlane(GameObject piece)
+    {
+        GameObject plane = Part("Dirt Plane", piece);
+        plane.transform.localPosition = new Vector3(0f, 0.51f, 0f);
+        ToolsQuad(plane);
+        DirtPlane dirt = plane.AddComponent<DirtPlane>();
+        dirt._isDirtPlane = true;
+        dirt._combineType = "DirtPlane";
+        dirt._pavementMask = 1 << GroundLayer;
+        dirt._ceilingMask = 1 << BuildingLayer;
+        dirt._ceilingCastMask = 1 << BuildingLayer;
+        dirt._trackCeilingCastMask = 1 << CeilingLayer;
+        return dirt;
+    }
+
+    // The buildings placed outdoors puff as they go up (the factory's and the drones' puffs are
+    // set off by their own code).
+    private static void ToolsPuffs(Level level)
+    {
+        string[,] puffs =
+        {
+            { "GreenFarm", "Farm" }, { "RedFarm", "Farm" }, { "MiningRig", "MiningRig" }, { "OilRig", "OilRig" },
+            { "ResearchDome", "ResearchBay" }, { "WaterReservoir", "WaterReservoir" }, { "Rocket", "Rocket" },
+            { "TrainSilo", "TrainSilo" }, { "PowerStation", "PowerStation" }, { "PowerPole", "PowerPole" }, { "DroneBay", "DroneBay" }
+        };
+        for (int i = 0; i < puffs.GetLength(0); i++)
+        {
+            level.Prefabs[puffs[i, 0]].AddComponent<PuffOutsideCreator>()._puffType = puffs[i, 1];
+        }
+    }
+
+    // The factory's warning signs show as icons on the canvas at their place on the screen, hidden
+    // with the factory's interior.
+    private static void ToolsSignIcons(Level level)
+    {
+        GameObject icon = Host.Prefab("Sign Icon");
+        icon.AddComponent<RectTransform>();
+        icon.AddComponent<Image>();
+        CenterKeeper keeper = level.Prefabs["Factory"].transform.GetComponentsInChildren<CenterKeeper>()[0];
+        foreach (GameObject sign in new GameObject[] { keeper._noPowerBillboardREAL, keeper._noDoorBillboardREAL, keeper._noPowerNoDoorBillboardREAL })
+        {
+            ToolsQuad(sign);
+            SpriteLookAtCamera look = sign.AddComponent<SpriteLookAtCamera>();
+            look._testVisibilityRenderer = sign.GetComponent<MeshRenderer>();
+            look._myScreenImagePrefab = icon;
+            look._factoryCeilingCastMask = 1 << BuildingLayer;
+        }
     }
 
     // The values RtsCamera, RtsCameraMouse and RtsCameraKeys get in the Inspector.

@@ -13,8 +13,8 @@ namespace Game.Tests
 
         // Host.Reset, data/ as the repository ships it copied to a temp folder (the language files
         // and each level's default saves: not what a run of the program left there), the scenes
-        // registered, "MainMenuLevelSelect" loaded.
-        public static void Start()
+        // registered, "MainMenuLevelSelect" (or the scene named) loaded.
+        public static void Start(string scene = "MainMenuLevelSelect")
         {
             Host.Reset();
             // The previous test's copy is no longer used.
@@ -43,7 +43,7 @@ namespace Game.Tests
             // The pointer rests mid-screen, off the edges that pan the level's camera.
             Host.SetMousePosition(new Vector3(Host.ScreenWidth / 2f, Host.ScreenHeight / 2f, 0f));
             Scenes.Register();
-            Host.Start("MainMenuLevelSelect");
+            Host.Start(scene);
         }
 
         // Runs frames until the condition holds; false if it still doesn't after maxFrames.
