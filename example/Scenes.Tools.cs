@@ -1,21 +1,184 @@
 // The camera, sound and tool part of the level scene (jobs J30-J34, J38): the Inspector values of
 // the RTS camera and its mouse and key controls, the terrain its height check reads, the clips of
 // the camera's sound effects, the audio registers of conveyors (and of claws, where the factory
-// part has not added them), and the ghosts that SetPricesEditor prices. Also the developer and editor tools a test adds to a loaded level
-// (AddDeveloperTools, AddEditorTools), and two small scenes of their own: the asset demos
-// (BuildToolsDemo) and the tile grid (BuildToolsTileGrid).
+// part has not added them), the ghosts that SetPricesEditor prices, and the visual helpers on the
+// pieces (supports, dirt, puffs, sign icons, ambient takes: J31, J32). Also four scenes of their
+// own: "DeveloperTools" and "EditorTools", a level with the developer and trailer tools or the
+// editor tools (their keys and ticks would get in the way of the player's own controls in the
+// level scenes), the asset demos ("ToolsDemo") and the tile grid ("ToolsTileGrid").
 using LeTai.Asset.TranslucentImage.Demo;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static partial class Scenes
 {
+    public const string DeveloperToolsScene = "DeveloperTools";
+    public const string EditorToolsScene = "EditorTools";
+    public const string ToolsDemoScene = "ToolsDemo";
+    public const string ToolsTileGridScene = "ToolsTileGrid";
+    // The level the developer and editor tool scenes are built on.
+    public const string ToolsLevelName = "Level_Craters";
+
     static partial void ExtendCameraSoundTools(Level level)
     {
         ToolsCamera(level);
         ToolsSounds(level);
         ToolsAudioRegisters(level);
         ToolsPriceGhosts(level);
+        ToolsAmbience(level);
+        ToolsScaffolding(level);
+        ToolsDirtPlanes(level);
+        ToolsPuffs(level);
+        ToolsSignIcons(level);
+    }
+
+    // Each audio tile of the map plays one of its two ambient takes as the camera comes near.
+    private static void ToolsAmbience(Level level)
+    {
+        GameObject tile = level.Camera.GetComponent<AudioManager>()._audioTilePrefab;
+        tile.AddComponent<AudioSource>();
+        AudioClipRandomizer takes = tile.AddComponent<AudioClipRandomizer>();
+        takes._audioPossibilities.Add(ToolsClip("Ambience 1"));
+        takes._audioPossibilities.Add(ToolsClip("Ambience 2"));
+    }
+
+    // The supports of the dragged pieces: each piece's check box reaches from it down past the
+    // ground's top (it also finds the pieces in its way with it). Pipes and mine cart tracks pick a
+    // model by their height over what is under them: model 0 is the piece's own mesh, the others a
+    // support for each level (pipes: 1 on an object, 2-4 levels; tracks: 1-4 levels, 5 at ground
+    // level or in a factory, 6-7 on an object). CheckMyScaffoldingLevel takes supports only from
+    // objects whose root lies below the piece's, so the ground's root goes as deep again as it
+    // was, its top where it was.
+    private static void ToolsScaffolding(Level level)
+    {
+        Transform ground = level.Ground.transform;
+        ground.position -= new Vector3(0f, ground.localScale.y / 2f, 0f);
+        ground.localScale = Vector3.Scale(ground.localScale, new Vector3(1f, 2f, 1f));
+        foreach (GameObject prefab in level.Prefabs.Values)
+        {
+            ScaffoldingCheck check = prefab.GetComponent<ScaffoldingCheck>();
+            TrainMeshReference reference = prefab.GetComponent<TrainMeshReference>();
+            if (check == null || reference == null)
+            {
+                continue;
+            }
+            check._groundMask = 1 << GroundLayer;
+            check._objectMask = 1;
+            check._scaffoldingMask = 1 << ScaffoldingLayer;
+            check._factoryCeilingMask = 1 << BuildingLayer;
+            check._trackFactoryCeilingMask = 1 << CeilingLayer;
+            GameObject box = Part("Scaffolding Check", prefab);
+            box.layer = ScaffoldingLayer;
+            box.transform.localPosition = new Vector3(0f, -9.5f, 0f);
+            BoxCollider reach = box.AddComponent<BoxCollider>();
+            reach.size = new Vector3(0.8f, 20f, 0.8f);
+            reach.isTrigger = true;
+            check._myScaffoldingCheckBoxes.Add(reach);
+            check._scaffoldingInMyWayCheckBoxes.Add(reach);
+
+            check._isPipe = reference._waterPipe != null;
+            check._isMineCart = prefab.GetComponent<PlayerSelectionAndHover>()._myObjectType == "MineCart";
+            if (!check._isPipe && !check._isMineCart)
+            {
+                continue;
+            }
+            check._iHaveScaffolding = true;
+            check._modelList.Add(reference._myTrainMesh);
+            for (int i = 1; i < (check._isPipe ? 5 : 8); i++)
+            {
+                GameObject model = Part("Support " + i, prefab);
+                model.SetActive(false);
+                model.AddComponent<MeshFilter>().mesh = new Mesh();
+                model.AddComponent<MeshRenderer>().material = BlankMaterial();
+                TrainMesh mesh = model.AddComponent<TrainMesh>();
+                mesh._ceilingCastMask = 1 << BuildingLayer;
+                mesh._trackCeilingCastMask = 1 << CeilingLayer;
+                check._modelList.Add(mesh);
+            }
+            reference._myScaffoldingCheck = check;
+            if (check._isPipe)
+            {
+                reference._waterPipe._myScaffolding = check;
+            }
+            else
+            {
+                reference._mineCartTrack._myScaffolding = check;
+            }
+        }
+    }
+
+    // The dirt a dragged piece leaves on the ground outdoors (the drag tool lays it where there is
+    // pavement and no ceiling), and the dirt under a farm, which registers it as it starts.
+    private static void ToolsDirtPlanes(Level level)
+    {
+        level.Drag._dirtplaneMaterialThisMap = BlankMaterial();
+        level.Drag._resourceMaterialThisMap = BlankMaterial();
+        foreach (GameObject prefab in level.Prefabs.Values)
+        {
+            TrainMeshReference reference = prefab.GetComponent<TrainMeshReference>();
+            Farm farm = prefab.GetComponent<Farm>();
+            if (prefab.GetComponent<ScaffoldingCheck>() != null && reference != null)
+            {
+                reference._dirtPlane = ToolsDirtPlane(prefab);
+                reference._dirtPlane.gameObject.SetActive(false);
+            }
+            else if (farm != null)
+            {
+                farm._myDirtPlane = ToolsDirtPlane(prefab);
+                farm._myDirtPlane._grabsDirtAoPlaneOnAwake = true;
+            }
+        }
+    }
+
+    // A square of dirt just over the ground's top under a piece built at ground level.
+    private static DirtPlane ToolsDirtPlane(GameObject piece)
+    {
+        GameObject plane = Part("Dirt Plane", piece);
+        plane.transform.localPosition = new Vector3(0f, 0.51f, 0f);
+        ToolsQuad(plane);
+        DirtPlane dirt = plane.AddComponent<DirtPlane>();
+        dirt._isDirtPlane = true;
+        dirt._combineType = "DirtPlane";
+        dirt._pavementMask = 1 << GroundLayer;
+        dirt._ceilingMask = 1 << BuildingLayer;
+        dirt._ceilingCastMask = 1 << BuildingLayer;
+        dirt._trackCeilingCastMask = 1 << CeilingLayer;
+        return dirt;
+    }
+
+    // The buildings placed outdoors puff as they go up (the factory's and the drones' puffs are
+    // set off by their own code).
+    private static void ToolsPuffs(Level level)
+    {
+        string[,] puffs =
+        {
+            { "GreenFarm", "Farm" }, { "RedFarm", "Farm" }, { "MiningRig", "MiningRig" }, { "OilRig", "OilRig" },
+            { "ResearchDome", "ResearchBay" }, { "WaterReservoir", "WaterReservoir" }, { "Rocket", "Rocket" },
+            { "TrainSilo", "TrainSilo" }, { "PowerStation", "PowerStation" }, { "PowerPole", "PowerPole" }, { "DroneBay", "DroneBay" }
+        };
+        for (int i = 0; i < puffs.GetLength(0); i++)
+        {
+            level.Prefabs[puffs[i, 0]].AddComponent<PuffOutsideCreator>()._puffType = puffs[i, 1];
+        }
+    }
+
+    // The factory's warning signs show as icons on the canvas at their place on the screen, hidden
+    // with the factory's interior.
+    private static void ToolsSignIcons(Level level)
+    {
+        GameObject icon = Host.Prefab("Sign Icon");
+        icon.AddComponent<RectTransform>();
+        icon.AddComponent<Image>();
+        CenterKeeper keeper = level.Prefabs["Factory"].transform.GetComponentsInChildren<CenterKeeper>()[0];
+        foreach (GameObject sign in new GameObject[] { keeper._noPowerBillboardREAL, keeper._noDoorBillboardREAL, keeper._noPowerNoDoorBillboardREAL })
+        {
+            ToolsQuad(sign);
+            SpriteLookAtCamera look = sign.AddComponent<SpriteLookAtCamera>();
+            look._testVisibilityRenderer = sign.GetComponent<MeshRenderer>();
+            look._myScreenImagePrefab = icon;
+            look._factoryCeilingCastMask = 1 << BuildingLayer;
+        }
     }
 
     // The values RtsCamera, RtsCameraMouse and RtsCameraKeys get in the Inspector.
@@ -133,13 +296,38 @@ public static partial class Scenes
         }
     }
 
-    // The developer rig a trailer session adds to a loaded level: TrailerCameraControls on the
-    // main camera (its P key presses the level's pause button), the stop-motion rig with its
-    // screenshot camera, the log writer, the time-scale and FPS tools, and a sky time slider.
-    // Returns the rig's root.
-    public static GameObject AddDeveloperTools()
+    // A level as a colony started from the menu has it: the objects the start scene keeps across
+    // scenes (the Steam manager with its language, the scene loader), the level, and the loader
+    // reading the level's default save into it as a new colony named after the scene (a later
+    // start loads that colony's save, once the game has saved it).
+    private static void ToolsLevel()
     {
-        GameObject camera = Camera.main.gameObject;
+        GameObject steam = Child("SteamManager", null);
+        steam.tag = "SteamManager";
+        steam.AddComponent<SteamManager>()._currentGameLanguage = "english";
+        BuildLevel();
+        foreach (LevelEntry entry in s_Levels)
+        {
+            if (entry.Name == ToolsLevelName)
+            {
+                Host.Find("Main Camera").GetComponent<MarketSaturation>()._revenueGoal = entry.Revenue;
+            }
+        }
+        GameObject loaderObject = Child("SceneLoader", null);
+        loaderObject.tag = "SaveLoader";
+        SceneLoader loader = loaderObject.AddComponent<SceneLoader>();
+        loader._loadLevelName = ToolsLevelName;
+        loader._loadFileString = SceneManager.GetActiveScene().name;
+        loader.StartCoroutine(loader.LoadFromString(loader._loadLevelName, loader._loadFileString));
+    }
+
+    // "DeveloperTools": the developer rig of a trailer session on a level: TrailerCameraControls on
+    // the main camera (its P key presses the level's pause button), the stop-motion rig with its
+    // screenshot camera, the log writer, the time-scale and FPS tools, and a sky time slider.
+    private static void BuildDeveloperTools()
+    {
+        ToolsLevel();
+        GameObject camera = Host.Find("Main Camera");
         GameObject root = Child("Developer Tools", null);
 
         GameObject rig = Child("Stop Motion Rig", root.transform);
@@ -168,13 +356,15 @@ public static partial class Scenes
         GameObject time = UIChild("Time Slider", hud);
         time.AddComponent<Slider>().maxValue = 24f;
         time.AddComponent<TimeSlider>().sky = skyController;
-        return root;
     }
 
-    // The editor tools of a level, each with its Inspector tick off, and what they work on. A
-    // test ticks one and runs a frame, as the editor's update would. Returns their root.
-    public static GameObject AddEditorTools(Vector3 resourceArea)
+    // "EditorTools": the editor tools of a level, each with its Inspector tick off, and what they
+    // work on. The host's input ticks one (set "Resource Grid" _regenerateResourcesButton true)
+    // and the next frame's update runs it, as the editor's does.
+    private static void BuildEditorTools()
     {
+        ToolsLevel();
+        Vector3 resourceArea = new Vector3(-300f, 0f, -300f);
         GameObject root = Child("Editor Tools", null);
         root.AddComponent<SetPricesEditor>();
         root.AddComponent<RemoveShadowsInEditor>();
@@ -246,13 +436,18 @@ public static partial class Scenes
             text.gameObject.AddComponent<TextElementLoaderNoAdjust>()._myTextElement = text;
         }
         UIText("Untagged", UIChild("Row", panel.transform).transform, "Untagged").fontSize = 40;
-        return root;
+
+        // Switched on, it rewrites data/Languages/englishPreset.txt as it does in the editor.
+        GameObject preset = Child("Preset Tool", root.transform);
+        preset.SetActive(false);
+        preset.AddComponent<ReplaceEnglishPreset>();
     }
 
-    // The asset demos: the translucent image control center with its handle and a value label, an
-    // FXV jet with its shield and a drone bobbing beside it, a character with its reset trigger,
-    // and the wheel of the post-processing example.
-    public static void BuildToolsDemo()
+    // "ToolsDemo", the asset demos: the translucent image control center (dragged by the pointer)
+    // with its handle and its blur size slider and label, an FXV jet with its shield and a drone
+    // bobbing beside it, a character with its reset trigger, and the wheel of the post-processing
+    // example.
+    private static void BuildToolsDemo()
     {
         GameObject camera = Child("Main Camera", null);
         camera.tag = "MainCamera";
@@ -267,7 +462,11 @@ public static partial class Scenes
         GameObject handle = UIChild("Handle", center.transform);
         ((RectTransform)handle.transform).sizeDelta = new Vector2(400f, 40f);
         control.handle = (RectTransform)handle.transform;
-        UIText("Blur Size", center.transform, "").gameObject.AddComponent<SetText>();
+        // The blur size slider shows its value on the label.
+        SetText blurSize = UIText("Blur Size", center.transform, "").gameObject.AddComponent<SetText>();
+        Slider blurSlider = UIChild("Blur Slider", center.transform).AddComponent<Slider>();
+        blurSlider.maxValue = 4f;
+        blurSlider.onValueChanged.AddListener(blurSize.Set);
 
         GameObject jet = Child("Jet", null);
         jet.AddComponent<FXVRotate>().rotationSpeed = new Vector3(0f, 90f, 0f);
@@ -305,9 +504,9 @@ public static partial class Scenes
         controller.motionVectorRenderer.material = BlankMaterial();
     }
 
-    // A tile grid: TileMeshGenMaster lays out its blocks of tiles from the tile parent prefab, each
+    // "ToolsTileGrid", a tile grid: TileMeshGenMaster lays out its blocks of tiles from the tile parent prefab, each
     // tile with a fence on every side, and builds blockers along the edges of land.
-    public static void BuildToolsTileGrid()
+    private static void BuildToolsTileGrid()
     {
         GameObject camera = Child("Main Camera", null);
         camera.tag = "MainCamera";
