@@ -3,10 +3,11 @@
 // buttons), the panels a selected building opens, and what the placed pieces and their ghosts
 // carry for selecting, deleting and placing them: selection children, prices, colliders, the
 // ghosts' collision-test boxes, ends and ports, the factory's wall pieces, the build menu's
-// keyboard navigation and the map edge. Blank art.
+// keyboard navigation, the map edge and the canyon whose cliffs the tunnels go into. Blank art.
 //
-// Clickable names (InputScript "click <name> [method]"): "TabBuildings", "TabTransport",
-// "Tool<tool>" (the DragSelecter tool names, e.g. "ToolContainer1x1", "ToolConveyor"),
+// Clickable names (InputScript "click <name> [method]"): "Tab<tab>" (BuildingTabNames, e.g.
+// "TabBuildings", "TabStorage", "TabTrucks"), "Tool<tool>" (the DragSelecter tool names, e.g.
+// "ToolContainer1x1", "ToolConveyor"),
 // "DeleteButton", "Height1".."Height3", "FactoryColor0".."FactoryColor4"; panel controls are named
 // in BuildingPanels.
 using System.Collections.Generic;
