@@ -58,8 +58,6 @@ public static partial class Scenes
     public const int ContainerUndergroundPrice = 10000;
     public const int ClawBouncePrice = 1000;
     public const int PitStopPrice = 5000;
-    public const int TrainTrackPrice = 250;
-    public const int TrainTrackTurnPrice = 1000;
 
     static partial void ExtendBuilding(Level level)
     {
@@ -788,30 +786,19 @@ public static partial class Scenes
         }
     }
 
-    // The train track and its turn, the lane-shift first pieces of the track tools, and the pieces
-    // placed one at a time at a track's ends: the tunnels into the canyon's cliffs and the truck
-    // pit stop.
+    // The first pieces of the track tools that lift a run a level or shift it a lane, the truck
+    // pit stop, and the pieces placed one at a time at a track's ends: the tunnels into the
+    // canyon's cliffs.
     private static void BuildingVehiclePieces(Level level)
     {
         DragSelecter drag = level.Drag;
-        drag._trainTrackTurnGhost = Ghost(drag._trainTrackTurnPrefab).gameObject;
-        drag._trainTrackPrice = TrainTrackPrice;
-        drag._trainTrackTurnPrice = TrainTrackTurnPrice;
-        foreach (GameObject piece in new GameObject[] { drag._trainTrackStraightPrefab, drag._trainTrackTurnPrefab })
-        {
-            BuildingDragPiece(piece, "TrainTrack");
-            piece.GetComponent<TrainMeshReference>()._mineCartTrack = piece.GetComponent<Track>();
-        }
-        BuildingDragGhost(drag._trainTrackStraightGhost, TrainTrackLength / 2f, TrainTrackPrice);
-        BuildingDragGhost(drag._trainTrackTurnGhost, TrainTrackLength / 2f, TrainTrackTurnPrice);
-        drag._trainTrackTurnGhost.GetComponent<GhostTrackInfo>()._isTurn = true;
         drag._clawTrainUpLevelGhost = Ghost(drag._clawTrainUpLevelPrefab).gameObject;
         BuildingDragGhost(drag._clawTrainUpLevelGhost, 1.5f, ClawPrice * 3);
         BuildingDragGhost(drag._trackUpLevelPrefabGhost, 1.5f, MineTrackSinglePrice * 3);
         BuildingDragGhost(drag._pipeUpLevelGhostPrefab, 0.5f, PipePrice);
         drag._pipeUpLevelGhostPrefab.GetComponent<GhostTrackInfo>()._isPipe = true;
         BuildingDragGhost(drag._trackSMoveLPrefabGhost, 0.5f, MineTrackSinglePrice);
-        BuildingDragGhost(drag._trainTrackSLGhost, TrainTrackLength / 2f, TrainTrackPrice);
+        BuildingDragGhost(drag._trainTrackSLGhost, TrainTrackLength / 2f, 0);
         BuildingDragGhost(drag._truckSMoveLGhost, 1.5f, RoadPrice);
         BuildingDragGhost(drag._truckPitStopStraightGhost, 1.5f, PitStopPrice);
         BuildingSelectable(drag._truckPitStopStraightGhost.GetComponent<GhostTrackInfo>()._prefabReference, "PitStop");

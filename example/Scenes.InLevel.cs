@@ -282,7 +282,6 @@ public static partial class Scenes
         InLevelCostLabel("ClawTrackPickUp", ClawStationPrice);
         InLevelCostLabel("ClawTrackPutDown", ClawStationPrice);
         InLevelCostLabel("ClawTrackBounce", ClawBouncePrice);
-        InLevelCostLabel("TrainTrackSingle", TrainTrackPrice);
         InLevelCostLabel("TrainSilo", TrainSiloPrice);
         InLevelCostLabel("TrainTunnelEntrance", TunnelPrice);
         InLevelCostLabel("TrainTunnelExit", TunnelPrice);
