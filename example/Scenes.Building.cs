@@ -800,8 +800,13 @@ public static partial class Scenes
         BuildingDragGhost(drag._trackSMoveLPrefabGhost, 0.5f, MineTrackSinglePrice);
         BuildingDragGhost(drag._trainTrackSLGhost, TrainTrackLength / 2f, 0);
         BuildingDragGhost(drag._truckSMoveLGhost, 1.5f, RoadPrice);
-        BuildingDragGhost(drag._truckPitStopStraightGhost, 1.5f, PitStopPrice);
-        BuildingSelectable(drag._truckPitStopStraightGhost.GetComponent<GhostTrackInfo>()._prefabReference, "PitStop");
+        // The pit stop tool lays the pit stop (its entrance piece and its bay, which the pieces'
+        // host part adds) as the first piece of a road.
+        GhostTrackInfo pitStop = drag._truckPitStopStraightGhost.GetComponent<GhostTrackInfo>();
+        BuildingDragGhost(pitStop.gameObject, 1.5f, PitStopPrice);
+        pitStop._isTruckPitStop = true;
+        BuildingDragPiece(pitStop._prefabReference, "PitStop");
+        pitStop._prefabReference.GetComponent<TrainMeshReference>()._mineCartTrack = pitStop._prefabReference.GetComponent<Track>();
 
         BuildingTunnel(drag._truckTunnelEntranceGhost, "TruckTunnelEntrance", 1.5f, true);
         BuildingTunnel(drag._truckTunnelExitGhost, "TruckTunnelExit", 1.5f, false);

@@ -205,6 +205,7 @@ public static partial class Scenes
         TruckPitStopTrackCollection pit = pitStop.GetComponent<TruckPitStopTrackCollection>();
         pit._trackCollection.Add(pitEntrance);
         pit._trackCollection.Add(bayTrack);
+        pitStop.GetComponent<TrainMeshReference>()._truckPitStopAdditionalTrack = bayTrack;
 
         // The pit stop's claw track, 5 above the bay, which the bay detaches on Awake.
         GameObject clawStop = VehiclePart("Claw Pit Stop", bay);
