@@ -1,8 +1,8 @@
 // The camera, sound and tool part of the level scene (jobs J30-J34, J38): the Inspector values of
 // the RTS camera and its mouse and key controls, the terrain its height check reads, the clips of
 // the camera's sound effects, the audio registers of conveyors (and of claws, where the factory
-// part has not added them), the ghosts that SetPricesEditor prices, and the visual helpers on the
-// pieces (supports, dirt, puffs, sign icons, ambient takes: J31, J32). Also four scenes of their
+// part has not added them), and the visual helpers on the pieces (supports, dirt, puffs, sign
+// icons, ambient takes: J31, J32). Also four scenes of their
 // own: "DeveloperTools" and "EditorTools", a level with the developer and trailer tools or the
 // editor tools (their keys and ticks would get in the way of the player's own controls in the
 // level scenes), the asset demos ("ToolsDemo") and the tile grid ("ToolsTileGrid").
@@ -25,7 +25,6 @@ public static partial class Scenes
         ToolsCamera(level);
         ToolsSounds(level);
         ToolsAudioRegisters(level);
-        ToolsPriceGhosts(level);
         ToolsAmbience(level);
         ToolsScaffolding(level);
         ToolsDirtPlanes(level);
@@ -272,28 +271,6 @@ public static partial class Scenes
         register._registerToFactory = true;
         register._ceilingCastMask = 1 << BuildingLayer;
         return register;
-    }
-
-    // SetPricesEditor prices every ghost DragSelecter lists; these four have no piece here yet.
-    private static void ToolsPriceGhosts(Level level)
-    {
-        DragSelecter drag = level.Drag;
-        if (drag._clawPickUpGhost == null)
-        {
-            drag._clawPickUpGhost = Ghost(Host.Prefab("Claw Pick Up"));
-        }
-        if (drag._clawPutDownGhost == null)
-        {
-            drag._clawPutDownGhost = Ghost(Host.Prefab("Claw Put Down"));
-        }
-        if (drag._greenHouseGhost == null)
-        {
-            drag._greenHouseGhost = Ghost(Host.Prefab("Green House"));
-        }
-        if (drag._doorGhost == null)
-        {
-            drag._doorGhost = Ghost(Host.Prefab("Door"));
-        }
     }
 
     // A level as a colony started from the menu has it: the objects the start scene keeps across
