@@ -12,8 +12,11 @@ public static partial class Scenes
 
     public const int MineCartPrice = 2000;
     public const int ClawTrainPrice = 3000;
-    // Claw track turns are quarter circles of this radius about the piece's origin.
-    public const float ClawLoopRadius = 3f;
+    // The turns the drag tools lay (their turnSize): a turn's origin is the corner of the two runs
+    // it joins, which end this far from it.
+    public const float MineTrackTurnSize = 4.5f;
+    public const float ClawTrackTurnSize = 0.5f;
+    public const float RoadTurnSize = 4.5f;
     public const float TrainTrackLength = 10f;
 
     static partial void ExtendVehicles(Level level)
@@ -26,18 +29,22 @@ public static partial class Scenes
 
     private static void MineCartParts(Level level)
     {
-        GameObject track = level.Prefabs["MineTrackSingle"];
-        GameObject[] points = VehicleStraightPiece(track, 3f, true);
-        Track mine = track.GetComponent<Track>();
-        mine._trackMask = VehicleTrackMask;
-        mine._transferTubeMask = VehicleTrackMask;
-        for (int i = 6; i < 9; i++)
+        // The pieces the mine track tool lays: singles 1 long, triples 3 long and turns.
+        foreach (string type in new string[] { "MineTrackSingle", "MineTrackTriple", "MineTrackTurn" })
         {
-            mine._transferTubeCheckTransforms.Add(points[i].transform);
+            GameObject track = level.Prefabs[type];
+            GameObject[] points = type == "MineTrackTurn" ? VehicleTurnPiece(track, MineTrackTurnSize, true) : VehicleStraightPiece(track, type == "MineTrackSingle" ? 1f : 3f, true);
+            Track mine = track.GetComponent<Track>();
+            mine._trackMask = VehicleTrackMask;
+            mine._transferTubeMask = VehicleTrackMask;
+            for (int i = 6; i < 9; i++)
+            {
+                mine._transferTubeCheckTransforms.Add(points[i].transform);
+            }
+            mine._myAudioRegister = track.AddComponent<AudioRegister>();
+            track.GetComponent<TrackIDHolder>()._myMineCartTrack = mine;
+            VehicleTrackSelection(track, "MineCart");
         }
-        mine._myAudioRegister = track.AddComponent<AudioRegister>();
-        track.GetComponent<TrackIDHolder>()._myMineCartTrack = mine;
-        VehicleTrackSelection(track, "MineCart");
 
         GameObject cart = level.Prefabs["MineCart"];
         BasicContainer load = VehicleLoad(cart, 4);
@@ -55,25 +62,21 @@ public static partial class Scenes
 
     private static void ClawTrainParts(Level level)
     {
-        GameObject turn = level.Prefabs["ClawTrackTurn"];
-        GameObject[] turnPoints = VehicleTrackChildren(turn, true);
-        for (int i = 0; i < 5; i++)
+        // The pieces the claw track tool lays: singles 1 long, triples 3 long and turns.
+        foreach (string type in new string[] { "ClawTrackSingle", "ClawTrackTriple", "ClawTrackTurn" })
         {
-            ClawQuarterPoint(turnPoints[i + 1], 22.5f * i);
+            GameObject piece = level.Prefabs[type];
+            if (type == "ClawTrackTurn")
+            {
+                VehicleTurnPiece(piece, ClawTrackTurnSize, true);
+            }
+            else
+            {
+                VehicleStraightPiece(piece, type == "ClawTrackSingle" ? 1f : 3f, true);
+            }
+            ClawPiece(piece);
+            VehicleTrackSelection(piece, "ClawTrain");
         }
-        ClawQuarterPoint(turnPoints[6], 90f * 0.16f);
-        ClawQuarterPoint(turnPoints[7], 45f);
-        ClawQuarterPoint(turnPoints[8], 90f * 0.84f);
-        BoxCollider box = turn.GetComponent<BoxCollider>();
-        box.center = new Vector3(-ClawLoopRadius / 2f, 0f, ClawLoopRadius / 2f);
-        box.size = new Vector3(ClawLoopRadius + 1f, 0.5f, ClawLoopRadius + 1f);
-        ClawPiece(turn);
-        VehicleTrackSelection(turn, "ClawTrain");
-
-        GameObject single = level.Prefabs["ClawTrackSingle"];
-        VehicleStraightPiece(single, 3f, true);
-        ClawPiece(single);
-        VehicleTrackSelection(single, "ClawTrain");
 
         GameObject train = level.Prefabs["ClawTrain"];
         GameObject grabber = VehiclePart("Grabber", train);
@@ -160,22 +163,14 @@ public static partial class Scenes
         return bounce;
     }
 
-    // A point of the quarter circle at the given angle from the piece's start, facing along it.
-    private static void ClawQuarterPoint(GameObject point, float angle)
-    {
-        double radians = angle * System.Math.PI / 180.0;
-        point.transform.localPosition = new Vector3(-ClawLoopRadius * (float)System.Math.Cos(radians), 0f, ClawLoopRadius * (float)System.Math.Sin(radians));
-        point.transform.localRotation = Quaternion.Euler(0f, angle, 0f);
-    }
-
-    // Truck road pieces are straight, 3 long. The pit stop is its entrance piece (the prefab's
+    // Truck road pieces are straight, 3 long, or turns. The pit stop is its entrance piece (the prefab's
     // root) with the bay in front of it as a child piece, where the truck stops under the pit
     // stop's claw track; a claw train on it fills the truck's load slot.
     private static void TruckParts(Level level)
     {
-        foreach (string type in new string[] { "TruckTrackSingle", "TruckTrackTunnelEntrance", "TruckTrackTunnelExit", "TruckPitStopStation" })
+        foreach (string type in new string[] { "TruckTrackSingle", "TruckTrackTurn", "TruckTrackTunnelEntrance", "TruckTrackTunnelExit", "TruckPitStopStation" })
         {
-            TruckRoadPiece(level.Prefabs[type]);
+            TruckRoadPiece(level.Prefabs[type], type == "TruckTrackTurn");
         }
         level.Prefabs["TruckTrackTunnelExit"].GetComponent<TruckTrack>()._truckTunnelExit = true;
 
@@ -195,7 +190,7 @@ public static partial class Scenes
         bay.AddComponent<TrackForwardBackwardTransformHolder>();
         bay.AddComponent<TruckTrack>();
         bay.AddComponent<TrackIDHolder>()._truckTrack = true;
-        TruckRoadPiece(bay);
+        TruckRoadPiece(bay, false);
         TruckTrack bayTrack = bay.GetComponent<TruckTrack>();
         bayTrack._isLoadStation = true;
         TruckTrack pitEntrance = pitStop.GetComponent<TruckTrack>();
@@ -237,10 +232,17 @@ public static partial class Scenes
         truckScript._myLoadStations.Add(slotStation);
     }
 
-    // A straight truck road piece of length 3, with its sound tile.
-    private static void TruckRoadPiece(GameObject piece)
+    // A truck road piece, straight and 3 long or a turn, with its sound tile.
+    private static void TruckRoadPiece(GameObject piece, bool turn)
     {
-        VehicleStraightPiece(piece, 3f, false);
+        if (turn)
+        {
+            VehicleTurnPiece(piece, RoadTurnSize, false);
+        }
+        else
+        {
+            VehicleStraightPiece(piece, 3f, false);
+        }
         TruckTrack road = piece.GetComponent<TruckTrack>();
         road._trackMask = VehicleTrackMask;
         road._trackTypeInt = 1;
@@ -414,8 +416,52 @@ public static partial class Scenes
             children[6].transform.localPosition = new Vector3(0f, 0f, length * (0.16f - 0.5f));
             children[8].transform.localPosition = new Vector3(0f, 0f, length * (0.84f - 0.5f));
         }
-        piece.GetComponent<BoxCollider>().size = new Vector3(1f, 0.5f, length);
+        VehicleTrackBox(piece, Vector3.zero, new Vector3(1f, 0f, length));
         return children;
+    }
+
+    // A turn as the drag tools lay it, its origin at the corner of the runs it joins: a quarter
+    // circle about (-size, 0, size) from (-size, 0, 0), heading +x, to (0, 0, size), heading +z
+    // (the tools' turn rotations assume this), with its points at the same bezier times. Its
+    // collider is the square it takes, 2 * size wide.
+    private static GameObject[] VehicleTurnPiece(GameObject piece, float size, bool points)
+    {
+        GameObject[] children = VehicleTrackChildren(piece, points);
+        for (int i = 0; i < 5; i++)
+        {
+            VehicleTurnPoint(children[i + 1], size, 22.5f * i);
+        }
+        if (points)
+        {
+            VehicleTurnPoint(children[6], size, 90f * 0.16f);
+            VehicleTurnPoint(children[7], size, 45f);
+            VehicleTurnPoint(children[8], size, 90f * 0.84f);
+        }
+        VehicleTrackBox(piece, Vector3.zero, new Vector3(2f * size, 0f, 2f * size));
+        return children;
+    }
+
+    private static void VehicleTurnPoint(GameObject point, float size, float angle)
+    {
+        double radians = angle * System.Math.PI / 180.0;
+        point.transform.localPosition = new Vector3(size * ((float)System.Math.Sin(radians) - 1f), 0f, size * (1f - (float)System.Math.Cos(radians)));
+        point.transform.localRotation = Quaternion.Euler(0f, 90f - angle, 0f);
+    }
+
+    // A track piece's collider, on its root where Track and ClawTrack look for their neighbours.
+    // Pieces laid at the ground's build level (half a unit into the ground) reach a unit above it
+    // so that a click finds them; claw track hangs in the air, half a unit thick, its stations
+    // below it.
+    private static void VehicleTrackBox(GameObject piece, Vector3 center, Vector3 size)
+    {
+        BoxCollider box = piece.GetComponent<BoxCollider>();
+        if (box == null)
+        {
+            box = piece.AddComponent<BoxCollider>();
+        }
+        bool claw = piece.GetComponent<ClawTrack>() != null;
+        box.center = center + new Vector3(0f, claw ? 0f : 0.25f, 0f);
+        box.size = size + new Vector3(0f, claw ? 0.5f : 1.5f, 0f);
     }
 
     // A track panel: the loader that reads and applies the selected track, its run switch (the
@@ -488,17 +534,6 @@ public static partial class Scenes
         return pieces;
     }
 
-    // A claw track loop: four turns about center, piece k turned by 90k degrees.
-    public static List<GameObject> VehicleClawLoop(Vector3 center)
-    {
-        List<GameObject> pieces = new List<GameObject>();
-        for (int k = 0; k < 4; k++)
-        {
-            pieces.Add(VehiclePlace(VehicleLoader()._clawTrackTurnPrefab, center, 90f * k));
-        }
-        return pieces;
-    }
-
     // A truck road from a tunnel entrance at start along +z: entrance, road, pit stop (entrance
     // and bay), road, exit.
     public static List<GameObject> VehicleTruckRoad(Vector3 start)
@@ -513,23 +548,6 @@ public static partial class Scenes
                 pieces.Add(VehiclePlace(prefabs[i], start + Vector3.forward * (3f * i), 0f));
             }
         }
-        return pieces;
-    }
-
-    // A claw loop through a placed pit stop's claw track (running +z over the bay at x): two turns
-    // round to a straight piece 2r to its right (running -z), two turns back.
-    public static List<GameObject> VehicleClawLoopOverPitStop(GameObject pitStop)
-    {
-        SceneLoader loader = VehicleLoader();
-        Vector3 over = pitStop.transform.GetChild(6).position + Vector3.up * 5f;
-        Vector3 top = over + new Vector3(ClawLoopRadius, 0f, 1.5f);
-        Vector3 bottom = over + new Vector3(ClawLoopRadius, 0f, -1.5f);
-        List<GameObject> pieces = new List<GameObject>();
-        pieces.Add(VehiclePlace(loader._clawTrackTurnPrefab, top, 0f));
-        pieces.Add(VehiclePlace(loader._clawTrackTurnPrefab, top, 90f));
-        pieces.Add(VehiclePlace(loader._clawTrackSinglePrefab, over + new Vector3(2f * ClawLoopRadius, 0f, 0f), 180f));
-        pieces.Add(VehiclePlace(loader._clawTrackTurnPrefab, bottom, 180f));
-        pieces.Add(VehiclePlace(loader._clawTrackTurnPrefab, bottom, 270f));
         return pieces;
     }
 

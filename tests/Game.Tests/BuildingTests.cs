@@ -25,14 +25,14 @@ namespace Game.Tests
         }
 
         // Points the mouse at a world point and lets the tools follow it.
-        private static void MouseAt(float x, float y, float z)
+        internal static void MouseAt(float x, float y, float z)
         {
             Vector3 screen = Camera.main.WorldToScreenPoint(new Vector3(x, y, z));
             InputScript.Run("mouse", screen.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + screen.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
             Host.Run(2);
         }
 
-        private static void Press(string button)
+        internal static void Press(string button)
         {
             InputScript.Run("button", button + " down");
             Host.Run(1);
@@ -41,7 +41,7 @@ namespace Game.Tests
         }
 
         // Chooses a tool from its tab of the build menu.
-        private static void Tool(string tab, string tool)
+        internal static void Tool(string tab, string tool)
         {
             if (!Host.Find(tab + " Menu").activeSelf)
             {
@@ -51,14 +51,14 @@ namespace Game.Tests
             Host.Run(1);
         }
 
-        private static void PlaceAt(float x, float z)
+        internal static void PlaceAt(float x, float z)
         {
             MouseAt(x, 0f, z);
             Press("Mouse 1");
         }
 
         // The placed pieces of a save type that are in the scene and active.
-        private static List<GameObject> Placed(string saveType)
+        internal static List<GameObject> Placed(string saveType)
         {
             List<GameObject> found = new List<GameObject>();
             foreach (SaveGameObject piece in Object.FindObjectsOfType<SaveGameObject>())
@@ -462,7 +462,7 @@ namespace Game.Tests
         }
 
         // Drags a tool's run from one point to another: the first click anchors it, the second builds.
-        private static void DragRun(float x0, float z0, float x1, float z1)
+        internal static void DragRun(float x0, float z0, float x1, float z1)
         {
             PlaceAt(x0, z0);
             MouseAt(x1, 0f, z1);
