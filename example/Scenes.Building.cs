@@ -60,7 +60,9 @@ public static partial class Scenes
         DragSelecter drag = level.Drag;
         // The factory tools count tiles as span / 3 + 1 (DragSelecter.7.cs:159), so a tile is 3.
         drag._pavementSize = 3f;
-        drag._levelChange = 3f;
+        // Build levels are 4 apart: claw track at the second hangs 4 above the conveyors' level,
+        // where its stations look (ClawTrack.CheckForLoadStation).
+        drag._levelChange = 4f;
         drag._desiredBuildingHeight = 3;
         drag._playerSetBuildLevel = -0.5f;
         drag._selectionRaycast = (1 << 0) | (1 << GroundLayer) | (1 << ResourceLayer) | (1 << FactoryPlayerSelectLayer);
@@ -167,7 +169,7 @@ public static partial class Scenes
             GameObject height = UIChild("Height" + i, level.Hud);
             UIHeightButton button = height.AddComponent<UIHeightButton>();
             button._selectionHighlight = BuildingHighlight(height);
-            button._myHeightLevel = -0.5f + 3f * (i - 1);
+            button._myHeightLevel = -0.5f + drag._levelChange * (i - 1);
             button._heightChooseOption = i;
             button._isDefaultHeight = i == 1;
             heights.Add(button);

@@ -570,10 +570,14 @@ public static partial class Scenes
         water._buildingPipe = true;
         consumer._myPipes.Add(water);
 
+        // The robot triggers fill the building; they are on the robots' layer, out of the way of
+        // the tools' tests on the default layer (claw track is laid through them).
         GameObject robotTrigger = Part("Robot Trigger", factory);
+        robotTrigger.layer = RobotLayer;
         robotTrigger.AddComponent<BoxCollider>().isTrigger = true;
         robotTrigger.AddComponent<RobotMeshRegisterTrigger>()._myBuilding = building;
         GameObject robotMesh = Part("Robot Mesh Trigger", robotTrigger);
+        robotMesh.layer = RobotLayer;
         robotMesh.AddComponent<BoxCollider>().isTrigger = true;
         robotMesh.AddComponent<RobotMeshRegisterTrigger>()._myBuilding = building;
         building._robotFactoryMeshCollider = robotTrigger.transform;

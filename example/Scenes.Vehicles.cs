@@ -201,12 +201,13 @@ public static partial class Scenes
         pit._trackCollection.Add(pitEntrance);
         pit._trackCollection.Add(bayTrack);
 
-        // The pit stop's claw track, 5 above the bay, which the bay detaches on Awake.
+        // The pit stop's claw track, at the claw track's build level 4 above the bay, which the
+        // bay detaches on Awake.
         GameObject clawStop = VehiclePart("Claw Pit Stop", bay);
         ClawTrackCollection collection = clawStop.AddComponent<ClawTrackCollection>();
         collection._redModel = VehiclePart("Red Model", clawStop);
         GameObject overBay = VehiclePart("Claw Track", clawStop);
-        overBay.transform.localPosition = new Vector3(0f, 5f, 0f);
+        overBay.transform.localPosition = new Vector3(0f, 4f, 0f);
         overBay.AddComponent<BoxCollider>();
         overBay.AddComponent<TrackForwardBackwardTransformHolder>();
         ClawTrack overBayTrack = overBay.AddComponent<ClawTrack>();

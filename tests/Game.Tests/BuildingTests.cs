@@ -91,7 +91,7 @@ namespace Game.Tests
         }
 
         // A factory dragged from one corner tile to the other, 6 x 5 tiles of 3 units.
-        private static FactoryBuilding BuildFactory()
+        internal static FactoryBuilding BuildFactory()
         {
             Tool("Buildings", "Factory");
             PlaceAt(-31.5f, -10.5f);
@@ -218,7 +218,7 @@ namespace Game.Tests
 
             // A claw track piece with a putdown station at its middle, as a save loads it. Clicked,
             // the station's panel shows and sets it.
-            ClawTrack claw = Scenes.VehiclePlace(Scenes.VehicleLoader()._clawTrackSinglePrefab, new Vector3(10f, 4f, 10f), 0f).GetComponent<ClawTrack>();
+            ClawTrack claw = Scenes.VehiclePlace(Scenes.VehicleLoader()._clawTrackTriplePrefab, new Vector3(10f, 4f, 10f), 0f).GetComponent<ClawTrack>();
             claw.SetOnPutdownStationAtPoint(claw._middlePutdownStation.transform.position, true);
             Host.Run(2);
             MouseAt(10f, 2.5f, 9.5f);
@@ -334,7 +334,7 @@ namespace Game.Tests
 
             // Height buttons set the build level, one at a time.
             InputScript.Run("click", "Height2");
-            Assert.Equal(2.5f, Drag._playerSetBuildLevel);
+            Assert.Equal(3.5f, Drag._playerSetBuildLevel);
             Assert.True(Host.Find("Height2").GetComponent<UIHeightButton>()._selectionHighlight.enabled);
             Assert.False(Host.Find("Height1").GetComponent<UIHeightButton>()._selectionHighlight.enabled);
 
@@ -531,6 +531,16 @@ namespace Game.Tests
                 Assert.True(PiecesCost(pieces[i]) > pieces[i][turns[i]]);
                 Assert.Equal(money - PiecesCost(pieces[i]), Money);
                 Assert.Equal(shown, PiecesCost(pieces[i]));
+                // Every piece links to the next: only the run's two ends are open.
+                int open = 0;
+                foreach (string type in pieces[i].Keys)
+                {
+                    foreach (GameObject piece in Placed(type))
+                    {
+                        open += OpenEnds(piece);
+                    }
+                }
+                Assert.Equal(2, open);
             }
 
             // A right click cancels a drag: nothing is built or charged.
@@ -543,6 +553,19 @@ namespace Game.Tests
             Host.Run(1);
             Assert.Equal(mineSingles, Placed("MineTrackSingle").Count);
             Assert.Equal(money, Money);
+            Assert.DoesNotContain(Host.Errors, e => e.Contains("Exception"));
+        }
+
+        // The ends of a track piece that link to no other piece.
+        private static int OpenEnds(GameObject piece)
+        {
+            Track track = piece.GetComponent<Track>();
+            if (track != null)
+            {
+                return (track._forwardTrack == null ? 1 : 0) + (track._backTrack == null ? 1 : 0);
+            }
+            ClawTrack claw = piece.GetComponent<ClawTrack>();
+            return (claw._forwardTrack == null ? 1 : 0) + (claw._backTrack == null ? 1 : 0);
         }
 
         [Fact]

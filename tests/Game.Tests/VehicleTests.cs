@@ -121,5 +121,65 @@ namespace Game.Tests
             Assert.Equal(money, Money());
             Assert.DoesNotContain(Host.Errors, e => e.Contains("Exception"));
         }
+
+        [Fact]
+        public void ClawTrainCarriesACrateFromPickupToPutdownAndIsSoldBack()
+        {
+            LoadLevel();
+            Upgrades upgrades = Camera.main.GetComponent<Upgrades>();
+            upgrades._unlockedRefinerFactory = true;
+            upgrades._unlockedConveyor = true;
+            upgrades._unlockedClawTrain = true;
+            // In a factory, an unload station to take from and a load station to put on; a claw
+            // track dragged over both at the second build level.
+            BuildingTests.BuildFactory();
+            BuildingTests.Tool("Transport", "ConveyorUnloadingStation");
+            BuildingTests.PlaceAt(-24f, -4.5f);
+            BuildingTests.DragRun(-25.5f, -7.5f, -25.5f, -7.5f);
+            BuildingTests.Tool("Transport", "ConveyorLoadingStation");
+            BuildingTests.DragRun(-25.5f, -2.5f, -25.5f, -2.5f);
+            BuildingTests.Press("Mouse 2");
+            ConveyorUnloadingStation pick = BuildingTests.Placed("UnloadStation")[0].GetComponent<ConveyorUnloadingStation>();
+            ConveyorUnloadingStation put = BuildingTests.Placed("LoadStation")[0].GetComponent<ConveyorUnloadingStation>();
+            InputScript.Run("click", "Height2");
+            Lay("ClawTrackSingle", -25.5f, -9.5f, -25.5f, 0.5f);
+            Assert.NotNull(pick._myClawTrack);
+            Assert.NotNull(put._myClawTrack);
+            // Their switches, as the claw station tools set them: pick up above the unload
+            // station, put down above the load station.
+            pick._myClawTrack.SetOnPickupStationAtPoint(pick.transform.position + Vector3.up * 4f, true);
+            put._myClawTrack.SetOnPutdownStationAtPoint(put.transform.position + Vector3.up * 4f, true);
+            Box crate = Object.Instantiate(Scenes.VehicleLoader()._boxPrefab).GetComponent<Box>();
+            crate._itemType = "Iron";
+            crate._hasItem = true;
+            crate.gameObject.SetActive(true);
+            pick.PlaceBoxOn(crate);
+            int money = Money();
+
+            // A click on the claw track opens its panel; a claw train is bought and started.
+            ClickAt(-25.5f, 3.5f, -5.5f);
+            Assert.True(Host.Find("Claw Train Menu").activeSelf);
+            InputScript.Run("click", "AddClawTrain");
+            Host.Step();
+            ClawTrain train = Object.FindObjectsOfType<ClawTrain>()[0];
+            Assert.Equal(money - Scenes.ClawTrainPrice, Money());
+            InputScript.Run("click", "ClawTrainRun OnMouseDownBehave");
+            Assert.True(GameHost.RunUntil(() => train._myBox == crate, 600));
+            Assert.Null(pick._myBox);
+            Assert.True(GameHost.RunUntil(() => put._myBox == crate, 600));
+            Assert.Null(train._myBox);
+
+            // Stopped by the run switch, it holds its place; sold back, it is refunded.
+            InputScript.Run("click", "ClawTrainRun OnMouseDownBehave");
+            Host.Step();
+            Vector3 stopped = train.transform.position;
+            Host.Run(50);
+            Assert.Equal(stopped, train.transform.position);
+            InputScript.Run("click", "RemoveClawTrain");
+            Host.Step();
+            Assert.True(train == null);
+            Assert.Equal(money, Money());
+            Assert.DoesNotContain(Host.Errors, e => e.Contains("Exception"));
+        }
     }
 }
