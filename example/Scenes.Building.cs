@@ -154,7 +154,7 @@ public static partial class Scenes
         UIOpenMenu transport = BuildingTab("Transport", level.Hud, upgrades, new string[]
         {
             "MinecartSingle", "TruckTrackSingle", "ClawTrackSingle", "Conveyor", "ConveyorLoadingStation",
-            "ConveyorUnloadingStation", "StraightPipe"
+            "ConveyorUnloadingStation", "StraightPipe", "TrainTrackSingle"
         });
         buildings._alwaysForcesUnselectOfAttemptBuild = true;
 

@@ -17,7 +17,11 @@ public static partial class Scenes
     public const float MineTrackTurnSize = 4.5f;
     public const float ClawTrackTurnSize = 0.5f;
     public const float RoadTurnSize = 4.5f;
-    public const float TrainTrackLength = 10f;
+    public const float TrainTrackTurnSize = 16.5f;
+    // Train track pieces are as long as the train track tool lays them (its straightSize).
+    public const float TrainTrackLength = 3f;
+    public const int TrainTrackPrice = 100;
+    public const int TrainTrackTurnPrice = 1000;
 
     static partial void ExtendVehicles(Level level)
     {
@@ -251,15 +255,16 @@ public static partial class Scenes
         piece.GetComponent<TrackIDHolder>()._myMineCartTrack = road;
     }
 
-    // Train track pieces are straight, TrainTrackLength long, with three transfer points along
-    // them where a train silo's tube feeds the train. The tunnel entrance releases an engine and
-    // cabooses while its power wire is connected.
+    // Train track pieces are straight, TrainTrackLength long, or turns, with three transfer
+    // points along them where a train silo's tube feeds the train. The train track tool lays the
+    // straights, priced per piece. The tunnel entrance releases an engine and cabooses while its
+    // power wire is connected.
     private static void BigTrainParts(Level level)
     {
-        foreach (string type in new string[] { "TrainTrackSingle", "TrainTrackTunnelEntrance", "TrainTrackTunnelExit" })
+        foreach (string type in new string[] { "TrainTrackSingle", "TrainTrackTurn", "TrainTrackTunnelEntrance", "TrainTrackTunnelExit" })
         {
             GameObject piece = level.Prefabs[type];
-            GameObject[] points = VehicleStraightPiece(piece, TrainTrackLength, true);
+            GameObject[] points = type == "TrainTrackTurn" ? VehicleTurnPiece(piece, TrainTrackTurnSize, true) : VehicleStraightPiece(piece, TrainTrackLength, true);
             Track track = piece.GetComponent<Track>();
             track._trackMask = VehicleTrackMask;
             track._trackTypeInt = 2;
@@ -271,6 +276,19 @@ public static partial class Scenes
             track._myAudioRegister = piece.AddComponent<AudioRegister>();
             piece.GetComponent<TrackIDHolder>()._myMineCartTrack = track;
         }
+        DragSelecter drag = level.Drag;
+        drag._trainTrackPrice = TrainTrackPrice;
+        drag._trainTrackTurnPrice = TrainTrackTurnPrice;
+        foreach (GameObject piece in new GameObject[] { drag._trainTrackStraightPrefab, drag._trainTrackTurnPrefab })
+        {
+            BuildingDragPiece(piece, "TrainTrack");
+            piece.GetComponent<TrainMeshReference>()._mineCartTrack = piece.GetComponent<Track>();
+        }
+        BuildingDragGhost(drag._trainTrackStraightGhost, TrainTrackLength / 2f, TrainTrackPrice);
+        // As the other track tools' start ghosts, it lifts the run back to the build level.
+        drag._trainTrackStraightGhost.GetComponent<GhostTrackInfo>()._topOrRightSideHeightModifier = 1f;
+        drag._trainTrackStraightGhost.GetComponent<GhostTrackInfo>()._bottomOrLeftSideHeightModifier = 1f;
+
         Track exit = level.Prefabs["TrainTrackTunnelExit"].GetComponent<Track>();
         exit._bigTrainExit = true;
         exit._bigTrainExitBackTrack = exit;
@@ -303,7 +321,11 @@ public static partial class Scenes
 
         // The train silo: a container whose tube feeds the track beside it.
         GameObject silo = level.Prefabs["TrainSilo"];
-        silo.GetComponent<BasicContainerStandalone>()._maxItemAmount = 40;
+        BasicContainerStandalone siloStore = silo.GetComponent<BasicContainerStandalone>();
+        siloStore._maxItemAmount = 40;
+        // A store like the other containers: it evens out with those its tubes join, which keeps
+        // the network count that its tube gives the trains up to date.
+        siloStore._attemptsEquilibrium = true;
         GameObject siloTube = VehiclePart("Silo Tube", silo);
         siloTube.transform.localPosition = new Vector3(-1.5f, 0f, 0f);
         siloTube.transform.localRotation = Quaternion.Euler(0f, -90f, 0f);
@@ -531,36 +553,6 @@ public static partial class Scenes
         for (int i = 0; i < count; i++)
         {
             pieces.Add(VehiclePlace(prefab, start + Vector3.forward * (length * i), 0f));
-        }
-        return pieces;
-    }
-
-    // A truck road from a tunnel entrance at start along +z: entrance, road, pit stop (entrance
-    // and bay), road, exit.
-    public static List<GameObject> VehicleTruckRoad(Vector3 start)
-    {
-        SceneLoader loader = VehicleLoader();
-        List<GameObject> pieces = new List<GameObject>();
-        GameObject[] prefabs = { loader._truckTrackTunnelEntrancePrefab, loader._truckTrackStraightPrefab, loader._truckPitStopPrefab, null, loader._truckTrackStraightPrefab, loader._truckTrackTunnelExitPrefab };
-        for (int i = 0; i < prefabs.Length; i++)
-        {
-            if (prefabs[i] != null)
-            {
-                pieces.Add(VehiclePlace(prefabs[i], start + Vector3.forward * (3f * i), 0f));
-            }
-        }
-        return pieces;
-    }
-
-    // A train line from a tunnel entrance at start along +z: entrance, count road pieces, exit.
-    public static List<GameObject> VehicleTrainLine(Vector3 start, int count)
-    {
-        SceneLoader loader = VehicleLoader();
-        List<GameObject> pieces = new List<GameObject>();
-        for (int i = 0; i < count + 2; i++)
-        {
-            GameObject prefab = i == 0 ? loader._trainTrackTunnelEntrancePrefab : i == count + 1 ? loader._trainTrackTunnelExitPrefab : loader._trainTrackSinglePrefab;
-            pieces.Add(VehiclePlace(prefab, start + Vector3.forward * (TrainTrackLength * i), 0f));
         }
         return pieces;
     }

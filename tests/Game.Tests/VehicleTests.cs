@@ -21,8 +21,8 @@ namespace Game.Tests
             return Camera.main.GetComponent<PlayerMoney>()._money;
         }
 
-        // The tool laid from one point of the ground to another, round a corner; the tool is put
-        // down again with a right click.
+        // A drag tool laid from one point of the ground to another, up or down first and round a
+        // corner when both coordinates differ; then put down with a right click.
         private static void Lay(string tool, float x0, float z0, float x1, float z1)
         {
             BuildingTests.Tool("Transport", tool);
@@ -62,7 +62,17 @@ namespace Game.Tests
             return track._backTrack != from ? track._backTrack : null;
         }
 
-        // A click on the ground point (x, y, z) where the track lies.
+        // A crate of itemType, as a conveyor brings one.
+        private static Box Crate(string itemType)
+        {
+            Box crate = Object.Instantiate(Scenes.VehicleLoader()._boxPrefab).GetComponent<Box>();
+            crate._itemType = itemType;
+            crate._hasItem = true;
+            crate.gameObject.SetActive(true);
+            return crate;
+        }
+
+        // A click on the point (x, y, z) where a track lies.
         private static void ClickAt(float x, float y, float z)
         {
             BuildingTests.MouseAt(x, y, z);
@@ -149,10 +159,7 @@ namespace Game.Tests
             // station, put down above the load station.
             pick._myClawTrack.SetOnPickupStationAtPoint(pick.transform.position + Vector3.up * 4f, true);
             put._myClawTrack.SetOnPutdownStationAtPoint(put.transform.position + Vector3.up * 4f, true);
-            Box crate = Object.Instantiate(Scenes.VehicleLoader()._boxPrefab).GetComponent<Box>();
-            crate._itemType = "Iron";
-            crate._hasItem = true;
-            crate.gameObject.SetActive(true);
+            Box crate = Crate("Iron");
             pick.PlaceBoxOn(crate);
             int money = Money();
 
@@ -179,6 +186,123 @@ namespace Game.Tests
             Host.Step();
             Assert.True(train == null);
             Assert.Equal(money, Money());
+            Assert.DoesNotContain(Host.Errors, e => e.Contains("Exception"));
+        }
+
+        // A piece the tools have no button for yet, as a save places it: its prefab at the pose,
+        // then activated.
+        private static GameObject Place(GameObject prefab, float x, float y, float z)
+        {
+            return Scenes.VehiclePlace(prefab, new Vector3(x, y, z), 0f);
+        }
+
+        [Fact]
+        public void TruckIsReleasedLoadedAtThePitStopAndSellsAtTheExit()
+        {
+            LoadLevel();
+            SceneLoader loader = Scenes.VehicleLoader();
+            Upgrades upgrades = Camera.main.GetComponent<Upgrades>();
+            upgrades._unlockedClawTrain = true;
+            // A bought arrival-rate tier: a truck every 5 seconds.
+            upgrades._truckArrivalRate = 5f;
+            // A tunnel entrance, a pit stop (its entrance and bay) and a tunnel exit along z, with
+            // road dragged from the entrance to the pit stop.
+            GameObject entrance = Place(loader._truckTrackTunnelEntrancePrefab, 1.5f, -0.5f, 1.5f);
+            GameObject pitStop = Place(loader._truckPitStopPrefab, 1.5f, -0.5f, 10.5f);
+            Place(loader._truckTrackTunnelExitPrefab, 1.5f, -0.5f, 16.5f);
+            Host.Run(3);
+            Lay("TruckTrackSingle", 1.5f, 4.5f, 1.5f, 8.5f);
+            Assert.Equal(6, Line(entrance.GetComponent<Track>()).Count);
+            // The pit stop's claw track runs on past the exit, dragged at the claw level, over an
+            // unload station where a crate waits; its pickup switch on, and the pit stop's to put
+            // down into the parked truck.
+            ConveyorUnloadingStation pick = Place(loader._unloadstationPrefab, 1.5f, -0.5f, 19.5f).GetComponent<ConveyorUnloadingStation>();
+            InputScript.Run("click", "Height2");
+            Lay("ClawTrackSingle", 1.5f, 15.5f, 1.5f, 20.5f);
+            pick._myClawTrack.SetOnPickupStationAtPoint(pick.transform.position + Vector3.up * 4f, true);
+            Box crate = Crate("Iron");
+            pick.PlaceBoxOn(crate);
+            TruckTrack bay = pitStop.GetComponent<TruckTrack>()._myLoadStation;
+            bay._currentClawTrackTrack.GetComponent<ClawTrackCollection>().SetOnOffTruckStop(true);
+            ClickAt(1.5f, 3.5f, 17.5f);
+            Assert.True(Host.Find("Claw Train Menu").activeSelf);
+            InputScript.Run("click", "AddClawTrain");
+            InputScript.Run("click", "ClawTrainRun OnMouseDownBehave");
+
+            // Released once an exit and a free pit stop are reachable, it parks in the bay.
+            Assert.True(GameHost.RunUntil(() => bay._currentlyOccupyingTruck != null, 600));
+            Truck truck = bay._currentlyOccupyingTruck;
+            Assert.Equal(3, entrance.GetComponent<TruckTunnelEntrance>()._availableTrucks.Count);
+            ConveyorUnloadingStation slot = truck._myLoadStations[0];
+            // The pit stop lists no types, so its slot takes every type.
+            Assert.True(slot._acceptedResourceDict.ContainsKey("Gold Fuel"));
+
+            int money = Money();
+            PowerConsumerManager power = Camera.main.GetComponent<PowerConsumerManager>();
+            int sold = power._currentMonthCratesSold;
+            int revenue = power._currentMonthRevenue;
+            Assert.True(GameHost.RunUntil(() => slot._myBox == crate, 1500));
+            // Full, it leaves and sells its crate at the exit, then waits in the entrance's pool.
+            Assert.True(GameHost.RunUntil(() => !truck.gameObject.activeSelf, 600));
+            Assert.Null(slot._myBox);
+            Assert.True(Money() > money);
+            Assert.Equal(Money() - money, power._currentMonthRevenue - revenue);
+            Assert.Equal(sold + Camera.main.GetComponent<MarketSaturation>().GetWeightMultInt("Iron"), power._currentMonthCratesSold);
+            Assert.Null(bay._currentlyOccupyingTruck);
+            Assert.DoesNotContain(Host.Errors, e => e.Contains("Exception"));
+        }
+
+        // What the market has taken of an item type: its saturation rises by each crate sold.
+        private static int Sold(string itemType)
+        {
+            foreach (int saturation in Camera.main.GetComponent<MarketSaturation>()._dictOfItemTypeSaturations[itemType].Values)
+            {
+                return saturation;
+            }
+            return 0;
+        }
+
+        [Fact]
+        public void BigTrainIsReleasedTakesNoMoreThanTheSiloHoldsAndIsSoldAtTheExit()
+        {
+            LoadLevel();
+            SceneLoader loader = Scenes.VehicleLoader();
+            Upgrades upgrades = Camera.main.GetComponent<Upgrades>();
+            upgrades._unlockedTrain = true;
+            // A bought arrival-rate tier: a train every 2 seconds.
+            upgrades._trainArrivalRate = 2f;
+            // A tunnel entrance and exit, with train track dragged between them; a power station
+            // beside the entrance.
+            GameObject entrance = Place(loader._trainTrackTunnelEntrancePrefab, 1.5f, -0.5f, 1.5f);
+            Place(loader._trainTrackTunnelExitPrefab, 1.5f, -0.5f, 16.5f);
+            Place(loader._powerStationPrefab, -2.5f, -0.5f, 1.5f);
+            Host.Run(3);
+            int money = Money();
+            Lay("TrainTrackSingle", 1.5f, 4.5f, 1.5f, 14f);
+            List<Track> line = Line(entrance.GetComponent<Track>());
+            Assert.Equal(6, line.Count);
+            Assert.Equal(money - 4 * Scenes.TrainTrackPrice, Money());
+            // Beside the second piece laid, a silo holds 26 coal: less than two cars take.
+            GameObject silo = Object.Instantiate(loader._trainSiloPrefab, line[2].transform.position + new Vector3(3f, 0f, 0f), Quaternion.identity);
+            BasicContainerStandalone store = silo.GetComponent<BasicContainerStandalone>();
+            store._playerMade = false;
+            store._singleItemType = "Coal";
+            store._itemAmount = 26;
+            silo.SetActive(true);
+            Host.Run(3);
+            BigTrainTunnelEntrance tunnel = entrance.GetComponent<BigTrainTunnelEntrance>();
+            Assert.True(tunnel._myWire.DetermineConnectionActive());
+
+            int sold = Sold("Coal");
+            Assert.True(GameHost.RunUntil(() => tunnel._myTrain != null && tunnel._myTrain.gameObject.activeSelf, 600));
+            BigTrain engine = tunnel._myTrain;
+            Assert.True(engine.BigTrainLength() >= 3);
+            // The cars stop at the silo's tube and empty it, and no further.
+            Assert.True(GameHost.RunUntil(() => store._ItemAmount < 26, 1500));
+            // At the exit the cars are sold and go back to the entrance.
+            Assert.True(GameHost.RunUntil(() => !engine.gameObject.activeSelf && tunnel._trainFullyArrived, 3000));
+            Assert.Equal(0, store._ItemAmount);
+            Assert.Equal(sold + 26, Sold("Coal"));
             Assert.DoesNotContain(Host.Errors, e => e.Contains("Exception"));
         }
     }
