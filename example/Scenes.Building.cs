@@ -81,7 +81,9 @@ public static partial class Scenes
         DragSelecter drag = level.Drag;
         // The factory tools count tiles as span / 3 + 1 (DragSelecter.7.cs:159), so a tile is 3.
         drag._pavementSize = 3f;
-        drag._levelChange = 3f;
+        // Build levels are 4 apart: claw track at the second hangs 4 above the conveyors' level,
+        // where its stations look (ClawTrack.CheckForLoadStation).
+        drag._levelChange = 4f;
         drag._desiredBuildingHeight = 3;
         drag._playerSetBuildLevel = -0.5f;
         drag._selectionRaycast = (1 << 0) | (1 << GroundLayer) | (1 << ResourceLayer) | (1 << FactoryPlayerSelectLayer);
@@ -205,7 +207,7 @@ public static partial class Scenes
             GameObject height = UIChild("Height" + i, level.Hud);
             UIHeightButton button = height.AddComponent<UIHeightButton>();
             button._selectionHighlight = BuildingHighlight(height);
-            button._myHeightLevel = -0.5f + 3f * (i - 1);
+            button._myHeightLevel = -0.5f + drag._levelChange * (i - 1);
             button._heightChooseOption = i;
             button._isDefaultHeight = i == 1;
             heights.Add(button);
@@ -798,7 +800,7 @@ public static partial class Scenes
         BuildingDragGhost(drag._pipeUpLevelGhostPrefab, 0.5f, PipePrice);
         drag._pipeUpLevelGhostPrefab.GetComponent<GhostTrackInfo>()._isPipe = true;
         BuildingDragGhost(drag._trackSMoveLPrefabGhost, 0.5f, MineTrackSinglePrice);
-        BuildingDragGhost(drag._trainTrackSLGhost, TrainTrackLength / 2f, 0);
+        BuildingDragGhost(drag._trainTrackSLGhost, TrainTrackLength / 2f, TrainTrackPrice);
         BuildingDragGhost(drag._truckSMoveLGhost, 1.5f, RoadPrice);
         // The pit stop tool lays the pit stop (its entrance piece and its bay, which the pieces'
         // host part adds) as the first piece of a road.

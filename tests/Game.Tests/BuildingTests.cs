@@ -25,14 +25,14 @@ namespace Game.Tests
         }
 
         // Points the mouse at a world point and lets the tools follow it.
-        private static void MouseAt(float x, float y, float z)
+        internal static void MouseAt(float x, float y, float z)
         {
             Vector3 screen = Camera.main.WorldToScreenPoint(new Vector3(x, y, z));
             InputScript.Run("mouse", screen.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + screen.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
             Host.Run(2);
         }
 
-        private static void Press(string button)
+        internal static void Press(string button)
         {
             InputScript.Run("button", button + " down");
             Host.Run(1);
@@ -41,7 +41,7 @@ namespace Game.Tests
         }
 
         // Chooses a tool from its tab of the build menu.
-        private static void Tool(string tab, string tool)
+        internal static void Tool(string tab, string tool)
         {
             if (!Host.Find(tab + " Menu").activeSelf)
             {
@@ -51,14 +51,14 @@ namespace Game.Tests
             Host.Run(1);
         }
 
-        private static void PlaceAt(float x, float z)
+        internal static void PlaceAt(float x, float z)
         {
             MouseAt(x, 0f, z);
             Press("Mouse 1");
         }
 
         // The placed pieces of a save type that are in the scene and active.
-        private static List<GameObject> Placed(string saveType)
+        internal static List<GameObject> Placed(string saveType)
         {
             List<GameObject> found = new List<GameObject>();
             foreach (SaveGameObject piece in Object.FindObjectsOfType<SaveGameObject>())
@@ -91,7 +91,7 @@ namespace Game.Tests
         }
 
         // A factory dragged from one corner tile to the other, 6 x 5 tiles of 3 units.
-        private static FactoryBuilding BuildFactory()
+        internal static FactoryBuilding BuildFactory()
         {
             Tool("Buildings", "Factory");
             PlaceAt(-31.5f, -10.5f);
@@ -218,7 +218,7 @@ namespace Game.Tests
 
             // A claw track piece with a putdown station at its middle, as a save loads it. Clicked,
             // the station's panel shows and sets it.
-            ClawTrack claw = Scenes.VehiclePlace(Scenes.VehicleLoader()._clawTrackSinglePrefab, new Vector3(10f, 4f, 10f), 0f).GetComponent<ClawTrack>();
+            ClawTrack claw = Scenes.VehiclePlace(Scenes.VehicleLoader()._clawTrackTriplePrefab, new Vector3(10f, 4f, 10f), 0f).GetComponent<ClawTrack>();
             claw.SetOnPutdownStationAtPoint(claw._middlePutdownStation.transform.position, true);
             Host.Run(2);
             MouseAt(10f, 2.5f, 9.5f);
@@ -337,7 +337,7 @@ namespace Game.Tests
 
             // Height buttons set the build level, one at a time.
             InputScript.Run("click", "Height2");
-            Assert.Equal(2.5f, Drag._playerSetBuildLevel);
+            Assert.Equal(3.5f, Drag._playerSetBuildLevel);
             Assert.True(Host.Find("Height2").GetComponent<UIHeightButton>()._selectionHighlight.enabled);
             Assert.False(Host.Find("Height1").GetComponent<UIHeightButton>()._selectionHighlight.enabled);
 
@@ -551,7 +551,7 @@ namespace Game.Tests
         }
 
         // Drags a tool's run from one point to another: the first click anchors it, the second builds.
-        private static void DragRun(float x0, float z0, float x1, float z1)
+        internal static void DragRun(float x0, float z0, float x1, float z1)
         {
             PlaceAt(x0, z0);
             MouseAt(x1, 0f, z1);
@@ -621,6 +621,16 @@ namespace Game.Tests
                 Assert.True(PiecesCost(pieces[i]) > pieces[i][turns[i]]);
                 Assert.Equal(money - PiecesCost(pieces[i]), Money);
                 Assert.Equal(shown, PiecesCost(pieces[i]));
+                // Every piece links to the next: only the run's two ends are open.
+                int open = 0;
+                foreach (string type in pieces[i].Keys)
+                {
+                    foreach (GameObject piece in Placed(type))
+                    {
+                        open += OpenEnds(piece);
+                    }
+                }
+                Assert.Equal(2, open);
             }
 
             // A right click cancels a drag: nothing is built or charged.
@@ -633,6 +643,19 @@ namespace Game.Tests
             Host.Run(1);
             Assert.Equal(mineSingles, Placed("MineTrackSingle").Count);
             Assert.Equal(money, Money);
+            Assert.DoesNotContain(Host.Errors, e => e.Contains("Exception"));
+        }
+
+        // The ends of a track piece that link to no other piece.
+        private static int OpenEnds(GameObject piece)
+        {
+            Track track = piece.GetComponent<Track>();
+            if (track != null)
+            {
+                return (track._forwardTrack == null ? 1 : 0) + (track._backTrack == null ? 1 : 0);
+            }
+            ClawTrack claw = piece.GetComponent<ClawTrack>();
+            return (claw._forwardTrack == null ? 1 : 0) + (claw._backTrack == null ? 1 : 0);
         }
 
         [Fact]
