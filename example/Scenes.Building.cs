@@ -822,8 +822,9 @@ public static partial class Scenes
 
     // A tunnel piece halfLength long each way: charged when placed, its panel's type. Vehicles
     // leave an entrance ahead, out of the cliff behind it, and drive into the cliff ahead of an
-    // exit: the box on that side must reach into rock, the box over the open end must be clear.
-    // Entrances are built near each other once one exists.
+    // exit: the tunnel's closed end lies under the cliff's overhang (the box above it must reach
+    // into rock), its open end in the open (the box over it must be clear). Entrances are built
+    // near each other once one exists.
     private static void BuildingTunnel(GhostTrackInfo ghost, string objectType, float halfLength, bool entrance)
     {
         BuildingSelectable(ghost._prefabReference, objectType);
@@ -834,13 +835,13 @@ public static partial class Scenes
         selection._myObjectSalePriceFactoryOriginal = TunnelPrice;
         BuildingDragGhost(ghost.gameObject, halfLength, TunnelPrice);
         ghost._myCollisionTestMaskGeneral = 1 << 0;
-        float rockSide = entrance ? -1f : 1f;
+        float closedEnd = entrance ? -1f : 1f;
         Transform rock = Part("Rock Test", ghost.gameObject).transform;
-        rock.localPosition = new Vector3(0f, 1f, rockSide * (halfLength + 2f));
-        rock.localScale = new Vector3(0.8f, 0.8f, 3f);
+        rock.localPosition = new Vector3(0f, CliffBottom + 0.5f, closedEnd * (halfLength - 0.5f));
+        rock.localScale = new Vector3(0.8f, 0.8f, 0.8f);
         ghost._buildTunnelPositionTestTransforms.Add(rock);
         Transform open = Part("Open Test", ghost.gameObject).transform;
-        open.localPosition = new Vector3(0f, 2f, -rockSide * (halfLength - 0.5f));
+        open.localPosition = new Vector3(0f, 2f, -closedEnd * (halfLength - 0.5f));
         open.localScale = new Vector3(0.8f, 0.8f, 0.8f);
         ghost._buildTunnelNoRockAllowedTestTransforms.Add(open);
         if (entrance)
@@ -1036,18 +1037,20 @@ public static partial class Scenes
         UIText("Value", row.transform, "");
     }
 
-    // The canyon that the tunnels are built into: a cliff on each side of a corridor 62 long
-    // (from z CanyonSouth to CanyonNorth), rock that nothing else is built on.
+    // The canyon that the tunnels are built into: south of CanyonSouth and north of CanyonNorth
+    // its cliffs overhang the ground from CliffBottom up, over what reaches under them; rock that
+    // nothing else is built into.
     public const float CanyonSouth = 40f;
-    public const float CanyonNorth = 102f;
+    public const float CanyonNorth = 56f;
     public const float CanyonX = -57.5f;
+    public const float CliffBottom = 5f;
 
     private static void BuildingCanyon()
     {
         foreach (float z in new float[] { CanyonSouth - 10f, CanyonNorth + 10f })
         {
             GameObject cliff = Child("Cliff", null);
-            cliff.transform.position = new Vector3(CanyonX, 4.5f, z);
+            cliff.transform.position = new Vector3(CanyonX, CliffBottom + 5f, z);
             cliff.transform.localScale = new Vector3(25f, 10f, 20f);
             cliff.AddComponent<BoxCollider>();
             cliff.AddComponent<RockTag>();

@@ -167,9 +167,9 @@ public static partial class Scenes
         return bounce;
     }
 
-    // Truck road pieces are straight, 3 long, or turns. The pit stop is its entrance piece (the prefab's
-    // root) with the bay in front of it as a child piece, where the truck stops under the pit
-    // stop's claw track; a claw train on it fills the truck's load slot.
+    // Truck road pieces are straight, 3 long, or turns. The pit stop is its entrance piece (the
+    // prefab's root) with the bay in front of it as a child piece, where the truck stops under the
+    // pit stop's claw track; a claw train on it fills the truck's load slot.
     private static void TruckParts(Level level)
     {
         foreach (string type in new string[] { "TruckTrackSingle", "TruckTrackTurn", "TruckTrackTunnelEntrance", "TruckTrackTunnelExit", "TruckPitStopStation" })
@@ -188,8 +188,15 @@ public static partial class Scenes
         tunnel._redSignObject.SetActive(false);
 
         GameObject pitStop = level.Prefabs["TruckPitStopStation"];
+        // The pit stop tool places it by its middle (DragSelecter.9.cs:205-232): the entrance
+        // piece lies behind that, the bay ahead.
+        for (int i = 0; i < 6; i++)
+        {
+            pitStop.transform.GetChild(i).localPosition += new Vector3(0f, 0f, -1.5f);
+        }
+        VehicleTrackBox(pitStop, new Vector3(0f, 0f, -1.5f), new Vector3(1f, 0f, 3f));
         GameObject bay = VehiclePart("Bay", pitStop);
-        bay.transform.localPosition = new Vector3(0f, 0f, 3f);
+        bay.transform.localPosition = new Vector3(0f, 0f, 1.5f);
         bay.AddComponent<BoxCollider>();
         bay.AddComponent<TrackForwardBackwardTransformHolder>();
         bay.AddComponent<TruckTrack>();
@@ -441,6 +448,12 @@ public static partial class Scenes
             children[8].transform.localPosition = new Vector3(0f, 0f, length * (0.84f - 0.5f));
         }
         VehicleTrackBox(piece, Vector3.zero, new Vector3(1f, 0f, length));
+        // What silos, tubes and crossings ask of a piece under them.
+        Track track = piece.GetComponent<Track>();
+        if (track != null)
+        {
+            track._isStraight = true;
+        }
         return children;
     }
 

@@ -490,10 +490,10 @@ namespace Game.Tests
                 ("Storage", "TransferTubeD2T", "TransferTubeD2T", -16.5f, 20.5f, Scenes.TransferTubeD2TPrice),
                 ("Storage", "TransferTubeT2D", "TransferTubeT2D", -18.5f, 20.5f, Scenes.TransferTubeT2DPrice),
                 ("Storage", "TransferTubeD2D3L", "TransferTubeD2D3L", -20.5f, 20.5f, Scenes.TransferTubeD2D3LPrice),
-                ("Trucks", "TruckTunnelEntrance", "TruckTrackTunnelEntrance", -67.5f, south + 1.5f, Scenes.TunnelPrice),
-                ("Trucks", "TruckTunnelExit", "TruckTrackTunnelExit", -67.5f, north - 1.5f, Scenes.TunnelPrice),
-                ("Trains", "TrainTunnelEntrance", "TrainTrackTunnelEntrance", -60.5f, south + 5.5f, Scenes.TunnelPrice),
-                ("Trains", "TrainTunnelExit", "TrainTrackTunnelExit", -60.5f, north - 5.5f, Scenes.TunnelPrice)
+                ("Trucks", "TruckTunnelEntrance", "TruckTrackTunnelEntrance", -67.5f, south + 0.5f, Scenes.TunnelPrice),
+                ("Trucks", "TruckTunnelExit", "TruckTrackTunnelExit", -67.5f, north - 0.5f, Scenes.TunnelPrice),
+                ("Trains", "TrainTunnelEntrance", "TrainTrackTunnelEntrance", -60.5f, south + 0.5f, Scenes.TunnelPrice),
+                ("Trains", "TrainTunnelExit", "TrainTrackTunnelExit", -60.5f, north - 0.5f, Scenes.TunnelPrice)
             };
             foreach (var building in buildings)
             {

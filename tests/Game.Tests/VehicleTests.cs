@@ -189,11 +189,22 @@ namespace Game.Tests
             Assert.DoesNotContain(Host.Errors, e => e.Contains("Exception"));
         }
 
-        // A piece the tools have no button for yet, as a save places it: its prefab at the pose,
-        // then activated.
+        // A piece where its tool doesn't build it (a station outside a factory), as a save places
+        // it: its prefab at the pose, then activated.
         private static GameObject Place(GameObject prefab, float x, float y, float z)
         {
             return Scenes.VehiclePlace(prefab, new Vector3(x, y, z), 0f);
+        }
+
+        // A building placed with its tool, from its tab, then the tool put away.
+        private static GameObject Build(string tab, string tool, string saveType, float x, float z)
+        {
+            BuildingTests.Tool(tab, tool);
+            BuildingTests.PlaceAt(x, z);
+            string error = Camera.main.GetComponent<DragSelecter>()._cursorSetter._attemptBuildingErrorKey;
+            BuildingTests.Press("Mouse 2");
+            Assert.True(BuildingTests.Placed(saveType).Count == 1, tool + ": " + error);
+            return BuildingTests.Placed(saveType)[0];
         }
 
         [Fact]
@@ -205,26 +216,36 @@ namespace Game.Tests
             upgrades._unlockedClawTrain = true;
             // A bought arrival-rate tier: a truck every 5 seconds.
             upgrades._truckArrivalRate = 5f;
-            // A tunnel entrance, a pit stop (its entrance and bay) and a tunnel exit along z, with
-            // road dragged from the entrance to the pit stop.
-            GameObject entrance = Place(loader._truckTrackTunnelEntrancePrefab, 1.5f, -0.5f, 1.5f);
-            GameObject pitStop = Place(loader._truckPitStopPrefab, 1.5f, -0.5f, 10.5f);
-            Place(loader._truckTrackTunnelExitPrefab, 1.5f, -0.5f, 16.5f);
-            Host.Run(3);
-            Lay("TruckTrackSingle", 1.5f, 4.5f, 1.5f, 8.5f);
+            // Along z through the canyon: a tunnel entrance out of its south cliff, a pit stop (its
+            // entrance and bay, laid by its tool by its middle), a tunnel exit into the north
+            // cliff, each charged its price; road dragged from the entrance to the pit stop.
+            int money = Money();
+            GameObject entrance = Build("Trucks", "TruckTunnelEntrance", "TruckTrackTunnelEntrance", -67.5f, 40.5f);
+            BuildingTests.Tool("Trucks", "PitStop");
+            BuildingTests.DragRun(-67.5f, 52.5f, -67.5f, 52.5f);
+            BuildingTests.Press("Mouse 2");
+            GameObject pitStop = BuildingTests.Placed("TruckPitStopStation")[0];
+            Assert.Equal(51f, pitStop.transform.position.z);
+            Build("Trucks", "TruckTunnelExit", "TruckTrackTunnelExit", -67.5f, 55.5f);
+            Assert.Equal(money - 2 * Scenes.TunnelPrice - Scenes.PitStopPrice, Money());
+            Lay("TruckTrackSingle", -67.5f, 43.5f, -67.5f, 47.5f);
             Assert.Equal(6, Line(entrance.GetComponent<Track>()).Count);
             // The pit stop's claw track runs on past the exit, dragged at the claw level, over an
-            // unload station where a crate waits; its pickup switch on, and the pit stop's to put
-            // down into the parked truck.
-            ConveyorUnloadingStation pick = Place(loader._unloadstationPrefab, 1.5f, -0.5f, 19.5f).GetComponent<ConveyorUnloadingStation>();
+            // unload station where a crate waits; a pickup station built over it with its tool,
+            // and the pit stop's switch on to put down into the parked truck.
+            ConveyorUnloadingStation pick = Place(loader._unloadstationPrefab, -67.5f, -0.5f, 58.5f).GetComponent<ConveyorUnloadingStation>();
             InputScript.Run("click", "Height2");
-            Lay("ClawTrackSingle", 1.5f, 15.5f, 1.5f, 20.5f);
-            pick._myClawTrack.SetOnPickupStationAtPoint(pick.transform.position + Vector3.up * 4f, true);
+            Lay("ClawTrackSingle", -67.5f, 54.5f, -67.5f, 59.5f);
+            money = Money();
+            BuildingTests.Tool("ClawTrains", "ClawTrackPickUp");
+            BuildingTests.PlaceAt(-67.5f, 58.5f);
+            BuildingTests.Press("Mouse 2");
+            Assert.Equal(money - Scenes.ClawStationPrice, Money());
             Box crate = Crate("Iron");
             pick.PlaceBoxOn(crate);
             TruckTrack bay = pitStop.GetComponent<TruckTrack>()._myLoadStation;
             bay._currentClawTrackTrack.GetComponent<ClawTrackCollection>().SetOnOffTruckStop(true);
-            ClickAt(1.5f, 3.5f, 17.5f);
+            ClickAt(-67.5f, 3.5f, 56.5f);
             Assert.True(Host.Find("Claw Train Menu").activeSelf);
             InputScript.Run("click", "AddClawTrain");
             InputScript.Run("click", "ClawTrainRun OnMouseDownBehave");
@@ -237,7 +258,7 @@ namespace Game.Tests
             // The pit stop lists no types, so its slot takes every type.
             Assert.True(slot._acceptedResourceDict.ContainsKey("Gold Fuel"));
 
-            int money = Money();
+            money = Money();
             PowerConsumerManager power = Camera.main.GetComponent<PowerConsumerManager>();
             int sold = power._currentMonthCratesSold;
             int revenue = power._currentMonthRevenue;
@@ -271,24 +292,26 @@ namespace Game.Tests
             upgrades._unlockedTrain = true;
             // A bought arrival-rate tier: a train every 2 seconds.
             upgrades._trainArrivalRate = 2f;
-            // A tunnel entrance and exit, with train track dragged between them; a power station
-            // beside the entrance.
-            GameObject entrance = Place(loader._trainTrackTunnelEntrancePrefab, 1.5f, -0.5f, 1.5f);
-            Place(loader._trainTrackTunnelExitPrefab, 1.5f, -0.5f, 16.5f);
-            Place(loader._powerStationPrefab, -2.5f, -0.5f, 1.5f);
-            Host.Run(3);
+            // Through the canyon, a tunnel entrance and exit in its cliffs with train track dragged
+            // between them; a power station beside the entrance, each built with its tool.
             int money = Money();
-            Lay("TrainTrackSingle", 1.5f, 4.5f, 1.5f, 14f);
+            GameObject entrance = Build("Trains", "TrainTunnelEntrance", "TrainTrackTunnelEntrance", -67.5f, 40.5f);
+            Build("Trains", "TrainTunnelExit", "TrainTrackTunnelExit", -67.5f, 55.5f);
+            Build("Utilities", "PowerStation", "PowerStation", -71.5f, 40.5f);
+            Assert.Equal(money - 2 * Scenes.TunnelPrice - Scenes.PowerStationPrice, Money());
+            money = Money();
+            Lay("TrainTrackSingle", -67.5f, 43.5f, -67.5f, 53f);
             List<Track> line = Line(entrance.GetComponent<Track>());
             Assert.Equal(6, line.Count);
             Assert.Equal(money - 4 * Scenes.TrainTrackPrice, Money());
-            // Beside the second piece laid, a silo holds 26 coal: less than two cars take.
-            GameObject silo = Object.Instantiate(loader._trainSiloPrefab, line[2].transform.position + new Vector3(3f, 0f, 0f), Quaternion.identity);
-            BasicContainerStandalone store = silo.GetComponent<BasicContainerStandalone>();
-            store._playerMade = false;
+            // Beside the second piece laid, a silo built with its tool holds 26 coal (as a tube
+            // fills it): less than two cars take.
+            money = Money();
+            Vector3 beside = line[2].transform.position + new Vector3(3f, 0f, 0f);
+            BasicContainerStandalone store = Build("Trains", "TrainSilo", "TrainSilo", beside.x, beside.z).GetComponent<BasicContainerStandalone>();
+            Assert.Equal(money - Scenes.TrainSiloPrice, Money());
             store._singleItemType = "Coal";
-            store._itemAmount = 26;
-            silo.SetActive(true);
+            store._ItemAmount = 26;
             Host.Run(3);
             BigTrainTunnelEntrance tunnel = entrance.GetComponent<BigTrainTunnelEntrance>();
             Assert.True(tunnel._myWire.DetermineConnectionActive());
