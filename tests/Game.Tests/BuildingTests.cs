@@ -513,6 +513,20 @@ namespace Game.Tests
             Assert.True(Placed("GreenFarm")[0].GetComponent<Farm>()._attachedGreenhouse.activeSelf);
             Assert.Equal(money - Scenes.GreenHousePrice, Money);
 
+            // A bounce station on a claw track dragged at the claw level, at the track's point
+            // nearest the cursor.
+            InputScript.Run("click", "Height2");
+            Tool("ClawTrains", "ClawTrackSingle");
+            DragRun(30.5f, 40.5f, 30.5f, 44.5f);
+            Press("Mouse 2");
+            money = Money;
+            Tool("ClawTrains", "ClawTrackBounce");
+            PlaceAt(30.5f, 42.5f);
+            Press("Mouse 2");
+            Assert.Equal(money - Scenes.ClawBouncePrice, Money);
+            Assert.Single(Object.FindObjectsOfType<ClawTrackBounceStation>());
+            InputScript.Run("click", "Height1");
+
             // Refused, each with its message: an oil rig off the deposit, a second research bay
             // far from the first, a tunnel off the cliffs, a claw station off a claw track.
             var refusals = new (string Tab, string Tool, string SaveType, float X, float Z, string Error)[]

@@ -155,10 +155,15 @@ namespace Game.Tests
             Lay("ClawTrackSingle", -25.5f, -9.5f, -25.5f, 0.5f);
             Assert.NotNull(pick._myClawTrack);
             Assert.NotNull(put._myClawTrack);
-            // Their switches, as the claw station tools set them: pick up above the unload
-            // station, put down above the load station.
-            pick._myClawTrack.SetOnPickupStationAtPoint(pick.transform.position + Vector3.up * 4f, true);
-            put._myClawTrack.SetOnPutdownStationAtPoint(put.transform.position + Vector3.up * 4f, true);
+            // The claw station tools build a pickup station above the unload station and a
+            // putdown station above the load station, each charged its price.
+            int before = Money();
+            BuildingTests.Tool("ClawTrains", "ClawTrackPickUp");
+            BuildingTests.PlaceAt(-25.5f, -7.5f);
+            BuildingTests.Tool("ClawTrains", "ClawTrackPutDown");
+            BuildingTests.PlaceAt(-25.5f, -2.5f);
+            BuildingTests.Press("Mouse 2");
+            Assert.Equal(before - 2 * Scenes.ClawStationPrice, Money());
             Box crate = Crate("Iron");
             pick.PlaceBoxOn(crate);
             int money = Money();
