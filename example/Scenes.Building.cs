@@ -63,8 +63,8 @@ public static partial class Scenes
         drag._levelChange = 3f;
         drag._desiredBuildingHeight = 3;
         drag._playerSetBuildLevel = -0.5f;
-        drag._selectionRaycast = (1 << 0) | (1 << GroundLayer) | (1 << ResourceLayer) | (1 << FactoryPlayerSelectLayer);
-        drag._deletionRaycast = (1 << 0) | (1 << GroundLayer);
+        drag._selectionRaycast = (1 << SelectLayer) | (1 << GroundLayer) | (1 << ResourceLayer) | (1 << FactoryPlayerSelectLayer);
+        drag._deletionRaycast = (1 << SelectLayer) | (1 << GroundLayer);
         drag._tileMask = 1 << GroundLayer;
         drag._greenGhostColor = new Color(0f, 1f, 0f);
         drag._redGhostColor = new Color(1f, 0f, 0f);

@@ -46,6 +46,10 @@ public static partial class Scenes
 
     // A placed piece: a prefab with its save record type and load group, and a collider. As the
     // game's prefabs, it is inactive: whoever places one sets its values, then activates it.
+    // The root's collider is the one that the pieces around find it by (layer 0); the one that
+    // the selection and deletion rays hit is its body's (PieceBodies), a child part, as the tools
+    // take a click on a part for the whole piece and a click on a selectable part for that part
+    // alone (DragSelecter.2.cs DeleteSelectionBehavior).
     private static GameObject Piece(Level level, string saveType, int loadPriority)
     {
         GameObject piece = Host.Prefab(saveType);
@@ -56,6 +60,28 @@ public static partial class Scenes
         piece.AddComponent<BoxCollider>();
         level.Prefabs[saveType] = piece;
         return piece;
+    }
+
+    // The layer of the pieces' bodies, which the selection and deletion rays take.
+    public const int SelectLayer = 17;
+
+    // Once every area has shaped its pieces: each piece whose root collider is on layer 0 gets a
+    // body, its last child, with the root's box on the select layer.
+    private static void PieceBodies(Level level)
+    {
+        Host.SetLayerName(SelectLayer, "Select");
+        foreach (GameObject piece in level.Prefabs.Values)
+        {
+            BoxCollider root = piece.GetComponent<BoxCollider>();
+            if (root != null && piece.layer == 0)
+            {
+                GameObject body = Part("Body", piece);
+                body.layer = SelectLayer;
+                BoxCollider box = body.AddComponent<BoxCollider>();
+                box.center = root.center;
+                box.size = root.size;
+            }
+        }
     }
 
     // A child of a prefab (or of any object).

@@ -96,6 +96,7 @@ public static partial class Scenes
         ExtendCameraSoundTools(level);
         ExtendFirstPerson(level);
         ExtendInLevelMenus(level);
+        PieceBodies(level);
     }
 
     // A scene object, under parent when one is given.

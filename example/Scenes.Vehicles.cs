@@ -135,6 +135,7 @@ public static partial class Scenes
     // A station hangs below its point; a click on it opens its panel.
     private static PlayerSelectionAndHover ClawSelectable(GameObject station, string objectType)
     {
+        station.layer = SelectLayer;
         BoxCollider box = station.AddComponent<BoxCollider>();
         box.center = new Vector3(0f, -1f, 0f);
         box.size = new Vector3(1f, 1.5f, 1f);

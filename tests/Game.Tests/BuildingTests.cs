@@ -300,6 +300,37 @@ namespace Game.Tests
             // A right click leaves delete mode.
             Press("Mouse 2");
             Assert.False(Drag._cursorSetter._attemptingDelete);
+
+            // A pole, a mining rig and, in a selected factory, a conveyor of 7: deleted, they are
+            // gone from the next save, and the factory's conveyor count and loop with them.
+            Camera.main.GetComponent<Upgrades>()._unlockedRefinerFactory = true;
+            Camera.main.GetComponent<Upgrades>()._unlockedConveyor = true;
+            Tool("Buildings", "PowerPole");
+            PlaceAt(0.5f, 10.5f);
+            Tool("Buildings", "MiningRig");
+            PlaceAt(Scenes.IronOreDeposit.x, Scenes.IronOreDeposit.z);
+            AudioFactory audio = BuildFactory().GetComponent<AudioFactory>();
+            Tool("Transport", "Conveyor");
+            PlaceAt(-24f, -4.5f);
+            DragRun(-28.5f, -7.5f, -28.5f, -1.5f);
+            Assert.Equal(7, Placed("ConveyorStraight").Count);
+            Assert.Equal(7, audio._conveyorCount);
+            InputScript.Run("click", "DeleteButton");
+            foreach (Vector3 at in new Vector3[] { new Vector3(0.5f, 0f, 10.5f), Scenes.IronOreDeposit, new Vector3(-28.5f, 0f, -7.5f), new Vector3(-28.5f, 0f, -4.5f) })
+            {
+                MouseAt(at.x, 0f, at.z);
+                Press("Mouse 1");
+            }
+            Assert.Equal(5, audio._conveyorCount);
+            InputScript.Run("click", "GameMenuButton");
+            InputScript.Run("click", "Save");
+            List<string> types = new List<string>();
+            foreach (string record in GameHost.ReadSave("Level_Craters", "Builders"))
+            {
+                types.Add(record.Split('~')[0]);
+            }
+            Assert.Equal(new[] { "Factory", "Player" }, types.FindAll(type => type != "ConveyorStraight" && type != "WAIT"));
+            Assert.Equal(5, types.FindAll(type => type == "ConveyorStraight").Count);
         }
 
         [Fact]
