@@ -632,14 +632,26 @@ public static partial class Scenes
             piece.GetComponent<TrainMeshReference>()._waterPipe = piece.GetComponent<WaterPipe>();
             BuildingAboveGround(piece);
         }
+        drag._pipeStraightPrefab.GetComponent<BoxCollider>().size = new Vector3(1f, 1.5f, 3f);
         BuildingDragGhost(drag._pipeStraightSingleGhostPrefab, 0.5f, PipePrice);
         BuildingDragGhost(drag._pipeStraightGhostPrefab, 1.5f, PipePrice * 3);
         BuildingDragGhost(drag._pipeTurnGhostPrefab, 0.5f, PipePrice);
         BuildingDragGhost(drag._halfPipeStraightGhostPrefab, 0.25f, PipePrice);
+        // The pipe tool lays the first leg of a run along x for rotation values [0] and [2]
+        // (DragSelecter.11.cs), where a pipe ghost turned by 1 or 3 lies; a turn once the drag
+        // leaves the leg's line by half a triple.
         foreach (GameObject pipe in new GameObject[] { drag._pipeStraightSingleGhostPrefab, drag._pipeStraightGhostPrefab, drag._pipeTurnGhostPrefab, drag._halfPipeStraightGhostPrefab })
         {
             pipe.GetComponent<GhostTrackInfo>()._isPipe = true;
+            pipe.GetComponent<GhostTrackInfo>()._rotationValues = new List<int> { 1, 0, 3, 2 };
         }
+        drag._pipeTurnGenerosity = 1.5f;
+        // A run meets the pipes and buildings in its way by their root colliders (layer 0): a pipe
+        // turns it red, anything else stops its straights; what may not lie under a pipe is what
+        // a player selects, inside a factory or out.
+        drag._pipeColMask = 1 << 0;
+        drag._halfPipeColMask = 1 << 0;
+        drag._factoryPlayerSelectRaycast = (1 << 0) | (1 << FactoryPlayerSelectLayer);
         drag._pipeTurnGhostPrefab.GetComponent<GhostTrackInfo>()._isTurn = true;
 
         // The track tools lower the run by 1 (their heightBugAdjust); the start ghosts lift it back
@@ -705,11 +717,13 @@ public static partial class Scenes
         ghost._testCollisionTransform.Add(BuildingTestBox("Collision Test", ghostObject, new Vector3(0f, 0.5f, 0f), new Vector3(0.8f, 0.8f, halfLength * 2f - 0.2f)));
     }
 
-    // A box that only gives a test its size: its collider collides with nothing.
+    // A box that only gives a test its size, as its collider's size or as its scale (the tests
+    // read one or the other): its collider collides with nothing.
     private static Transform BuildingTestBox(string name, GameObject parent, Vector3 position, Vector3 size)
     {
         GameObject box = Part(name, parent);
         box.transform.localPosition = position;
+        box.transform.localScale = size;
         BoxCollider collider = box.AddComponent<BoxCollider>();
         collider.size = size;
         collider.enabled = false;

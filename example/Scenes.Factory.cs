@@ -65,7 +65,9 @@ public static partial class Scenes
         FactoryPowerStation(level, level.Prefabs["PowerStation"]);
         FactoryPowerPole(level, level.Prefabs["PowerPole"]);
         FactoryReservoir(level.Prefabs["WaterReservoir"]);
-        FactoryPipe(level.Prefabs["WaterPipeSingle"]);
+        FactoryPipe(level.Prefabs["WaterPipeSingle"], new Vector3(0f, 0f, 1f), new Vector3(0f, 0f, -1f));
+        FactoryPipe(level.Prefabs["WaterPipeTriple"], new Vector3(0f, 0f, 2f), new Vector3(0f, 0f, -2f));
+        FactoryPipe(level.Prefabs["WaterPipeTurn"], new Vector3(0f, 0f, -2f), new Vector3(2f, 0f, 0f));
         FactoryCapacityPanels(level);
         FactoryLegacyPowerGrid();
         FactoryVerticalDoor();
@@ -471,14 +473,16 @@ public static partial class Scenes
         FactorySelectable(prefab, "WaterReservoir");
     }
 
-    // A one-unit pipe along its forward axis that links to the pipes at both of its ends.
-    private static void FactoryPipe(GameObject prefab)
+    // A pipe that links to the pipes just past its two ends: a one-unit pipe along its forward
+    // axis, a triple 3 long, a turn from its back to its right (the drag lays its neighbours 2
+    // from its centre).
+    private static void FactoryPipe(GameObject prefab, Vector3 end, Vector3 otherEnd)
     {
         WaterPipe pipe = prefab.GetComponent<WaterPipe>();
         pipe._buildingPipe = false;
         pipe._waterPipeMask = FactoryPartMask;
-        pipe._findWaterPipeLocations.Add(new Vector3(0f, 0f, 1f));
-        pipe._findWaterPipeLocations.Add(new Vector3(0f, 0f, -1f));
+        pipe._findWaterPipeLocations.Add(end);
+        pipe._findWaterPipeLocations.Add(otherEnd);
         prefab.GetComponent<TrainMeshReference>()._waterPipe = pipe;
     }
 

@@ -471,7 +471,7 @@ public partial class DragSelecter : MonoBehaviour {
 				_redGhosts = true;
 				_cursorSetter._attemptBuildingErrorKey = _notEnoughMoneyMessage;
 				TurnOffGhosts(pipeGhostList, singleGhostPipeList, firstGhost, dragTurnGhost, null, null, halfGhostPipeList);
-				_firstGhost.gameObject.SetActive(true);
+				firstGhost.gameObject.SetActive(true);
 			}
 		}
 

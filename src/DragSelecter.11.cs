@@ -495,14 +495,6 @@ public partial class DragSelecter : MonoBehaviour {
             }
         }
 
-        // This compares the cost as it stands at this point. The prices of the active ghosts are
-        // added by the loops that follow.
-        if (_cursorSetter._attemptBuildingCost > _playerMoney._money)
-        {
-            _cursorSetter._attemptBuildingErrorKey = _notEnoughMoneyMessage;
-            _redGhosts = true;
-        }
-
         // The turn ghost is tested against the pipe layer as well, and also gets the general
         // collision test. Any message from that general test takes priority over the generic text.
         if (dragTurnGhost.gameObject.activeSelf)
@@ -582,6 +574,13 @@ public partial class DragSelecter : MonoBehaviour {
                 _redGhosts = true;
                 _cursorSetter._attemptBuildingErrorKey = "Can't build here";
             }
+        }
+
+        // The cost of every active ghost is added up by now; a run the player can't pay for is red.
+        if (_cursorSetter._attemptBuildingCost > _playerMoney._money)
+        {
+            _cursorSetter._attemptBuildingErrorKey = _notEnoughMoneyMessage;
+            _redGhosts = true;
         }
     }
 

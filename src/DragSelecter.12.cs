@@ -246,9 +246,11 @@ out bool turnRed)
 
                 turnGhost.transform.position = turnPieceStart;
 
-                // The corner takes 1.5 units of the second leg. From this point the axis sign and
-                // probe box are reused for z travel.
-                z -= 1.5f;
+                // The corner reaches 1.5 along the second leg, and the leg's first straight sits 2
+                // past the corner's centre, so the leg's straights fill 1 less than the drag; then
+                // the last one lies at the drag's end. From this point the axis sign and probe box
+                // are reused for z travel.
+                z -= 1f;
                 xPositiveOrNegativeness = zPositiveOrNegativeness;
                 bSize = new Vector3(0.4f, 0.4f, 0.05f);
 
@@ -502,7 +504,8 @@ out bool turnRed)
 
                 turnGhost.transform.position = turnPieceStart;
 
-                x -= 1.5f;
+                // As in the x-first case, the second leg's straights fill 1 less than the drag.
+                x -= 1f;
                 vertPositiveOrNegativeness = xPositiveOrNegativeness;
                 bSizeH = new Vector3(0.05f, 0.4f, 0.4f);
 
