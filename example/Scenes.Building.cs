@@ -782,8 +782,6 @@ public static partial class Scenes
     // (3 high, the lower or upper rows) at that probe. Unused pieces wait below the ground.
     private static void BuildingWall(GameObject wall, bool outside, bool top)
     {
-        wall.transform.position = new Vector3(0f, -100f, 0f);
-        wall.transform.rotation = Quaternion.Euler(outside ? 90f : -90f, 0f, 0f);
         float rowHeight = top ? 4.5f : 1.5f;
         BoxCollider box = wall.GetComponent<BoxCollider>();
         box.center = outside ? new Vector3(0f, -1.5f, -rowHeight) : new Vector3(0f, 1.5f, rowHeight);
@@ -810,6 +808,9 @@ public static partial class Scenes
             tag._doorEdge = BuildingInactivePart("Door Edge", wall);
             BuildingMesh(tag._doorEdge);
         }
+        // Turned once its parts are on it, so that they sit where the wall is.
+        wall.transform.position = new Vector3(0f, -100f, 0f);
+        wall.transform.rotation = Quaternion.Euler(outside ? 90f : -90f, 0f, 0f);
     }
 
     private static void BuildingMesh(GameObject part)

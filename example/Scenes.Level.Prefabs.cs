@@ -25,10 +25,11 @@ public static partial class Scenes
         drag._maxWallHeight = 3;
         drag._pavementSize = 3f;
         drag._levelHeight = 0f;
-        drag._minXDimensionGridUnit = -500f;
-        drag._maxXDimensionGridUnit = 500f;
-        drag._minZDimensionGridUnit = -500f;
-        drag._maxZDimensionGridUnit = 500f;
+        // The map is MapEdgeDisplay's 500 by 500 around the origin.
+        drag._minXDimensionGridUnit = -250f;
+        drag._maxXDimensionGridUnit = 250f;
+        drag._minZDimensionGridUnit = -250f;
+        drag._maxZDimensionGridUnit = 250f;
 
         level.PowerLine = Host.Prefab("Power Line");
         level.PowerLine.AddComponent<LineRenderer>();

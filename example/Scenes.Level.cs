@@ -202,8 +202,8 @@ public static partial class Scenes
         rts.MaxDistance = 120f;
         rts.MinTilt = 20f;
         rts.MaxTilt = 85f;
-        rts.MinBounds = new Vector3(-500f, -10f, -500f);
-        rts.MaxBounds = new Vector3(500f, 100f, 500f);
+        rts.MinBounds = new Vector3(-250f, -10f, -250f);
+        rts.MaxBounds = new Vector3(250f, 100f, 250f);
 
         CameraOrientedSoundEffects sounds = camera.AddComponent<CameraOrientedSoundEffects>();
         sounds._myAudioSource = audio;
@@ -384,14 +384,15 @@ public static partial class Scenes
         return generate;
     }
 
-    // The ground the building tools raycast against.
+    // The ground the building tools raycast against: the map inside its edge (MapEdgeDisplay's
+    // 500 by 500).
     private static void LevelGround(Level level)
     {
         GameObject ground = Child("Ground", null);
         level.Ground = ground;
         ground.layer = GroundLayer;
         ground.transform.position = new Vector3(0f, -0.5f, 0f);
-        ground.transform.localScale = new Vector3(1000f, 1f, 1000f);
+        ground.transform.localScale = new Vector3(500f, 1f, 500f);
         ground.AddComponent<BoxCollider>();
     }
 }

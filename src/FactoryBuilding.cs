@@ -735,6 +735,11 @@ public class FactoryBuilding : MonoBehaviour
             transform.GetComponent<PlayerSelectionAndHover>()._factoryDestroyMeCalled = true;
         }
 
+        // The whole hierarchy goes, from the root of this transform. It goes first: the end of the
+        // frame destroys in the order asked, and the building's selection, still open in its
+        // panel, turns off through the interior walls destroyed below.
+        Destroy (transform.root.gameObject);
+
         if (_centerKeeper != null)
         {
             Destroy (_centerKeeper.transform.gameObject);
@@ -906,9 +911,6 @@ public class FactoryBuilding : MonoBehaviour
             transform.GetComponent<ConveyorManagerRunner> ().DestroyMovementTransforms ();
         }
         Debug.LogError ("A");
-
-        // The whole hierarchy goes, from the root of this transform.
-        Destroy (transform.root.gameObject);
     }
 
     /// <summary>

@@ -576,24 +576,72 @@ namespace Game.Tests
             Assert.Equal(money, Money);
         }
 
-        [Fact]
-        public void J16_DraggedWaterPipeRunWithATurnIsBuiltAndChargedPerPiece()
+        // The pipe pieces in the scene, by where they lie.
+        private static Dictionary<Vector3, string> Pipes()
         {
-            StartLevel();
+            Dictionary<Vector3, string> pipes = new Dictionary<Vector3, string>();
+            foreach (WaterPipe pipe in Object.FindObjectsOfType<WaterPipe>())
+            {
+                if (pipe.transform.parent == null)
+                {
+                    pipes[pipe.transform.position] = pipe.GetComponent<SaveGameObject>()._saveGameType;
+                }
+            }
+            return pipes;
+        }
+
+        [Fact]
+        public void J16_DraggedWaterPipesLieAlongTheDragCarryTheReservoirsWaterAndAreRefusedAcrossAPipeOrUnpaid()
+        {
+            // A colony with a water reservoir, its outlet to the north.
+            GameHost.Start();
+            GameHost.WriteSave("Level_Craters", "Water", "WaterReservoir~10.5~-0.5~0.5~0~0~0~1", GameHost.ReadSave("Level_Craters", "")[0]);
+            GameHost.LoadColony("Level_Craters", "Water");
             Camera.main.GetComponent<Upgrades>()._unlockedWaterworks = true;
+
+            // A run north from the reservoir, then an L from its end: the pieces lie on the drag up
+            // to the mouse's cell, each charged, and the water reaches them all.
             int money = Money;
             Tool("Transport", "StraightPipe");
-            DragRun(30.5f, 0.5f, 36.5f, 8.5f);
-            Assert.Single(Placed("WaterPipeTurn"));
-            int singles = Placed("WaterPipeSingle").Count;
-            int triples = Placed("WaterPipeTriple").Count;
-            Assert.True(singles + triples > 2);
-            Assert.Equal(money - (singles + 3 * triples + 1) * Scenes.PipePrice, Money);
-            foreach (GameObject pipe in Placed("WaterPipeTriple"))
+            DragRun(10.5f, 1.5f, 10.5f, 6.5f);
+            DragRun(10.5f, 7.5f, 15.5f, 10.5f);
+            Host.Run(20);
+            Dictionary<Vector3, string> pipes = Pipes();
+            Assert.Equal(new[] { "WaterPipeSingle", "WaterPipeTriple", "WaterPipeSingle", "WaterPipeSingle", "WaterPipeSingle", "WaterPipeSingle", "WaterPipeTurn", "WaterPipeTriple", "WaterPipeSingle" }, new[]
             {
-                Assert.NotNull(pipe.GetComponent<WaterPipe>());
-                Assert.Equal(-0.5f, pipe.transform.position.y);
+                pipes[new Vector3(10.5f, -0.5f, 1.5f)], pipes[new Vector3(10.5f, -0.5f, 3.5f)], pipes[new Vector3(10.5f, -0.5f, 5.5f)], pipes[new Vector3(10.5f, -0.5f, 6.5f)],
+                pipes[new Vector3(10.5f, -0.5f, 7.5f)], pipes[new Vector3(10.5f, -0.5f, 8.5f)], pipes[new Vector3(10.5f, -0.5f, 10.5f)], pipes[new Vector3(13.5f, -0.5f, 10.5f)], pipes[new Vector3(15.5f, -0.5f, 10.5f)]
+            });
+            Assert.Equal(9, pipes.Count);
+            Assert.Equal(money - 13 * Scenes.PipePrice, Money);
+            foreach (WaterPipe pipe in Object.FindObjectsOfType<WaterPipe>())
+            {
+                Assert.True(pipe._connectedWaterSupply || pipe._immediateConnectWaterSupply);
             }
+
+            // The tool goes on along the L's last leg; turned, it lays north again. A run across
+            // the L is refused and costs nothing.
+            money = Money;
+            Host.SetAxis("RotateObject", 1f);
+            Host.Run(1);
+            Host.SetAxis("RotateObject", 0f);
+            DragRun(13.5f, 8.5f, 13.5f, 12.5f);
+            Assert.Equal(9, Pipes().Count);
+            Assert.Equal(money, Money);
+
+            // A run the player can't pay for is refused, though its first piece is affordable;
+            // with less than that, the tool only shows the error.
+            Camera.main.GetComponent<PlayerMoney>()._money = 50;
+            PlaceAt(20.5f, 0.5f);
+            MouseAt(20.5f, 0f, 8.5f);
+            Assert.True(Hint("Insufficient funds.").activeSelf);
+            Press("Mouse 1");
+            Assert.Equal(9, Pipes().Count);
+            Assert.Equal(50, Money);
+            Camera.main.GetComponent<PlayerMoney>()._money = 20;
+            MouseAt(22.5f, 0f, 0.5f);
+            Assert.True(Hint("Insufficient funds.").activeSelf);
+            Assert.DoesNotContain(Host.Errors, error => error.Contains("Exception"));
         }
 
         [Fact]
@@ -636,23 +684,24 @@ namespace Game.Tests
             Press("Mouse 1");
             Assert.True(factory._hasDoor);
             Assert.Equal(money - Scenes.DoorPrice, Money);
-            int doorFaces = 0;
-            foreach (WallTag wall in Object.FindObjectsOfType<WallTag>())
-            {
-                if (wall._isDoor)
-                {
-                    doorFaces++;
-                }
-            }
-            Assert.Equal(2, doorFaces);
+            Assert.Equal(2, DoorFaces());
+            // The spot is taken now: a second door there is refused and costs nothing.
+            Host.Run(1);
+            Assert.True(Hint("Can't build here.").activeSelf);
+            Press("Mouse 1");
+            Assert.Equal(money - Scenes.DoorPrice, Money);
+            Assert.Equal(2, DoorFaces());
 
-            // Demolished from its panel, it refunds its floor and is gone.
+            // Demolished from its open panel, it refunds its floor and is gone, and nothing fails
+            // (the building logs its "A" as it goes).
             money = Money;
+            int errors = Host.Errors.Count;
             InputScript.Run("click", "FactoryDemolish");
             InputScript.Run("click", "FactoryDemolishYes");
             Host.Run(2);
             Assert.Empty(Object.FindObjectsOfType<FactoryBuilding>());
             Assert.Equal(money + 30 * Scenes.FactoryFloorPrice, Money);
+            Assert.Equal(new[] { "A" }, new List<string>(Host.Errors).GetRange(errors, Host.Errors.Count - errors));
 
             // Building near the map's top edge (z = 250) shows the seven edge pieces nearest the
             // ghost, and none once it is back inside. The keys take the camera there, three times
@@ -662,6 +711,8 @@ namespace Game.Tests
             Host.Run(130);
             Host.SetAxis("Vertical", 0f);
             Host.SetAxis("Modifier", 0f);
+            // The camera glides to a stop.
+            Host.Run(100);
             Tool("Buildings", "Container1x1");
             MouseAt(0.5f, 0f, 248.5f);
             List<Vector3> shown = EdgeShown();
@@ -673,6 +724,22 @@ namespace Game.Tests
             }
             MouseAt(0.5f, 0f, 240.5f);
             Assert.Empty(EdgeShown());
+            // Past the edge there is no ground to build on.
+            PlaceAt(0.5f, 251.5f);
+            Assert.Empty(Placed("ContainerSmall").FindAll(container => container.transform.position.z > 250f));
+        }
+
+        private static int DoorFaces()
+        {
+            int doorFaces = 0;
+            foreach (WallTag wall in Object.FindObjectsOfType<WallTag>())
+            {
+                if (wall._isDoor)
+                {
+                    doorFaces++;
+                }
+            }
+            return doorFaces;
         }
 
         // Where the map edge pieces that show are.
