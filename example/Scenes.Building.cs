@@ -646,9 +646,8 @@ public static partial class Scenes
             pipe.GetComponent<GhostTrackInfo>()._rotationValues = new List<int> { 1, 0, 3, 2 };
         }
         drag._pipeTurnGenerosity = 1.5f;
-        // A run meets the pipes and buildings in its way by their root colliders (layer 0): a pipe
-        // turns it red, anything else stops its straights; what may not lie under a pipe is what
-        // a player selects, inside a factory or out.
+        // A run finds the pipes and buildings in its way by their root colliders (layer 0), and
+        // its pieces may not overlap what a player selects, inside a factory or out.
         drag._pipeColMask = 1 << 0;
         drag._halfPipeColMask = 1 << 0;
         drag._factoryPlayerSelectRaycast = (1 << 0) | (1 << FactoryPlayerSelectLayer);
