@@ -385,14 +385,15 @@ public static partial class Scenes
     }
 
     // The ground the building tools raycast against: the map inside its edge (MapEdgeDisplay's
-    // 500 by 500).
+    // 500 by 500), its top at 0. ScaffoldingCheck takes supports only from objects whose root lies
+    // below the piece's, so its root lies a unit below the top.
     private static void LevelGround(Level level)
     {
         GameObject ground = Child("Ground", null);
         level.Ground = ground;
         ground.layer = GroundLayer;
-        ground.transform.position = new Vector3(0f, -0.5f, 0f);
-        ground.transform.localScale = new Vector3(500f, 1f, 500f);
+        ground.transform.position = new Vector3(0f, -1f, 0f);
+        ground.transform.localScale = new Vector3(500f, 2f, 500f);
         ground.AddComponent<BoxCollider>();
     }
 }

@@ -47,14 +47,9 @@ public static partial class Scenes
     // ground's top (it also finds the pieces in its way with it). Pipes and mine cart tracks pick a
     // model by their height over what is under them: model 0 is the piece's own mesh, the others a
     // support for each level (pipes: 1 on an object, 2-4 levels; tracks: 1-4 levels, 5 at ground
-    // level or in a factory, 6-7 on an object). CheckMyScaffoldingLevel takes supports only from
-    // objects whose root lies below the piece's, so the ground's root goes as deep again as it
-    // was, its top where it was.
+    // level or in a factory, 6-7 on an object).
     private static void ToolsScaffolding(Level level)
     {
-        Transform ground = level.Ground.transform;
-        ground.position -= new Vector3(0f, ground.localScale.y / 2f, 0f);
-        ground.localScale = Vector3.Scale(ground.localScale, new Vector3(1f, 2f, 1f));
         foreach (GameObject prefab in level.Prefabs.Values)
         {
             ScaffoldingCheck check = prefab.GetComponent<ScaffoldingCheck>();
