@@ -39,6 +39,9 @@ public static partial class Scenes
     public const int ClawTurnPrice = 300;
     public const int StationPrice = 500;
     public const int PipePrice = 30;
+    public const int PowerStationPrice = 25000;
+    public const int GreenFarmPrice = 15000;
+    public const int ResearchDomePrice = 5000;
 
     static partial void ExtendBuilding(Level level)
     {
@@ -147,7 +150,7 @@ public static partial class Scenes
         UIOpenMenu buildings = BuildingTab("Buildings", level.Hud, upgrades, new string[]
         {
             "Container1x1", "BoxMaker", "Combiner", "Refiner", "Factory", "MiningRig", "PowerPole",
-            "TransferTubeD2D", "TransferClaw", "Door"
+            "TransferTubeD2D", "TransferClaw", "Door", "PowerStation", "GreenFarm", "ResearchBay"
         });
         UIOpenMenu transport = BuildingTab("Transport", level.Hud, upgrades, new string[]
         {
@@ -468,14 +471,17 @@ public static partial class Scenes
         BuildingSingle(drag._powerPoleGhost, "PowerPole", PowerPolePrice);
         BuildingPowerPole(level, drag._powerPoleGhost);
         BuildingSingle(drag._transfterTubeD2DGhost, "TransferTubeD2D", TransferTubeD2DPrice);
-        BuildingPorts(drag._transfterTubeD2DGhost);
+        BuildingPorts(drag._transfterTubeD2DGhost, 0f);
         drag._transfterTubeD2DGhost._isTransferTube = true;
         drag._transfterTubeD2DGhost._inputPortCheckLayerMask = 1 << 0;
         drag._transfterTubeD2DGhost._outputPortCheckLayerMask = 1 << 0;
         BuildingSingle(drag._transfterClawGhost, "TransferClaw", TransferClawPrice);
-        BuildingPorts(drag._transfterClawGhost);
+        BuildingPorts(drag._transfterClawGhost, 0.5f);
         drag._transfterClawGhost._isTransferClaw = true;
         drag._transfterClawGhost._transferClawCheckMask = 1 << 0;
+        BuildingGhostBox(drag._powerStationGhost, PowerStationPrice);
+        BuildingGhostBox(drag._greenFarmGhost, GreenFarmPrice);
+        BuildingGhostBox(drag._researchBayGhost, ResearchDomePrice);
     }
 
     // A single building: its prefab selectable (hover, selection and destroy-hover children,
@@ -496,10 +502,16 @@ public static partial class Scenes
         selection._myObjectSalePrice = price;
         selection._myObjectSalePriceFactoryOriginal = price;
 
+        selection._ceilingCastMask = 1 << BuildingLayer;
+        BuildingGhostBox(ghost, price);
+    }
+
+    // A single building's ghost: its price and a collision-test box over its cell.
+    private static void BuildingGhostBox(GhostTrackInfo ghost, int price)
+    {
         ghost._price = price;
         ghost._myCollisionTestMaskGeneral = 1 << 0;
         ghost._factoryCeilingMask = 1 << BuildingLayer;
-        selection._ceilingCastMask = 1 << BuildingLayer;
         GameObject test = Part("Collision Test", ghost.gameObject);
         test.transform.localPosition = new Vector3(0f, 1f, 0f);
         test.transform.localScale = new Vector3(0.8f, 1.6f, 0.8f);
@@ -515,16 +527,17 @@ public static partial class Scenes
         return part;
     }
 
-    // The ports of a transfer tube or claw: input behind, output ahead, each one cell wide.
-    private static void BuildingPorts(GhostTrackInfo ghost)
+    // The ports of a transfer tube or claw: input behind, output ahead, each one cell wide. A tube's
+    // sit at its middle, as the tube's own input and output do: the ghost checks one unit past them.
+    private static void BuildingPorts(GhostTrackInfo ghost, float offset)
     {
         GameObject input = Part("Input Port", ghost.gameObject);
-        input.transform.localPosition = new Vector3(0f, 0.5f, -0.5f);
+        input.transform.localPosition = new Vector3(0f, 0.5f, -offset);
         input.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
         input.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
         ghost._inputPortCheck = input.transform;
         GameObject output = Part("Output Port", ghost.gameObject);
-        output.transform.localPosition = new Vector3(0f, 0.5f, 0.5f);
+        output.transform.localPosition = new Vector3(0f, 0.5f, offset);
         output.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
         ghost._outputPortCheck = output.transform;
     }

@@ -14,9 +14,9 @@ public static partial class Scenes
     // A factory is found by casting up to its ceiling caster, the building's root.
     private const int FactoryCeilingMask = 1 << BuildingLayer;
 
-    // The ore deposits of the map, by item type and position.
-    public static readonly Vector3 IronOreDeposit = new Vector3(40f, 0f, 40f);
-    public static readonly Vector3 CoalOreDeposit = new Vector3(40f, 0f, 20f);
+    // The ore deposits of the map, by item type and position: on the build grid, at the build level.
+    public static readonly Vector3 IronOreDeposit = new Vector3(40.5f, -0.5f, 40.5f);
+    public static readonly Vector3 CoalOreDeposit = new Vector3(40.5f, -0.5f, 20.5f);
 
     // The legacy pipe grid's storage and the vertical door, away from where pieces are placed.
     public static readonly Vector3 LegacyPowerStorage = new Vector3(-200f, 0f, -200f);
@@ -397,6 +397,7 @@ public static partial class Scenes
         ResourceProducer producer = prefab.AddComponent<ResourceProducer>();
         producer._myContainer = FactoryContainer(prefab, 20, false);
         producer._myContainer._resetItemTypeOnEmpty = false;
+        producer._myContainer._forcesItemsToOtherContainers = true;
         producer._myWire = FactoryWire(level, prefab, false);
         producer._myWire._isMiningRig = true;
         producer._myWire._capacityRequirement = 2;
@@ -429,6 +430,7 @@ public static partial class Scenes
         BasicContainerStandalone container = FactoryContainer(prefab, 16, false);
         container._SingleItemType = grass;
         container._resetItemTypeOnEmpty = false;
+        container._forcesItemsToOtherContainers = true;
         Farm farm = prefab.GetComponent<Farm>();
         farm._greenFarm = grass == "Green Grass";
         for (int i = 0; i < 3; i++)
