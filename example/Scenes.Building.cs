@@ -253,7 +253,7 @@ public static partial class Scenes
         back._myImage = back.gameObject.AddComponent<Image>();
         back._activateObject = BuildingInactivePart("Underground Row", header);
         container._undergroundInfo = BuildingInactivePart("Underground Info", container.gameObject);
-        BuildingSelectors<UIButtonAcceptedRESOURCESelector>(container, "Container", true);
+        BuildingSelectors<UIButtonAcceptedRESOURCESelector>(container, "Container", "Any");
         UIResourceDisplay contents = UIChild("Contents", container.transform).AddComponent<UIResourceDisplay>();
         contents._empty = BuildingIcon("Empty", contents);
         contents._ironOre = BuildingIcon("Iron Ore", contents);
@@ -276,9 +276,10 @@ public static partial class Scenes
         UIChild("ContainerEmpty", container.transform).AddComponent<UIDestroyContainerContentsButton>()._loader = container;
         menus._containerMenu = container.gameObject;
 
-        // A transfer claw: the types it moves, every how many crates it skips, on or off.
+        // A transfer claw: the types it moves (empty crates among them), every how many crates it
+        // skips, on or off.
         UIAcceptedResourcesLoader claw = BuildingPanel(level, "TransferClaw", "Claw");
-        BuildingSelectors<UIButtonAcceptedResourcesSelector>(claw, "Claw", false);
+        BuildingSelectors<UIButtonAcceptedResourcesSelector>(claw, "Claw", "Empty");
         BuildingSkip(claw, "Claw");
         BuildingSwitch(claw, "Claw");
         menus._transferClawMenu = claw.gameObject;
@@ -291,7 +292,7 @@ public static partial class Scenes
 
         // A load station: the types it takes, its priority.
         UIAcceptedResourcesLoader load = BuildingPanel(level, "LoadStation", "Load");
-        BuildingSelectors<UIButtonAcceptedResourcesSelector>(load, "Load", false);
+        BuildingSelectors<UIButtonAcceptedResourcesSelector>(load, "Load", null);
         BuildingPriority(load, "Load");
         menus._loadStationMenu = load.gameObject;
 
@@ -356,19 +357,20 @@ public static partial class Scenes
     }
 
     // The item type buttons: one set of boxes, each with its button as child 0, named
-    // prefix + "Type" + the type without spaces; a single-type panel also offers "Any" (the empty type).
-    private static void BuildingSelectors<T>(UIAcceptedResourcesLoader loader, string prefix, bool any) where T : UIButtonGeneral
+    // prefix + "Type" + the type without spaces; the empty type, where a panel offers it, is named
+    // empty: a single-type panel's "Any", a claw's "Empty" crates.
+    private static void BuildingSelectors<T>(UIAcceptedResourcesLoader loader, string prefix, string empty) where T : UIButtonGeneral
     {
         GameObject collection = UIChild(prefix + " Types", loader.transform);
         GameObject set = UIChild("Set", collection.transform);
         List<string> types = new List<string>(BuildingPanelTypes);
-        if (any)
+        if (empty != null)
         {
             types.Insert(0, "");
         }
         foreach (string type in types)
         {
-            string name = type == "" ? "Any" : type.Replace(" ", "");
+            string name = type == "" ? empty : type.Replace(" ", "");
             GameObject box = UIChild(prefix + "Box" + name, set.transform);
             GameObject button = UIChild(prefix + "Type" + name, box.transform);
             T selector = button.AddComponent<T>();

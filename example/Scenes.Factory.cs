@@ -252,6 +252,16 @@ public static partial class Scenes
         return container;
     }
 
+    // A machine container's port: a box in the machine's middle, where a transfer tube beside the
+    // machine looks, that links only the tube on the side its back faces (yaw turns it from behind).
+    private static BasicContainerStandalone FactoryMachinePort(BasicContainerStandalone container, float yaw)
+    {
+        container.transform.localRotation = Quaternion.Euler(0f, yaw, 0f);
+        container.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+        container._onlyAllowConnectionsFromMyForwardVector = true;
+        return container;
+    }
+
     // What a machine inside a factory draws from the building's power.
     private static FactoryPowerConsumer FactoryMachinePower(GameObject prefab, int consumption)
     {
@@ -283,9 +293,9 @@ public static partial class Scenes
         prefab.GetComponent<TrainMeshReference>()._myTrainMesh = maker._myMesh;
         maker._loadStation0 = FactoryMachineStation("Load Station 0", prefab, new Vector3(0f, 0f, 1f), true);
         maker._loadStation1 = FactoryMachineStation("Load Station 1", prefab, new Vector3(0f, 0f, -1f), true);
-        maker._myContainer0 = FactoryMachineContainer("Input 0", prefab, false);
-        maker._myContainer1 = FactoryMachineContainer("Input 1", prefab, false);
-        maker._myContainer2 = FactoryMachineContainer("Input 2", prefab, false);
+        maker._myContainer0 = FactoryMachinePort(FactoryMachineContainer("Input 0", prefab, true), 90f);
+        maker._myContainer1 = FactoryMachinePort(FactoryMachineContainer("Input 1", prefab, true), -90f);
+        maker._myContainer2 = FactoryMachineContainer("Input 2", prefab, true);
     }
 
     // The transfer claw: it lifts crates from the conveyor on its right onto the conveyor on its
@@ -304,9 +314,9 @@ public static partial class Scenes
     private static void FactoryCombiner(GameObject prefab)
     {
         Combiner combiner = prefab.GetComponent<Combiner>();
-        combiner._input1 = FactoryMachineContainer("Input 1", prefab, true);
-        combiner._input2 = FactoryMachineContainer("Input 2", prefab, true);
-        combiner._output = FactoryMachineContainer("Output", prefab, true);
+        combiner._input1 = FactoryMachinePort(FactoryMachineContainer("Input 1", prefab, true), 0f);
+        combiner._input2 = FactoryMachinePort(FactoryMachineContainer("Input 2", prefab, true), 180f);
+        combiner._output = FactoryMachinePort(FactoryMachineContainer("Output", prefab, true), -90f);
         combiner._myConsumer = FactoryMachinePower(prefab, 20);
         combiner._loopAudio = FactoryAudio("Loop Audio", prefab);
         combiner._operationAudio = FactoryAudio("Operation Audio", prefab);

@@ -251,11 +251,16 @@ public static partial class Scenes
         GameObject cast = Part("Entrance Cast", dome);
         BoxCollider castBox = cast.AddComponent<BoxCollider>();
         castBox.size = new Vector3(14f, 2f, 14f);
-        castBox.isTrigger = true;
+        // The dome only reads the box's size: it collides with nothing, so building beside the dome
+        // isn't refused.
+        castBox.enabled = false;
         research._castForSurroundingEntranceTunnelsTransform = cast.transform;
         research._redSignObject = Part("Red Sign", dome);
         research._redSignObject.SetActive(false);
+        // The container in its middle, which the tubes beside it fill, evens out with theirs.
         research._myContainer = Part("Container", dome).AddComponent<BasicContainerStandalone>();
+        research._myContainer.gameObject.AddComponent<BoxCollider>();
+        research._myContainer._attemptsEquilibrium = true;
         research._myPipes = new List<WaterPipe>();
         research._loopAudio = MarketDomeAudio("Loop Audio", dome);
         research._operatingAudio = MarketDomeAudio("Operating Audio", dome);

@@ -143,7 +143,7 @@ namespace Game.Tests
             RobotArm arm = Placed("TransferClaw")[0].GetComponent<RobotArm>();
             PlaceAt(-4.5f, 5.5f);
             Assert.True(Host.Find("Claw Panel").activeSelf);
-            foreach (string type in new string[] { "IronOre", "CoalOre", "Coal" })
+            foreach (string type in new string[] { "Empty", "IronOre", "CoalOre", "Coal" })
             {
                 InputScript.Run("click", "ClawType" + type + " OnMouseDown");
             }
