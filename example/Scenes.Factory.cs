@@ -104,7 +104,8 @@ public static partial class Scenes
         GameObject deposit = Child(name, null);
         deposit.layer = ResourceLayer;
         deposit.transform.position = position;
-        deposit.AddComponent<BoxCollider>();
+        // It sits at the build level, half a unit into the ground: its box reaches above it.
+        deposit.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
         deposit.AddComponent<Resource>()._singleItemType = itemType;
     }
 
@@ -242,11 +243,13 @@ public static partial class Scenes
         return FactoryStation(station, loading);
     }
 
-    // A container that is a part of a machine, filled and emptied by the machine itself.
+    // A container that is a part of a machine, filled and emptied by the machine itself. Until its
+    // first pass it counts as a network of its own size, so what a save loads into it is kept.
     private static BasicContainerStandalone FactoryMachineContainer(string name, GameObject prefab, bool evensOut)
     {
         BasicContainerStandalone container = Part(name, prefab).AddComponent<BasicContainerStandalone>();
         container._maxItemAmount = 10;
+        container._totalNetworkStorage = container._maxItemAmount;
         container._attemptsEquilibrium = evensOut;
         container._transferTubeMask = FactoryPartMask;
         return container;
@@ -272,8 +275,9 @@ public static partial class Scenes
         return consumer;
     }
 
-    // The box maker: its three input containers, the two loading stations it puts crates on, its
-    // pistons, sounds and power (the building's inside a factory, its own wire outside).
+    // The box maker: its three input containers (tubes fill the first from its left, the second from
+    // its right), the two loading stations it puts crates on, its pistons, sounds and power (the
+    // building's inside a factory, its own wire outside).
     private static void FactoryBoxMaker(Level level, GameObject prefab)
     {
         BoxCreator maker = prefab.GetComponent<BoxCreator>();
@@ -310,7 +314,8 @@ public static partial class Scenes
         prefab.GetComponent<TrainMeshReference>()._myTrainMesh = FactoryTrainMesh("Claw Mesh", prefab);
     }
 
-    // The combiner: two inputs, one output, its sounds, particles and power.
+    // The combiner: two inputs, filled by tubes behind and ahead of it, one output that a tube on
+    // its right takes from, its sounds, particles and power.
     private static void FactoryCombiner(GameObject prefab)
     {
         Combiner combiner = prefab.GetComponent<Combiner>();
@@ -401,7 +406,8 @@ public static partial class Scenes
         prefab.AddComponent<BasicContainer>();
     }
 
-    // A powered extractor over an ore deposit: its container, wire, sound, animation and particles.
+    // A powered extractor over an ore deposit: its container, which pushes what it mines through
+    // the tubes it feeds, wire, sound, animation and particles.
     private static void FactoryMiningRig(Level level, GameObject prefab)
     {
         ResourceProducer producer = prefab.AddComponent<ResourceProducer>();
@@ -434,7 +440,7 @@ public static partial class Scenes
     }
 
     // A farm: its growth stage meshes, harvest animation and sound, and the grass it fills its
-    // container with.
+    // container with, which pushes it through the tubes it feeds.
     private static void FactoryFarm(GameObject prefab, string grass)
     {
         BasicContainerStandalone container = FactoryContainer(prefab, 16, false);

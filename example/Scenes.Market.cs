@@ -257,10 +257,13 @@ public static partial class Scenes
         research._castForSurroundingEntranceTunnelsTransform = cast.transform;
         research._redSignObject = Part("Red Sign", dome);
         research._redSignObject.SetActive(false);
-        // The container in its middle, which the tubes beside it fill, evens out with theirs.
+        // The container in its middle, which the tubes beside it fill, evens out with theirs; until
+        // its first pass it counts as a network of the dome's storage, so what a save loads is kept.
         research._myContainer = Part("Container", dome).AddComponent<BasicContainerStandalone>();
         research._myContainer.gameObject.AddComponent<BoxCollider>();
         research._myContainer._attemptsEquilibrium = true;
+        research._myContainer._maxItemAmount = research._maxItemStorage;
+        research._myContainer._totalNetworkStorage = research._maxItemStorage;
         research._myPipes = new List<WaterPipe>();
         research._loopAudio = MarketDomeAudio("Loop Audio", dome);
         research._operatingAudio = MarketDomeAudio("Operating Audio", dome);
