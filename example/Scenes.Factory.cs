@@ -243,14 +243,15 @@ public static partial class Scenes
         return FactoryStation(station, loading);
     }
 
-    // A container that is a part of a machine, filled and emptied by the machine itself. Until its
-    // first pass it counts as a network of its own size, so what a save loads into it is kept.
-    private static BasicContainerStandalone FactoryMachineContainer(string name, GameObject prefab, bool evensOut)
+    // A container that is a part of a machine, filled and emptied by the machine itself, that evens
+    // out with the containers its tubes link it to. Until its first pass it counts as a network of
+    // its own size, so what a save loads into it is kept.
+    private static BasicContainerStandalone FactoryMachineContainer(string name, GameObject prefab)
     {
         BasicContainerStandalone container = Part(name, prefab).AddComponent<BasicContainerStandalone>();
         container._maxItemAmount = 10;
         container._totalNetworkStorage = container._maxItemAmount;
-        container._attemptsEquilibrium = evensOut;
+        container._attemptsEquilibrium = true;
         container._transferTubeMask = FactoryPartMask;
         return container;
     }
@@ -297,9 +298,9 @@ public static partial class Scenes
         prefab.GetComponent<TrainMeshReference>()._myTrainMesh = maker._myMesh;
         maker._loadStation0 = FactoryMachineStation("Load Station 0", prefab, new Vector3(0f, 0f, 1f), true);
         maker._loadStation1 = FactoryMachineStation("Load Station 1", prefab, new Vector3(0f, 0f, -1f), true);
-        maker._myContainer0 = FactoryMachinePort(FactoryMachineContainer("Input 0", prefab, true), 90f);
-        maker._myContainer1 = FactoryMachinePort(FactoryMachineContainer("Input 1", prefab, true), -90f);
-        maker._myContainer2 = FactoryMachineContainer("Input 2", prefab, true);
+        maker._myContainer0 = FactoryMachinePort(FactoryMachineContainer("Input 0", prefab), 90f);
+        maker._myContainer1 = FactoryMachinePort(FactoryMachineContainer("Input 1", prefab), -90f);
+        maker._myContainer2 = FactoryMachineContainer("Input 2", prefab);
     }
 
     // The transfer claw: it lifts crates from the conveyor on its right onto the conveyor on its
@@ -319,9 +320,9 @@ public static partial class Scenes
     private static void FactoryCombiner(GameObject prefab)
     {
         Combiner combiner = prefab.GetComponent<Combiner>();
-        combiner._input1 = FactoryMachinePort(FactoryMachineContainer("Input 1", prefab, true), 0f);
-        combiner._input2 = FactoryMachinePort(FactoryMachineContainer("Input 2", prefab, true), 180f);
-        combiner._output = FactoryMachinePort(FactoryMachineContainer("Output", prefab, true), -90f);
+        combiner._input1 = FactoryMachinePort(FactoryMachineContainer("Input 1", prefab), 0f);
+        combiner._input2 = FactoryMachinePort(FactoryMachineContainer("Input 2", prefab), 180f);
+        combiner._output = FactoryMachinePort(FactoryMachineContainer("Output", prefab), -90f);
         combiner._myConsumer = FactoryMachinePower(prefab, 20);
         combiner._loopAudio = FactoryAudio("Loop Audio", prefab);
         combiner._operationAudio = FactoryAudio("Operation Audio", prefab);
