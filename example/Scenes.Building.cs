@@ -39,6 +39,9 @@ public static partial class Scenes
     public const int ClawTurnPrice = 300;
     public const int StationPrice = 500;
     public const int PipePrice = 30;
+    public const int PowerStationPrice = 25000;
+    public const int GreenFarmPrice = 15000;
+    public const int ResearchDomePrice = 5000;
 
     static partial void ExtendBuilding(Level level)
     {
@@ -149,7 +152,7 @@ public static partial class Scenes
         UIOpenMenu buildings = BuildingTab("Buildings", level.Hud, upgrades, new string[]
         {
             "Container1x1", "BoxMaker", "Combiner", "Refiner", "Factory", "MiningRig", "PowerPole",
-            "TransferTubeD2D", "TransferClaw", "Door"
+            "TransferTubeD2D", "TransferClaw", "Door", "PowerStation", "GreenFarm", "ResearchBay"
         });
         UIOpenMenu transport = BuildingTab("Transport", level.Hud, upgrades, new string[]
         {
@@ -252,7 +255,7 @@ public static partial class Scenes
         back._myImage = back.gameObject.AddComponent<Image>();
         back._activateObject = BuildingInactivePart("Underground Row", header);
         container._undergroundInfo = BuildingInactivePart("Underground Info", container.gameObject);
-        BuildingSelectors<UIButtonAcceptedRESOURCESelector>(container, "Container", true);
+        BuildingSelectors<UIButtonAcceptedRESOURCESelector>(container, "Container", "Any");
         UIResourceDisplay contents = UIChild("Contents", container.transform).AddComponent<UIResourceDisplay>();
         contents._empty = BuildingIcon("Empty", contents);
         contents._ironOre = BuildingIcon("Iron Ore", contents);
@@ -275,9 +278,10 @@ public static partial class Scenes
         UIChild("ContainerEmpty", container.transform).AddComponent<UIDestroyContainerContentsButton>()._loader = container;
         menus._containerMenu = container.gameObject;
 
-        // A transfer claw: the types it moves, every how many crates it skips, on or off.
+        // A transfer claw: the types it moves (empty crates among them), every how many crates it
+        // skips, on or off.
         UIAcceptedResourcesLoader claw = BuildingPanel(level, "TransferClaw", "Claw");
-        BuildingSelectors<UIButtonAcceptedResourcesSelector>(claw, "Claw", false);
+        BuildingSelectors<UIButtonAcceptedResourcesSelector>(claw, "Claw", "Empty");
         BuildingSkip(claw, "Claw");
         BuildingSwitch(claw, "Claw");
         menus._transferClawMenu = claw.gameObject;
@@ -290,7 +294,7 @@ public static partial class Scenes
 
         // A load station: the types it takes, its priority.
         UIAcceptedResourcesLoader load = BuildingPanel(level, "LoadStation", "Load");
-        BuildingSelectors<UIButtonAcceptedResourcesSelector>(load, "Load", false);
+        BuildingSelectors<UIButtonAcceptedResourcesSelector>(load, "Load", null);
         BuildingPriority(load, "Load");
         menus._loadStationMenu = load.gameObject;
 
@@ -355,19 +359,20 @@ public static partial class Scenes
     }
 
     // The item type buttons: one set of boxes, each with its button as child 0, named
-    // prefix + "Type" + the type without spaces; a single-type panel also offers "Any" (the empty type).
-    private static void BuildingSelectors<T>(UIAcceptedResourcesLoader loader, string prefix, bool any) where T : UIButtonGeneral
+    // prefix + "Type" + the type without spaces; the empty type, where a panel offers it, is named
+    // empty: a single-type panel's "Any", a claw's "Empty" crates.
+    private static void BuildingSelectors<T>(UIAcceptedResourcesLoader loader, string prefix, string empty) where T : UIButtonGeneral
     {
         GameObject collection = UIChild(prefix + " Types", loader.transform);
         GameObject set = UIChild("Set", collection.transform);
         List<string> types = new List<string>(BuildingPanelTypes);
-        if (any)
+        if (empty != null)
         {
             types.Insert(0, "");
         }
         foreach (string type in types)
         {
-            string name = type == "" ? "Any" : type.Replace(" ", "");
+            string name = type == "" ? empty : type.Replace(" ", "");
             GameObject box = UIChild(prefix + "Box" + name, set.transform);
             GameObject button = UIChild(prefix + "Type" + name, box.transform);
             T selector = button.AddComponent<T>();
@@ -470,14 +475,17 @@ public static partial class Scenes
         BuildingSingle(drag._powerPoleGhost, "PowerPole", PowerPolePrice);
         BuildingPowerPole(level, drag._powerPoleGhost);
         BuildingSingle(drag._transfterTubeD2DGhost, "TransferTubeD2D", TransferTubeD2DPrice);
-        BuildingPorts(drag._transfterTubeD2DGhost);
+        BuildingPorts(drag._transfterTubeD2DGhost, 0f);
         drag._transfterTubeD2DGhost._isTransferTube = true;
         drag._transfterTubeD2DGhost._inputPortCheckLayerMask = 1 << 0;
         drag._transfterTubeD2DGhost._outputPortCheckLayerMask = 1 << 0;
         BuildingSingle(drag._transfterClawGhost, "TransferClaw", TransferClawPrice);
-        BuildingPorts(drag._transfterClawGhost);
+        BuildingPorts(drag._transfterClawGhost, 0.5f);
         drag._transfterClawGhost._isTransferClaw = true;
         drag._transfterClawGhost._transferClawCheckMask = 1 << 0;
+        BuildingGhostBox(drag._powerStationGhost, PowerStationPrice);
+        BuildingGhostBox(drag._greenFarmGhost, GreenFarmPrice);
+        BuildingGhostBox(drag._researchBayGhost, ResearchDomePrice);
     }
 
     // A single building: its prefab selectable (hover, selection and destroy-hover children,
@@ -498,10 +506,16 @@ public static partial class Scenes
         selection._myObjectSalePrice = price;
         selection._myObjectSalePriceFactoryOriginal = price;
 
+        selection._ceilingCastMask = 1 << BuildingLayer;
+        BuildingGhostBox(ghost, price);
+    }
+
+    // A single building's ghost: its price and a collision-test box over its cell.
+    private static void BuildingGhostBox(GhostTrackInfo ghost, int price)
+    {
         ghost._price = price;
         ghost._myCollisionTestMaskGeneral = 1 << 0;
         ghost._factoryCeilingMask = 1 << BuildingLayer;
-        selection._ceilingCastMask = 1 << BuildingLayer;
         GameObject test = Part("Collision Test", ghost.gameObject);
         test.transform.localPosition = new Vector3(0f, 1f, 0f);
         test.transform.localScale = new Vector3(0.8f, 1.6f, 0.8f);
@@ -517,16 +531,17 @@ public static partial class Scenes
         return part;
     }
 
-    // The ports of a transfer tube or claw: input behind, output ahead, each one cell wide.
-    private static void BuildingPorts(GhostTrackInfo ghost)
+    // The ports of a transfer tube or claw: input behind, output ahead, each one cell wide. A tube's
+    // sit at its middle, as the tube's own input and output do: the ghost checks one unit past them.
+    private static void BuildingPorts(GhostTrackInfo ghost, float offset)
     {
         GameObject input = Part("Input Port", ghost.gameObject);
-        input.transform.localPosition = new Vector3(0f, 0.5f, -0.5f);
+        input.transform.localPosition = new Vector3(0f, 0.5f, -offset);
         input.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
         input.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
         ghost._inputPortCheck = input.transform;
         GameObject output = Part("Output Port", ghost.gameObject);
-        output.transform.localPosition = new Vector3(0f, 0.5f, 0.5f);
+        output.transform.localPosition = new Vector3(0f, 0.5f, offset);
         output.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
         ghost._outputPortCheck = output.transform;
     }

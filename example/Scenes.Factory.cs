@@ -14,9 +14,9 @@ public static partial class Scenes
     // A factory is found by casting up to its ceiling caster, the building's root.
     private const int FactoryCeilingMask = 1 << BuildingLayer;
 
-    // The ore deposits of the map, by item type and position.
-    public static readonly Vector3 IronOreDeposit = new Vector3(40f, 0f, 40f);
-    public static readonly Vector3 CoalOreDeposit = new Vector3(40f, 0f, 20f);
+    // The ore deposits of the map, by item type and position: on the build grid, at the build level.
+    public static readonly Vector3 IronOreDeposit = new Vector3(40.5f, -0.5f, 40.5f);
+    public static readonly Vector3 CoalOreDeposit = new Vector3(40.5f, -0.5f, 20.5f);
 
     // The legacy pipe grid's storage and the vertical door, away from where pieces are placed.
     public static readonly Vector3 LegacyPowerStorage = new Vector3(-200f, 0f, -200f);
@@ -106,7 +106,8 @@ public static partial class Scenes
         GameObject deposit = Child(name, null);
         deposit.layer = ResourceLayer;
         deposit.transform.position = position;
-        deposit.AddComponent<BoxCollider>();
+        // It sits at the build level, half a unit into the ground: its box reaches above it.
+        deposit.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
         deposit.AddComponent<Resource>()._singleItemType = itemType;
     }
 
@@ -244,13 +245,26 @@ public static partial class Scenes
         return FactoryStation(station, loading);
     }
 
-    // A container that is a part of a machine, filled and emptied by the machine itself.
-    private static BasicContainerStandalone FactoryMachineContainer(string name, GameObject prefab, bool evensOut)
+    // A container that is a part of a machine, filled and emptied by the machine itself, that evens
+    // out with the containers its tubes link it to. Until its first pass it counts as a network of
+    // its own size, so what a save loads into it is kept.
+    private static BasicContainerStandalone FactoryMachineContainer(string name, GameObject prefab)
     {
         BasicContainerStandalone container = Part(name, prefab).AddComponent<BasicContainerStandalone>();
         container._maxItemAmount = 10;
-        container._attemptsEquilibrium = evensOut;
+        container._totalNetworkStorage = container._maxItemAmount;
+        container._attemptsEquilibrium = true;
         container._transferTubeMask = FactoryPartMask;
+        return container;
+    }
+
+    // A machine container's port: a box in the machine's middle, where a transfer tube beside the
+    // machine looks, that links only the tube on the side its back faces (yaw turns it from behind).
+    private static BasicContainerStandalone FactoryMachinePort(BasicContainerStandalone container, float yaw)
+    {
+        container.transform.localRotation = Quaternion.Euler(0f, yaw, 0f);
+        container.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+        container._onlyAllowConnectionsFromMyForwardVector = true;
         return container;
     }
 
@@ -264,8 +278,9 @@ public static partial class Scenes
         return consumer;
     }
 
-    // The box maker: its three input containers, the two loading stations it puts crates on, its
-    // pistons, sounds and power (the building's inside a factory, its own wire outside).
+    // The box maker: its three input containers (tubes fill the first from its left, the second from
+    // its right), the two loading stations it puts crates on, its pistons, sounds and power (the
+    // building's inside a factory, its own wire outside).
     private static void FactoryBoxMaker(Level level, GameObject prefab)
     {
         BoxCreator maker = prefab.GetComponent<BoxCreator>();
@@ -285,9 +300,9 @@ public static partial class Scenes
         prefab.GetComponent<TrainMeshReference>()._myTrainMesh = maker._myMesh;
         maker._loadStation0 = FactoryMachineStation("Load Station 0", prefab, new Vector3(0f, 0f, 1f), true);
         maker._loadStation1 = FactoryMachineStation("Load Station 1", prefab, new Vector3(0f, 0f, -1f), true);
-        maker._myContainer0 = FactoryMachineContainer("Input 0", prefab, false);
-        maker._myContainer1 = FactoryMachineContainer("Input 1", prefab, false);
-        maker._myContainer2 = FactoryMachineContainer("Input 2", prefab, false);
+        maker._myContainer0 = FactoryMachinePort(FactoryMachineContainer("Input 0", prefab), 90f);
+        maker._myContainer1 = FactoryMachinePort(FactoryMachineContainer("Input 1", prefab), -90f);
+        maker._myContainer2 = FactoryMachineContainer("Input 2", prefab);
     }
 
     // The transfer claw: it lifts crates from the conveyor on its right onto the conveyor on its
@@ -302,13 +317,14 @@ public static partial class Scenes
         prefab.GetComponent<TrainMeshReference>()._myTrainMesh = FactoryTrainMesh("Claw Mesh", prefab);
     }
 
-    // The combiner: two inputs, one output, its sounds, particles and power.
+    // The combiner: two inputs, filled by tubes behind and ahead of it, one output that a tube on
+    // its right takes from, its sounds, particles and power.
     private static void FactoryCombiner(GameObject prefab)
     {
         Combiner combiner = prefab.GetComponent<Combiner>();
-        combiner._input1 = FactoryMachineContainer("Input 1", prefab, true);
-        combiner._input2 = FactoryMachineContainer("Input 2", prefab, true);
-        combiner._output = FactoryMachineContainer("Output", prefab, true);
+        combiner._input1 = FactoryMachinePort(FactoryMachineContainer("Input 1", prefab), 0f);
+        combiner._input2 = FactoryMachinePort(FactoryMachineContainer("Input 2", prefab), 180f);
+        combiner._output = FactoryMachinePort(FactoryMachineContainer("Output", prefab), -90f);
         combiner._myConsumer = FactoryMachinePower(prefab, 20);
         combiner._loopAudio = FactoryAudio("Loop Audio", prefab);
         combiner._operationAudio = FactoryAudio("Operation Audio", prefab);
@@ -393,12 +409,14 @@ public static partial class Scenes
         prefab.AddComponent<BasicContainer>();
     }
 
-    // A powered extractor over an ore deposit: its container, wire, sound, animation and particles.
+    // A powered extractor over an ore deposit: its container, which pushes what it mines through
+    // the tubes it feeds, wire, sound, animation and particles.
     private static void FactoryMiningRig(Level level, GameObject prefab)
     {
         ResourceProducer producer = prefab.AddComponent<ResourceProducer>();
         producer._myContainer = FactoryContainer(prefab, 20, false);
         producer._myContainer._resetItemTypeOnEmpty = false;
+        producer._myContainer._forcesItemsToOtherContainers = true;
         producer._myWire = FactoryWire(level, prefab, false);
         producer._myWire._isMiningRig = true;
         producer._myWire._capacityRequirement = 2;
@@ -425,12 +443,13 @@ public static partial class Scenes
     }
 
     // A farm: its growth stage meshes, harvest animation and sound, and the grass it fills its
-    // container with.
+    // container with, which pushes it through the tubes it feeds.
     private static void FactoryFarm(GameObject prefab, string grass)
     {
         BasicContainerStandalone container = FactoryContainer(prefab, 16, false);
         container._SingleItemType = grass;
         container._resetItemTypeOnEmpty = false;
+        container._forcesItemsToOtherContainers = true;
         Farm farm = prefab.GetComponent<Farm>();
         farm._greenFarm = grass == "Green Grass";
         for (int i = 0; i < 3; i++)
