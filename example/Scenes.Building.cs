@@ -45,7 +45,8 @@ public static partial class Scenes
     public const int ResearchDomePrice = 5000;
     public const int RocketPrice = 100000;
     public const int TrainSiloPrice = 5000;
-    public const int FarmPrice = 15000;
+    public const int GreenFarmPrice = 15000;
+    public const int RedFarmPrice = 15000;
     public const int GreenHousePrice = 10000;
     public const int OilRigPrice = 15000;
     public const int TransferTubeD2D3LPrice = 3000;
@@ -86,8 +87,8 @@ public static partial class Scenes
         drag._levelChange = 4f;
         drag._desiredBuildingHeight = 3;
         drag._playerSetBuildLevel = -0.5f;
-        drag._selectionRaycast = (1 << 0) | (1 << GroundLayer) | (1 << ResourceLayer) | (1 << FactoryPlayerSelectLayer);
-        drag._deletionRaycast = (1 << 0) | (1 << GroundLayer);
+        drag._selectionRaycast = (1 << SelectLayer) | (1 << GroundLayer) | (1 << ResourceLayer) | (1 << FactoryPlayerSelectLayer);
+        drag._deletionRaycast = (1 << SelectLayer) | (1 << GroundLayer);
         drag._tileMask = 1 << GroundLayer;
         drag._greenGhostColor = new Color(0f, 1f, 0f);
         drag._redGhostColor = new Color(1f, 0f, 0f);
@@ -289,7 +290,7 @@ public static partial class Scenes
         back._myImage = back.gameObject.AddComponent<Image>();
         back._activateObject = BuildingInactivePart("Underground Row", header);
         container._undergroundInfo = BuildingInactivePart("Underground Info", container.gameObject);
-        BuildingSelectors<UIButtonAcceptedRESOURCESelector>(container, "Container", true);
+        BuildingSelectors<UIButtonAcceptedRESOURCESelector>(container, "Container", "Any");
         UIResourceDisplay contents = UIChild("Contents", container.transform).AddComponent<UIResourceDisplay>();
         contents._empty = BuildingIcon("Empty", contents);
         contents._ironOre = BuildingIcon("Iron Ore", contents);
@@ -312,9 +313,10 @@ public static partial class Scenes
         UIChild("ContainerEmpty", container.transform).AddComponent<UIDestroyContainerContentsButton>()._loader = container;
         menus._containerMenu = container.gameObject;
 
-        // A transfer claw: the types it moves, every how many crates it skips, on or off.
+        // A transfer claw: the types it moves (empty crates among them), every how many crates it
+        // skips, on or off.
         UIAcceptedResourcesLoader claw = BuildingPanel(level, "TransferClaw", "Claw");
-        BuildingSelectors<UIButtonAcceptedResourcesSelector>(claw, "Claw", false);
+        BuildingSelectors<UIButtonAcceptedResourcesSelector>(claw, "Claw", "Empty");
         BuildingSkip(claw, "Claw");
         BuildingSwitch(claw, "Claw");
         menus._transferClawMenu = claw.gameObject;
@@ -327,7 +329,7 @@ public static partial class Scenes
 
         // A load station: the types it takes, its priority.
         UIAcceptedResourcesLoader load = BuildingPanel(level, "LoadStation", "Load");
-        BuildingSelectors<UIButtonAcceptedResourcesSelector>(load, "Load", false);
+        BuildingSelectors<UIButtonAcceptedResourcesSelector>(load, "Load", null);
         BuildingPriority(load, "Load");
         menus._loadStationMenu = load.gameObject;
 
@@ -392,19 +394,20 @@ public static partial class Scenes
     }
 
     // The item type buttons: one set of boxes, each with its button as child 0, named
-    // prefix + "Type" + the type without spaces; a single-type panel also offers "Any" (the empty type).
-    private static void BuildingSelectors<T>(UIAcceptedResourcesLoader loader, string prefix, bool any) where T : UIButtonGeneral
+    // prefix + "Type" + the type without spaces; the empty type, where a panel offers it, is named
+    // empty: a single-type panel's "Any", a claw's "Empty" crates.
+    private static void BuildingSelectors<T>(UIAcceptedResourcesLoader loader, string prefix, string empty) where T : UIButtonGeneral
     {
         GameObject collection = UIChild(prefix + " Types", loader.transform);
         GameObject set = UIChild("Set", collection.transform);
         List<string> types = new List<string>(BuildingPanelTypes);
-        if (any)
+        if (empty != null)
         {
             types.Insert(0, "");
         }
         foreach (string type in types)
         {
-            string name = type == "" ? "Any" : type.Replace(" ", "");
+            string name = type == "" ? empty : type.Replace(" ", "");
             GameObject box = UIChild(prefix + "Box" + name, set.transform);
             GameObject button = UIChild(prefix + "Type" + name, box.transform);
             T selector = button.AddComponent<T>();
@@ -507,12 +510,12 @@ public static partial class Scenes
         BuildingSingle(drag._powerPoleGhost, "PowerPole", PowerPolePrice);
         BuildingPowerPole(level, drag._powerPoleGhost);
         BuildingSingle(drag._transfterTubeD2DGhost, "TransferTubeD2D", TransferTubeD2DPrice);
-        BuildingPorts(drag._transfterTubeD2DGhost);
+        BuildingPorts(drag._transfterTubeD2DGhost, 0f);
         drag._transfterTubeD2DGhost._isTransferTube = true;
         drag._transfterTubeD2DGhost._inputPortCheckLayerMask = 1 << 0;
         drag._transfterTubeD2DGhost._outputPortCheckLayerMask = 1 << 0;
         BuildingSingle(drag._transfterClawGhost, "TransferClaw", TransferClawPrice);
-        BuildingPorts(drag._transfterClawGhost);
+        BuildingPorts(drag._transfterClawGhost, 0.5f);
         drag._transfterClawGhost._isTransferClaw = true;
         drag._transfterClawGhost._transferClawCheckMask = 1 << 0;
 
@@ -545,8 +548,8 @@ public static partial class Scenes
         BuildingSingle(drag._undergroundBlueGhost, "ContainerUndergroundBlue", ContainerUndergroundPrice);
         BuildingSingle(drag._undergroundGreenGhost, "ContainerUndergroundGreen", ContainerUndergroundPrice);
         // Each farm holds its greenhouse, hidden until the greenhouse tool switches it on.
-        BuildingSingle(drag._greenFarmGhost, "FarmGreen", FarmPrice);
-        BuildingSingle(drag._redFarmGhost, "FarmRed", FarmPrice);
+        BuildingSingle(drag._greenFarmGhost, "FarmGreen", GreenFarmPrice);
+        BuildingSingle(drag._redFarmGhost, "FarmRed", RedFarmPrice);
         foreach (GhostTrackInfo farm in new GhostTrackInfo[] { drag._greenFarmGhost, drag._redFarmGhost })
         {
             farm._prefabReference.GetComponent<Farm>()._attachedGreenhouse = BuildingInactivePart("Greenhouse", farm._prefabReference);
@@ -560,15 +563,13 @@ public static partial class Scenes
         BuildingSingle(drag._transfterTubeD2D3Ghost, "TransferTubeD2D3", TransferTubeD2D3LPrice);
         foreach (GhostTrackInfo tube in new GhostTrackInfo[] { drag._transfterTubeD2T, drag._transfterTubeT2D, drag._transfterTubeD2D3Ghost })
         {
-            BuildingPorts(tube);
+            BuildingPorts(tube, tube == drag._transfterTubeD2D3Ghost ? 1f : 0f);
             tube._isTransferTube = true;
             tube._inputPortCheckLayerMask = 1 << 0;
             tube._outputPortCheckLayerMask = 1 << 0;
         }
         drag._transfterTubeD2T._outputForConveyorOrMineTracks = true;
         drag._transfterTubeT2D._inputForConveyorOrMineTracks = true;
-        drag._transfterTubeD2D3Ghost._inputPortCheck.localPosition += new Vector3(0f, 0f, -1f);
-        drag._transfterTubeD2D3Ghost._outputPortCheck.localPosition += new Vector3(0f, 0f, 1f);
         drag._transfterTubeD2D3Ghost._prefabReference.GetComponent<BoxCollider>().size = new Vector3(0.9f, 2f, 2.9f);
         drag._transfterTubeD2D3Ghost._testCollisionTransform[0].localScale = new Vector3(0.8f, 1.6f, 2.8f);
 
@@ -633,10 +634,16 @@ public static partial class Scenes
         selection._myObjectSalePrice = price;
         selection._myObjectSalePriceFactoryOriginal = price;
 
+        selection._ceilingCastMask = 1 << BuildingLayer;
+        BuildingGhostBox(ghost, price);
+    }
+
+    // A single building's ghost: its price and a collision-test box over its cell.
+    private static void BuildingGhostBox(GhostTrackInfo ghost, int price)
+    {
         ghost._price = price;
         ghost._myCollisionTestMaskGeneral = 1 << 0;
         ghost._factoryCeilingMask = 1 << BuildingLayer;
-        selection._ceilingCastMask = 1 << BuildingLayer;
         GameObject test = Part("Collision Test", ghost.gameObject);
         test.transform.localPosition = new Vector3(0f, 1f, 0f);
         test.transform.localScale = new Vector3(0.8f, 1.6f, 0.8f);
@@ -652,16 +659,17 @@ public static partial class Scenes
         return part;
     }
 
-    // The ports of a transfer tube or claw: input behind, output ahead, each one cell wide.
-    private static void BuildingPorts(GhostTrackInfo ghost)
+    // The ports of a transfer tube or claw: input behind, output ahead, each one cell wide. A tube's
+    // sit at its middle, as the tube's own input and output do: the ghost checks one unit past them.
+    private static void BuildingPorts(GhostTrackInfo ghost, float offset)
     {
         GameObject input = Part("Input Port", ghost.gameObject);
-        input.transform.localPosition = new Vector3(0f, 0.5f, -0.5f);
+        input.transform.localPosition = new Vector3(0f, 0.5f, -offset);
         input.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
         input.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
         ghost._inputPortCheck = input.transform;
         GameObject output = Part("Output Port", ghost.gameObject);
-        output.transform.localPosition = new Vector3(0f, 0.5f, 0.5f);
+        output.transform.localPosition = new Vector3(0f, 0.5f, offset);
         output.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
         ghost._outputPortCheck = output.transform;
     }
@@ -769,14 +777,25 @@ public static partial class Scenes
             piece.GetComponent<TrainMeshReference>()._waterPipe = piece.GetComponent<WaterPipe>();
             BuildingAboveGround(piece);
         }
+        drag._pipeStraightPrefab.GetComponent<BoxCollider>().size = new Vector3(1f, 1.5f, 3f);
         BuildingDragGhost(drag._pipeStraightSingleGhostPrefab, 0.5f, PipePrice);
         BuildingDragGhost(drag._pipeStraightGhostPrefab, 1.5f, PipePrice * 3);
         BuildingDragGhost(drag._pipeTurnGhostPrefab, 0.5f, PipePrice);
         BuildingDragGhost(drag._halfPipeStraightGhostPrefab, 0.25f, PipePrice);
+        // The pipe tool lays the first leg of a run along x for rotation values [0] and [2]
+        // (DragSelecter.11.cs), where a pipe ghost turned by 1 or 3 lies; a turn once the drag
+        // leaves the leg's line by half a triple.
         foreach (GameObject pipe in new GameObject[] { drag._pipeStraightSingleGhostPrefab, drag._pipeStraightGhostPrefab, drag._pipeTurnGhostPrefab, drag._halfPipeStraightGhostPrefab })
         {
             pipe.GetComponent<GhostTrackInfo>()._isPipe = true;
+            pipe.GetComponent<GhostTrackInfo>()._rotationValues = new List<int> { 1, 0, 3, 2 };
         }
+        drag._pipeTurnGenerosity = 1.5f;
+        // A run finds the pipes and buildings in its way by their root colliders (layer 0), and
+        // its pieces may not overlap what a player selects, inside a factory or out.
+        drag._pipeColMask = 1 << 0;
+        drag._halfPipeColMask = 1 << 0;
+        drag._factoryPlayerSelectRaycast = (1 << 0) | (1 << FactoryPlayerSelectLayer);
         drag._pipeTurnGhostPrefab.GetComponent<GhostTrackInfo>()._isTurn = true;
 
         // The track tools lower the run by 1 (their heightBugAdjust); the start ghosts lift it back
@@ -904,11 +923,13 @@ public static partial class Scenes
         ghost._testCollisionTransform.Add(BuildingTestBox("Collision Test", ghostObject, new Vector3(0f, 0.5f, 0f), new Vector3(0.8f, 0.8f, halfLength * 2f - 0.2f)));
     }
 
-    // A box that only gives a test its size: its collider collides with nothing.
+    // A box that only gives a test its size, as its collider's size or as its scale (the tests
+    // read one or the other): its collider collides with nothing.
     private static Transform BuildingTestBox(string name, GameObject parent, Vector3 position, Vector3 size)
     {
         GameObject box = Part(name, parent);
         box.transform.localPosition = position;
+        box.transform.localScale = size;
         BoxCollider collider = box.AddComponent<BoxCollider>();
         collider.size = size;
         collider.enabled = false;
@@ -967,8 +988,6 @@ public static partial class Scenes
     // (3 high, the lower or upper rows) at that probe. Unused pieces wait below the ground.
     private static void BuildingWall(GameObject wall, bool outside, bool top)
     {
-        wall.transform.position = new Vector3(0f, -100f, 0f);
-        wall.transform.rotation = Quaternion.Euler(outside ? 90f : -90f, 0f, 0f);
         float rowHeight = top ? 4.5f : 1.5f;
         BoxCollider box = wall.GetComponent<BoxCollider>();
         box.center = outside ? new Vector3(0f, -1.5f, -rowHeight) : new Vector3(0f, 1.5f, rowHeight);
@@ -995,6 +1014,9 @@ public static partial class Scenes
             tag._doorEdge = BuildingInactivePart("Door Edge", wall);
             BuildingMesh(tag._doorEdge);
         }
+        // Turned once its parts are on it, so that they sit where the wall is.
+        wall.transform.position = new Vector3(0f, -100f, 0f);
+        wall.transform.rotation = Quaternion.Euler(outside ? 90f : -90f, 0f, 0f);
     }
 
     private static void BuildingMesh(GameObject part)

@@ -269,8 +269,8 @@ public static partial class Scenes
         InLevelCostLabel("WaterReservoir", WaterReservoirPrice);
         InLevelCostLabel("Rocket", RocketPrice);
         InLevelCostLabel("OilRig", OilRigPrice);
-        InLevelCostLabel("GreenFarm", FarmPrice);
-        InLevelCostLabel("RedFarm", FarmPrice);
+        InLevelCostLabel("GreenFarm", GreenFarmPrice);
+        InLevelCostLabel("RedFarm", RedFarmPrice);
         InLevelCostLabel("GreenHouse", GreenHousePrice);
         InLevelCostLabel("Container2x2", ContainerBigPrice);
         InLevelCostLabel("UndergroundYellow", ContainerUndergroundPrice);

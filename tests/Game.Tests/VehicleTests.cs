@@ -25,7 +25,7 @@ namespace Game.Tests
         // corner when both coordinates differ; then put down with a right click.
         private static void Lay(string tool, float x0, float z0, float x1, float z1)
         {
-            BuildingTests.Tool("Transport", tool);
+            BuildingTests.Tool(BuildingTests.TabOf(tool), tool);
             BuildingTests.DragRun(x0, z0, x1, z1);
             BuildingTests.Press("Mouse 2");
         }
