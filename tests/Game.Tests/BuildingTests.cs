@@ -553,8 +553,8 @@ namespace Game.Tests
 
             // A bounce station on a claw track dragged at the claw level, at the track's point
             // nearest the cursor.
-            InputScript.Run("click", "Height2");
             Tool("ClawTrains", "ClawTrackSingle");
+            InputScript.Run("click", "Height2");
             DragRun(30.5f, 40.5f, 30.5f, 44.5f);
             Press("Mouse 2");
             money = Money;

@@ -21,11 +21,13 @@ namespace Game.Tests
             return Camera.main.GetComponent<PlayerMoney>()._money;
         }
 
-        // A drag tool laid from one point of the ground to another, up or down first and round a
-        // corner when both coordinates differ; then put down with a right click.
-        private static void Lay(string tool, float x0, float z0, float x1, float z1)
+        // A drag tool, chosen from its tab, at a build level (1 to 3, as its height buttons set it
+        // once the tab is open), laid from one point of the ground to another, up or down first
+        // and round a corner when both coordinates differ; then put down with a right click.
+        private static void Lay(string tool, float x0, float z0, float x1, float z1, int height = 1)
         {
             BuildingTests.Tool(BuildingTests.TabOf(tool), tool);
+            InputScript.Run("click", "Height" + height);
             BuildingTests.DragRun(x0, z0, x1, z1);
             BuildingTests.Press("Mouse 2");
         }
@@ -151,8 +153,7 @@ namespace Game.Tests
             BuildingTests.Press("Mouse 2");
             ConveyorUnloadingStation pick = BuildingTests.Placed("UnloadStation")[0].GetComponent<ConveyorUnloadingStation>();
             ConveyorUnloadingStation put = BuildingTests.Placed("LoadStation")[0].GetComponent<ConveyorUnloadingStation>();
-            InputScript.Run("click", "Height2");
-            Lay("ClawTrackSingle", -25.5f, -9.5f, -25.5f, 0.5f);
+            Lay("ClawTrackSingle", -25.5f, -9.5f, -25.5f, 0.5f, 2);
             Assert.NotNull(pick._myClawTrack);
             Assert.NotNull(put._myClawTrack);
             // The claw station tools build a pickup station above the unload station and a
@@ -239,8 +240,7 @@ namespace Game.Tests
             // unload station where a crate waits; a pickup station built over it with its tool,
             // and the pit stop's switch on to put down into the parked truck.
             ConveyorUnloadingStation pick = Place(loader._unloadstationPrefab, -67.5f, -0.5f, 58.5f).GetComponent<ConveyorUnloadingStation>();
-            InputScript.Run("click", "Height2");
-            Lay("ClawTrackSingle", -67.5f, 54.5f, -67.5f, 59.5f);
+            Lay("ClawTrackSingle", -67.5f, 54.5f, -67.5f, 59.5f, 2);
             money = Money();
             BuildingTests.Tool("ClawTrains", "ClawTrackPickUp");
             BuildingTests.PlaceAt(-67.5f, 58.5f);
