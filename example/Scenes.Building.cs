@@ -593,7 +593,7 @@ public static partial class Scenes
     }
 
     // A building that must stand near another of its kind once one exists: the zone around it
-    // where the other is looked for, on the buildings' layer.
+    // where the other is looked for by its root collider (layer 0).
     private static void BuildingZone(GhostTrackInfo ghost)
     {
         ghost._zoneCheckTransform = BuildingTestBox("Zone Check", ghost.gameObject, Vector3.zero, new Vector3(40f, 4f, 40f));
@@ -821,8 +821,8 @@ public static partial class Scenes
         BuildingDragGhost(drag._trackSMoveLPrefabGhost, 0.5f, MineTrackSinglePrice);
         BuildingDragGhost(drag._trainTrackSLGhost, TrainTrackLength / 2f, TrainTrackPrice);
         BuildingDragGhost(drag._truckSMoveLGhost, 1.5f, RoadPrice);
-        // The pit stop tool lays the pit stop (its entrance piece and its bay, which the pieces'
-        // host part adds) as the first piece of a road.
+        // The pit stop tool lays the pit stop (its entrance piece and its bay, Scenes.Vehicles.cs)
+        // as the first piece of a road.
         GhostTrackInfo pitStop = drag._truckPitStopStraightGhost.GetComponent<GhostTrackInfo>();
         BuildingDragGhost(pitStop.gameObject, 1.5f, PitStopPrice);
         pitStop._isTruckPitStop = true;

@@ -168,9 +168,9 @@ public static partial class Scenes
         return bounce;
     }
 
-    // Truck road pieces are straight, 3 long, or turns. The pit stop is its entrance piece (the
-    // prefab's root) with the bay in front of it as a child piece, where the truck stops under the
-    // pit stop's claw track; a claw train on it fills the truck's load slot.
+    // Truck road pieces are straight, 3 long, or turns. The pit stop is its entrance piece (the prefab's
+    // root) with the bay in front of it as a child piece, where the truck stops under the pit
+    // stop's claw track; a claw train on it fills the truck's load slot.
     private static void TruckParts(Level level)
     {
         foreach (string type in new string[] { "TruckTrackSingle", "TruckTrackTurn", "TruckTrackTunnelEntrance", "TruckTrackTunnelExit", "TruckPitStopStation" })
