@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -111,10 +112,11 @@ namespace Game.Tests
         [Fact]
         public void J11_SelectedBuildingsOpenTheirPanelsAndTheControlsChangeThem()
         {
-            StartLevel();
+            // A colony whose one container holds six Iron Ore (as a tube filled it).
+            GameHost.Start();
+            GameHost.WriteSave("Level_Craters", "Builders", "ContainerSmall~-8.5~-0.5~5.5~0~0~0~1~Iron Ore~6~True~False~0~beginAcceptedTypes~endAcceptedTypes", GameHost.ReadSave("Level_Craters", "")[0]);
+            GameHost.LoadColony("Level_Craters", "Builders");
             Camera.main.GetComponent<Upgrades>()._unlockedConveyor = true;
-            Tool("Storage", "Container1x1");
-            PlaceAt(-8.5f, 5.5f);
             Tool("Transport", "TransferClaw");
             PlaceAt(-4.5f, 5.5f);
             Tool("Storage", "TransferTubeD2D");
@@ -139,6 +141,9 @@ namespace Game.Tests
             Assert.False(container.GetComponent<BasicContainerStandalone>()._resetItemTypeOnEmpty);
             Assert.True(Host.Find("ContainerTypeIronOre").GetComponent<UIButtonAcceptedRESOURCESelector>()._selectionHighlight.enabled);
             Assert.False(Host.Find("ContainerTypeAny").GetComponent<UIButtonAcceptedRESOURCESelector>()._selectionHighlight.enabled);
+            // Its button destroys what it holds.
+            InputScript.Run("click", "ContainerEmpty");
+            Assert.Equal(0, container.GetComponent<BasicContainerStandalone>()._ItemAmount);
 
             // A click on empty ground deselects it.
             PlaceAt(-12.5f, 10.5f);
@@ -195,7 +200,7 @@ namespace Game.Tests
             Assert.True(station._acceptedResourceDict.ContainsKey("Iron"));
 
             // A container in the factory joins one of its underground colours and leaves it on the
-            // second click; its button destroys what it holds.
+            // second click.
             Camera.main.GetComponent<Upgrades>()._unlockedUnderground = true;
             Tool("Storage", "Container1x1");
             PlaceAt(-27.5f, -4.5f);
@@ -217,22 +222,23 @@ namespace Game.Tests
             Assert.False(underground._currentlyAddedToUndergroundFactory);
             Assert.False(underground._displayUndergroundType1.gameObject.activeSelf);
             Assert.False(Host.Find("ContainerColor1").GetComponent<UIContainerColorConnectButton>()._selectedImage.enabled);
-            // Filled as a tube would fill it.
-            store._singleItemType = "Iron";
-            store._ItemAmount = 6;
-            InputScript.Run("click", "ContainerEmpty");
-            Assert.Equal(0, store._ItemAmount);
 
-            // A claw track piece with a putdown station at its middle, as a save loads it. Clicked,
-            // the station's panel shows and sets it.
-            ClawTrack claw = Scenes.VehiclePlace(Scenes.VehicleLoader()._clawTrackTriplePrefab, new Vector3(10f, 4f, 10f), 0f).GetComponent<ClawTrack>();
-            claw.SetOnPutdownStationAtPoint(claw._middlePutdownStation.transform.position, true);
-            Host.Run(2);
-            MouseAt(10f, 2.5f, 9.5f);
+            // A claw track dragged at the claw level, two pieces long, a putdown station built on
+            // its far piece with its tool. Clicked, the station's panel shows and sets it.
+            Camera.main.GetComponent<Upgrades>()._unlockedClawTrain = true;
+            Tool("ClawTrains", "ClawTrackSingle");
+            InputScript.Run("click", "Height2");
+            DragRun(10.5f, 7.5f, 10.5f, 9.5f);
+            Tool("ClawTrains", "ClawTrackPutDown");
+            PlaceAt(10.5f, 8.5f);
+            Press("Mouse 2");
+            MouseAt(10.5f, 2.5f, 8f);
             Press("Mouse 1");
             GameObject putdownPanel = Host.Find("Putdown Panel");
             Assert.True(putdownPanel.activeSelf);
-            Assert.Same(claw._middlePutdownStation, putdownPanel.GetComponent<UIAcceptedResourcesLoader>()._myLoadedGO);
+            GameObject putdown = putdownPanel.GetComponent<UIAcceptedResourcesLoader>()._myLoadedGO;
+            ClawTrack claw = putdown.transform.root.GetComponent<ClawTrack>();
+            Assert.Same(claw._middlePutdownStation, putdown);
             Assert.True(Host.Find("PutdownSwitchKnob").GetComponent<UIOnOffDrag>()._onValue);
             InputScript.Run("click", "PutdownOff OnMouseDownBehave");
             InputScript.Run("click", "PutdownSkipUp");
@@ -243,12 +249,15 @@ namespace Game.Tests
             Press("Mouse 1");
             Assert.False(Host.Find("PutdownSwitchKnob").GetComponent<UIOnOffDrag>()._onValue);
 
-            // A bounce station built at its back point: its panel turns it on, the other way, and
-            // to turn trains that hold fewer than its minimum of crates; never and the limits
-            // exclude each other.
-            ClawTrackBounceStation bounce = claw._backBounceStation;
-            bounce.gameObject.SetActive(true);
-            MouseAt(10f, 2.5f, 8.5f);
+            // A bounce station built with its tool on the other piece: its panel turns it on, the
+            // other way, and to turn trains that hold fewer than its minimum of crates; never and
+            // the limits exclude each other.
+            Camera.main.GetComponent<Upgrades>()._unlockedCrateGate = true;
+            Tool("ClawTrains", "ClawTrackBounce");
+            PlaceAt(10.5f, 7.5f);
+            Press("Mouse 2");
+            ClawTrackBounceStation bounce = Object.FindObjectsOfType<ClawTrackBounceStation>().Single();
+            MouseAt(10.5f, 2.5f, 7f);
             Press("Mouse 1");
             Assert.True(Host.Find("Bounce Panel").activeSelf);
             Assert.Equal("16", Host.Find("BounceMinCountText").GetComponent<UnityEngine.UI.Text>().text);
