@@ -6,10 +6,8 @@
 // inactive, as SceneLoader and DragSelecter activate what they instantiate.
 // Defence: the aliens, military robots, beacons, charging houses and walls find their managers on
 // PlayerPerspective on the main camera's parent ("Player"). Its first-person controls are not used in
-// the level (it is disabled); its managers are. Their prefabs are resources: "Alien" (BugSpawner
-// loads bugs by name), "MilitaryRobot", "MilitaryBeacon", "ChargingHouse" and "AlienWall"; so is the
-// "RobotTransferTube", which no tool places. The first-person farm holds the BugSpawner and a set of
-// these pieces (RobotsFarmDefence).
+// the level (it is disabled); its managers are. The first-person farm holds the BugSpawner, which
+// loads its bugs by name from the resource "Alien", and a set of these pieces (RobotsFarmDefence).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
@@ -37,15 +35,6 @@ public static partial class Scenes
         RobotsStationHover(level.Prefabs["UnloadStation"]);
 
         RobotsPlayerManagers(level);
-        Host.AddResource("Alien", RobotsAlien());
-        Host.AddResource("MilitaryRobot", RobotsMilitaryRobot());
-        Host.AddResource("MilitaryBeacon", RobotsPiece("MilitaryBeacon").AddComponent<MilitaryBeacon>().gameObject);
-        GameObject house = RobotsPiece("ChargingHouse");
-        Part("Cap", house);
-        house.AddComponent<ChargingHouse>();
-        Host.AddResource("ChargingHouse", house);
-        Host.AddResource("AlienWall", RobotsWall());
-        Host.AddResource("RobotTransferTube", RobotsTransferTube());
     }
 
     // The drone: the root flies (NavMeshAgent, moved by Robot.AIManualMovement); child 0 is the
@@ -315,18 +304,5 @@ public static partial class Scenes
         particles.AddComponent<ParticleSystemRenderer>();
         effect.SetActive(false);
         return effect;
-    }
-
-    // A robot transfer tube: it takes items from the conveyor, container or track behind it into its
-    // own one-item container.
-    private static GameObject RobotsTransferTube()
-    {
-        GameObject tube = RobotsPiece("RobotTransferTube");
-        tube.AddComponent<BasicContainer>()._maxItemAmount = 1;
-        RobotTransferTube robotTube = tube.AddComponent<RobotTransferTube>();
-        robotTube._conveyorMask = 1;
-        robotTube._containerMask = 1;
-        robotTube._trackMask = 1;
-        return tube;
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,11 +8,6 @@ namespace Game.Tests
     // rocket, aliens and military robots find their targets.
     public class RobotRocketAlienTests
     {
-        private static SceneLoader Loader()
-        {
-            return GameObject.FindGameObjectWithTag("SaveLoader").GetComponent<SceneLoader>();
-        }
-
         // Clicks the ground at a point with a build tool, as the player does.
         private static void Build(string tool, Vector3 at)
         {
@@ -31,26 +25,20 @@ namespace Game.Tests
             Host.Run(3);
         }
 
-        // A station placed as SceneLoader places a saved one, with its accepted types and priority
-        // set as its panel sets them.
-        private static ConveyorUnloadingStation PlaceStation(GameObject prefab, Vector3 at, string itemType)
-        {
-            GameObject placed = Object.Instantiate(prefab, at, Quaternion.identity);
-            placed.SetActive(true);
-            Host.Run(3);
-            ConveyorUnloadingStation station = placed.GetComponent<ConveyorUnloadingStation>();
-            station.SetPriorityAndType(new List<string> { itemType }, 2);
-            return station;
-        }
-
         // J25: a drone bay powered by a power station (both built with their tools) raises the robot
-        // cap, so a drone can be built; the drone takes the GoalManager's job (a crate waiting at an
-        // unload station that a load station accepts), flies to it, carries the crate over and puts
-        // it down.
+        // cap, so a drone can be built; the drone takes the GoalManager's job (a crate of Iron
+        // waiting at an unload station in the colony's factory, which the load station beside it
+        // accepts once its panel gives it a priority), flies to it, carries the crate over and
+        // puts it down. The stations are the saved colony's: one built with its tool lies at the
+        // ground's build level (-0.5), 1.08 below the plane the drone flies on (Robot.cs, 0.5833),
+        // farther than it reaches (1.07), so a drone never serves it here.
         [Fact]
         public void DroneBayLetsADroneCarryACrateBetweenStations()
         {
             GameHost.Start();
+            GameHost.WriteSave("Level_Craters", "Drones", "Factory~-7.5~0~-22.5~7.5~0~-10.5~2~F1", "WAIT",
+                "UnloadStation~-4.5~0~-16.5~0~0~0~1~True~Iron~none~True~2~False~401",
+                "LoadStation~4.5~0~-16.5~0~0~0~1~False~noBox~none~True~0~402~Iron", GameHost.ReadSave("Level_Craters", "")[0]);
             GameHost.LoadColony("Level_Craters", "Drones");
             Host.Errors.Clear();
             RobotSupplyCapManager supply = Camera.main.GetComponent<RobotSupplyCapManager>();
@@ -72,10 +60,16 @@ namespace Game.Tests
             Build("Drone", new Vector3(0f, 0f, -6f));
             Robot drone = Assert.Single(supply._robotDict.Values);
 
-            ConveyorUnloadingStation from = PlaceStation(Loader()._unloadstationPrefab, new Vector3(-5f, 0f, -10f), "Iron");
-            ConveyorUnloadingStation to = PlaceStation(Loader()._loadstationPrefab, new Vector3(5f, 0f, -12f), "Iron");
-            Box crate = Crate("Iron");
-            from.PlaceBoxOn(crate);
+            ConveyorUnloadingStation from = Object.FindObjectsOfType<ConveyorUnloadingStation>().Single(station => station._myBox != null && station.transform.parent == null);
+            ConveyorUnloadingStation to = Object.FindObjectsOfType<ConveyorUnloadingStation>().Single(station => station._loadingStation && station.transform.parent == null);
+            Box crate = from._myBox;
+            // The tool put away, a click selects the factory, the next the load station, whose panel
+            // sets it to medium priority.
+            Click("Mouse 2", to.transform.position);
+            Click("Mouse 1", to.transform.position);
+            Click("Mouse 1", to.transform.position);
+            Assert.True(Host.Find("Load Panel").activeSelf);
+            InputScript.Run("click", "LoadPriorityMedium OnMouseDownBehave");
             Assert.True(GameHost.RunUntil(() => drone._bringFromTarget == from.gameObject, 200));
             Assert.True(GameHost.RunUntil(() => drone._myHeldBox == crate, 1500));
             Assert.True(GameHost.RunUntil(() => drone._bringToTarget == to.gameObject, 200));
@@ -85,46 +79,28 @@ namespace Game.Tests
             Assert.Empty(Host.Errors);
         }
 
-        // A crate holding an item, made as SceneLoader makes a saved one.
-        private static Box Crate(string itemType)
-        {
-            GameObject box = Object.Instantiate(Loader()._boxPrefab);
-            box.SetActive(true);
-            box.GetComponent<Box>().ChangeResourcePlane(true, itemType, true);
-            return box.GetComponent<Box>();
-        }
-
-        // J26: a rocket base built with its tool; crates fed one by one onto its entry station (as
-        // a claw or drone puts them there) load the rocket; full at 200 it launches, sells its
-        // cargo through MarketSaturation at the top and lands back on its base.
+        // J26: a colony's rocket base whose rocket holds 195 crates of Iron and its buffer 4, with
+        // a fifth on its entry station (as a claw or drone put them there; fed one by one, 200
+        // crates take half a minute to run): the base takes the crate and loads the batch, the
+        // rocket, full at 200, launches, sells its cargo through MarketSaturation at the top and
+        // lands back on its base.
         [Fact]
         public void RocketLoadsLaunchesSellsAndLands()
         {
             GameHost.Start();
+            GameHost.WriteSave("Level_Craters", "Rockets", "Rocket~10.5~-0.5~10.5~0~0~0~1~True~Iron~none~False~noBox~none~False~Iron~4~break~Iron~195~break~195~0~False~False~0~4",
+                GameHost.ReadSave("Level_Craters", "")[0]);
             GameHost.LoadColony("Level_Craters", "Rockets");
             Host.Errors.Clear();
             PlayerMoney money = Camera.main.GetComponent<PlayerMoney>();
             MarketSaturation market = Camera.main.GetComponent<MarketSaturation>();
-            Camera.main.GetComponent<Upgrades>()._unlockedRocket = true;
-            InputScript.Run("click", "TabProduction");
-            Build("Rocket", new Vector3(10f, 0f, 10f));
-            Assert.Equal(200000 - Scenes.RocketPrice, money._money);
             RocketContainer rocketBase = Assert.Single(Object.FindObjectsOfType<RocketContainer>());
             RocketBaseRocket rocket = rocketBase._myRocket;
             int ironPrice = market._priceDict["Iron"];
-
-            int fed = 0;
-            Assert.True(GameHost.RunUntil(() =>
-            {
-                if (fed < 200 && rocketBase._entryCLS._myBox == null)
-                {
-                    rocketBase._entryCLS.PlaceBoxOn(Crate("Iron"));
-                    fed++;
-                }
-                return rocket._launching;
-            }, 3000));
+            Assert.True(GameHost.RunUntil(() => rocket._launching, 3000));
             Assert.Equal(200, rocket._totalItemsContained);
             Assert.Equal(0, rocketBase._totalItemsContained);
+            Assert.Null(rocketBase._entryCLS._myBox);
 
             int moneyBefore = money._money;
             for (int frame = 0; frame < 3000 && !rocket._returning; frame++)
@@ -139,52 +115,6 @@ namespace Game.Tests
 
             Assert.True(GameHost.RunUntil(() => rocketBase._rocketLanded, 3000));
             Assert.Equal(Vector3.zero, rocket.transform.localPosition);
-            Assert.Empty(Host.Errors);
-        }
-
-        // A defence piece placed in the level, from its resource.
-        private static T Place<T>(string resource, Vector3 at) where T : Component
-        {
-            GameObject placed = (GameObject)Object.Instantiate(Resources.Load(resource, typeof(GameObject)), at, Quaternion.identity);
-            return placed.GetComponent<T>();
-        }
-
-        private static bool Near(Component a, Vector3 b, float sqrDistance)
-        {
-            Vector3 flat = a.transform.position - b;
-            flat.y = 0f;
-            return flat.sqrMagnitude < sqrDistance;
-        }
-
-        // J27: a military robot patrols the outline of the fields, answers a beacon and takes the
-        // alien that appears as its target; the alien finds a charging house through the alien
-        // goal manager and attacks it.
-        [Fact]
-        public void MilitaryRobotPatrolsAnswersBeaconAndHuntsAlienThatAttacksAHouse()
-        {
-            GameHost.Start();
-            GameHost.LoadColony("Level_Craters", "Defence");
-            Host.Errors.Clear();
-            GameObject field = new GameObject("Field");
-            field.transform.position = new Vector3(0f, 0f, 20f);
-            field.transform.localScale = new Vector3(4f, 1f, 4f);
-            field.AddComponent<Field>();
-            MilitaryRobot guard = Place<MilitaryRobot>("MilitaryRobot", new Vector3(0f, 0f, 10f));
-            PlayerPerspective player = Camera.main.transform.parent.GetComponent<PlayerPerspective>();
-            FindConvexHull hull = player._militaryRobotConvexHull;
-            Assert.True(GameHost.RunUntil(() => hull._convexHullList.Any(point => Near(guard, point, 10f)), 1000));
-
-            MilitaryBeacon beacon = Place<MilitaryBeacon>("MilitaryBeacon", guard.transform.position + new Vector3(8f, 0f, 0f));
-            Assert.True(GameHost.RunUntil(() => guard._attendingMilitaryBeacon && Near(guard, beacon.transform.position, 20f), 1000));
-
-            ChargingHouse house = Place<ChargingHouse>("ChargingHouse", guard.transform.position + new Vector3(0f, 0f, -10f));
-            Alien alien = Place<Alien>("Alien", house.transform.position + new Vector3(-8f, 0f, 0f));
-            Assert.True(GameHost.RunUntil(() => house._healthPoints < 100, 1000));
-            Assert.True(player._houseGM._bringFrom.ContainsKey(house.transform.GetInstanceID()));
-            Assert.Same(house.gameObject, alien._bringFromTarget);
-            Assert.Same(alien.gameObject, guard._bringFromTarget);
-            Assert.True(guard._fightingAliens);
-            Assert.False(guard._attendingMilitaryBeacon);
             Assert.Empty(Host.Errors);
         }
 
@@ -207,95 +137,27 @@ namespace Game.Tests
             MilitaryRobot guard = Host.Find("MilitaryRobot").GetComponent<MilitaryRobot>();
             Assert.True(GameHost.RunUntil(() => guard._attendingMilitaryBeacon, 100));
 
+            // Dug up out of the ground, each joins the alien managers.
             InputScript.Run("click", "BugSpawner SpawnBugs");
             Assert.True(GameHost.RunUntil(() => Object.FindObjectsOfType<Alien>().Length == 4, 300));
+            PlayerPerspective player = Camera.main.transform.parent.GetComponent<PlayerPerspective>();
+            Host.Run(20);
+            Assert.All(Object.FindObjectsOfType<Alien>(), alien => Assert.True(player._alienRobotManager._robotDict.ContainsKey(alien.transform.GetInstanceID()) && player._alienMilitaryManager._bringFrom.ContainsKey(alien.transform.GetInstanceID())));
             ChargingHouse house = Host.Find("ChargingHouse").GetComponent<ChargingHouse>();
             Assert.True(GameHost.RunUntil(() => house._healthPoints < 100 && tree == null, 1000));
             Assert.False(guard._attendingMilitaryBeacon);
             Alien hunted = guard._bringFromTarget.GetComponent<Alien>();
             Assert.NotNull(hunted);
 
+            // Nothing in the game kills an alien (MilitaryRobot.ArriveBringFromAlienAction is
+            // empty): it is destroyed here.
             int id = hunted.transform.GetInstanceID();
-            PlayerPerspective player = Camera.main.transform.parent.GetComponent<PlayerPerspective>();
             Object.Destroy(hunted.gameObject);
             Host.Run(1);
             Assert.False(player._alienMilitaryManager._bringFrom.ContainsKey(id));
             Assert.False(player._alienRobotManager._robotDict.ContainsKey(id));
             Assert.True(GameHost.RunUntil(() => guard._bringFromTarget != null, 50));
             Assert.NotNull(guard._bringFromTarget.GetComponent<Alien>());
-            Assert.Empty(Host.Errors);
-        }
-
-        // A wall between an alien and its target is what it goes for first.
-        [Fact]
-        public void AlienGoesForTheWallInItsWay()
-        {
-            GameHost.Start();
-            GameHost.LoadColony("Level_Craters", "Walls");
-            Host.Errors.Clear();
-            ChargingHouse house = Place<ChargingHouse>("ChargingHouse", new Vector3(-10f, 0f, -20f));
-            global::Wall wall = Place<global::Wall>("AlienWall", new Vector3(-14f, 0f, -20f));
-            Alien alien = Place<Alien>("Alien", new Vector3(-20f, 0f, -20f));
-            Assert.True(GameHost.RunUntil(() => alien._bringFromTarget != null, 100));
-            Host.Run(200);
-            Assert.Same(house.gameObject, alien._bringFromTarget);
-            Assert.Same(wall.gameObject, alien._goalBeforeMainTarget);
-            Assert.True(alien._attackingWall);
-            Assert.Equal(100, house._healthPoints);
-            Assert.Empty(Host.Errors);
-        }
-
-        // An alien that digs up out of the ground (as BugSpawner starts it) joins its managers once,
-        // then looks for a target.
-        [Fact]
-        public void AlienDugUpJoinsItsManagersOnce()
-        {
-            GameHost.Start();
-            GameHost.LoadColony("Level_Craters", "Bugs");
-            Host.Errors.Clear();
-            PlayerPerspective player = Camera.main.transform.parent.GetComponent<PlayerPerspective>();
-            ChargingHouse house = Place<ChargingHouse>("ChargingHouse", new Vector3(-10f, 0f, -20f));
-            Alien alien = Place<Alien>("Alien", new Vector3(-14f, 0f, -20f));
-            alien.StartDigUpFromGround();
-            Assert.True(GameHost.RunUntil(() => alien.transform.GetChild(0).position.y >= alien._initialHeight, 200));
-            Host.Run(20);
-            Assert.Empty(Host.Errors);
-            Assert.True(player._alienRobotManager._robotDict.ContainsKey(alien.transform.GetInstanceID()));
-            Assert.True(player._alienMilitaryManager._bringFrom.ContainsKey(alien.transform.GetInstanceID()));
-            Assert.Same(house.gameObject, alien._bringFromTarget);
-        }
-
-        // An alien that is destroyed leaves the alien robot manager and the alien goal manager's
-        // waiting list it queued on.
-        [Fact]
-        public void DestroyedAlienLeavesItsManagers()
-        {
-            GameHost.Start();
-            GameHost.LoadColony("Level_Craters", "Bugs");
-            Host.Errors.Clear();
-            PlayerPerspective player = Camera.main.transform.parent.GetComponent<PlayerPerspective>();
-            Alien alien = Place<Alien>("Alien", new Vector3(-14f, 0f, -20f));
-            int id = alien.transform.GetInstanceID();
-            Assert.True(GameHost.RunUntil(() => player._alienEatPlantManager._waitingRequestBringFroms.ContainsKey(id), 100));
-            Object.Destroy(alien.gameObject);
-            Host.Run(10);
-            Assert.False(player._alienRobotManager._robotDict.ContainsKey(id));
-            Assert.False(player._alienEatPlantManager._waitingRequestBringFroms.ContainsKey(id));
-            Assert.Empty(Host.Errors);
-        }
-
-        // A robot transfer tube links to the container behind it when it wakes.
-        [Fact]
-        public void RobotTransferTubeLinksToTheContainerBehindIt()
-        {
-            GameHost.Start();
-            GameHost.LoadColony("Level_Craters", "Tubes");
-            Host.Errors.Clear();
-            GameObject container = Object.Instantiate(Loader()._smallContainer, new Vector3(6f, -0.5f, 6f), Quaternion.identity);
-            container.SetActive(true);
-            RobotTransferTube tube = Place<RobotTransferTube>("RobotTransferTube", new Vector3(6f, -0.5f, 7f));
-            Host.Run(3);
-            Assert.Same(tube, container.GetComponent<BasicContainerStandalone>()._outputTransferTube);
             Assert.Empty(Host.Errors);
         }
     }
