@@ -348,6 +348,10 @@ public static partial class Scenes
         BuildingSkip(putdown, "Putdown");
         BuildingSwitch(putdown, "Putdown");
         menus._clawTrainPutdownMenu = putdown.gameObject;
+        // A pit stop's putdown station: on or off.
+        UIAcceptedResourcesLoader pitStopPutdown = BuildingPanel(level, "ClawTrainPutdownPitstop", "PitStopPutdown");
+        BuildingSwitch(pitStopPutdown, "PitStopPutdown");
+        menus._clawTrainPutdownPitStopMenu = pitStopPutdown.gameObject;
 
         // A claw bounce station: on or off, the way of the trains it turns, and when it turns
         // them: always ("BounceNever" let through), or below its minimum or above its maximum of

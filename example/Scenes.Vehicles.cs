@@ -233,6 +233,10 @@ public static partial class Scenes
         collection._containedTracks.Add(overBayTrack);
         collection._forwardCLS1 = overBayTrack;
         bayTrack._currentClawTrackTrack = clawStop;
+        // Its putdown station over the bay shows; a click on it opens the pit stop's panel, whose
+        // switch turns it on.
+        overBayTrack._middlePutdownStation.GetComponent<PlayerSelectionAndHover>()._myObjectType = "ClawTrainPutdownPitstop";
+        overBayTrack._middlePutdownStation.transform.parent.gameObject.SetActive(true);
 
         // The truck: its sound, and one load slot.
         GameObject truck = level.Prefabs["Truck"];
@@ -546,29 +550,5 @@ public static partial class Scenes
         part.transform.localPosition = Vector3.zero;
         part.transform.localRotation = Quaternion.identity;
         return part;
-    }
-
-    public static SceneLoader VehicleLoader()
-    {
-        return GameObject.FindGameObjectWithTag("SaveLoader").GetComponent<SceneLoader>();
-    }
-
-    // A saved piece loaded: its prefab at the saved pose, then activated.
-    public static GameObject VehiclePlace(GameObject prefab, Vector3 position, float yaw)
-    {
-        GameObject piece = Object.Instantiate(prefab, position, Quaternion.Euler(0f, yaw, 0f));
-        piece.SetActive(true);
-        return piece;
-    }
-
-    // Pieces of a track prefab end to end from start along +z.
-    public static List<GameObject> PlaceTrackLine(GameObject prefab, Vector3 start, int count, float length)
-    {
-        List<GameObject> pieces = new List<GameObject>();
-        for (int i = 0; i < count; i++)
-        {
-            pieces.Add(VehiclePlace(prefab, start + Vector3.forward * (length * i), 0f));
-        }
-        return pieces;
     }
 }

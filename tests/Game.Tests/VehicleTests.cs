@@ -8,12 +8,27 @@ namespace Game.Tests
     // a new colony, driven through the panel that a click on the track opens.
     public class VehicleTests
     {
-        // A fresh colony of Level_Craters; what is logged from here on is the vehicles' own.
-        private static void LoadLevel()
+        // A colony of Level_Craters with the records given (as the game saves what a player built)
+        // besides the new colony's; what is logged from here on is the vehicles' own.
+        private static void LoadLevel(params string[] records)
         {
             GameHost.Start();
+            List<string> save = new List<string>(records);
+            save.Add(GameHost.ReadSave("Level_Craters", "")[0]);
+            GameHost.WriteSave("Level_Craters", "Vehicles", save.ToArray());
             GameHost.LoadColony("Level_Craters", "Vehicles");
             Host.Errors.Clear();
+        }
+
+        // A factory a player built, from one corner tile to the other, and an unload station in it
+        // holding a crate of Iron that a conveyor brought, as the game saves them.
+        private static string[] FactoryWithACrate(float x0, float z0, float x1, float z1, float stationX, float stationZ)
+        {
+            return new string[]
+            {
+                "Factory~" + x0 + "~0~" + z0 + "~" + x1 + "~0~" + z1 + "~3~701", "WAIT",
+                "UnloadStation~" + stationX + "~-0.5~" + stationZ + "~0~0~0~1~True~Iron~none~False~0~False~702"
+            };
         }
 
         private static int Money()
@@ -62,16 +77,6 @@ namespace Game.Tests
                 return track._forwardTrack;
             }
             return track._backTrack != from ? track._backTrack : null;
-        }
-
-        // A crate of itemType, as a conveyor brings one.
-        private static Box Crate(string itemType)
-        {
-            Box crate = Object.Instantiate(Scenes.VehicleLoader()._boxPrefab).GetComponent<Box>();
-            crate._itemType = itemType;
-            crate._hasItem = true;
-            crate.gameObject.SetActive(true);
-            return crate;
         }
 
         // A click on the point (x, y, z) where a track lies.
@@ -137,21 +142,19 @@ namespace Game.Tests
         [Fact]
         public void ClawTrainCarriesACrateFromPickupToPutdownAndIsSoldBack()
         {
-            LoadLevel();
+            // In the colony's factory, an unload station holding a crate to take from; a load station
+            // to put on built beside it (the tool's first click selects the factory); a claw track
+            // dragged over both at the second build level.
+            LoadLevel(FactoryWithACrate(-31.5f, -10.5f, -16.5f, 1.5f, -25.5f, -7.5f));
             Upgrades upgrades = Camera.main.GetComponent<Upgrades>();
-            upgrades._unlockedRefinerFactory = true;
             upgrades._unlockedConveyor = true;
             upgrades._unlockedClawTrain = true;
-            // In a factory, an unload station to take from and a load station to put on; a claw
-            // track dragged over both at the second build level.
-            BuildingTests.BuildFactory();
-            BuildingTests.Tool("Transport", "ConveyorUnloadingStation");
-            BuildingTests.PlaceAt(-24f, -4.5f);
-            BuildingTests.DragRun(-25.5f, -7.5f, -25.5f, -7.5f);
             BuildingTests.Tool("Transport", "ConveyorLoadingStation");
+            BuildingTests.PlaceAt(-24f, -4.5f);
             BuildingTests.DragRun(-25.5f, -2.5f, -25.5f, -2.5f);
             BuildingTests.Press("Mouse 2");
             ConveyorUnloadingStation pick = BuildingTests.Placed("UnloadStation")[0].GetComponent<ConveyorUnloadingStation>();
+            Box crate = pick._myBox;
             ConveyorUnloadingStation put = BuildingTests.Placed("LoadStation")[0].GetComponent<ConveyorUnloadingStation>();
             Lay("ClawTrackSingle", -25.5f, -9.5f, -25.5f, 0.5f, 2);
             Assert.NotNull(pick._myClawTrack);
@@ -165,8 +168,6 @@ namespace Game.Tests
             BuildingTests.PlaceAt(-25.5f, -2.5f);
             BuildingTests.Press("Mouse 2");
             Assert.Equal(before - 2 * Scenes.ClawStationPrice, Money());
-            Box crate = Crate("Iron");
-            pick.PlaceBoxOn(crate);
             int money = Money();
 
             // A click on the claw track opens its panel; a claw train is bought and started.
@@ -195,13 +196,6 @@ namespace Game.Tests
             Assert.DoesNotContain(Host.Errors, e => e.Contains("Exception"));
         }
 
-        // A piece where its tool doesn't build it (a station outside a factory), as a save places
-        // it: its prefab at the pose, then activated.
-        private static GameObject Place(GameObject prefab, float x, float y, float z)
-        {
-            return Scenes.VehiclePlace(prefab, new Vector3(x, y, z), 0f);
-        }
-
         // A building placed with its tool, from its tab, then the tool put away.
         private static GameObject Build(string tab, string tool, string saveType, float x, float z)
         {
@@ -216,8 +210,9 @@ namespace Game.Tests
         [Fact]
         public void TruckIsReleasedLoadedAtThePitStopAndSellsAtTheExit()
         {
-            LoadLevel();
-            SceneLoader loader = Scenes.VehicleLoader();
+            // North of the canyon, under its cliff, the colony's factory with a crate waiting at an
+            // unload station.
+            LoadLevel(FactoryWithACrate(-73.5f, 58.5f, -61.5f, 64.5f, -67.5f, 58.5f));
             Upgrades upgrades = Camera.main.GetComponent<Upgrades>();
             upgrades._unlockedClawTrain = true;
             // A bought arrival-rate tier: a truck every 5 seconds.
@@ -236,20 +231,28 @@ namespace Game.Tests
             Assert.Equal(money - 2 * Scenes.TunnelPrice - Scenes.PitStopPrice, Money());
             Lay("TruckTrackSingle", -67.5f, 43.5f, -67.5f, 47.5f);
             Assert.Equal(6, Line(entrance.GetComponent<Track>()).Count);
-            // The pit stop's claw track runs on past the exit, dragged at the claw level, over an
-            // unload station where a crate waits; a pickup station built over it with its tool,
-            // and the pit stop's switch on to put down into the parked truck.
-            ConveyorUnloadingStation pick = Place(loader._unloadstationPrefab, -67.5f, -0.5f, 58.5f).GetComponent<ConveyorUnloadingStation>();
-            Lay("ClawTrackSingle", -67.5f, 54.5f, -67.5f, 59.5f, 2);
+            // The pit stop's claw track runs on past the exit into the factory, dragged at the claw
+            // level, over the unload station; a pickup station built over it with its tool, and the
+            // pit stop's switch on to put down into the parked truck.
+            // The claw track tool's first click in the factory selects it.
+            ConveyorUnloadingStation pick = BuildingTests.Placed("UnloadStation")[0].GetComponent<ConveyorUnloadingStation>();
+            Box crate = pick._myBox;
+            BuildingTests.Tool("ClawTrains", "ClawTrackSingle");
+            InputScript.Run("click", "Height2");
+            BuildingTests.PlaceAt(-67.5f, 61.5f);
+            BuildingTests.DragRun(-67.5f, 54.5f, -67.5f, 59.5f);
+            BuildingTests.Press("Mouse 2");
             money = Money();
             BuildingTests.Tool("ClawTrains", "ClawTrackPickUp");
             BuildingTests.PlaceAt(-67.5f, 58.5f);
             BuildingTests.Press("Mouse 2");
             Assert.Equal(money - Scenes.ClawStationPrice, Money());
-            Box crate = Crate("Iron");
-            pick.PlaceBoxOn(crate);
             TruckTrack bay = pitStop.GetComponent<TruckTrack>()._myLoadStation;
-            bay._currentClawTrackTrack.GetComponent<ClawTrackCollection>().SetOnOffTruckStop(true);
+            ClickAt(-67.5f, 2f, 52f);
+            Assert.True(Host.Find("PitStopPutdown Panel").activeSelf);
+            InputScript.Run("click", "PitStopPutdownOn OnMouseDownBehave");
+            Assert.True(bay._currentClawTrackTrack.GetComponent<ClawTrackCollection>()._containedTracks[0].GetAnyPutdownStationOn());
+            InputScript.Run("click", "PitStopPutdownClose");
             ClickAt(-67.5f, 3.5f, 56.5f);
             Assert.True(Host.Find("Claw Train Menu").activeSelf);
             InputScript.Run("click", "AddClawTrain");
@@ -291,32 +294,43 @@ namespace Game.Tests
         [Fact]
         public void BigTrainIsReleasedTakesNoMoreThanTheSiloHoldsAndIsSoldAtTheExit()
         {
-            LoadLevel();
-            SceneLoader loader = Scenes.VehicleLoader();
+            // A colony with a big container of coal.
+            LoadLevel("ContainerBig~-64~-0.5~52~0~0~0~1~Coal~52~False~False~0~beginAcceptedTypes~endAcceptedTypes");
+            BasicContainerStandalone coal = BuildingTests.Placed("ContainerBig")[0].GetComponent<BasicContainerStandalone>();
             Upgrades upgrades = Camera.main.GetComponent<Upgrades>();
             upgrades._unlockedTrain = true;
             // A bought arrival-rate tier: a train every 2 seconds.
             upgrades._trainArrivalRate = 2f;
             // Through the canyon, a tunnel entrance and exit in its cliffs with train track dragged
-            // between them; a power station beside the entrance, each built with its tool.
+            // between them, each built with its tool.
             int money = Money();
             GameObject entrance = Build("Trains", "TrainTunnelEntrance", "TrainTrackTunnelEntrance", -67.5f, 40.5f);
             Build("Trains", "TrainTunnelExit", "TrainTrackTunnelExit", -67.5f, 55.5f);
-            Build("Utilities", "PowerStation", "PowerStation", -71.5f, 40.5f);
-            Assert.Equal(money - 2 * Scenes.TunnelPrice - Scenes.PowerStationPrice, Money());
+            Assert.Equal(money - 2 * Scenes.TunnelPrice, Money());
             money = Money();
             Lay("TrainTrackSingle", -67.5f, 43.5f, -67.5f, 53f);
             List<Track> line = Line(entrance.GetComponent<Track>());
             Assert.Equal(6, line.Count);
             Assert.Equal(money - 4 * Scenes.TrainTrackPrice, Money());
-            // Beside the second piece laid, a silo built with its tool holds 26 coal (as a tube
-            // fills it): less than two cars take.
+            // Beside the second piece laid, a silo built with its tool; a transfer tube from the
+            // container fills it until the container and the silo are even, and its panel turns it
+            // off: the silo holds less than two cars take.
             money = Money();
             Vector3 beside = line[2].transform.position + new Vector3(3f, 0f, 0f);
             BasicContainerStandalone store = Build("Trains", "TrainSilo", "TrainSilo", beside.x, beside.z).GetComponent<BasicContainerStandalone>();
             Assert.Equal(money - Scenes.TrainSiloPrice, Money());
-            store._singleItemType = "Coal";
-            store._ItemAmount = 26;
+            Build("Storage", "TransferTubeD2D", "TransferTubeD2D", beside.x, beside.z + 1f);
+            Assert.True(GameHost.RunUntil(() => store._ItemAmount > 0 && store._ItemAmount == coal._ItemAmount, 300));
+            ClickAt(beside.x, 0f, beside.z + 1f);
+            Assert.True(Host.Find("Tube Panel").activeSelf);
+            InputScript.Run("click", "TubeOff OnMouseDownBehave");
+            int held = store._ItemAmount;
+            Assert.Equal("Coal", store._singleItemType);
+            Assert.InRange(held, 21, 39);
+            // A power station beside the entrance, built with its tool, lets it release trains.
+            money = Money();
+            Build("Utilities", "PowerStation", "PowerStation", -71.5f, 40.5f);
+            Assert.Equal(money - Scenes.PowerStationPrice, Money());
             Host.Run(3);
             BigTrainTunnelEntrance tunnel = entrance.GetComponent<BigTrainTunnelEntrance>();
             Assert.True(tunnel._myWire.DetermineConnectionActive());
@@ -326,11 +340,12 @@ namespace Game.Tests
             BigTrain engine = tunnel._myTrain;
             Assert.True(engine.BigTrainLength() >= 3);
             // The cars stop at the silo's tube and empty it, and no further.
-            Assert.True(GameHost.RunUntil(() => store._ItemAmount < 26, 1500));
+            Assert.True(GameHost.RunUntil(() => store._ItemAmount < held, 1500));
             // At the exit the cars are sold and go back to the entrance.
             Assert.True(GameHost.RunUntil(() => !engine.gameObject.activeSelf && tunnel._trainFullyArrived, 3000));
             Assert.Equal(0, store._ItemAmount);
-            Assert.Equal(sold + 26, Sold("Coal"));
+            Assert.Equal(sold + held, Sold("Coal"));
+            Assert.Equal(held, coal._ItemAmount);
             Assert.DoesNotContain(Host.Errors, e => e.Contains("Exception"));
         }
     }
