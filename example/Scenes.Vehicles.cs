@@ -1,8 +1,6 @@
 // The level's vehicles (jobs J22-J24): what the mine cart, claw train, truck and big train prefabs
-// and their track pieces carry for the code that runs them, the track panels the player opens on a
-// selected track, and placement of track networks as SceneLoader.LoadFromStringArray places saved
-// pieces (Instantiate of its prefab at the saved pose, the saved values, then SetActive).
-using System.Collections.Generic;
+// and their track pieces carry for the code that runs them, and the track panels the player opens
+// on a selected track.
 using UnityEngine;
 
 public static partial class Scenes
