@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -14,6 +15,7 @@ public class MilitaryRobot : Robot
     public bool _requestedAliens;
     public bool _fightingAliens;
     public bool _requestedMilitaryBeacon;
+    public int _attackDamage = 10;
     private Vector3 _currentConvexPoint;
     private FindConvexHull _convexHullManager;
     private BeaconGoalManager _beaconGoalManager;
@@ -22,6 +24,7 @@ public class MilitaryRobot : Robot
     private bool _travellingToTowerBeacon;
     private bool _travelConvexHullLowToHigh = true;
     private float _startShootAlienDistance = 10.0f;
+    private float _shootCooldown = 1.0f;
     private float _arriveBeaconDistance = 20.0f;
     private float _arriveConvexPointDistance = 10.0f;
     private int _convexHullPointIndex = -1;
@@ -134,7 +137,26 @@ public class MilitaryRobot : Robot
 
     private void ArriveBringFromAlienAction()
     {
-            
+        StartCoroutine(ShootAlien());
+    }
+
+    /// <summary>
+    /// One shot per cooldown; an alien at 0 is destroyed (its OnDisable takes it off the managers)
+    /// and the robot stops fighting until it is handed the next one.
+    /// </summary>
+    IEnumerator ShootAlien()
+    {
+        _doingAction = true;
+        Alien alien = _bringFromTarget.GetComponent<Alien>();
+        alien._healthPoints -= _attackDamage;
+        if (alien._healthPoints <= 0)
+        {
+            Destroy(alien.gameObject);
+            _fightingAliens = false;
+        }
+        // Real time is used, as for the aliens' own attacks.
+        yield return new WaitForSecondsRealtime(_shootCooldown);
+        _doingAction = false;
     }
 
     private void ArriveBeaconAction()

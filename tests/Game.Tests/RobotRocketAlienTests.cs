@@ -121,8 +121,8 @@ namespace Game.Tests
         // J27 on the farm (the first-person scene, where the BugSpawner is): its button sends up a
         // swarm beyond the fields, three bugs and one for the one plant; the aliens reach and damage
         // their targets (the charging house, the tree they eat); the military robot leaves its
-        // beacon for an alien, and when that alien is killed it leaves the managers and the robot
-        // takes one of the others.
+        // beacon for an alien and shoots it; the killed alien leaves the managers and the robot
+        // takes one of the others, and once all are killed goes back to its beacon.
         [Fact]
         public void BugSpawnerSwarmAttacksTheFarmAndTheMilitaryRobotAnswers()
         {
@@ -149,15 +149,16 @@ namespace Game.Tests
             Alien hunted = guard._bringFromTarget.GetComponent<Alien>();
             Assert.NotNull(hunted);
 
-            // Nothing in the game kills an alien (MilitaryRobot.ArriveBringFromAlienAction is
-            // empty): it is destroyed here.
+            // The robot reaches it and shoots it down; the dead alien leaves the managers and the
+            // robot takes one of the others.
             int id = hunted.transform.GetInstanceID();
-            Object.Destroy(hunted.gameObject);
-            Host.Run(1);
+            Assert.True(GameHost.RunUntil(() => hunted == null, 3000));
             Assert.False(player._alienMilitaryManager._bringFrom.ContainsKey(id));
             Assert.False(player._alienRobotManager._robotDict.ContainsKey(id));
-            Assert.True(GameHost.RunUntil(() => guard._bringFromTarget != null, 50));
+            Assert.True(GameHost.RunUntil(() => guard._bringFromTarget != null, 100));
             Assert.NotNull(guard._bringFromTarget.GetComponent<Alien>());
+            // With the swarm shot down, it goes back to its beacon.
+            Assert.True(GameHost.RunUntil(() => Object.FindObjectsOfType<Alien>().Length == 0 && guard._attendingMilitaryBeacon, 5000));
             Assert.Empty(Host.Errors);
         }
     }
