@@ -631,9 +631,9 @@ public static partial class Scenes
         body.size = new Vector3(0.9f, 2f, 0.9f);
         PlayerSelectionAndHover selection = prefab.AddComponent<PlayerSelectionAndHover>();
         selection._myObjectType = objectType;
-        selection._hoverObject = BuildingInactivePart("Hover", prefab);
-        selection._selectionObject = BuildingInactivePart("Selection", prefab);
-        selection._destroyHover = BuildingInactivePart("Destroy Hover", prefab);
+        selection._hoverObject = BuildingOutline("Hover", prefab);
+        selection._selectionObject = BuildingOutline("Selection", prefab);
+        selection._destroyHover = BuildingOutline("Destroy Hover", prefab);
         selection._purchaseAmount = price;
         selection._myObjectSalePrice = price;
         selection._myObjectSalePriceFactoryOriginal = price;
@@ -877,9 +877,9 @@ public static partial class Scenes
     {
         PlayerSelectionAndHover selection = prefab.AddComponent<PlayerSelectionAndHover>();
         selection._myObjectType = objectType;
-        selection._hoverObject = BuildingInactivePart("Hover", prefab);
-        selection._selectionObject = BuildingInactivePart("Selection", prefab);
-        selection._destroyHover = BuildingInactivePart("Destroy Hover", prefab);
+        selection._hoverObject = BuildingOutline("Hover", prefab);
+        selection._selectionObject = BuildingOutline("Selection", prefab);
+        selection._destroyHover = BuildingOutline("Destroy Hover", prefab);
         selection._chargesPlayerOnCreation = false;
         selection._ceilingCastMask = 1 << BuildingLayer;
     }
@@ -1027,6 +1027,14 @@ public static partial class Scenes
     {
         part.AddComponent<MeshFilter>();
         part.AddComponent<MeshRenderer>().material = BlankMaterial();
+    }
+
+    // A selectable's hover, selection or destroy outline, hidden until shown: a blank renderer.
+    private static GameObject BuildingOutline(string name, GameObject prefab)
+    {
+        GameObject outline = BuildingInactivePart(name, prefab);
+        outline.AddComponent<MeshRenderer>().material = BlankMaterial();
+        return outline;
     }
 
     // The factory panel: power (child 4) and discount (child 2) rows, the no-door image, and the

@@ -450,6 +450,9 @@ public static partial class Scenes
         shield.hitPrefab.AddComponent<MeshRenderer>().material = BlankMaterial();
         shield.hitPrefab.AddComponent<FXVShieldHit>();
         jet.AddComponent<FXVJetWithShield>().shield = shield;
+        DemoGun gun = camera.AddComponent<DemoGun>();
+        gun._bulletPrefab = Host.Prefab("Bullet");
+        gun._bulletPrefab.AddComponent<FXVBullet>().speed = 50f;
         GameObject drone = Child("Drone", null);
         drone.transform.position = new Vector3(10f, 0f, 0f);
         drone.AddComponent<FXVSinPos>();
@@ -474,6 +477,21 @@ public static partial class Scenes
         blur.AddComponent<MeshFilter>();
         controller.motionVectorRenderer = blur.AddComponent<MeshRenderer>();
         controller.motionVectorRenderer.material = BlankMaterial();
+    }
+
+    // The demo's gun: each click shoots a bullet from its camera along the ray through the mouse.
+    private class DemoGun : MonoBehaviour
+    {
+        public GameObject _bulletPrefab;
+
+        private void Update()
+        {
+            if (Input.GetMouseButtonDown(0))
+            {
+                Ray ray = GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
+                Instantiate(_bulletPrefab, ray.origin, Quaternion.identity).GetComponent<FXVBullet>().Shoot(ray.direction);
+            }
+        }
     }
 
     // "ToolsTileGrid", a tile grid: TileMeshGenMaster lays out its blocks of tiles from the tile parent prefab, each
