@@ -1,8 +1,11 @@
 // The host's input: lines of "frame action args", applied before that frame runs.
 //   key <KeyCode> down|up        button <name> down|up       axis <name> <value>
 //   mouse <x> <y>                mousebutton <0-2> down|up
-//   click <object> [method]      calls the object's UI handler (OnMouseClickBehavior by default),
-//                                as the Inspector-hooked button would
+//   click <object> [method] [argument]
+//                                calls the object's UI handler (OnMouseClickBehavior by default),
+//                                as the Inspector-hooked button would, with the button's argument
+//   toggle <object>              ticks or unticks the Toggle on that object, as a click on it does
+//                                (its hooked handlers hear it)
 //   type <object> <text>         sets the InputField on that object
 //   slider <object> <value>      moves the Slider on that object (its hooked handlers hear it)
 //   drag <object> <dx> <dy>      drags the pointer that far over the object: its Drag handler
@@ -77,7 +80,21 @@ public class InputScript
             case "click":
                 {
                     string name = Name(args, out rest);
-                    Click(name, rest.Length > 0 ? rest : "OnMouseClickBehavior");
+                    string method = rest.Length > 0 ? Name(rest, out rest) : "OnMouseClickBehavior";
+                    if (rest.Length > 0)
+                    {
+                        Call(Find(name), method, new Type[] { typeof(string) }, Name(rest, out rest));
+                    }
+                    else
+                    {
+                        Click(name, method);
+                    }
+                }
+                break;
+            case "toggle":
+                {
+                    Toggle toggle = Find(Name(args, out rest)).GetComponent<Toggle>();
+                    toggle.isOn = !toggle.isOn;
                 }
                 break;
             case "type":

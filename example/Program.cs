@@ -1,6 +1,6 @@
 // The host: does what Unity's player does and no more. It points Application.dataPath at data/,
 // registers the scene builders, loads "MainMenuLevelSelect" (or the registered scene named) and
-// runs frames until the game quits or the frames asked for have run.
+// runs frames until the game quits or the frames asked for have run, then quits as the player does.
 //
 //   dotnet run --project example [frames] [input-file] [scene]
 //
@@ -47,6 +47,7 @@ public static class Program
             }
             frame++;
         }
+        Host.Quit();
         Console.WriteLine("Host: ran " + frame + " frames, scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + (Host.QuitRequested ? ", quit by the game" : ""));
         return 0;
     }

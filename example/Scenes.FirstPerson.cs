@@ -106,6 +106,7 @@ public static partial class Scenes
         seed.GetComponent<Item>()._growthRate = 0.05f;
         GameObject ore = FirstPersonItem("Ore", 20);
         Host.AddResource("OreC", ore);
+        inventory.ItemTypes.AddRange(new[] { orange.GetComponent<Item>(), ore.GetComponent<Item>() });
 
         // The plant the seed grows: a fruit tree that grows its stem and then its fruit, and
         // that leaves a bush when it goes, which fruits when its stem has played.
@@ -234,10 +235,12 @@ public static partial class Scenes
         return item;
     }
 
-    // Puts amount of an item into a slot, as the Inspector fills a starting inventory.
+    // Puts amount of an item into a slot, as the Inspector fills a starting inventory; the item is
+    // one of the inventory's item types.
     private static void FirstPersonStock(InventoryManager inventory, int slot, GameObject itemPrefab, int amount)
     {
         inventory.Slots[slot] = FirstPersonStack(inventory.transform, itemPrefab, amount);
+        inventory.ItemTypes.Add(itemPrefab.GetComponent<Item>());
     }
 
     private static void FirstPersonStock(Container container, int slot, GameObject itemPrefab, int amount)
@@ -382,7 +385,9 @@ public static partial class Scenes
     // axes move whose position Example01 saves and loads (and saves when the scene goes, if its
     // toggle says so), Example02's score and its amount per click, Example03's three cubes saved as
     // one array and Example04's achievements, one text row each. The buttons call the examples'
-    // handlers; the toggle and the amount's input field tell theirs of each change.
+    // handlers (an achievement's button UnlockAchievement with its key: `click Example04
+    // UnlockAchievement "Achievement 2"`); the toggle and the amount's input field tell theirs of
+    // each change.
     public const string SaveGameProExamplesScene = "SaveGameProExamples";
 
     public static void BuildSaveGameProExamples()

@@ -1,7 +1,7 @@
 // Stands in for S_Inventory's Container (an outside inventory asset) with the members the game
 // added to it: a box of item slots that robots, machines, transfer tubes and the player fill and
 // empty, that offers itself to goal managers as a drop-off, whose panel the player opens and
-// closes, and whose items are saved through SaveGamePro.
+// closes, and whose items are saved through SaveGamePro and loaded back when it is put back.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -37,8 +37,14 @@ namespace S_Inventory
         /// </summary>
         public List<string> _bringToItemTypes = new List<string>();
 
+        // A container the SaveLoader put back gets the items saved under its id.
         void Start()
         {
+            SaveReport report = GetComponent<SaveReport>();
+            if (report != null)
+            {
+                ItemSlots.Load(Slots, transform, "Container" + report._identifier, InvManager.ItemTypes);
+            }
             AddBringTos();
         }
 

@@ -24,11 +24,15 @@ namespace S_Inventory
         /// </summary>
         public Item[] Slots = new Item[20];
         public List<int> Currencies = new List<int>();
+        /// <summary>
+        /// Every item type, one prefab each: what saved slots are filled back with.
+        /// </summary>
+        public List<Item> ItemTypes = new List<Item>();
 
         // What the last save holds replaces the starting items and currencies.
         void Awake()
         {
-            ItemSlots.Load(Slots, transform, "Inventory");
+            ItemSlots.Load(Slots, transform, "Inventory", ItemTypes);
             Currencies = SaveGamePro.SaveGame.LoadListIfExists<int>("InventoryCurrencies") ?? Currencies;
         }
 

@@ -1,5 +1,6 @@
 // Stands in for the slot storage of S_Inventory (an outside inventory asset), shared by its
 // Container and InventoryManager: items kept in a fixed number of slots, stacked up to MaxAmount.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace S_Inventory
@@ -120,11 +121,11 @@ namespace S_Inventory
         }
 
         /// <summary>
-        /// Puts back what Save wrote under key, if anything: each saved slot gets a copy of a held
-        /// item of that name with the saved amount, parented to the holder and hidden; the items
-        /// held before are destroyed. A name no held item carries is left out.
+        /// Puts back what Save wrote under key, if anything: each saved slot gets a copy of the item
+        /// type of that name with the saved amount, parented to the holder and hidden; the items
+        /// held before are destroyed. A name no item type carries is left out.
         /// </summary>
-        internal static void Load(Item[] slots, Transform holder, string key)
+        internal static void Load(Item[] slots, Transform holder, string key, List<Item> itemTypes)
         {
             string[] names = SaveGamePro.SaveGame.LoadArrayIfExists<string>(key + "_itemNames");
             int[] amounts = SaveGamePro.SaveGame.LoadArrayIfExists<int>(key + "_itemAmounts");
@@ -137,7 +138,7 @@ namespace S_Inventory
             for (int i = 0; i < slots.Length; i++)
             {
                 slots[i] = null;
-                Item template = i < names.Length && names[i] != string.Empty ? System.Array.Find(held, h => h != null && h.Name == names[i]) : null;
+                Item template = i < names.Length && names[i] != string.Empty ? itemTypes.Find(t => t.Name == names[i]) : null;
                 if (template != null)
                 {
                     slots[i] = Object.Instantiate(template.gameObject, holder).GetComponent<Item>();

@@ -786,6 +786,7 @@ namespace UnityEngine
         {
             if (s_QuitRequested)
             {
+                Quit();
                 return false;
             }
             if (s_PendingScene != null)
@@ -824,7 +825,27 @@ namespace UnityEngine
             ResumeRoutines(Phase.EndOfFrame);
             ProcessPendingDestroy();
             Input.EndFrame();
+            if (s_QuitRequested)
+            {
+                Quit();
+            }
             return !s_QuitRequested;
+        }
+
+        // The player quits: every behaviour hears OnApplicationQuit, then every object is disabled
+        // and destroyed (roots last made first). Once done, nothing is left to hear it again.
+        internal static void Quit()
+        {
+            SendToAll("OnApplicationQuit", false);
+            List<GameObject> roots = new List<GameObject>(SceneGameObjects());
+            roots.Reverse();
+            foreach (GameObject go in roots)
+            {
+                if (go.m_Transform.m_Parent == null)
+                {
+                    DestroyNow(go);
+                }
+            }
         }
 
         internal static void Reset()
@@ -909,6 +930,12 @@ namespace UnityEngine
         public static bool Step()
         {
             return Runtime.Frame();
+        }
+
+        // The host's frames have run out: the player quits as it does on Application.Quit.
+        public static void Quit()
+        {
+            Runtime.Quit();
         }
 
         public static int Run(int frames)

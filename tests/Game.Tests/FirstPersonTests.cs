@@ -168,8 +168,9 @@ namespace Game.Tests
         // J36: what the player placed is saved with key 8 (the SaveLoader's records, by SaveGamePro)
         // and again by the quit button; the next start loads it back on Awake: the plots (one
         // planted, with its growing tree), the bush the harvested tree left on its plot, the fence,
-        // the open gate, the container and the one fruit robot with the fruit it carries, which it
-        // then delivers; the player keeps the way it faced and what is left of its items.
+        // the open gate, the container with the two fields stored in it and the one fruit robot
+        // with the fruit it carries, which it then delivers; the player keeps the way it faced and
+        // what is left of its items.
         [Fact]
         public void SaveLoaderSavesThePlacedObjectsAndLoadsThemOnTheNextStart()
         {
@@ -188,6 +189,12 @@ namespace Game.Tests
             Select(6);
             Click(0, new Vector3(2.5f, 0f, 1.5f));
             Click(1, new Vector3(1f, 0.5f, 6f));
+            Click(1, new Vector3(2f, 0.5f, 1f));
+            Host.SetKey(Scenes.FirstPersonActionKey, true);
+            Host.Run(2);
+            Host.SetKey(Scenes.FirstPersonActionKey, false);
+            Select(5);
+            InputScript.Run("click", "ContainerPanel StoreSelectedItem");
             FruitRobot robot = Host.Find("FruitRobot").GetComponent<FruitRobot>();
             Assert.True(GameHost.RunUntil(() => robot._currentCollectionCount > 0, 1500));
             Select(2);
@@ -225,15 +232,16 @@ namespace Game.Tests
             Assert.Equal(2, loaded._storedItems["Orange"]);
             Assert.Equal(facing, Host.Find("Player").transform.rotation);
             InventoryManager inventory = Host.Find("Player").GetComponent<InventoryManager>();
-            Assert.Equal(new[] { 1, 8, 4, 1, 2, 1 }, new[] { "Ho", "Seed", "Fence", "Gate", "Field", "Container" }.Select(i => Amount(inventory, i)));
+            Assert.Equal(new[] { 1, 8, 4, 1, 0, 1 }, new[] { "Ho", "Seed", "Fence", "Gate", "Field", "Container" }.Select(i => Amount(inventory, i)));
 
-            // The loaded robot, full, takes its fruit to the container, where the player sees it.
+            // The loaded robot, full, takes its fruit to the container, where the player sees it by the
+            // fields.
             Assert.True(GameHost.RunUntil(() => loaded._currentCollectionCount == 0, 500));
             Click(1, container.transform.position);
             Host.SetKey(Scenes.FirstPersonActionKey, true);
             Host.Run(2);
             Host.SetKey(Scenes.FirstPersonActionKey, false);
-            Assert.Equal("Orange x2\n", Host.Find("Items").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Field x2\nOrange x2\n", Host.Find("Items").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Empty(Host.Errors);
         }
 

@@ -42,9 +42,7 @@ namespace Game.Tests
             Directory.Delete(folder, true);
         }
 
-        // The demo scene, started on a save folder (it reads nothing from data/); starting again on
-        // the same folder ends the running one first (its scripts' OnDestroy saves), as quitting
-        // does.
+        // The demo scene, started on a save folder (it reads nothing from data/).
         private static void StartExamples(string folder)
         {
             Host.Reset();
@@ -71,7 +69,7 @@ namespace Game.Tests
         // the three cubes as one array (Example03) come back where they were saved; the score and
         // the amount per click (Example02), the achievements dictionary (Example04) and a Toggle
         // through the example converter SaveGameTypeToggle are restored; what Example01 and
-        // Example02 save when the scene goes is there on the next start.
+        // Example02 save when the program quits is there on the next start.
         [Fact]
         public void ExamplesSaveAndLoadTheirValuesThroughFiles()
         {
@@ -97,19 +95,18 @@ namespace Game.Tests
             InputScript.Run("click", "Example02 AddScore");
             Assert.Equal("Score: 9", Host.Find("Score").GetComponent<Text>().text);
 
-            Example04 achievements = Host.Find("Example04").GetComponent<Example04>();
-            achievements.UnlockAchievement("Achievement 2");
+            InputScript.Run("click", "Example04 UnlockAchievement \"Achievement 2\"");
             InputScript.Run("click", "Example04 Save");
-            achievements.UnlockAchievement("Achievement 2");
+            InputScript.Run("click", "Example04 UnlockAchievement \"Achievement 2\"");
             InputScript.Run("click", "Example04 Load");
             Host.Run(1);
-            Transform rows = achievements.achievementsContainer;
+            Transform rows = Host.Find("Example04").GetComponent<Example04>().achievementsContainer;
             Assert.Equal(new[] { "Achievement 1: Locked", "Achievement 2: Unlocked", "Achievement 3: Locked" },
                 Enumerable.Range(0, rows.childCount).Select(i => rows.GetChild(i).GetComponent<Text>().text));
 
             Toggle saveOnDestroy = Host.Find("Save On Destroy").GetComponent<Toggle>();
             Assert.False(saveOnDestroy.isOn);
-            saveOnDestroy.isOn = true;
+            InputScript.Run("toggle", "\"Save On Destroy\"");
             Assert.True(Host.Find("Example01").GetComponent<Example01>().saveOnDestroy);
             SaveGame.Save(saveOnDestroy, "toggle");
             Toggle other = Host.Find("Save On Score Changed").GetComponent<Toggle>();
@@ -118,6 +115,8 @@ namespace Game.Tests
             Assert.True(other.isOn);
             Move("Horizontal", 1);
             Assert.Empty(Host.Errors);
+            Host.Quit();
+            Assert.Equal(5, SaveGame.Load<int>("configurations/scoreToAdd"));
 
             StartExamples(folder);
             Assert.True(Host.Find("Save On Destroy").GetComponent<Toggle>().isOn);
