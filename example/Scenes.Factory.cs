@@ -18,6 +18,7 @@ public static partial class Scenes
     public static readonly Vector3 IronOreDeposit = new Vector3(40.5f, -0.5f, 40.5f);
     public static readonly Vector3 CoalOreDeposit = new Vector3(40.5f, -0.5f, 20.5f);
     public static readonly Vector3 CrudeOilDeposit = new Vector3(40.5f, -0.5f, 0.5f);
+    public static readonly Vector3 GoldOreDeposit = new Vector3(40.5f, -0.5f, -19.5f);
 
     // The legacy pipe grid's storage and the vertical door, away from where pieces are placed.
     public static readonly Vector3 LegacyPowerStorage = new Vector3(-200f, 0f, -200f);
@@ -44,6 +45,7 @@ public static partial class Scenes
         FactoryDeposit("Iron Ore Deposit North", "Iron Ore", IronOreDeposit);
         FactoryDeposit("Coal Ore Deposit", "Coal Ore", CoalOreDeposit);
         FactoryDeposit("Crude Oil Deposit", "Crude Oil", CrudeOilDeposit);
+        FactoryDeposit("Gold Ore Deposit", "Gold Ore", GoldOreDeposit);
 
         FactoryBox(level.Box);
         GameObject conveyorParent = FactoryConveyorParentPrefab();

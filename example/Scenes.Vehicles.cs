@@ -268,8 +268,8 @@ public static partial class Scenes
 
     // Train track pieces are straight, TrainTrackLength long, or turns, with three transfer
     // points along them where a train silo's tube feeds the train. The train track tool lays the
-    // straights, priced per piece. The tunnel entrance releases an engine and cabooses while its
-    // power wire is connected.
+    // straights and turns, priced per piece. The tunnel entrance releases an engine and cabooses
+    // while its power wire is connected.
     private static void BigTrainParts(Level level)
     {
         foreach (string type in new string[] { "TrainTrackSingle", "TrainTrackTurn", "TrainTrackTunnelEntrance", "TrainTrackTunnelExit" })
@@ -296,6 +296,12 @@ public static partial class Scenes
             piece.GetComponent<TrainMeshReference>()._mineCartTrack = piece.GetComponent<Track>();
         }
         BuildingDragGhost(drag._trainTrackStraightGhost, TrainTrackLength / 2f, TrainTrackPrice);
+        // The turn's ghost reaches each way as far as the turn's ends lie from its corner: the
+        // tool starts the run after the turn that far past it.
+        drag._trainTrackTurnGhost = Ghost(drag._trainTrackTurnPrefab).gameObject;
+        BuildingDragGhost(drag._trainTrackTurnGhost, TrainTrackTurnSize, TrainTrackTurnPrice);
+        drag._trainTrackTurnGhost.GetComponent<GhostTrackInfo>()._isTurn = true;
+        drag._trainTrackTurnGhost.GetComponent<GhostTrackInfo>()._isTrainTrackGhost = true;
         // As the other track tools' start ghosts, it lifts the run back to the build level.
         drag._trainTrackStraightGhost.GetComponent<GhostTrackInfo>()._topOrRightSideHeightModifier = 1f;
         drag._trainTrackStraightGhost.GetComponent<GhostTrackInfo>()._bottomOrLeftSideHeightModifier = 1f;

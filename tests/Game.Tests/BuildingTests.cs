@@ -640,6 +640,7 @@ namespace Game.Tests
             upgrades._unlockedRefinerFactory = true;
             upgrades._unlockedConveyor = true;
             upgrades._unlockedClawTrain = true;
+            upgrades._unlockedTrain = true;
 
             // Conveyors and stations go inside a factory; the tool's first click selects it.
             BuildFactory();
@@ -658,22 +659,26 @@ namespace Game.Tests
             Assert.Single(Placed("UnloadStation"));
             Assert.Equal(money - 9 * Scenes.ConveyorPrice - Scenes.ConveyorTurnPrice - 2 * Scenes.StationPrice, Money);
 
-            // A mine cart track, a road and a claw track, each dragged round a corner: what they
-            // charge is the price of the pieces laid, as the cursor showed while dragging.
+            // A mine cart track, a road, a claw track and a train track, each dragged round a
+            // corner: what they charge is the price of the pieces laid, as the cursor showed while
+            // dragging.
             Dictionary<string, int> mine = new Dictionary<string, int> { { "MineTrackSingle", Scenes.MineTrackSinglePrice }, { "MineTrackTriple", 3 * Scenes.MineTrackSinglePrice }, { "MineTrackTurn", Scenes.MineTrackTurnPrice } };
             Dictionary<string, int> road = new Dictionary<string, int> { { "TruckTrackSingle", Scenes.RoadPrice }, { "TruckTrackTurn", Scenes.RoadTurnPrice } };
             Dictionary<string, int> claw = new Dictionary<string, int> { { "ClawTrackSingle", Scenes.ClawPrice }, { "ClawTrackTriple", 3 * Scenes.ClawPrice }, { "ClawTrackTurn", Scenes.ClawTurnPrice } };
-            string[] tabs = { "MineCarts", "Trucks", "ClawTrains" };
-            string[] tools = { "MinecartSingle", "TruckTrackSingle", "ClawTrackSingle" };
-            Dictionary<string, int>[] pieces = { mine, road, claw };
-            string[] turns = { "MineTrackTurn", "TruckTrackTurn", "ClawTrackTurn" };
-            for (int i = 0; i < 3; i++)
+            Dictionary<string, int> train = new Dictionary<string, int> { { "TrainTrackSingle", Scenes.TrainTrackPrice }, { "TrainTrackTurn", Scenes.TrainTrackTurnPrice } };
+            string[] tabs = { "MineCarts", "Trucks", "ClawTrains", "Trains" };
+            string[] tools = { "MinecartSingle", "TruckTrackSingle", "ClawTrackSingle", "TrainTrackSingle" };
+            Dictionary<string, int>[] pieces = { mine, road, claw, train };
+            string[] turns = { "MineTrackTurn", "TruckTrackTurn", "ClawTrackTurn", "TrainTrackTurn" };
+            for (int i = 0; i < 4; i++)
             {
                 money = Money;
                 float z = 20.5f + 20f * i;
+                // The train's turn is wider: its drag goes further.
+                float far = i < 3 ? 1f : 3f;
                 Tool(tabs[i], tools[i]);
                 PlaceAt(0.5f, z);
-                MouseAt(9.5f, 0f, z + 12f);
+                MouseAt(0.5f + 9f * far, 0f, z + 12f * far);
                 Host.Run(2);
                 int shown = Drag._cursorSetter._attemptBuildingCost;
                 Press("Mouse 1");

@@ -199,12 +199,14 @@ namespace Game.Tests
         // A building placed with its tool, from its tab, then the tool put away.
         private static GameObject Build(string tab, string tool, string saveType, float x, float z)
         {
+            List<GameObject> before = BuildingTests.Placed(saveType);
             BuildingTests.Tool(tab, tool);
             BuildingTests.PlaceAt(x, z);
             string error = Camera.main.GetComponent<DragSelecter>()._cursorSetter._attemptBuildingErrorKey;
             BuildingTests.Press("Mouse 2");
-            Assert.True(BuildingTests.Placed(saveType).Count == 1, tool + ": " + error);
-            return BuildingTests.Placed(saveType)[0];
+            List<GameObject> placed = BuildingTests.Placed(saveType).FindAll(piece => !before.Contains(piece));
+            Assert.True(placed.Count == 1, tool + ": " + error);
+            return placed[0];
         }
 
         [Fact]
@@ -298,7 +300,24 @@ namespace Game.Tests
             LoadLevel("ContainerBig~-64~-0.5~52~0~0~0~1~Coal~52~False~False~0~beginAcceptedTypes~endAcceptedTypes");
             BasicContainerStandalone coal = BuildingTests.Placed("ContainerBig")[0].GetComponent<BasicContainerStandalone>();
             Upgrades upgrades = Camera.main.GetComponent<Upgrades>();
-            upgrades._unlockedTrain = true;
+            // The research tree asks 15 Gold Ore researched for the train: a mining rig on the
+            // map's gold deposit feeds a research dome by a tube, a power station powers both.
+            float x = Scenes.GoldOreDeposit.x, z = Scenes.GoldOreDeposit.z;
+            Build("Utilities", "PowerStation", "PowerStation", x - 4f, z + 1f);
+            Build("Production", "MiningRig", "MiningRig", x, z);
+            ResearchDome dome = Build("Buildings", "ResearchBay", "ResearchDome", x, z + 2f).GetComponent<ResearchDome>();
+            Build("Storage", "TransferTubeD2D", "TransferTubeD2D", x, z + 1f);
+            Host.FrameTime = 1f;
+            Assert.True(GameHost.RunUntil(() => dome.GetResearchCount() == 15, 1500));
+            Host.FrameTime = 0.02f;
+            // The dome's points are claimed from its panel and spent on the train's unlock.
+            ClickAt(x, 1f, z + 2f);
+            Assert.True(Host.Find("ResearchBayPanel").activeSelf);
+            InputScript.Run("click", "ResearchClaim");
+            InputScript.Run("click", "Unlock_TrainTrackSingle");
+            InputScript.Run("click", "UnlockResearch");
+            Host.Step();
+            Assert.True(upgrades._unlockedTrain);
             // A bought arrival-rate tier: a train every 2 seconds.
             upgrades._trainArrivalRate = 2f;
             // Through the canyon, a tunnel entrance and exit in its cliffs with train track dragged
