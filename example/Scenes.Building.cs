@@ -514,12 +514,13 @@ public static partial class Scenes
         BuildingSingle(drag._powerPoleGhost, "PowerPole", PowerPolePrice);
         BuildingPowerPole(level, drag._powerPoleGhost);
         BuildingSingle(drag._transfterTubeD2DGhost, "TransferTubeD2D", TransferTubeD2DPrice);
-        BuildingPorts(drag._transfterTubeD2DGhost, 0f);
+        BuildingPorts(drag._transfterTubeD2DGhost, Vector3.zero);
         drag._transfterTubeD2DGhost._isTransferTube = true;
         drag._transfterTubeD2DGhost._inputPortCheckLayerMask = 1 << 0;
         drag._transfterTubeD2DGhost._outputPortCheckLayerMask = 1 << 0;
         BuildingSingle(drag._transfterClawGhost, "TransferClaw", TransferClawPrice);
-        BuildingPorts(drag._transfterClawGhost, 0.5f);
+        BuildingPorts(drag._transfterClawGhost, Vector3.left);
+        drag._transfterClawGhost._requiresInside = true;
         drag._transfterClawGhost._isTransferClaw = true;
         drag._transfterClawGhost._transferClawCheckMask = 1 << 0;
 
@@ -567,7 +568,7 @@ public static partial class Scenes
         BuildingSingle(drag._transfterTubeD2D3Ghost, "TransferTubeD2D3", TransferTubeD2D3LPrice);
         foreach (GhostTrackInfo tube in new GhostTrackInfo[] { drag._transfterTubeD2T, drag._transfterTubeT2D, drag._transfterTubeD2D3Ghost })
         {
-            BuildingPorts(tube, tube == drag._transfterTubeD2D3Ghost ? 1f : 0f);
+            BuildingPorts(tube, tube == drag._transfterTubeD2D3Ghost ? Vector3.forward : Vector3.zero);
             tube._isTransferTube = true;
             tube._inputPortCheckLayerMask = 1 << 0;
             tube._outputPortCheckLayerMask = 1 << 0;
@@ -663,17 +664,18 @@ public static partial class Scenes
         return part;
     }
 
-    // The ports of a transfer tube or claw: input behind, output ahead, each one cell wide. A tube's
-    // sit at its middle, as the tube's own input and output do: the ghost checks one unit past them.
-    private static void BuildingPorts(GhostTrackInfo ghost, float offset)
+    // The ports of a transfer tube or claw, each one cell wide: a tube's input behind, output ahead,
+    // at its middle, as the tube's own input and output do (the ghost checks one unit past them); a
+    // claw's on the belts it reads, input on its right, output on its left.
+    private static void BuildingPorts(GhostTrackInfo ghost, Vector3 ahead)
     {
         GameObject input = Part("Input Port", ghost.gameObject);
-        input.transform.localPosition = new Vector3(0f, 0.5f, -offset);
+        input.transform.localPosition = new Vector3(0f, 0.5f, 0f) - ahead;
         input.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
         input.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
         ghost._inputPortCheck = input.transform;
         GameObject output = Part("Output Port", ghost.gameObject);
-        output.transform.localPosition = new Vector3(0f, 0.5f, offset);
+        output.transform.localPosition = new Vector3(0f, 0.5f, 0f) + ahead;
         output.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
         ghost._outputPortCheck = output.transform;
     }

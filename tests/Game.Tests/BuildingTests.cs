@@ -117,8 +117,12 @@ namespace Game.Tests
             GameHost.WriteSave("Level_Craters", "Builders", "ContainerSmall~-8.5~-0.5~5.5~0~0~0~1~Iron Ore~6~True~False~0~beginAcceptedTypes~endAcceptedTypes", GameHost.ReadSave("Level_Craters", "")[0]);
             GameHost.LoadColony("Level_Craters", "Builders");
             Camera.main.GetComponent<Upgrades>()._unlockedConveyor = true;
+            // The claw in a factory: the tool's first click there selects the factory.
+            Camera.main.GetComponent<Upgrades>()._unlockedRefinerFactory = true;
+            BuildFactory();
             Tool("Transport", "TransferClaw");
-            PlaceAt(-4.5f, 5.5f);
+            PlaceAt(-19.5f, -7.5f);
+            PlaceAt(-19.5f, -7.5f);
             Tool("Storage", "TransferTubeD2D");
             PlaceAt(-0.5f, 5.5f);
             Press("Mouse 2");
@@ -153,7 +157,7 @@ namespace Game.Tests
 
             // The transfer claw: the types it moves, its skip count, off.
             RobotArm arm = Placed("TransferClaw")[0].GetComponent<RobotArm>();
-            PlaceAt(-4.5f, 5.5f);
+            PlaceAt(-19.5f, -7.5f);
             Assert.True(Host.Find("Claw Panel").activeSelf);
             foreach (string type in new string[] { "Empty", "IronOre", "CoalOre", "Coal" })
             {
@@ -180,12 +184,8 @@ namespace Game.Tests
             Host.Run(1);
             Assert.False(tube._onValue);
 
-            // A load station in a factory: its types and its priority. The first click selects the
-            // factory, the next one what is inside it.
-            Camera.main.GetComponent<Upgrades>()._unlockedRefinerFactory = true;
-            BuildFactory();
+            // A load station in the factory, which is still selected: its types and its priority.
             Tool("Transport", "ConveyorLoadingStation");
-            PlaceAt(-24f, -4.5f);
             DragRun(-22.5f, -7.5f, -22.5f, -5.5f);
             Press("Mouse 2");
             Press("Mouse 2");
