@@ -439,6 +439,22 @@ public static partial class Scenes
         producer._myAudio = FactoryAudioRegister("Drill Audio", prefab, "miningRig", false);
         producer._myAnimation = prefab.AddComponent<Animation>();
         producer._myParticleSystem = Part("Dust", prefab).AddComponent<ParticleSystem>();
+        producer._myPipes.Add(FactoryWaterInlet(prefab, consumer));
+    }
+
+    // A building's water inlet: a pipe in its middle that the player's pipes beside it link to. The
+    // reservoir's network counts it as a user and re-bills the building's power once it reaches it.
+    private static WaterPipe FactoryWaterInlet(GameObject prefab, PowerConsumer consumer)
+    {
+        GameObject inlet = Part("Water Inlet", prefab);
+        inlet.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+        WaterPipe pipe = inlet.AddComponent<WaterPipe>();
+        pipe._waterPipeMask = FactoryPartMask;
+        pipe._findWaterPipeLocations.AddRange(new Vector3[] { Vector3.forward, Vector3.back, Vector3.left, Vector3.right });
+        pipe._capacityRequirement = 1;
+        pipe._myPowerConsumer = consumer;
+        consumer._myPipes.Add(pipe);
+        return pipe;
     }
 
     // A power connection: the wire end other wires link to within reach.
@@ -508,7 +524,8 @@ public static partial class Scenes
     {
         WaterPipe pipe = prefab.GetComponent<WaterPipe>();
         pipe._buildingPipe = false;
-        pipe._waterPipeMask = FactoryPartMask;
+        pipe._waterPipeMask = FactoryPartMask | 1 << IgnoreRaycastLayer;
+        pipe._wallMask = 1 << WallLayer;
         pipe._findWaterPipeLocations.Add(end);
         pipe._findWaterPipeLocations.Add(otherEnd);
         prefab.GetComponent<TrainMeshReference>()._waterPipe = pipe;

@@ -591,10 +591,19 @@ public static partial class Scenes
             building._subPowerConsumerTransforms.Add(corner.transform);
         }
 
+        // The building's water pipe fills it (DragSelecter sizes it 6 high over the floor), its box
+        // reaching down to the pipes laid on the ground: the player's pipes that reach its walls find
+        // it there. No ray without a mask takes it. The reservoir's network re-bills the building once
+        // it reaches it.
         GameObject pipe = Part("Water Pipe", factory);
+        pipe.layer = IgnoreRaycastLayer;
+        pipe.AddComponent<BoxCollider>().size = new Vector3(1f, 1.25f, 1f);
         WaterPipe water = pipe.AddComponent<WaterPipe>();
         water._factoryWaterPipe = true;
         water._buildingPipe = true;
+        water._waterPipeMask = 1 << 0;
+        water._capacityRequirement = 1;
+        water._myPowerConsumer = consumer;
         consumer._myPipes.Add(water);
 
         // The robot triggers fill the building; they are on the robots' layer, out of the way of

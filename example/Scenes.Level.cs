@@ -63,6 +63,8 @@ public static partial class Scenes
     public const int BuildingLayer = FactoryFindLayer;
     public const int WallLayer = 14;
     public const int CeilingLayer = 15;
+    // Unity's own layer that rays cast without a mask pass through.
+    public const int IgnoreRaycastLayer = 2;
 
     static partial void ExtendBuilding(Level level);
     static partial void ExtendFactoryRunning(Level level);

@@ -267,7 +267,6 @@ public static partial class Scenes
         research._myContainer._attemptsEquilibrium = true;
         research._myContainer._maxItemAmount = research._maxItemStorage;
         research._myContainer._totalNetworkStorage = research._maxItemStorage;
-        research._myPipes = new List<WaterPipe>();
         research._loopAudio = MarketDomeAudio("Loop Audio", dome);
         research._operatingAudio = MarketDomeAudio("Operating Audio", dome);
         research._claimAudio = MarketDomeAudio("Claim Audio", dome);
@@ -287,6 +286,7 @@ public static partial class Scenes
         PowerConsumer consumer = dome.AddComponent<PowerConsumer>();
         consumer._myWire = wire;
         wire._myPowerConsumer = consumer;
+        research._myPipes = new List<WaterPipe> { FactoryWaterInlet(dome, consumer) };
 
         // The research bay panel: UIAcceptedResourcesLoader shows the power and water state on the
         // texts under its child 3 (children 1 and 2, each an image over two texts).
