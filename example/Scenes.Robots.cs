@@ -51,6 +51,10 @@ public static partial class Scenes
         GameObject explosion = Part("Explosion", drone);
 
         Robot robot = drone.GetComponent<Robot>();
+        // Its reach, squared, from its root, which flies at 0.5833, to a station's, which the tools
+        // set at -0.5: the script's 1.15 across plus the 1.0833 between the heights (1.1736).
+        robot._startBringFromActionDistance = 2.32f;
+        robot._startBringToActionDistance = 2.32f;
         robot._myAgent = drone.AddComponent<NavMeshAgent>();
         robot._bobTransform = model.transform;
         robot._myRotationBody = spin.transform;
@@ -252,6 +256,14 @@ public static partial class Scenes
         consumeStation._myRocketBase = container;
         container._entryCLS = entryStation;
         container._myConsumeStation = consumeStation;
+        // Hover objects, so the entry reports to the GoalManager for drones; no panel sets the
+        // base's stations and its save holds no settings, so they keep what they carry (not a new
+        // chain's defaults, off and taking nothing): the entry takes what the market buys.
+        RobotsStationHover(entry);
+        RobotsStationHover(consume);
+        entryStation._allPossibleItemTypes = new List<string>(s_MarketItems);
+        entryStation._loadedFromSave = true;
+        consumeStation._loadedFromSave = true;
 
         RocketBaseRocket rocket = flight.AddComponent<RocketBaseRocket>();
         container._myRocket = rocket;

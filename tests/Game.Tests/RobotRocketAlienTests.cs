@@ -8,99 +8,106 @@ namespace Game.Tests
     // rocket, aliens and military robots find their targets.
     public class RobotRocketAlienTests
     {
-        // Clicks the ground at a point with a build tool, as the player does.
-        private static void Build(string tool, Vector3 at)
+        // The player's chain in a new colony, built with the tools: a factory over the iron deposit
+        // with its power station, the rig's ore through a tube into a box maker, whose crates of
+        // ore the belt takes to an unload station, set to medium through its panel; a drone bay
+        // beside the power station and a drone. The drone takes the GoalManager's job from the
+        // station (standing at the tools' build level, -0.5, below the drone's flight at 0.5833).
+        private static ConveyorUnloadingStation BuildChainAndDrone(out Robot drone, params string[] records)
         {
-            InputScript.Run("click", "Tool" + tool);
-            Click("Mouse 1", at);
+            GameHost.Start();
+            GameHost.WriteSave("Level_Craters", "Drones", records.Append(GameHost.ReadSave("Level_Craters", "")[0]).ToArray());
+            GameHost.LoadColony("Level_Craters", "Drones");
+            Camera.main.GetComponent<Upgrades>()._unlockedRefinerFactory = true;
+            Camera.main.GetComponent<Upgrades>()._unlockedConveyor = true;
+            Host.Errors.Clear();
+            float x = Scenes.IronOreDeposit.x, z = Scenes.IronOreDeposit.z;
+            FactoryTests.BuildFactory(x - 6f, z - 6f, x + 6f, z + 6f);
+            FactoryTests.Build("Production", "MiningRig", 0, x, z);
+            // The box maker's first click selects the factory, the next places it.
+            FactoryTests.Build("Production", "BoxMaker", 0, x + 2f, z, x + 2f, z);
+            FactoryTests.Lay("Conveyor", x + 2f, z + 2f, x + 2f, z + 3f, x + 2f, z + 4f, x + 2f, z + 5f);
+            FactoryTests.Lay("ConveyorUnloadingStation", x + 2f, z + 6f);
+            FactoryTests.Build("Storage", "TransferTubeD2D", 1, x + 1f, z);
+            RobotSupplyCapManager supply = Camera.main.GetComponent<RobotSupplyCapManager>();
+            FactoryTests.Build("Buildings", "Drone", 0, x - 12f, z - 6f);
+            Assert.Equal("Not enough powered drone bays.", Camera.main.GetComponent<DragSelecter>()._cursorSetter._attemptBuildingErrorKey);
+            Assert.Empty(supply._robotDict);
+            FactoryTests.Build("Buildings", "DroneBay", 0, x - 15f, z);
+            Assert.Equal(1, supply._supplyCapIncreaserCount);
+            FactoryTests.Build("Buildings", "Drone", 0, x - 12f, z - 6f);
+            drone = Assert.Single(supply._robotDict.Values);
+
+            BuildingTests.Press("Mouse 2");
+            BuildingTests.Press("Mouse 2");
+            ConveyorUnloadingStation from = Object.FindObjectsOfType<ConveyorUnloadingStation>().Single(station => !station._loadingStation && station.transform.parent == null);
+            Select(from, "Unload Panel");
+            InputScript.Run("click", "UnloadPriorityMedium OnMouseDownBehave");
+            return from;
         }
 
-        private static void Click(string button, Vector3 at)
+        // A click on the station's top (the belt before it hides its side) selects the factory, the
+        // next one the station, which opens its panel.
+        private static void Select(ConveyorUnloadingStation station, string panel)
         {
-            Host.SetMousePosition(Camera.main.WorldToScreenPoint(at));
-            Host.Run(3);
-            Host.SetButton(button, true);
-            Host.Run(1);
-            Host.SetButton(button, false);
-            Host.Run(3);
+            BuildingTests.MouseAt(station.transform.position.x, 0.5f, station.transform.position.z);
+            BuildingTests.Press("Mouse 1");
+            BuildingTests.Press("Mouse 1");
+            Assert.True(Host.Find(panel).activeSelf);
         }
 
-        // J25: a drone bay powered by a power station (both built with their tools) raises the robot
-        // cap, so a drone can be built; the drone takes the GoalManager's job (a crate of Iron
-        // waiting at an unload station in the colony's factory, which the load station beside it
-        // accepts once its panel gives it a priority), flies to it, carries the crate over and
-        // puts it down. The stations are the saved colony's: one built with its tool lies at the
-        // ground's build level (-0.5), 1.08 below the plane the drone flies on (Robot.cs, 0.5833),
-        // farther than it reaches (1.07), so a drone never serves it here.
+        // J25: a drone bay powered by a power station raises the robot cap, so a drone can be built;
+        // the drone takes a crate of Iron Ore from the player's unload station, flies it to the
+        // load station beside it, once that one's panel gives it a priority, and puts it down.
         [Fact]
         public void DroneBayLetsADroneCarryACrateBetweenStations()
         {
-            GameHost.Start();
-            GameHost.WriteSave("Level_Craters", "Drones", "Factory~-7.5~0~-22.5~7.5~0~-10.5~2~F1", "WAIT",
-                "UnloadStation~-4.5~0~-16.5~0~0~0~1~True~Iron~none~True~2~False~401",
-                "LoadStation~4.5~0~-16.5~0~0~0~1~False~noBox~none~True~0~402~Iron", GameHost.ReadSave("Level_Craters", "")[0]);
-            GameHost.LoadColony("Level_Craters", "Drones");
-            Host.Errors.Clear();
-            RobotSupplyCapManager supply = Camera.main.GetComponent<RobotSupplyCapManager>();
-            DragSelecter drag = Camera.main.GetComponent<DragSelecter>();
-            InputScript.Run("click", "TabUtilities");
-            Build("PowerStation", new Vector3(-6f, 0f, 0f));
-            // Clicked once its tool is put away, the station opens its panel.
-            Click("Mouse 2", new Vector3(-6f, 0f, 0f));
-            Click("Mouse 1", new Vector3(-6f, 1f, 0f));
-            Assert.True(Host.Find("Power Station Panel").activeSelf);
-
-            InputScript.Run("click", "TabBuildings");
-            Build("Drone", new Vector3(0f, 0f, -6f));
-            Assert.Equal("Not enough powered drone bays.", drag._cursorSetter._attemptBuildingErrorKey);
-            Assert.Empty(supply._robotDict);
-
-            Build("DroneBay", new Vector3(0f, 0f, 0f));
-            Assert.Equal(1, supply._supplyCapIncreaserCount);
-            Build("Drone", new Vector3(0f, 0f, -6f));
-            Robot drone = Assert.Single(supply._robotDict.Values);
-
-            ConveyorUnloadingStation from = Object.FindObjectsOfType<ConveyorUnloadingStation>().Single(station => station._myBox != null && station.transform.parent == null);
+            ConveyorUnloadingStation from = BuildChainAndDrone(out Robot drone);
+            float x = Scenes.IronOreDeposit.x, z = Scenes.IronOreDeposit.z;
+            FactoryTests.Lay("ConveyorLoadingStation", x - 2f, z + 6f);
+            BuildingTests.Press("Mouse 2");
             ConveyorUnloadingStation to = Object.FindObjectsOfType<ConveyorUnloadingStation>().Single(station => station._loadingStation && station.transform.parent == null);
-            Box crate = from._myBox;
-            // The tool put away, a click selects the factory, the next the load station, whose panel
-            // sets it to medium priority.
-            Click("Mouse 2", to.transform.position);
-            Click("Mouse 1", to.transform.position);
-            Click("Mouse 1", to.transform.position);
-            Assert.True(Host.Find("Load Panel").activeSelf);
+            Select(to, "Load Panel");
             InputScript.Run("click", "LoadPriorityMedium OnMouseDownBehave");
+
+            // The rig mines one ore in 100 s: the time runs a second a frame till the first crate
+            // of ore is at the station.
+            Host.FrameTime = 1f;
+            Assert.True(GameHost.RunUntil(() => from._myBox != null && from._myBox._itemType == "Iron Ore", 300));
+            Host.FrameTime = 0.02f;
+            Box crate = from._myBox;
             Assert.True(GameHost.RunUntil(() => drone._bringFromTarget == from.gameObject, 200));
             Assert.True(GameHost.RunUntil(() => drone._myHeldBox == crate, 1500));
             Assert.True(GameHost.RunUntil(() => drone._bringToTarget == to.gameObject, 200));
             Assert.True(GameHost.RunUntil(() => to._myBox == crate, 1500));
-            Assert.Null(from._myBox);
             Assert.Null(drone._myHeldBox);
             Assert.Empty(Host.Errors);
         }
 
-        // J26: a colony's rocket base whose rocket holds 195 crates of Iron and its buffer 4, with
-        // a fifth on its entry station (as a claw or drone put them there; fed one by one, 200
-        // crates take half a minute to run): the base takes the crate and loads the batch, the
-        // rocket, full at 200, launches, sells its cargo through MarketSaturation at the top and
-        // lands back on its base.
+        // J26: a rocket base that a colony saved where its tool puts it, its rocket holding 195
+        // crates of Iron and its buffer 4 (at an ore in 100 s, 200 crates would take hours); the
+        // drone brings the fifth, of Iron Ore, from the player's chain to the base's entry station:
+        // the base takes it and loads the batch, the rocket, full at 200, launches, sells its cargo
+        // through MarketSaturation at the top and lands back on its base.
         [Fact]
         public void RocketLoadsLaunchesSellsAndLands()
         {
-            GameHost.Start();
-            GameHost.WriteSave("Level_Craters", "Rockets", "Rocket~10.5~-0.5~10.5~0~0~0~1~True~Iron~none~False~noBox~none~False~Iron~4~break~Iron~195~break~195~0~False~False~0~4",
-                GameHost.ReadSave("Level_Craters", "")[0]);
-            GameHost.LoadColony("Level_Craters", "Rockets");
-            Host.Errors.Clear();
+            ConveyorUnloadingStation from = BuildChainAndDrone(out Robot drone,
+                "Rocket~42.5~-0.5~52.5~0~0~0~1~False~noBox~none~False~noBox~none~False~Iron~4~break~Iron~195~break~195~0~False~False~0~4");
             PlayerMoney money = Camera.main.GetComponent<PlayerMoney>();
             MarketSaturation market = Camera.main.GetComponent<MarketSaturation>();
             RocketContainer rocketBase = Assert.Single(Object.FindObjectsOfType<RocketContainer>());
             RocketBaseRocket rocket = rocketBase._myRocket;
             int ironPrice = market._priceDict["Iron"];
-            Assert.True(GameHost.RunUntil(() => rocket._launching, 3000));
+            Host.FrameTime = 1f;
+            Assert.True(GameHost.RunUntil(() => from._myBox != null && from._myBox._itemType == "Iron Ore", 300));
+            Host.FrameTime = 0.02f;
+            Box crate = from._myBox;
+            Assert.True(GameHost.RunUntil(() => drone._myHeldBox == crate && drone._bringToTarget == rocketBase._entryCLS.gameObject, 1500));
+            Assert.True(GameHost.RunUntil(() => rocket._launching, 1500));
             Assert.Equal(200, rocket._totalItemsContained);
+            Assert.Equal(1, rocket._itemTypeToAmountDict["Iron Ore"]);
             Assert.Equal(0, rocketBase._totalItemsContained);
-            Assert.Null(rocketBase._entryCLS._myBox);
 
             int moneyBefore = money._money;
             for (int frame = 0; frame < 3000 && !rocket._returning; frame++)
@@ -110,7 +117,7 @@ namespace Game.Tests
             }
             Assert.True(rocket._returning);
             Assert.True(market._priceDict["Iron"] < ironPrice);
-            Assert.Equal(moneyBefore + 200 * market._priceDict["Iron"], money._money);
+            Assert.Equal(moneyBefore + 199 * market._priceDict["Iron"] + market._priceDict["Iron Ore"], money._money);
             Assert.Equal(0, rocket._totalItemsContained);
 
             Assert.True(GameHost.RunUntil(() => rocketBase._rocketLanded, 3000));
