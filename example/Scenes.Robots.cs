@@ -51,8 +51,9 @@ public static partial class Scenes
         GameObject explosion = Part("Explosion", drone);
 
         Robot robot = drone.GetComponent<Robot>();
-        // Its reach, squared, from its root, which flies at 0.5833, to a station's, which the tools
-        // set at -0.5: the script's 1.15 across plus the 1.0833 between the heights (1.1736).
+        // Its reach, a squared distance from its root, which flies at 0.5833, to a station's, which
+        // the tools set at -0.5: the script's 1.15 (about 1.07 across) plus 1.0833 squared (1.1736)
+        // for the height between them.
         robot._startBringFromActionDistance = 2.32f;
         robot._startBringToActionDistance = 2.32f;
         robot._myAgent = drone.AddComponent<NavMeshAgent>();
