@@ -991,13 +991,21 @@ public static partial class Scenes
     // A wall piece. Its up axis is its face's normal, outward on outside walls and inward on inside
     // ones (local +z is outward once the pool turns the piece to its side), so a door's probe 1.5
     // along it finds both faces of one opening (DragSelecter.18.cs:390-406). Its box spans its row
-    // (3 high, the lower or upper rows) at that probe. Unused pieces wait below the ground.
+    // (3 high, the lower or upper rows) at that probe. A lower outside wall is as thick as its tile,
+    // from the probe out to the pavement, and reaches down to the pipes laid there against it
+    // (WaterPipe.ReachesFactoryWall); 2 long, so that the probe at a neighbour's or corner's end
+    // misses it. Unused pieces wait below the ground.
     private static void BuildingWall(GameObject wall, bool outside, bool top)
     {
         float rowHeight = top ? 4.5f : 1.5f;
         BoxCollider box = wall.GetComponent<BoxCollider>();
         box.center = outside ? new Vector3(0f, -1.5f, -rowHeight) : new Vector3(0f, 1.5f, rowHeight);
         box.size = new Vector3(3f, 0.2f, 3f);
+        if (outside && !top)
+        {
+            box.center = new Vector3(0f, 0f, -1.25f);
+            box.size = new Vector3(2f, 3f, 3.5f);
+        }
         WallTag tag = wall.GetComponent<WallTag>();
         tag._isOutside = outside;
         tag._isTop = top;
