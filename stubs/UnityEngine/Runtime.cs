@@ -23,6 +23,7 @@ namespace UnityEngine
         internal static string s_PendingScene;
         internal static string s_ActiveScene = "";
         internal static bool s_QuitRequested;
+        private static bool s_Quit;
         private static int s_Suspended;
         // Destroyed objects stay in the registries (everything that walks them skips them) until
         // a sweep, so that destroying many objects costs no more than making them.
@@ -832,10 +833,15 @@ namespace UnityEngine
             return !s_QuitRequested;
         }
 
-        // The player quits: every behaviour hears OnApplicationQuit, then every object is disabled
-        // and destroyed (roots last made first). Once done, nothing is left to hear it again.
+        // The player quits, once: every behaviour hears OnApplicationQuit, then every object is
+        // disabled and destroyed (roots last made first). What their handlers make meanwhile stays.
         internal static void Quit()
         {
+            if (s_Quit)
+            {
+                return;
+            }
+            s_Quit = true;
             SendToAll("OnApplicationQuit", false);
             List<GameObject> roots = new List<GameObject>(SceneGameObjects());
             roots.Reverse();
@@ -874,6 +880,7 @@ namespace UnityEngine
             s_PendingScene = null;
             s_ActiveScene = "";
             s_QuitRequested = false;
+            s_Quit = false;
             s_FixedStepCount = 0;
             Time.Reset();
             Input.Reset();

@@ -211,8 +211,10 @@ namespace Game.Tests
             Assert.EndsWith("+2+1+Orange+2", second.Split(new[] { "++" }, StringSplitOptions.None).Single(r => r.StartsWith("FruitRobot+")));
             Assert.Equal(8, SaveGamePro.SaveGame.LoadArray<int>("Inventory_itemAmounts")[1]);
 
+            // The host quits again once its frames end, as example/Program.cs does.
             InputScript.Run("click", "SaveLoader QuitButton");
             Assert.False(Host.Step());
+            Host.Quit();
             Assert.Empty(Host.Errors);
 
             StartFarm(persistent);
