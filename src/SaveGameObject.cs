@@ -1129,6 +1129,9 @@ public class SaveGameObject : MonoBehaviour
 			// Only the local height of the rocket base is kept, not its full position.
 			saveString = saveString + "~" + rocketBase.transform.localPosition.y.ToString("00.0000");
 			saveString = saveString + "~" + rocketCon._totalItemsContained.ToString();
+			// The two stations' ids, which a drone's record may point at.
+			saveString = saveString + "~" + rocketCon._entryCLS.transform.GetInstanceID().ToString();
+			saveString = saveString + "~" + rocketCon._myConsumeStation.transform.GetInstanceID().ToString();
 			break;
 		case "ResearchDome":
 			VectorToString(ref saveString,this.transform.position);

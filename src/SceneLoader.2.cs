@@ -2779,6 +2779,12 @@ public partial class SceneLoader : MonoBehaviour
 								float.Parse(passedArray[intCache + 4]),rocket.transform.localPosition.z);
 				}
 				rocketContainer._totalItemsContained = int.Parse(passedArray[intCache + 5]);
+				// The stations' ids are optional in older records.
+				if (passedArray.Length > intCache + 7)
+				{
+					_idToTransformReferences.Add(passedArray[intCache + 6],rocketContainer._entryCLS.transform);
+					_idToTransformReferences.Add(passedArray[intCache + 7],rocketContainer._myConsumeStation.transform);
+				}
 				break;
 			case "ResearchDome":
 				spawnObject = Instantiate(_researchDome,new Vector3(float.Parse(passedArray[1]),

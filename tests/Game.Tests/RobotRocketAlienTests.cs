@@ -86,24 +86,46 @@ namespace Game.Tests
 
         // J26: a rocket base that a colony saved where its tool puts it, its rocket holding 195
         // crates of Iron and its buffer 4 (at an ore in 100 s, 200 crates would take hours); the
-        // drone brings the fifth, of Iron Ore, from the player's chain to the base's entry station:
-        // the base takes it and loads the batch, the rocket, full at 200, launches, sells its cargo
+        // drone brings the fifth, of Iron Ore, from the player's chain to the base's entry station
+        // (the colony saved and loaded back through the menus on its way): the base takes it and loads the batch, the rocket, full at 200, launches, sells its cargo
         // through MarketSaturation at the top and lands back on its base.
         [Fact]
         public void RocketLoadsLaunchesSellsAndLands()
         {
             ConveyorUnloadingStation from = BuildChainAndDrone(out Robot drone,
                 "Rocket~42.5~-0.5~52.5~0~0~0~1~False~noBox~none~False~noBox~none~False~Iron~4~break~Iron~195~break~195~0~False~False~0~4");
-            PlayerMoney money = Camera.main.GetComponent<PlayerMoney>();
-            MarketSaturation market = Camera.main.GetComponent<MarketSaturation>();
             RocketContainer rocketBase = Assert.Single(Object.FindObjectsOfType<RocketContainer>());
-            RocketBaseRocket rocket = rocketBase._myRocket;
-            int ironPrice = market._priceDict["Iron"];
             Host.FrameTime = 1f;
             Assert.True(GameHost.RunUntil(() => from._myBox != null && from._myBox._itemType == "Iron Ore", 300));
             Host.FrameTime = 0.02f;
             Box crate = from._myBox;
             Assert.True(GameHost.RunUntil(() => drone._myHeldBox == crate && drone._bringToTarget == rocketBase._entryCLS.gameObject, 1500));
+
+            // Saved on the way through the game menu, and loaded back through the menu: the drone
+            // goes on to the rocket's entry station with its crate.
+            InputScript.Run("click", "GameMenuButton");
+            InputScript.Run("click", "Save");
+            InputScript.Run("click", "GameMenuButton");
+            InputScript.Run("click", "ExitNoSave");
+            Assert.True(GameHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MainMenuLevelSelect", 100));
+            Host.Run(3);
+            InputScript.Run("click", "Play");
+            InputScript.Run("click", "Select_Level_Craters");
+            InputScript.Run("click", "LoadColony");
+            InputScript.Run("click", "ColonyRow0");
+            InputScript.Run("click", "LoadButton");
+            Assert.True(GameHost.RunUntil(() => GameHost.LevelLoaded("Level_Craters"), 3000));
+            Assert.Empty(Host.Errors);
+            rocketBase = Assert.Single(Object.FindObjectsOfType<RocketContainer>());
+            RocketBaseRocket rocket = rocketBase._myRocket;
+            Assert.Equal(195, rocket._totalItemsContained);
+            Assert.Equal(4, rocketBase._itemTypeToAmountDict["Iron"]);
+            drone = Assert.Single(Camera.main.GetComponent<RobotSupplyCapManager>()._robotDict.Values);
+            Assert.Equal("Iron Ore", drone._myHeldBox._itemType);
+            Assert.Same(rocketBase._entryCLS.gameObject, drone._bringToTarget);
+            PlayerMoney money = Camera.main.GetComponent<PlayerMoney>();
+            MarketSaturation market = Camera.main.GetComponent<MarketSaturation>();
+            int ironPrice = market._priceDict["Iron"];
             Assert.True(GameHost.RunUntil(() => rocket._launching, 1500));
             Assert.Equal(200, rocket._totalItemsContained);
             Assert.Equal(1, rocket._itemTypeToAmountDict["Iron Ore"]);
