@@ -108,13 +108,7 @@ namespace Game.Tests
             InputScript.Run("click", "GameMenuButton");
             InputScript.Run("click", "ExitNoSave");
             Assert.True(GameHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MainMenuLevelSelect", 100));
-            Host.Run(3);
-            InputScript.Run("click", "Play");
-            InputScript.Run("click", "Select_Level_Craters");
-            InputScript.Run("click", "LoadColony");
-            InputScript.Run("click", "ColonyRow0");
-            InputScript.Run("click", "LoadButton");
-            Assert.True(GameHost.RunUntil(() => GameHost.LevelLoaded("Level_Craters"), 3000));
+            SaveLoadTests.LoadFirstColonyFromTheList();
             Assert.Empty(Host.Errors);
             rocketBase = Assert.Single(Object.FindObjectsOfType<RocketContainer>());
             RocketBaseRocket rocket = rocketBase._myRocket;
