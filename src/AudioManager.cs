@@ -42,10 +42,10 @@ public class AudioManager : MonoBehaviour {
 			for(int z = 0; z<_mapSizeZ;z++){
 				GameObject newAudioPrefab = (GameObject)Instantiate(_audioTilePrefab);
 				newAudioPrefab.transform.position = new Vector3(_minX + (x*_dimensionSize),0.0f,_minZ + (z*_dimensionSize));
-				zDict.Add(Mathf.RoundToInt((_minZ + (z*_dimensionSize))/_dimensionSize) , newAudioPrefab);
+				zDict.Add(Mathf.RoundToInt((float)_minZ/_dimensionSize) + z , newAudioPrefab);
 				newAudioPrefab.gameObject.SetActive(false);
 			}
-			_XZCoord.Add(Mathf.RoundToInt((_minX + (x*_dimensionSize))/_dimensionSize) , zDict);
+			_XZCoord.Add(Mathf.RoundToInt((float)_minX/_dimensionSize) + x , zDict);
 		}
 
 	}
