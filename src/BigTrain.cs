@@ -576,7 +576,7 @@ public class BigTrain : Train
             {
                 if (_currentTrack._forwardTrack != null)
                 {
-                    if (_bezierTime * _currentTrack._arcLength < _halfTruckLength)
+                    if ((1f - _bezierTime) * _currentTrack._arcLength > _halfTruckLength)
                     {
                         if (_currentTrack._forwardTrack._occupant == GetFrontTrain()._myOccupantID)
                         {
@@ -600,6 +600,7 @@ public class BigTrain : Train
         // _currentTrack is restored after the call, so it is the same as before RegisterIDAndStop
         // ran.
         Track backCurrentTrack = _currentTrack;
+        _currentTrack = setIdTrack;
         RegisterIDAndStop();
         _currentTrack = backCurrentTrack;
     }
