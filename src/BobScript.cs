@@ -25,6 +25,7 @@ public class BobScript : MonoBehaviour {
             if (transform.position.y > _maxBob)
             {
                 _bobbingUp = false;
+                _currentBob = 0f;
             }
         }
         else
@@ -34,6 +35,7 @@ public class BobScript : MonoBehaviour {
             if (transform.position.y < _minBob)
             {
                 _bobbingUp = true;
+                _currentBob = 0f;
             }
         }
 	}
