@@ -60,7 +60,7 @@ public class CanvasLoader : MonoBehaviour {
 
 					// Preset keys keep the first occurrence; a backtick in the text becomes a line
 					// break.
-					if (!_translationDict.ContainsKey(tabBreaks[0].Trim())) {
+					if (tabBreaks.Length > 3 && !_translationDict.ContainsKey(tabBreaks[0].Trim())) {
 						_translationDict.Add (tabBreaks [0].Trim (), tabBreaks [3].Replace("`", "\n").Trim ());
 					} 
 				}
