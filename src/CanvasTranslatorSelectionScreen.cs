@@ -58,7 +58,7 @@ public class CanvasTranslatorSelectionScreen : MonoBehaviour {
 		foreach (string currentLine in lineBreaks) {
 			string[] tabBreaks = currentLine.Split ("~~~" [0]);
 
-			if (!_translationDict.ContainsKey(tabBreaks[0].Trim())) {
+			if (tabBreaks.Length > 3 && !_translationDict.ContainsKey(tabBreaks[0].Trim())) {
 				_translationDict.Add (tabBreaks [0].Trim (), tabBreaks [3].Trim ());
 			} 
 		}
@@ -106,7 +106,7 @@ public class CanvasTranslatorSelectionScreen : MonoBehaviour {
 			string[] tabBreaks = currentLine.Split ("~~~" [0]);
 
 			// Duplicate tips are kept once, so each distinct tip has the same chance.
-			if (!_loadedTips.Contains (tabBreaks [3].Trim ())) {
+			if (tabBreaks.Length > 3 && !_loadedTips.Contains (tabBreaks [3].Trim ())) {
 				_loadedTips.Add (tabBreaks [3].Trim ());
 			}
 		}
