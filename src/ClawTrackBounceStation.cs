@@ -72,8 +72,9 @@ public class ClawTrackBounceStation : MonoBehaviour
 
 	public void SetOnValue(bool value)
 	{
-		// Only the off model is toggled here; the on model is left as it is.
+		// The off and on models are toggled to match the station state.
 		_offModel.gameObject.SetActive(!value);
+		_onModel.gameObject.SetActive(value);
 
 		_on = value;
 	}
