@@ -145,9 +145,9 @@ public class ContainerHeap : MonoBehaviour
     public Node CreateNewNode()
     {
         Node newNode = new Node(null, transform, this, transform.GetInstanceID().ToString(), new List<ContainerHeap>(), string.Empty);
-        // Keyed by the bare instance ID; Add throws if this container already has a root-keyed
-        // node in this build.
-        _nodeReference.Add(transform.GetInstanceID().ToString(), newNode);
+        // Keyed by the bare instance ID; a later node of this container in the same build
+        // replaces this entry.
+        _nodeReference[transform.GetInstanceID().ToString()] = newNode;
         return newNode;
     }
 
@@ -172,6 +172,8 @@ public class ContainerHeap : MonoBehaviour
     {
         Dictionary<int, ContainerHeap> usedContainerHeaps = new Dictionary<int, ContainerHeap>();
         usedContainerHeaps.Add(transform.GetInstanceID(), this);
+        try
+        {
         ContainerHeap.Node topNode = CreateTopNode();
         GatherChildNodes(topNode, usedContainerHeaps);
         SearchHeapForType(topNode, topNode, topNode._myContainerHeap._myContainer._acceptedTransferTypes);
@@ -190,9 +192,13 @@ public class ContainerHeap : MonoBehaviour
             topNode._myContainerHeap._myContainer.DistributeToList(containerDict.Values.ToList(), itemPusherDict.Values.ToList(), itemSuckerDict.Values.ToList()
                 , topNode._myContainerHeap._myContainer._totalNetworkContainedItems, topNode._myContainerHeap._myContainer._singleItemType, topNode._myContainerHeap._myContainer._totalNetworkStorage);
         }
+        }
+        finally
+        {
         foreach (ContainerHeap nodeContainerHeap in usedContainerHeaps.Values)
         {
             nodeContainerHeap.Clear();
+        }
         }
     }
 
@@ -272,8 +278,8 @@ public class ContainerHeap : MonoBehaviour
     }
 
     /// <summary>
-    /// Follows input tubes from containers that seek equilibrium and output tubes to them. Only
-    /// input tubes check ShouldCreateNodeForParent for cycles.
+    /// Follows input tubes from containers that seek equilibrium and output tubes to them. Both
+    /// check ShouldCreateNodeForParent for cycles.
     /// </summary>
     public void GatherChildNodes(Node parentNode, Dictionary<int, ContainerHeap> usedContainerHeaps)
     {
@@ -300,7 +306,8 @@ public class ContainerHeap : MonoBehaviour
         }
         foreach (TransferTubeSimple outputTransferTube in _myContainer._outputTransferTubeList)
         {
-            if (outputTransferTube._outputContainer != null && outputTransferTube._outputContainer._attemptsEquilibrium)
+            if (outputTransferTube._outputContainer != null && outputTransferTube._outputContainer._attemptsEquilibrium
+                && outputTransferTube._outputContainer._myContainerHeap.ShouldCreateNodeForParent(parentNode))
             {
                 if (!usedContainerHeaps.ContainsKey(outputTransferTube._outputContainer.transform.GetInstanceID()))
                 {
