@@ -226,7 +226,15 @@ public class ConveyorManagerRunner : MonoBehaviour
                 // large float values.
                 if (_northTransform.position.z > 97000)
                 {
+                    Vector3 northLeft = _northNextFramePos - _northTransform.position;
+                    Vector3 southLeft = _southNextFramePos - _southTransform.position;
+                    Vector3 eastLeft = _eastNextFramePos - _eastTransform.position;
+                    Vector3 westLeft = _westNextFramePos - _westTransform.position;
                     CrashBehavior();
+                    _northNextFramePos = _northTransform.position + northLeft;
+                    _southNextFramePos = _southTransform.position + southLeft;
+                    _eastNextFramePos = _eastTransform.position + eastLeft;
+                    _westNextFramePos = _westTransform.position + westLeft;
                 }
             }
             else
@@ -304,9 +312,11 @@ public class ConveyorManagerRunner : MonoBehaviour
             }
             else if (_armTransferFrameCount == 0)
             {
-                // Sets the flag through _activeFactory before the null check below, so a null
-                // factory throws here.
-                _activeFactory._makeRobotArmGrabNoise = false;
+                // Clears the grab noise flag when a factory is set.
+                if (_activeFactory != null)
+                {
+                    _activeFactory._makeRobotArmGrabNoise = false;
+                }
                 foreach (int id in _robotArmDictRemove.Keys)
                 {
                     if (_robotArmAnimatingDict.ContainsKey(id))
@@ -354,7 +364,10 @@ public class ConveyorManagerRunner : MonoBehaviour
             }
             else if (_armTransferFrameCount == _startPlaceFrame)
             {
-                _activeFactory._makeRobotArmPlaceNoise = false;
+                if (_activeFactory != null)
+                {
+                    _activeFactory._makeRobotArmPlaceNoise = false;
+                }
                 foreach (int id in _robotArmDictRemove.Keys)
                 {
                     if (_robotArmAnimatingDict.ContainsKey(id))
