@@ -716,7 +716,7 @@ public class ConveyorTrigger : MonoBehaviour {
 	public void DisableMyTrackForward()
 	{
 		_enabled = false;
-		if (_forwardConveyor._enabled)
+		if (_forwardConveyor != null && _forwardConveyor._enabled)
 		{
 			_forwardConveyor.DisableMyTrackForward();
 		}
@@ -725,7 +725,7 @@ public class ConveyorTrigger : MonoBehaviour {
 	public void DisableMyTrackBackward()
 	{
 		_enabled = false;
-		if (_backConveyor._enabled)
+		if (_backConveyor != null && _backConveyor._enabled)
 		{
 			_backConveyor.DisableMyTrackBackward();
 		}
