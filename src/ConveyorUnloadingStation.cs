@@ -507,7 +507,7 @@ public class ConveyorUnloadingStation : MonoBehaviour {
                 {
                     if (!_loadingStation)
                     {
-                        if (!_sinkDestroyBox && !_destroyAnimation.isPlaying)
+                        if (!_sinkDestroyBox && (_destroyAnimation == null || !_destroyAnimation.isPlaying))
                         {
 
                             if (_scrollMeshRendererSwap.gameObject.activeSelf)
@@ -2744,10 +2744,16 @@ public class ConveyorUnloadingStation : MonoBehaviour {
         }
 
         _acceptedResourceDict.Clear();
+        List<string> uniqueTypes = new List<string>();
         foreach (string iType in _allPossibleItemTypes)
         {
-            _acceptedResourceDict.Add(iType, true);
+            if (!_acceptedResourceDict.ContainsKey(iType))
+            {
+                _acceptedResourceDict.Add(iType, true);
+                uniqueTypes.Add(iType);
+            }
         }
+        _allPossibleItemTypes = uniqueTypes;
 
 
        
