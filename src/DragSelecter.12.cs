@@ -114,7 +114,7 @@ out bool turnRed)
             // Each pass advances two half steps, which is one unit, when enough length remains.
             // The second probe only happens if more than about half a unit is left after the
             // first.
-            while (x > 0.51f)
+            while (x > 0.49f)
             {
                 rendXCheck = false;
                 renderHalfTurn = false;
@@ -140,7 +140,7 @@ out bool turnRed)
                 }
                 x -= 0.5f;
                 newStart = new Vector3(newStart.x + 0.5f * xPositiveOrNegativeness, newStart.y, newStart.z);
-                if (x > 0.51f)
+                if (x > 0.49f)
                 {
                     renderHalfTurn = true;
 
@@ -258,8 +258,8 @@ out bool turnRed)
                 // piece before the first half-step is added.
                 newStart = new Vector3(turnPieceStart.x, turnPieceStart.y, turnPieceStart.z + 1.25f * xPositiveOrNegativeness);
 
-                // This leg uses 0.49 where the first leg uses 0.51, so an exact half unit left
-                // over still counts here.
+                // This leg uses the same 0.49 threshold as the first leg, so an exact half unit
+                // left over still counts here.
                 while (z > 0.49f)
                 {
                     renderHalfTurn = false;

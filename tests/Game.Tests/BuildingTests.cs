@@ -792,6 +792,25 @@ namespace Game.Tests
             Assert.DoesNotContain(Host.Errors, error => error.Contains("Exception"));
         }
 
+        // Turned to lay east, a run fills every cell up to the mouse's, as a run north does.
+        [Fact]
+        public void J16_DraggedPipeRunEastReachesTheMouse()
+        {
+            StartLevel();
+            Camera.main.GetComponent<Upgrades>()._unlockedWaterworks = true;
+            Tool("Utilities", "StraightPipe");
+            Host.SetAxis("RotateObject", 1f);
+            Host.Run(1);
+            Host.SetAxis("RotateObject", 0f);
+            DragRun(20.5f, 0.5f, 25.5f, 0.5f);
+            Dictionary<Vector3, string> pipes = Pipes();
+            Assert.Equal(new[] { "WaterPipeSingle", "WaterPipeTriple", "WaterPipeSingle", "WaterPipeSingle" }, new[]
+            {
+                pipes[new Vector3(20.5f, -0.5f, 0.5f)], pipes[new Vector3(22.5f, -0.5f, 0.5f)], pipes[new Vector3(24.5f, -0.5f, 0.5f)], pipes[new Vector3(25.5f, -0.5f, 0.5f)]
+            });
+            Assert.Equal(4, pipes.Count);
+        }
+
         [Fact]
         public void J17_FactoryIsBuiltByTwoClicksViewedInsideGivenADoorAndDemolished()
         {
