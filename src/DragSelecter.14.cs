@@ -359,7 +359,7 @@ public partial class DragSelecter : MonoBehaviour
                     if (firstGhost.GetComponent<GhostTrackInfo>()._isConveyorTurnRightGhost)
                     {
                         Quaternion rotation = firstGhost.GetComponent<GhostTrackInfo>()._conveyorTurnBackOrientation.rotation;
-                        foreach (GameObject ghost in trackStraightUpDownGhost)
+                        foreach (GameObject ghost in trackStraightLeftRightGhost)
                         {
                             if (!ghost.gameObject.activeSelf)
                             {
@@ -367,7 +367,7 @@ public partial class DragSelecter : MonoBehaviour
                             }
                             ghost.transform.rotation = rotation;
                         }
-                        foreach (GameObject ghost in singleTrackStraightUpDownGhost)
+                        foreach (GameObject ghost in singleTrackStraightLeftRightGhost)
                         {
                             if (!ghost.gameObject.activeSelf)
                             {
@@ -379,7 +379,7 @@ public partial class DragSelecter : MonoBehaviour
                     else if (firstGhost.GetComponent<GhostTrackInfo>()._isConveyorTurnLeftGhost)
                     {
                         Quaternion rotation = firstGhost.GetComponent<GhostTrackInfo>()._conveyorTurnFrontOrientation.rotation;
-                        foreach (GameObject ghost in trackStraightUpDownGhost)
+                        foreach (GameObject ghost in trackStraightLeftRightGhost)
                         {
                             if (!ghost.gameObject.activeSelf)
                             {
@@ -387,7 +387,7 @@ public partial class DragSelecter : MonoBehaviour
                             }
                             ghost.transform.rotation = rotation;
                         }
-                        foreach (GameObject ghost in singleTrackStraightUpDownGhost)
+                        foreach (GameObject ghost in singleTrackStraightLeftRightGhost)
                         {
                             if (!ghost.gameObject.activeSelf)
                             {
