@@ -1071,7 +1071,7 @@ public partial class DragSelecter : MonoBehaviour
                         _buildTurnDown = false;
                     }
                 }
-                else if (_draggedVector.z < -(straightSize / turnGenerosityMultiplier) && allowTurn && shouldRenderNonTurnViable) //down
+                else if (_draggedVector.z < -(straightSize / turnGenerosityMultiplier) && allowTurn && (shouldRenderNonTurnViable || !firstGhost.GetComponent<GhostTrackInfo>()._caresAboutShouldRenderDragNonTurn)) //down
                 {
                     _buildTurnUp = false;
                     _buildTurnDown = true;
