@@ -31,9 +31,9 @@ public partial class DragSelecter : MonoBehaviour
 		}
 		else 
 		{
-			// Odd sizes clamp one unit inside each bound before the half-cell shift, so the
-			// shifted value stays within the bounds.
-			newX = Mathf.Clamp(Mathf.Round(point.x / Nx) * Nx, _minXDimensionGridUnit + 1, _maxXDimensionGridUnit - 1);
+			// Odd sizes clamp to the grid multiples at least half a cell inside each bound before
+			// the half-cell shift, so the shifted value stays on the grid and within the bounds.
+			newX = Mathf.Clamp(Mathf.Round(point.x / Nx) * Nx, Mathf.CeilToInt((_minXDimensionGridUnit + Nx/2) / Nx) * Nx, Mathf.Floor((_maxXDimensionGridUnit - Nx/2) / Nx) * Nx);
 			
 			// When the snapped value equals the point exactly, no shift is applied and the value
 			// stays on a multiple of N.
@@ -53,7 +53,7 @@ public partial class DragSelecter : MonoBehaviour
 		}
 		else 
 		{
-			newZ = Mathf.Clamp(Mathf.Round(point.z / Nz) * Nz, _minZDimensionGridUnit + 1, _maxZDimensionGridUnit - 1);
+			newZ = Mathf.Clamp(Mathf.Round(point.z / Nz) * Nz, Mathf.CeilToInt((_minZDimensionGridUnit + Nz/2) / Nz) * Nz, Mathf.Floor((_maxZDimensionGridUnit - Nz/2) / Nz) * Nz);
 			
 			if (newZ > point.z)
 			{

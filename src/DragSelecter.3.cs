@@ -342,9 +342,10 @@ public partial class DragSelecter : MonoBehaviour {
 		bool evenDimensionToggle = Mathf.RoundToInt(gridSize) % 2 == 1;
 		if (isXDimension) {
 			if (evenDimensionToggle) {
-				// The odd-size branch clamps one unit inside the map bounds before the half-cell
-				// shift, so the shifted centre stays within the min/max range.
-				float tempOutput = Mathf.Clamp(Mathf.Round(input/gridSize)*gridSize, _minXDimensionGridUnit+1, _maxXDimensionGridUnit-1);
+				// The odd-size branch clamps to the grid multiples at least half a cell inside the
+				// map bounds before the half-cell shift, so the shifted centre stays on the grid and
+				// within the min/max range.
+				float tempOutput = Mathf.Clamp(Mathf.Round(input/gridSize)*gridSize, Mathf.CeilToInt((_minXDimensionGridUnit+gridSize/2)/gridSize)*gridSize, Mathf.Floor((_maxXDimensionGridUnit-gridSize/2)/gridSize)*gridSize);
 				if (tempOutput < input) {
 					return tempOutput + (gridSize/2);
 				} else if (tempOutput > input) {
@@ -359,7 +360,7 @@ public partial class DragSelecter : MonoBehaviour {
 			}
 		} else {
 			if (evenDimensionToggle) {
-				float tempOutput = Mathf.Clamp(Mathf.Round(input/gridSize)*gridSize, _minZDimensionGridUnit+1, _maxZDimensionGridUnit-1);
+				float tempOutput = Mathf.Clamp(Mathf.Round(input/gridSize)*gridSize, Mathf.CeilToInt((_minZDimensionGridUnit+gridSize/2)/gridSize)*gridSize, Mathf.Floor((_maxZDimensionGridUnit-gridSize/2)/gridSize)*gridSize);
 				if (tempOutput < input) {
 					return tempOutput + (gridSize/2);
 				} else if (tempOutput > input) {
