@@ -143,10 +143,9 @@ public partial class DragSelecter : MonoBehaviour
                     else
                     {
                         _northWallGhostsInUse.Add(_northWallGhosts[i][index]);
-                        // The y offset is added to the tile's own y, so each piece sits at the
-                        // tile's y plus the previous piece's world y plus its height. Pieces line
-                        // up only when the tile's y is zero.
-                        _northWallGhosts[i][index].transform.position = hit.transform.position + new Vector3(0, _northWallGhosts[i - 1][index].transform.position.y + _northWallGhosts[i - 1][index].transform.localScale.y, tileA.transform.localScale.z / 2);
+                        // The y offset is added to the tile's own y and has the tile's y taken
+                        // out, so each piece sits at the previous piece's world y plus its height.
+                        _northWallGhosts[i][index].transform.position = hit.transform.position + new Vector3(0, _northWallGhosts[i - 1][index].transform.position.y + _northWallGhosts[i - 1][index].transform.localScale.y - hit.transform.position.y, tileA.transform.localScale.z / 2);
                         _northWallGhosts[i][index].gameObject.SetActive(true);
                         _northWallGhosts[i][index].transform.GetComponent<GhostWallType>()._type = 1;
 
@@ -197,7 +196,7 @@ public partial class DragSelecter : MonoBehaviour
                     else
                     {
                         _southWallGhostsInUse.Add(_southWallGhosts[i][index]);
-                        _southWallGhosts[i][index].transform.position = hit.transform.position + new Vector3(0, _southWallGhosts[i - 1][index].transform.position.y + _southWallGhosts[i - 1][index].transform.localScale.y, -tileA.transform.localScale.z / 2);
+                        _southWallGhosts[i][index].transform.position = hit.transform.position + new Vector3(0, _southWallGhosts[i - 1][index].transform.position.y + _southWallGhosts[i - 1][index].transform.localScale.y - hit.transform.position.y, -tileA.transform.localScale.z / 2);
                         _southWallGhosts[i][index].gameObject.SetActive(true);
                         _southWallGhosts[i][index].transform.GetComponent<GhostWallType>()._type = 1;
 
@@ -246,7 +245,7 @@ public partial class DragSelecter : MonoBehaviour
                     else
                     {
                         _eastWallGhostsInUse.Add(_eastWallGhosts[i][index]);
-                        _eastWallGhosts[i][index].transform.position = hit.transform.position + new Vector3(tileA.transform.localScale.z / 2, _eastWallGhosts[i - 1][index].transform.position.y + _eastWallGhosts[i - 1][index].transform.localScale.y, 0);
+                        _eastWallGhosts[i][index].transform.position = hit.transform.position + new Vector3(tileA.transform.localScale.z / 2, _eastWallGhosts[i - 1][index].transform.position.y + _eastWallGhosts[i - 1][index].transform.localScale.y - hit.transform.position.y, 0);
                         _eastWallGhosts[i][index].gameObject.SetActive(true);
                         _eastWallGhosts[i][index].transform.GetComponent<GhostWallType>()._type = 1;
 
@@ -293,7 +292,7 @@ public partial class DragSelecter : MonoBehaviour
                     else
                     {
                         _westWallGhostsInUse.Add(_westWallGhosts[i][index]);
-                        _westWallGhosts[i][index].transform.position = hit.transform.position + new Vector3(-tileA.transform.localScale.z / 2, _westWallGhosts[i - 1][index].transform.position.y + _westWallGhosts[i - 1][index].transform.localScale.y, 0);
+                        _westWallGhosts[i][index].transform.position = hit.transform.position + new Vector3(-tileA.transform.localScale.z / 2, _westWallGhosts[i - 1][index].transform.position.y + _westWallGhosts[i - 1][index].transform.localScale.y - hit.transform.position.y, 0);
                         _westWallGhosts[i][index].gameObject.SetActive(true);
                         _westWallGhosts[i][index].transform.GetComponent<GhostWallType>()._type = 1;
 
