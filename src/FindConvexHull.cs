@@ -206,9 +206,9 @@ public class FindConvexHull : MonoBehaviour
                 {
                     if (!_pointToAngleDict.ContainsKey(cornersAsVectors[jctr]))
                     {
-                        // Angle between the +x direction and the point's position vector, in the
-                        // range 0 to 180 degrees.
-                        _pointToAngleDict.Add(cornersAsVectors[jctr], Vector3.Angle((_lowestLeftMostVector + new Vector3(1, 0, 0)) - (_lowestLeftMostVector), cornersAsVectors[jctr]));
+                        // Angle between the +x direction and the vector from the anchor to the
+                        // point, in the range 0 to 180 degrees.
+                        _pointToAngleDict.Add(cornersAsVectors[jctr], Vector3.Angle((_lowestLeftMostVector + new Vector3(1, 0, 0)) - (_lowestLeftMostVector), cornersAsVectors[jctr] - _lowestLeftMostVector));
                     }
                 }
             }
@@ -216,6 +216,7 @@ public class FindConvexHull : MonoBehaviour
             {
                 // The old angles were measured from the previous anchor, so all are rebuilt with
                 // the new anchor at angle 0.
+                List<Vector3> previousPoints = new List<Vector3>(_pointToAngleDict.Keys);
                 _pointToAngleDict.Clear();
                 _pointToAngleDict.Add(_lowestLeftMostVector, 0);
 
@@ -231,15 +232,15 @@ public class FindConvexHull : MonoBehaviour
                 {
                     if (!_pointToAngleDict.ContainsKey(cornersAsVectors[jctr]))
                     {
-                        _pointToAngleDict.Add(cornersAsVectors[jctr], Vector3.Angle((_lowestLeftMostVector + new Vector3(1, 0, 0)) - (_lowestLeftMostVector), cornersAsVectors[jctr]));
+                        _pointToAngleDict.Add(cornersAsVectors[jctr], Vector3.Angle((_lowestLeftMostVector + new Vector3(1, 0, 0)) - (_lowestLeftMostVector), cornersAsVectors[jctr] - _lowestLeftMostVector));
                     }
                 }
 
-                for (int fctr = 0; fctr < _convexHullList.Count; fctr++)
+                for (int fctr = 0; fctr < previousPoints.Count; fctr++)
                 {
-                    if (!_pointToAngleDict.ContainsKey(_convexHullList[fctr]))
+                    if (!_pointToAngleDict.ContainsKey(previousPoints[fctr]))
                     {
-                        _pointToAngleDict.Add(_convexHullList[fctr], Vector3.Angle((_lowestLeftMostVector + new Vector3(1, 0, 0)) - (_lowestLeftMostVector), _convexHullList[fctr]));
+                        _pointToAngleDict.Add(previousPoints[fctr], Vector3.Angle((_lowestLeftMostVector + new Vector3(1, 0, 0)) - (_lowestLeftMostVector), previousPoints[fctr] - _lowestLeftMostVector));
                     }
                 }
             }
@@ -279,8 +280,9 @@ public class FindConvexHull : MonoBehaviour
 
                 // A ccw value of zero or less means a clockwise or collinear turn, so the top
                 // point is not a hull vertex.
-                while (ccw(secondStackPoint, firstStackPoint, vectorToPolarAngleList[ictr]) <= 0)
+                while (convexPointStack.Count > 1 && ccw(secondStackPoint, firstStackPoint, vectorToPolarAngleList[ictr]) <= 0)
                 {
+                    convexPointStack.Pop();
                     firstStackPoint = convexPointStack.Pop();
 
                     if (convexPointStack.Count > 0)
@@ -401,7 +403,7 @@ public class FindConvexHull : MonoBehaviour
             {
                 if (!_pointToAngleDict.ContainsKey(allPoints[ictr]))
                 {
-                    _pointToAngleDict.Add(allPoints[ictr], Vector3.Angle((allPoints[0] + new Vector3(1, 0, 0)) - (allPoints[0]), allPoints[ictr]));
+                    _pointToAngleDict.Add(allPoints[ictr], Vector3.Angle((allPoints[0] + new Vector3(1, 0, 0)) - (allPoints[0]), allPoints[ictr] - allPoints[0]));
                 }
             }
 
@@ -449,8 +451,9 @@ public class FindConvexHull : MonoBehaviour
                 convexPointStack.Push(firstStackPoint);
 
                 //criteria
-                while (ccw(secondStackPoint, firstStackPoint, vectorToPolarAngleList[ictr]) <= 0)
+                while (convexPointStack.Count > 1 && ccw(secondStackPoint, firstStackPoint, vectorToPolarAngleList[ictr]) <= 0)
                 {
+                    convexPointStack.Pop();
                     firstStackPoint = convexPointStack.Pop();
 
                     if(convexPointStack.Count > 0)

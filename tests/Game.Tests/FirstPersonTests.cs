@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using S_Inventory;
 using UnityEngine;
 using Xunit;
@@ -162,6 +163,43 @@ namespace Game.Tests
             Assert.All(fieldPlots, d => Assert.Single(Placed<PermanentPlant>(), p => p._myDirt == d));
 
             Assert.True(Host.Find("MiningMachine").GetComponent<Container>().GetTotalItemCount() > 10);
+            Assert.Empty(Host.Errors);
+        }
+
+        // J35: a second field, placed lower on the map than the first, widens the military robots'
+        // patrol outline (the hull around the fields) to take in both fields' corners; placing it
+        // does not hang the game.
+        [Fact]
+        public void ASecondFieldWidensThePatrolOutlineAroundBothFields()
+        {
+            StartFarm();
+            Select(5);
+            Click(0, new Vector3(3.5f, 0f, 4.5f));
+            Task second = Task.Run(() => Click(0, new Vector3(-2.5f, 0f, 2.5f)));
+            Assert.True(second.Wait(TimeSpan.FromSeconds(60)), "placing the second field hangs the game");
+            Field[] fields = Placed<Field>();
+            Assert.Equal(2, fields.Length);
+            FindConvexHull hull = Host.Find("Military Convex Hull").GetComponent<FindConvexHull>();
+            Vector3[] outline = hull._convexHullList.ToArray();
+            Assert.True(outline.Length >= 3);
+            float turn = 0f;
+            for (int i = 0; i < outline.Length; i++)
+            {
+                turn += hull.ccw(Vector3.zero, outline[i], outline[(i + 1) % outline.Length]);
+            }
+            foreach (Field field in fields)
+            {
+                Vector3 c = field.transform.position;
+                Vector3 r = field.transform.right * field.transform.localScale.x;
+                Vector3 f = field.transform.forward * field.transform.localScale.z;
+                foreach (Vector3 corner in new[] { c + r, c - r, c + f, c - f })
+                {
+                    for (int i = 0; i < outline.Length; i++)
+                    {
+                        Assert.True(Math.Sign(turn) * hull.ccw(outline[i], outline[(i + 1) % outline.Length], new Vector3(corner.x, 0f, corner.z)) >= 0f);
+                    }
+                }
+            }
             Assert.Empty(Host.Errors);
         }
 
