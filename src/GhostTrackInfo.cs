@@ -884,8 +884,8 @@ public class GhostTrackInfo : MonoBehaviour
         Collider[] collidersNearby = Physics.OverlapBox(_frontCheckTransform.position, _frontCheckTransform.transform.localScale / 2, _frontCheckTransform.rotation);
         foreach (Collider collider in collidersNearby)
         {
-            // A ghost or water pipe makes hitNonPipe true, and it stays true for the back test
-            // too, so a front match also suppresses the back result.
+            // A ghost or water pipe makes hitNonPipe true, which suppresses the result for this
+            // end only.
             if (collider.transform.root.GetComponent<GhostTrackInfo>() != null)
             {
                 hitNonPipe = true;
@@ -912,7 +912,8 @@ public class GhostTrackInfo : MonoBehaviour
             return true;
         }
 
-        // Only the ignore count is reset for the back end.
+        // Both the flag and the ignore count are reset for the back end.
+        hitNonPipe = false;
         numHits2 = 0;
         
         collidersNearby = Physics.OverlapBox(_backCheckTransform.position, _backCheckTransform.transform.localScale / 2, _backCheckTransform.rotation);
