@@ -691,7 +691,7 @@ public class GoalManager : MonoBehaviour {
 						_waitingRequestBringTos.Remove(requestGO.transform.GetInstanceID());
 					}
 					requestGO.GetComponent<Robot>().SetBringFrom(returnObject);
-				}else if(requestGO.GetComponent<Robot>()._bringToTarget!=null && requestGO.GetComponent<Robot>()._bringFromTarget && requestGO.GetComponent<Robot>()._currentCollectionCount < requestGO.GetComponent<Robot>()._maxBringFromCollectionCount){
+				}else if(requestGO.GetComponent<Robot>()._bringToTarget!=null && requestGO.GetComponent<Robot>()._bringFromTarget==null && requestGO.GetComponent<Robot>()._currentCollectionCount < requestGO.GetComponent<Robot>()._maxBringFromCollectionCount){
 					if((requestGO.GetComponent<Robot>()._bringToTarget.transform.position - requestGO.transform.position).sqrMagnitude > (returnObject.transform.position - requestGO.transform.position).sqrMagnitude){
 						if(_waitingRequestBringFroms.ContainsKey(requestGO.transform.GetInstanceID())){
 							_waitingRequestBringFroms.Remove(requestGO.transform.GetInstanceID());
