@@ -67,6 +67,7 @@ public class HiResScreenshots : MonoBehaviour
         Destroy(rt);
         
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
         string filename = ScreenShotNameBrinolor(name, frame);
 
         File.WriteAllBytes(filename, bytes);
