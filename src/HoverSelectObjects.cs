@@ -327,10 +327,10 @@ public class HoverSelectObjects : MonoBehaviour
 						turnOnList[0].transform.GetComponent<ConveyorUnloadingStation>()._myHoverObjects._selectObjectTransFullConveyorUnloadingStation.transform.SetParent(setParent);
 						if (_appliesScroll)
 						{
-							if (turnOnList[0].transform.GetComponent<HighlightEdgeScroll>() != null)
+							if (setParent.GetChild(setParent.childCount-1).GetComponent<HighlightEdgeScroll>() != null)
 							{
-								turnOnList[0].transform.GetComponent<HighlightEdgeScroll>().enabled = true;
-								turnOnList[0].transform.GetComponent<HighlightEdgeScroll>().SetDefaultOffset();
+								setParent.GetChild(setParent.childCount-1).GetComponent<HighlightEdgeScroll>().enabled = true;
+								setParent.GetChild(setParent.childCount-1).GetComponent<HighlightEdgeScroll>().SetDefaultOffset();
 							}
 						}
 						turnOnList.RemoveAt(0);
@@ -414,10 +414,10 @@ public class HoverSelectObjects : MonoBehaviour
 						turnOnList[0].transform.GetComponent<ConveyorUnloadingStation>()._mySelectObjects._selectObjectTransFullConveyorUnloadingStation.transform.SetParent(setParent);
 						if (_appliesScroll)
 						{
-							if (turnOnList[0].transform.GetComponent<HighlightEdgeScroll>() != null)
+							if (setParent.GetChild(setParent.childCount-1).GetComponent<HighlightEdgeScroll>() != null)
 							{
-								turnOnList[0].transform.GetComponent<HighlightEdgeScroll>().enabled = true;
-								turnOnList[0].transform.GetComponent<HighlightEdgeScroll>().SetDefaultOffset();
+								setParent.GetChild(setParent.childCount-1).GetComponent<HighlightEdgeScroll>().enabled = true;
+								setParent.GetChild(setParent.childCount-1).GetComponent<HighlightEdgeScroll>().SetDefaultOffset();
 							}
 						}
 						turnOnList.RemoveAt(0);
