@@ -83,9 +83,9 @@ public class LineParabola : MonoBehaviour
 		Vector3 _slackPos;
 		if (_reduceSlack)
 		{
-			// The ghost preview divides y by 3 instead of scaling by 1.2, so 2.3 becomes about
-			// 0.77.
-			_slackPos = new Vector3 (_xForSlack, _yForSlack / 3, _zForSlack);
+			// The ghost preview scales y by 1.2 like the real wire, so 2.3 becomes about
+			// 2.76.
+			_slackPos = new Vector3 (_xForSlack, _yForSlack * 1.2f, _zForSlack);
 		}else{
 			_slackPos = new Vector3 (_xForSlack, _yForSlack, _zForSlack);
 		}
