@@ -706,6 +706,7 @@ public class MarketSaturation : MonoBehaviour
                             if (Camera.main.transform.GetComponent<CameraSteamManagerReference>()._manager != null)
                             {
                                 Camera.main.transform.GetComponent<CameraSteamManagerReference>()._manager.IncreaseMissionsAccomplished();
+                                if (_gotExtractorBadge) Camera.main.transform.GetComponent<CameraSteamManagerReference>()._manager.IncreasedMedallionsAccomplished();
                             }
                         }
                     }
