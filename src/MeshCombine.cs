@@ -40,6 +40,7 @@ public class MeshCombine : MonoBehaviour {
             }
             i++;
         }
+        combine = combine.Where(c => c.mesh != null).ToArray();
 
 
 
@@ -64,6 +65,7 @@ public class MeshCombine : MonoBehaviour {
 
 
         List<Vector3> storeVertices = new List<Vector3>();
+        List<Vector2> storeUV = new List<Vector2>();
 
         // j keeps the number of skipped entries, so i - j is the write position in newTriangles.
         for (int i = 0, j = count; i < oldTriangles.Length; i++) {
@@ -76,6 +78,7 @@ public class MeshCombine : MonoBehaviour {
                 int index = storeVertices.IndexOf(oldVertices[oldTriangles[i]]);
                 if (index == -1) {
                     storeVertices.Add(oldVertices[oldTriangles[i]]);
+                    if (oldUV.Length > 0) storeUV.Add(oldUV[oldTriangles[i]]);
                     newTriangles[i - j] = storeVertices.Count - 1;
                 }
                 else {
@@ -89,7 +92,7 @@ public class MeshCombine : MonoBehaviour {
         GetComponent<MeshFilter>().mesh.Clear();
         GetComponent<MeshFilter>().mesh.vertices = newVerticesArray;
         GetComponent<MeshFilter>().mesh.triangles = newTriangles;
-        GetComponent<MeshFilter>().mesh.uv = oldUV;
+        GetComponent<MeshFilter>().mesh.uv = storeUV.ToArray();
         NormalSolver.RecalculateNormals(GetComponent<MeshFilter>().mesh, 0);
     }
 
