@@ -250,6 +250,10 @@ public class MilitaryRobot : Robot
                 _myAgent.SetDestination(_bringFromTarget.transform.position);
 
             }
+            else
+            {
+                _fightingAliens = false;
+            }
         }
         else if (_attendingMilitaryBeacon && _myMilitaryBeacon != null)
         {
@@ -359,7 +363,7 @@ public class MilitaryRobot : Robot
 
         // When heading to a tower beacon, the model rises to the beacon's height instead of
         // following the ground.
-        if(_myMilitaryBeacon != null)
+        if(_myMilitaryBeacon != null && _attendingMilitaryBeacon)
         {
             _travellingToTowerBeacon = _myMilitaryBeacon.GetComponent<MilitaryBeacon>()._towerBeacon;
         }
