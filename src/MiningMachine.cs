@@ -72,7 +72,8 @@ public class MiningMachine : MonoBehaviour {
             {
                 aTrain._storedOreType = _oreType;
                 aTrain._storedAmount = aTrain._maxStoreAmount;
-                // The store count is not lowered here; only container items are removed.
+                // The store count is lowered along with the container items removed.
+                _miningStore -= aTrain._maxStoreAmount;
                 _myContainer.DestroyItemAmount(_oreType, aTrain._maxStoreAmount);
             }
         }
