@@ -164,14 +164,14 @@ public class PlantingRobot : Robot
     }
 
     /// <summary>
-    /// Removes this robot from the robot dictionary and from both waiting lists of the plant
+    /// Removes this robot from the robot dictionary and from both waiting lists of the dirt
     /// manager's GoalManager when it is disabled.
     /// </summary>
     private void OnDisable()
     {
         Camera.main.transform.parent.GetComponent<PlayerPerspective>()._robotManager._robotDict.Remove(transform.GetInstanceID());
 
-        GoalManager _myGoalManager = Camera.main.transform.parent.GetComponent<PlayerPerspective>()._plantManager.transform.GetComponent<GoalManager>();
+        GoalManager _myGoalManager = Camera.main.transform.parent.GetComponent<PlayerPerspective>()._dirtManager.transform.GetComponent<GoalManager>();
 
         if (_myGoalManager._waitingRequestBringFroms.ContainsKey(transform.GetInstanceID()))
         {
