@@ -320,10 +320,9 @@ public class PlayerPerspective : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Input is polled in FixedUpdate, so a Down event can be missed or seen twice when physics
-    /// steps and frames do not line up.
+    /// Input is polled in Update, so each Down event is seen once per frame.
     /// </summary>
-    void FixedUpdate()
+    void Update()
     {
         if (Input.GetMouseButtonDown(0) && _mySkillBar._selectedItem != string.Empty)
         {
@@ -761,7 +760,7 @@ public class PlayerPerspective : MonoBehaviour
 
                     if (Physics.Raycast(ray, out hit))
                     {
-                        if (CanBeDestroyed(hit.transform.root.name))
+                        if (CanBeDestroyed(hit.transform.root.name) && hit.transform.root.GetComponent<ItemTag>() != null)
                         {
                             GameObject item = ItemFromTransform(hit.transform.root);
 

@@ -242,10 +242,8 @@ public class SaveLoader : MonoBehaviour
         StartCoroutine(SaveOverTime());
     }
 
-    void FixedUpdate()
+    void Update()
     {
-        // Key reads in the physics step can miss presses, since GetKeyDown holds for one frame
-        // only.
         if (Input.GetKeyDown(KeyCode.Alpha8))
         {
             Save();

@@ -285,6 +285,21 @@ namespace Game.Tests
             Assert.Empty(Host.Errors);
         }
 
+        // At 100 frames a second (a physics step every other frame) each click of a tool is taken
+        // once: both plots are hoed.
+        [Fact]
+        public void ToolClicksAreTakenAtAHighFrameRate()
+        {
+            StartFarm();
+            Host.FrameTime = 0.01f;
+            Select(1);
+            Click(0, new Vector3(-2.5f, 0f, 3.5f));
+            Host.Run(1);
+            Click(0, new Vector3(1.5f, 0f, 3.5f));
+            Placed<Dirt>(new Vector3(-2f, 0.05f, 3f));
+            Placed<Dirt>(new Vector3(1f, 0.05f, 3f));
+        }
+
         // Without a key pressed, the SaveLoader saves on its own every 300 seconds.
         [Fact]
         public void SaveLoaderSavesEveryFiveMinutes()
