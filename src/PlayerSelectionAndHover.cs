@@ -379,10 +379,11 @@ public class PlayerSelectionAndHover : MonoBehaviour
             if (_playerObject._currentlySelectedNonFactoryObject != null)
             {
                 // Deselecting a factory also deselects a non-factory object whose ceiling raycast
-                // lands in this factory, matched through the building's child at index 6.
+                // lands in this factory, matched through the root of the ceiling that was hit.
                 if (Physics.Raycast(_playerObject._currentlySelectedNonFactoryObject.transform.position, Vector3.up, out hitCeiling, 40, (int)_ceilingCastMask))
                 {
-                    if (hitCeiling.transform.GetComponent<FactoryBuilding>().transform.GetChild(6).GetInstanceID() == transform.GetInstanceID())
+                    FactoryBuilding ceilingFactory = hitCeiling.transform.root.GetComponent<FactoryBuilding>();
+                    if (ceilingFactory != null && ceilingFactory.transform.GetInstanceID() == transform.GetInstanceID())
                     {
                         _playerObject._currentlySelectedNonFactoryObject.TurnOffSelection();
                     }
