@@ -22,6 +22,7 @@ public class PowerConsumer : MonoBehaviour
 
     private Dictionary<int, FactoryPowerConsumer> _factoryPowerConsumers = new Dictionary<int, FactoryPowerConsumer>();
     private bool _discounted;
+    private bool _addedToMaster;
 
     public RobotSupplyCapIncreaser _myRoboSupplyCap;
 
@@ -234,10 +235,14 @@ public class PowerConsumer : MonoBehaviour
             }
             else
             {
-                // Each call adds the sub's amounts to the master again, and RemoveConsume takes
-                // them off once per call. Re-running the master rewrites its single entry.
-                _myMasterConsumer._consumeAmount += _consumeAmount;
-                _myMasterConsumer._discountedConsumeAmount += _discountedConsumeAmount;
+                // The sub's amounts are added to the master once until RemoveConsume takes them
+                // off. Re-running the master rewrites its single entry.
+                if (!_addedToMaster)
+                {
+                    _myMasterConsumer._consumeAmount += _consumeAmount;
+                    _myMasterConsumer._discountedConsumeAmount += _discountedConsumeAmount;
+                    _addedToMaster = true;
+                }
                 _myMasterConsumer.AddConsume();
             }
         }
@@ -299,8 +304,12 @@ public class PowerConsumer : MonoBehaviour
         else
         {
             // Takes the sub's share off the master, then recomputes the master's entry.
-            _myMasterConsumer._consumeAmount -= _consumeAmount;
-            _myMasterConsumer._discountedConsumeAmount -= _discountedConsumeAmount;
+            if (_addedToMaster)
+            {
+                _myMasterConsumer._consumeAmount -= _consumeAmount;
+                _myMasterConsumer._discountedConsumeAmount -= _discountedConsumeAmount;
+                _addedToMaster = false;
+            }
             _myMasterConsumer.AddConsume();
         }
     }
