@@ -72,7 +72,10 @@ public class PowerConsumerAC : MonoBehaviour
                     i++;
                 }
 
-                _myBuilding._myPipes.RemoveAt(i);
+                if (i < _myBuilding._myPipes.Count)
+                {
+                    _myBuilding._myPipes.RemoveAt(i);
+                }
             }
             // Re-bills the building so the discount is recomputed without these pipes.
             _myBuilding.AddConsume();
