@@ -376,7 +376,8 @@ public class PowerGeneratorPipe : MonoBehaviour {
 		// Only the first call destroys: child pipes are detached first so Destroy does not take
 		// the rest of the chain with it.
 		if (originalPipeCount == 0) {//then destroy pipes
-			foreach (Transform t in transform){
+			for (int i = transform.childCount - 1; i >= 0; i--){
+				Transform t = transform.GetChild (i);
 				if (t.GetComponent<PowerGeneratorPipe> () != null) {
 					t.SetParent (null);
 				}
