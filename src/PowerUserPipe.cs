@@ -400,7 +400,8 @@ public class PowerUserPipe : MonoBehaviour {
 		// Only the pipe that started the removal detaches its child pipes and destroys itself;
 		// deeper pipes just unregister their users and stay in place.
 		if (originalPipeCount == 0){  //when the first one is reached, after the entire if statement above has been done once completely
-			foreach(Transform child in this.transform){
+			for (int i = this.transform.childCount - 1; i >= 0; i--){
+				Transform child = this.transform.GetChild(i);
 				if (child.GetComponent<PowerUserPipe>() != null){
 					// Child pipes are unparented so they are not destroyed along with this object
 					// and can later become new roots.
