@@ -96,9 +96,12 @@ public class PuffManager : UnityEngine.MonoBehaviour
             }
 
             //apply the white keys to max, min and gradient
-            go.GetComponent<ParticleReference>()._myParticle.colorOverLifetime.color.gradientMax.colorKeys = colorKeyMax;
-            go.GetComponent<ParticleReference>()._myParticle.colorOverLifetime.color.gradientMin.colorKeys = colorKeyMax;
-            go.GetComponent<ParticleReference>()._myParticle.colorOverLifetime.color.gradient.colorKeys = colorKeyMax;
+            var colorModule = go.GetComponent<ParticleReference>()._myParticle.colorOverLifetime;
+            ParticleSystem.MinMaxGradient lifetimeColor = colorModule.color;
+            lifetimeColor.gradientMax.colorKeys = colorKeyMax;
+            lifetimeColor.gradientMin.colorKeys = colorKeyMax;
+            lifetimeColor.gradient.colorKeys = colorKeyMax;
+            colorModule.color = lifetimeColor;
         }
     }
 
@@ -353,8 +356,7 @@ public class PuffManager : UnityEngine.MonoBehaviour
                     if (_generalCount >= _puffSmallSquareRobotInstance.Count) //cycle back round
                     {
                         _generalCount = 0;
-                        // Only the wrap branch sets the rotation for inside robots. Otherwise the
-                        // puff keeps whatever rotation it had from earlier use.
+                        // Both branches set the rotation for inside robots, as for outside ones.
                         _puffSmallSquareRobotInstance[_generalCount].transform.position = new Vector3(x, 0, z);
                         _puffSmallSquareRobotInstance[_generalCount].transform.rotation = rot; 
                         _puffSmallSquareRobotInstance[_generalCount].GetComponent<ParticleReference>()._myParticle.Play();
@@ -362,6 +364,7 @@ public class PuffManager : UnityEngine.MonoBehaviour
                     else
                     {
                         _puffSmallSquareRobotInstance[_generalCount].transform.position = new Vector3(x, 0, z);
+                        _puffSmallSquareRobotInstance[_generalCount].transform.rotation = rot;
                         _puffSmallSquareRobotInstance[_generalCount].GetComponent<ParticleReference>()._myParticle.Play();
                     }
                 }
