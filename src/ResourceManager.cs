@@ -195,7 +195,11 @@ public class ResourceManager : MonoBehaviour
                     // Destroyed producers come back as Unity-null here. Dropping one shifts the
                     // later entries down, so the scan restarts from the beginning.
                     _resourceProducerList.RemoveAt(_animationIterationCount);
-                    _animationIterationCount = 0;
+                    foreach (int key in _resourceProducerDict.Where(kv => kv.Value == null).Select(kv => kv.Key).ToList())
+                    {
+                        _resourceProducerDict.Remove(key);
+                    }
+                    _animationIterationCount = -1;
                 }
 
                 _animationIterationCount++;
@@ -249,11 +253,9 @@ public class ResourceManager : MonoBehaviour
                                 //set and check if exhausted
                                 if (shouldIncrement)
                                 {
-                                    // The clamp caps each single addition at _amountTakeMax, not
-                                    // the running total, so _amountTaken can pass the max. For
-                                    // example, with taken 90, max 100 and a gain of 20, taken
-                                    // becomes 110 and the equality check below never fires.
-                                    rp._myResource._amountTaken += Mathf.Clamp(rp._amountAccumulated + _upgradeManager.GetProduceAmount(rp._singleItemType), 0, rp._myResource._amountTakeMax);
+                                    // The clamp caps each addition at what is left in the deposit,
+                                    // so _amountTaken lands exactly on the max when it runs out.
+                                    rp._myResource._amountTaken += Mathf.Clamp(rp._amountAccumulated + _upgradeManager.GetProduceAmount(rp._singleItemType), 0, rp._myResource._amountTakeMax - rp._myResource._amountTaken);
 
                                     // Counts a deposit as depleted only when it lands exactly on
                                     // the max.
@@ -289,7 +291,7 @@ public class ResourceManager : MonoBehaviour
                             //set and check if exhausted
                             if (shouldIncrement)
                             {
-                                rp._myResource._amountTaken += Mathf.Clamp(rp._amountAccumulated + _upgradeManager.GetProduceAmount(rp._singleItemType), 0, rp._myResource._amountTakeMax);
+                                rp._myResource._amountTaken += Mathf.Clamp(rp._amountAccumulated + _upgradeManager.GetProduceAmount(rp._singleItemType), 0, rp._myResource._amountTakeMax - rp._myResource._amountTaken);
 
                                 if (rp._myResource._amountTaken == rp._myResource._amountTakeMax)
                                 {
