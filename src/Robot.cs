@@ -1683,7 +1683,7 @@ public class Robot : MonoBehaviour {
                 _currentHouseTargetNotAvailable = false;
                 // A house counts as reached at 2.251 squared, about 1.5 units.
                 if ((transform.position - _bringFromTarget.transform.position).sqrMagnitude < 2.251f) {
-                    ArriveBringFromAction();
+                    ArriveHouse();
                 } else {
                     _myAgent.SetDestination(_bringFromTarget.transform.position);
                 }
