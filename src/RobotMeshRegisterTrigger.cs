@@ -38,7 +38,7 @@ public class RobotMeshRegisterTrigger : MonoBehaviour
                 aRobot.AddMyMeshesToFactory(_myBuilding);
                 if (aRobot._myHeldBox != null)
                 {
-                    aRobot._myHeldBox.AddVariableMeshRenderersToBuilding(null);
+                    aRobot._myHeldBox.AddVariableMeshRenderersToBuilding(_myBuilding);
                 }
                 aRobot._outside = false;
             }
