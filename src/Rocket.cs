@@ -95,8 +95,9 @@ public class Rocket : MonoBehaviour
 			yield return new WaitForFixedUpdate();
 		}
 
-		// Assigns rather than adds, so the player's money becomes this cargo's value.
-		Camera.main.transform.root.GetComponent<PlayerPerspective>()._playerMoney = _cargoValue;
+		// Adds this cargo's value to the player's money.
+		Camera.main.transform.root.GetComponent<PlayerPerspective>()._playerMoney += _cargoValue;
+		_cargoValue = 0;
 		_launched = false;
 		// Reopening the container to delivery requests only after landing keeps robots from
 		// loading a rocket in flight.
