@@ -32,9 +32,10 @@ public class RotateTo0 : MonoBehaviour
         if (_firstFrameRotate == true)
         {
             _firstFrameRotate = false;
+            currentAngle = transform.localEulerAngles.y;
+            rotateDirectionValue = 1f;
 
-            // currentAngle is never assigned in this class, so this field stays 0 and the target
-            // is always 0. Angles exactly 45, 135, 225 or 315 match no branch.
+            // Angles exactly 45, 135, 225 or 315 match no branch.
             if (currentAngle < 45 || currentAngle > 315)
             {
                 rotateTo = 0;
