@@ -715,10 +715,10 @@ public class SaveGameObject : MonoBehaviour
 					break;
 				}
 			}
-			// This field is read before the null check below.
-			saveString = saveString + "~" + truckTrack._reportPriority.ToString();
+			// This field is read only when a load-station track was found.
 			if(truckTrack != null)
 			{
+				saveString = saveString + "~" + truckTrack._reportPriority.ToString();
 				foreach(string resource in truckTrack._acceptedResourceDict.Keys)
 				{
 					saveString = saveString + "~" + resource;
