@@ -69,10 +69,10 @@ namespace SaveGamePro.Examples
         /// </summary>
         public void LoadCubePosition()
         {
-            if (SaveGame.Exists("cubePosition"))
+            if (SaveGame.Exists("cubePosition", settings))
             {
                 // Loads into the existing cube transform rather than creating a new object.
-                SaveGame.Load<Transform>("cubePosition", cube.transform);
+                SaveGame.Load<Transform>("cubePosition", cube.transform, settings);
             }
             else
             {
