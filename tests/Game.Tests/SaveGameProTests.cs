@@ -85,8 +85,8 @@ namespace Game.Tests
             Assert.Equal(new Vector3(2f, 0f, 0f), Position("Cube"));
             Assert.Equal(new Vector3(8f, 0f, 5f), Position("Array Cube 2"));
 
-            // No amount per click saved yet: it starts at 0 until one is typed.
-            Assert.Equal("0", Host.Find("ScoreToAdd").GetComponent<InputField>().text);
+            // No amount per click saved yet: it starts at the Inspector's 1 until one is typed.
+            Assert.Equal("1", Host.Find("ScoreToAdd").GetComponent<InputField>().text);
             InputScript.Run("type", "ScoreToAdd 2");
             InputScript.Run("click", "Example02 AddScore");
             InputScript.Run("click", "Example02 AddScore");

@@ -30,9 +30,12 @@ namespace SaveGamePro.Examples
 
 		private void OnEnable()
 		{
-			// Replaces the inspector value of scoreToAdd with the stored one each time the object
+			// Replaces the inspector value of scoreToAdd with the stored one, if any, each time the object
 			// is enabled.
-			scoreToAdd = SaveGame.LoadIfExists<int> ("configurations/scoreToAdd");
+			if (SaveGame.Exists ("configurations/scoreToAdd"))
+			{
+				scoreToAdd = SaveGame.LoadIfExists<int> ("configurations/scoreToAdd");
+			}
 		    inputField.text = scoreToAdd.ToString();
 		}
 
