@@ -1354,10 +1354,10 @@ namespace SaveGamePro {
 			 case SaveGameLocation.File:
 				default:
 
-				// A directory path goes to Directory.Delete, which is non-recursive and throws if
-				// the directory is not empty.
+				// A directory path goes to Directory.Delete, which removes the directory and
+				// everything inside it.
 				if (settings.file.filePath.IsDirectory()) {
-					Directory.Delete(settings.file.filePath);
+					Directory.Delete(settings.file.filePath, true);
 				} else {
 					File.Delete(settings.file.filePath);
 				}
