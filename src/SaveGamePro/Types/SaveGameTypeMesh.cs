@@ -11,22 +11,30 @@ namespace SaveGamePro.Types
         public SaveGameTypeMesh() : base(typeof(Mesh)) { }
 
         /// <summary>
-        /// The initializer sets the properties in source order, so the read order matches Write.
-        /// Vertices are assigned last, after the per-vertex arrays.
+        /// The values are read in the same order as Write.
+        /// Vertices are assigned first, then the per-vertex arrays, then the bounds.
         /// </summary>
         public override object Read(SaveGameReader saveGameReader)
         {
-            return new Mesh()
+            Matrix4x4[] bindposes = saveGameReader.ReadArray<Matrix4x4>();
+            BoneWeight[] boneWeights = saveGameReader.ReadArray<BoneWeight>();
+            Bounds bounds = saveGameReader.Read<Bounds>();
+            Color32[] colors32 = saveGameReader.ReadArray<Color32>();
+            Vector3[] normals = saveGameReader.ReadArray<Vector3>();
+            Vector4[] tangents = saveGameReader.ReadArray<Vector4>();
+            Vector2[] uv = saveGameReader.ReadArray<Vector2>();
+            Mesh mesh = new Mesh()
             {
-                bindposes = saveGameReader.ReadArray<Matrix4x4>(),
-                boneWeights = saveGameReader.ReadArray<BoneWeight>(),
-                bounds = saveGameReader.Read<Bounds>(),
-                colors32 = saveGameReader.ReadArray<Color32>(),
-                normals = saveGameReader.ReadArray<Vector3>(),
-                tangents = saveGameReader.ReadArray<Vector4>(),
-                uv = saveGameReader.ReadArray<Vector2>(),
                 vertices = saveGameReader.ReadArray<Vector3>()
             };
+            mesh.bindposes = bindposes;
+            mesh.boneWeights = boneWeights;
+            mesh.colors32 = colors32;
+            mesh.normals = normals;
+            mesh.tangents = tangents;
+            mesh.uv = uv;
+            mesh.bounds = bounds;
+            return mesh;
         }
 
         public override void Write(object data, SaveGameWriter saveGameWriter)
