@@ -47,7 +47,7 @@ public class ScaffoldingCheck : MonoBehaviour
 
     /// <summary>
     /// Returns an index into _modelList. Pipe and mine-cart results can be larger than the list, so
-    /// every caller clamps an out-of-range value, and each caller clamps it differently.
+    /// every caller clamps an out-of-range value to the last model.
     /// </summary>
     public int CheckMyScaffoldingLevel()
     {
@@ -616,8 +616,7 @@ public class ScaffoldingCheck : MonoBehaviour
                 _currentlyActiveModel.UnregisterScaffolding();
             }
 
-            // An out-of-range level falls back to model 0 here. The other setters fall back to the
-            // last model instead.
+            // An out-of-range level falls back to the last model here, as in the other setters.
             if (level < _modelList.Count)
             {
 
@@ -640,7 +639,7 @@ public class ScaffoldingCheck : MonoBehaviour
             else
             {
 
-                _currentlyActiveModel = _modelList[0];
+                _currentlyActiveModel = _modelList[_modelList.Count - 1];
                 _currentlyActiveModel.gameObject.SetActive(true);
                 if (_currentCombiner == null)
                 {
