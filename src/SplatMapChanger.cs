@@ -8,11 +8,11 @@ public class SplatMapChanger : MonoBehaviour {
 	{
 		// Layer 0 holds steepness and layer 1 its complement, so the two weights at each filled
 		// cell always sum to 1.
-		map = new float[t.terrainData.alphamapWidth, t.terrainData.alphamapHeight, 2];
+		map = new float[t.terrainData.alphamapHeight, t.terrainData.alphamapWidth, 2];
 
-		for (int y = 0; y < t.terrainData.alphamapHeight/2; y++)
+		for (int y = 0; y < t.terrainData.alphamapHeight; y++)
 		{
-			for (int x = 0; x < t.terrainData.alphamapWidth/2; x++)
+			for (int x = 0; x < t.terrainData.alphamapWidth; x++)
 			{
 				// Normalise x/y coordinates to range 0-1 
 				double y_01 = (double)x * 1.0f / (double) (t.terrainData.alphamapWidth - 1);
@@ -27,8 +27,8 @@ public class SplatMapChanger : MonoBehaviour {
 
 				Debug.Log(x + " " + y);
 
-				map[x, y, 0] = steepnessFloat;
-				map[x, y, 1] = 1 - steepnessFloat;
+				map[y, x, 0] = steepnessFloat;
+				map[y, x, 1] = 1 - steepnessFloat;
 			}
 		}
 		
