@@ -102,7 +102,7 @@ public class TextElementLoader : MonoBehaviour
                 _getWidthTextElement.text = transform.root.GetComponent<CanvasLoader>()._translationDict[_myLoadIdentity];
             }
         }
-        else if ((this._setVerticalSimple == false) && (this._setVerticalError == false))
+        else
         {
             if ((this._setWidthOnlySubType) == true)
             {
