@@ -30,6 +30,7 @@ public class TileMeshGen : MonoBehaviour {
 
 	private MeshFilter[] meshFilters;
 	private CombineInstance[] combine;
+	private Mesh _combinedMesh;
 
 	/// <summary>
 	/// New generators never create generators of their own, so the splitting happens only one level
@@ -155,8 +156,12 @@ public class TileMeshGen : MonoBehaviour {
 			}
 		}
 
-		transform.GetComponent<MeshFilter>().mesh = new Mesh();
-		transform.GetComponent<MeshFilter>().mesh.CombineMeshes(combine);
+		if (_combinedMesh != null) {
+			Destroy(_combinedMesh);
+		}
+		_combinedMesh = new Mesh();
+		_combinedMesh.CombineMeshes(combine);
+		transform.GetComponent<MeshFilter>().mesh = _combinedMesh;
 		transform.GetComponent<MeshRenderer>().material = tileMaterial;
 
 		transform.rotation = originalRotation;
