@@ -16,6 +16,7 @@ public class TileMeshGenMaster : MonoBehaviour
 	public GameObject _carvePrefab;
 	private List<TileToggleFence> _currentFences = new List<TileToggleFence>();
 	private Dictionary<int, TileToggleFence> _newFenceDict = new Dictionary<int, TileToggleFence>();
+	private List<GameObject> _pendingCarvers = new List<GameObject>();
 	
 	/// <summary>
 	/// Rebuilds land areas and edge fences from scratch: each connected group of on tiles becomes
@@ -50,6 +51,10 @@ public class TileMeshGenMaster : MonoBehaviour
 		// Stops any carver build still in progress so two rebuilds never interleave on
 		// _newFenceDict.
 		StopAllCoroutines();
+		foreach (GameObject aCarver in _pendingCarvers) {
+			Destroy(aCarver);
+		}
+		_pendingCarvers.Clear();
 		StartCoroutine(SetUpNewCarvers());
 	}
 	
@@ -59,7 +64,7 @@ public class TileMeshGenMaster : MonoBehaviour
 		// built.
 		yield return new WaitForEndOfFrame();
 		
-		List<GameObject> newCarvers = new List<GameObject>();
+		List<GameObject> newCarvers = _pendingCarvers;
 		
 		// Each pass takes any remaining fence and merges its run of on fences to the right and
 		// left into one blocker.
@@ -127,6 +132,7 @@ public class TileMeshGenMaster : MonoBehaviour
 		foreach (GameObject aCarver in newCarvers) {
 			_currentCarveList.Add(aCarver);
 		}
+		newCarvers.Clear();
 	}
 	
 	/// <summary>
@@ -212,7 +218,12 @@ public class TileMeshGenMaster : MonoBehaviour
 	
 	private void SpreadRedo(Dictionary<int, int> addDict, Dictionary<int, int> allTiles, int x, int z, TileToggle caller, int callDirection = -1)
 	{
-		// A tile is handled once: removing it from allTiles stops the recursion from looping
+		Stack<KeyValuePair<int, int>> pending = new Stack<KeyValuePair<int, int>>();
+		pending.Push(new KeyValuePair<int, int>(x, z));
+		while (pending.Count > 0) {
+		x = pending.Peek().Key;
+		z = pending.Pop().Value;
+		// A tile is handled once: removing it from allTiles stops the search from looping
 		// between neighbours.
 		if (allTiles.ContainsKey(_tileGridList[x][z].transform.GetInstanceID()) && _tileGridList[x][z]._tileOn) {
 			allTiles.Remove(_tileGridList[x][z].transform.GetInstanceID());
@@ -230,7 +241,7 @@ public class TileMeshGenMaster : MonoBehaviour
 					_tileGridList[x][z]._leftFence._on = false;
 					_tileGridList[x][z]._leftFence._myCollider.enabled = false;
 				}
-				SpreadRedo(addDict, allTiles, x - 1, z, _tileGridList[x][z], 1);
+				pending.Push(new KeyValuePair<int, int>(x - 1, z));
 			}
 			else {
 				// Edges at the grid border are marked on but are not enabled or queued for a
@@ -248,7 +259,7 @@ public class TileMeshGenMaster : MonoBehaviour
 					_tileGridList[x][z]._rightFence._on = false;
 					_tileGridList[x][z]._rightFence._myCollider.enabled = false;
 				}
-				SpreadRedo(addDict, allTiles, x + 1, z, _tileGridList[x][z], 3);
+				pending.Push(new KeyValuePair<int, int>(x + 1, z));
 			}
 			else {
 				_tileGridList[x][z]._rightFence._on = true;
@@ -264,7 +275,7 @@ public class TileMeshGenMaster : MonoBehaviour
 					_tileGridList[x][z]._downFence._on = false;
 					_tileGridList[x][z]._downFence._myCollider.enabled = false;
 				}
-				SpreadRedo(addDict, allTiles, x, z - 1, _tileGridList[x][z], 0);
+				pending.Push(new KeyValuePair<int, int>(x, z - 1));
 			}
 			else {
 				_tileGridList[x][z]._downFence._on = true;
@@ -280,11 +291,12 @@ public class TileMeshGenMaster : MonoBehaviour
 					_tileGridList[x][z]._upFence._on = false;
 					_tileGridList[x][z]._upFence._myCollider.enabled = false;
 				}
-				SpreadRedo(addDict, allTiles, x, z + 1, _tileGridList[x][z], 2);
+				pending.Push(new KeyValuePair<int, int>(x, z + 1));
 			}
 			else {
 				_tileGridList[x][z]._upFence._on = true;
 			}
+		}
 		}
 	}
 
