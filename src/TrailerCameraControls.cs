@@ -33,6 +33,7 @@ public class TrailerCameraControls : MonoBehaviour {
     public GameObject _stopMotionCamera;
 
     private bool _canvasEnabled = true;
+    private List<GameObject> _hiddenMapFx = new List<GameObject>();
     public UIPauseButton _pauseButton;
 
     /// <summary>
@@ -180,17 +181,26 @@ public class TrailerCameraControls : MonoBehaviour {
 
     /// <summary>
     /// Flips each tagged object independently, so objects already in mixed states stay mixed.
-    /// FindGameObjectsWithTag sees only active objects, so anything switched off here is not found
-    /// again by the next call.
+    /// FindGameObjectsWithTag sees only active objects, so anything switched off here is remembered
+    /// for the next call.
     /// </summary>
     public void ToggleMapFX()
     {
-        GameObject[] _myFx = GameObject.FindGameObjectsWithTag("MAPFX");
+        List<GameObject> _myFx = new List<GameObject>(GameObject.FindGameObjectsWithTag("MAPFX"));
+        foreach (GameObject hidden in _hiddenMapFx)
+        {
+            if (hidden != null && !_myFx.Contains(hidden))
+            {
+                _myFx.Add(hidden);
+            }
+        }
+        _hiddenMapFx.Clear();
         foreach (GameObject go in _myFx)
         {
             if (go.gameObject.activeSelf)
             {
                 go.gameObject.SetActive(false);
+                _hiddenMapFx.Add(go.gameObject);
             }
             else if (!go.gameObject.activeSelf) {
                 go.gameObject.SetActive(true);
