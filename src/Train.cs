@@ -2686,7 +2686,7 @@ public class Train : MonoBehaviour
 						transform.position = _trackDataManager._posDict[sbPos.ToString ()] + currentTrack.transform.position;
 						transform.rotation = _trackDataManager._rotDict[sbRot.ToString ()];
 					} else {
-						_currentTrackFrame = nextFrame + 1;
+						_currentTrackFrame = -nextFrame - 1;
 						currentTrack = currentTrack._backTrack;
 						_currentTrack = currentTrack;
 						_movingForward = true;
