@@ -161,14 +161,14 @@ public class TrainMeshCombiner : MonoBehaviour
             _staticMeshCombineList.Add(newStaticMeshCombine);
             combineParList.Add(newStaticMeshCombine);
 
-            // If a single mesh has 32000 or more vertices, it never fits even an empty combiner,
-            // so this loop keeps creating empty combiners.
+            // A mesh with 32000 or more vertices never fits under the limit, so an empty
+            // combiner takes it on its own.
             for( int i = 0; i < addMesh.Count; i++ )
             {
                 addVertexCount = addMesh[i].GetComponent<MeshFilter>().sharedMesh.vertexCount;
                 TrainMesh currentMesh = addMesh[i].GetComponent<TrainMesh>();
 
-                if( newStaticMeshCombine._vertexCount + addVertexCount < _vertexPerCombinerCount )
+                if( newStaticMeshCombine._vertexCount == 0 || newStaticMeshCombine._vertexCount + addVertexCount < _vertexPerCombinerCount )
                 {
                     addMesh[i].SetParent( newStaticMeshCombine.transform );
                     newStaticMeshCombine._vertexCount += addVertexCount;
@@ -271,7 +271,7 @@ public class TrainMeshCombiner : MonoBehaviour
                 addVertexCount = addMesh[i].GetComponent<MeshFilter>().sharedMesh.vertexCount;
                 TrainMesh currentMesh = addMesh[i].GetComponent<TrainMesh>();
 
-                if (newStaticMeshCombine._vertexCount + addVertexCount < _vertexPerCombinerCount)
+                if (newStaticMeshCombine._vertexCount == 0 || newStaticMeshCombine._vertexCount + addVertexCount < _vertexPerCombinerCount)
                 {
                     addMesh[i].SetParent(newStaticMeshCombine.transform);
                     newStaticMeshCombine._vertexCount += addVertexCount;
