@@ -136,7 +136,10 @@ public class TransferTubeSimple : MonoBehaviour {
 		}
 		// The track slot is worked out again from distances, the same way it was chosen when
 		// linking, so the same slot is cleared.
-		if(_inputType == "track"){
+		if(_inputType == "track" && _inputTrack._transferTubeCheckTransforms.Count != 3){
+			_inputTrack._middleTube = null;
+			_inputTrack._middleTubeOutput = false;
+		}else if(_inputType == "track"){
 			float dist1 = Vector3.Distance(transform.position, _inputTrack._transferTubeCheckTransforms[0].position);
 			float dist2 = Vector3.Distance(transform.position, _inputTrack._transferTubeCheckTransforms[1].position);
 			float dist3 = Vector3.Distance(transform.position, _inputTrack._transferTubeCheckTransforms[2].position);
@@ -184,7 +187,10 @@ public class TransferTubeSimple : MonoBehaviour {
 			}
 
 		}
-		if(_outputType == "track"){
+		if(_outputType == "track" && _outputTrack._transferTubeCheckTransforms.Count != 3){
+			_outputTrack._middleTube = null;
+			_outputTrack._middleTubeOutput = false;
+		}else if(_outputType == "track"){
 			float dist1 = Vector3.Distance(transform.position, _outputTrack._transferTubeCheckTransforms[0].position);
 			float dist2 = Vector3.Distance(transform.position, _outputTrack._transferTubeCheckTransforms[1].position);
 			float dist3 = Vector3.Distance(transform.position, _outputTrack._transferTubeCheckTransforms[2].position);
@@ -1206,13 +1212,13 @@ public class TransferTubeSimple : MonoBehaviour {
 							Box myBox = _outputConveyor._myItems[0].GetComponent<Box>();
 							if(myBox._hasItem == false){
 								_inputContainer._ItemAmount --;
-								myBox.ChangeResourcePlane(true, _myContainer._singleItemType);
+								myBox.ChangeResourcePlane(true, _inputContainer._singleItemType);
 								
 							}
 						}
 						break;
 					case "container":
-						if(_inputContainer != null && _inputContainer._ItemAmount < _inputContainer._maxItemAmount){
+						if(_outputContainer != null && _outputContainer._ItemAmount < _outputContainer._maxItemAmount){
 							// Types must match, or either side must be empty. The amount moved is
 							// the smaller of what the input holds and the output's free space,
 							// e.g. 12 held and 5 free moves 5.
@@ -1318,7 +1324,8 @@ public class TransferTubeSimple : MonoBehaviour {
 					break;
 				case "track":
 					if(_inputTrain != null && _inputTrain._myContainer._itemAmount > 0){
-						if(_inputTrain._myContainer._singleItemType == _outputContainer._singleItemType || _inputTrain._myContainer._singleItemType == string.Empty ){
+						if(_inputTrain._myContainer._singleItemType == _outputContainer._singleItemType || _outputContainer._singleItemType == string.Empty ){
+							_outputContainer._singleItemType = _inputTrain._myContainer._singleItemType;
 							// The names are swapped here: inputLeftover is the container's free
 							// space and emptySpaces is the train's load. The smaller of the two is
 							// moved.
