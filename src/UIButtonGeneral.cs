@@ -38,7 +38,7 @@ public Image _highlight;
 	public virtual void OnMouseClickBehavior()
 	{
 		// ClickBehavior gets the state the highlight is about to take.
-		ClickBehavior(!_selectionHighlight.enabled);
+		ClickBehavior(_selectionHighlight == null || !_selectionHighlight.enabled);
 		
 		if (_selectionHighlight != null)
 		{
