@@ -38,8 +38,8 @@ public class UIFinances : MonoBehaviour
 			{
 				"~~~"[0]
 			});
-			// The first entry wins on duplicate keys; a line with fewer than four fields throws.
-			if (!dictionary.ContainsKey(array3[0].Trim()))
+			// The first entry wins on duplicate keys; a line with fewer than four fields is skipped.
+			if (array3.Length > 3 && !dictionary.ContainsKey(array3[0].Trim()))
 			{
 				dictionary.Add(array3[0].Trim(), array3[3].Trim());
 			}
