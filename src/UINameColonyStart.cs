@@ -58,7 +58,7 @@ public class UINameColonyStart : UIButtonGeneral
             bool conflict = false;
 
             // Names are compared without regard to case, so "Alpha" and "alpha" conflict.
-            string lowerText = _inputField.text.ToLower();
+            string lowerText = _inputField.text.Trim().ToLower();
 
             if(!DetermineStringValid(lowerText))
             {
@@ -99,8 +99,7 @@ public class UINameColonyStart : UIButtonGeneral
                 // The scene loader also needs the starter flag, not just the level name.
                 GameObject.FindGameObjectWithTag("SaveLoader").GetComponent<SceneLoader>()._startLevel = _requestStarterLevel;
 
-                // The save is stored under the trimmed name, while the check above used the
-                // untrimmed text.
+                // The save is stored under the trimmed name, the same text the check above used.
                 Camera.main.transform.GetComponent<SaveGameManager>()._saveName = _inputField.text.Trim();
                 Camera.main.transform.GetComponent<SaveGameManager>().LoadScene();
             }else

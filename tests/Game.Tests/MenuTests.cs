@@ -103,6 +103,11 @@ namespace Game.Tests
             Assert.True(Active("ErrorNameUsed"));
             Host.Run(5);
             Assert.Equal("MainMenuLevelSelect", SceneManager.GetActiveScene().name);
+            // Spaces around a used name make it no new one: its save would go over Alpha's.
+            Host.Find("ColonyName").GetComponent<InputField>().text = " Alpha ";
+            InputScript.Run("click", "StartColony");
+            Host.Run(5);
+            Assert.Equal("MainMenuLevelSelect", SceneManager.GetActiveScene().name);
 
             // A new colony of the deleted one's name starts fresh.
             InputScript.Run("type", "ColonyName Gamma");
