@@ -336,7 +336,7 @@ public class UIResearchUnlockButtonRedo : UIButtonGeneral
 	{
 		// Prerequisites and materials are checked before money here, but the result is the same as
 		// in the click and hover checks.
-		if (HasPrerequisiteUpgrades() && HasRequiredResearchMaterials(_requiredItemTypes, _requiredItemAmounts) && Camera.main.transform.GetComponent<PlayerMoney>()._researchMoney >= _upgradeCost)
+		if (!UnlockedMyUpgrade() && HasPrerequisiteUpgrades() && HasRequiredResearchMaterials(_requiredItemTypes, _requiredItemAmounts) && Camera.main.transform.GetComponent<PlayerMoney>()._researchMoney >= _upgradeCost)
 		{
 			_greyOutButton.color = new Color(1f,1f,1f,1f);
 		}
@@ -345,8 +345,7 @@ public class UIResearchUnlockButtonRedo : UIButtonGeneral
 			_greyOutButton.color = new Color(1f,1f,1f,0.49f);
 		}
 		
-		// Being unlocked does not stop the button from showing as affordable or from charging
-		// again on a click.
+		// Being unlocked greys the button out and stops a click from charging again.
 		if (UnlockedMyUpgrade())
 		{
 			_unlockedDisplay.gameObject.SetActive(true);
@@ -360,12 +359,12 @@ public class UIResearchUnlockButtonRedo : UIButtonGeneral
 	}
 	
 	/// <summary>
-	/// Money is subtracted only after all three checks pass, so a failed click costs nothing and
+	/// Money is subtracted only after all checks pass, so a failed click costs nothing and
 	/// plays no sound.
 	/// </summary>
 	public override void OnMouseClickBehavior()
 	{
-		if (Camera.main.transform.GetComponent<PlayerMoney>()._researchMoney >= _upgradeCost && HasPrerequisiteUpgrades() && HasRequiredResearchMaterials(_requiredItemTypes, _requiredItemAmounts))
+		if (!UnlockedMyUpgrade() && Camera.main.transform.GetComponent<PlayerMoney>()._researchMoney >= _upgradeCost && HasPrerequisiteUpgrades() && HasRequiredResearchMaterials(_requiredItemTypes, _requiredItemAmounts))
 		{
 			SelectNoise();
 			Camera.main.transform.GetComponent<PlayerMoney>()._researchMoney -= _upgradeCost;
@@ -378,7 +377,7 @@ public class UIResearchUnlockButtonRedo : UIButtonGeneral
 	/// </summary>
 	public override void OnMouseEnterBehavior()
 	{
-		if (Camera.main.transform.GetComponent<PlayerMoney>()._researchMoney >= _upgradeCost && HasPrerequisiteUpgrades() && HasRequiredResearchMaterials(_requiredItemTypes, _requiredItemAmounts))
+		if (!UnlockedMyUpgrade() && Camera.main.transform.GetComponent<PlayerMoney>()._researchMoney >= _upgradeCost && HasPrerequisiteUpgrades() && HasRequiredResearchMaterials(_requiredItemTypes, _requiredItemAmounts))
 		{
 			_highlight.enabled = true;
 			
