@@ -47,9 +47,8 @@ public class Wall : MonoBehaviour {
 		List<Vector3> attackPoints = new List<Vector3>();
 		Vector3 faceDirection = AlienFaceDirection(approachingPosition);
 		attackPoints.Add(faceDirection);
-		// This compares a local-space conversion of a world direction with the world-space right
-		// vector. They are equal only for particular rotations.
-		if(transform.InverseTransformDirection(faceDirection) != transform.right) {
+		// This compares the world-space face direction with the world-space right vector.
+		if(faceDirection != transform.right) {
 			// Adds two points 3 and 1.9 units to the side, both shifted by the same random forward
 			// offset within ±localScale.z/3. With a z scale of 6 the offset falls in ±2.
 			Vector3 corner1 = transform.position + (transform.right * 3f);
@@ -81,9 +80,9 @@ public class Wall : MonoBehaviour {
 		// A positive dot product means the approach position lies on the -right side of the wall.
 		float side = Vector3.Dot(fromAlienToWall, transform.right);
 		if(side > 0) {
-			return transform.TransformDirection(transform.right);
+			return transform.right;
 		}else {
-			return transform.TransformDirection(-transform.right);
+			return -transform.right;
 		}
 	}
 
