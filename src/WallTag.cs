@@ -56,7 +56,7 @@ public class WallTag : MonoBehaviour
         List<WaterPipe> toReturn = new List<WaterPipe>();
         // The box is made 0.1 larger along the forward axis so that pipes just touching the wall
         // are still found.
-        Vector3 checkSBCenter = transform.forward * .1f;
+        Vector3 checkSBCenter = Vector3.forward * .1f;
         // The collider centre is turned into world space along this wall's own axes before the
         // overlap test.
         Collider[] hitColliders = Physics.OverlapBox(transform.position + (GetComponent<BoxCollider>().center.x * transform.right) + (GetComponent<BoxCollider>().center.y * transform.up) + (GetComponent<BoxCollider>().center.z * transform.forward), GetComponent<BoxCollider>().size / 2 + checkSBCenter, transform.rotation, _waterPipeMask);
