@@ -80,7 +80,7 @@ public static partial class Scenes
     private static void BuildingDragValues(Level level)
     {
         DragSelecter drag = level.Drag;
-        // The factory tools count tiles as span / 3 + 1 (DragSelecter.7.cs:159), so a tile is 3.
+        // The factory tools count tiles as span / 3 + 1 (DragSelecter.StretchWallsAndGhostPools.cs:159), so a tile is 3.
         drag._pavementSize = 3f;
         // Build levels are 4 apart: claw track at the second hangs 4 above the conveyors' level,
         // where its stations look (ClawTrack.CheckForLoadStation).
@@ -789,7 +789,7 @@ public static partial class Scenes
         BuildingDragGhost(drag._pipeTurnGhostPrefab, 0.5f, PipePrice);
         BuildingDragGhost(drag._halfPipeStraightGhostPrefab, 0.25f, PipePrice);
         // The pipe tool lays the first leg of a run along x for rotation values [0] and [2]
-        // (DragSelecter.11.cs), where a pipe ghost turned by 1 or 3 lies; a turn once the drag
+        // (DragSelecter.PipeEvaluate.cs), where a pipe ghost turned by 1 or 3 lies; a turn once the drag
         // leaves the leg's line by half a triple.
         foreach (GameObject pipe in new GameObject[] { drag._pipeStraightSingleGhostPrefab, drag._pipeStraightGhostPrefab, drag._pipeTurnGhostPrefab, drag._halfPipeStraightGhostPrefab })
         {
@@ -943,7 +943,7 @@ public static partial class Scenes
     }
 
     // The factory: charged for its floor when it starts, as its price is set when it is built
-    // (DragSelecter.6.cs:895); its wall pieces; the door tool; the panel a selected factory opens.
+    // (DragSelecter.CreateBuilding.cs:895); its wall pieces; the door tool; the panel a selected factory opens.
     private static void BuildingFactory(Level level)
     {
         DragSelecter drag = level.Drag;
@@ -990,7 +990,7 @@ public static partial class Scenes
 
     // A wall piece. Its up axis is its face's normal, outward on outside walls and inward on inside
     // ones (local +z is outward once the pool turns the piece to its side), so a door's probe 1.5
-    // along it finds both faces of one opening (DragSelecter.18.cs:390-406). Its box spans its row
+    // along it finds both faces of one opening (DragSelecter.GhostPlacement.cs:390-406). Its box spans its row
     // (3 high, the lower or upper rows) at that probe. A lower outside wall is as thick as its tile,
     // from the probe out to the pavement, and reaches down to the pipes laid there against it
     // (WaterPipe.ReachesFactoryWall); 2 long, so that the probe at a neighbour's or corner's end
@@ -1021,7 +1021,7 @@ public static partial class Scenes
         doorTag._isTop = top;
         door.SetActive(false);
         tag._doorCounterPart = door;
-        // The edges are meshes: the edge parent combines them (DragSelecter.18.cs:480).
+        // The edges are meshes: the edge parent combines them (DragSelecter.GhostPlacement.cs:480).
         BuildingMesh(tag._defaultEdge);
         if (!outside && !top)
         {

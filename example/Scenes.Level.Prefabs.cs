@@ -50,7 +50,7 @@ public static partial class Scenes
     // The root's collider is the one that the pieces around find it by (layer 0); the one that
     // the selection and deletion rays hit is its body's (PieceBodies), a child part, as the tools
     // take a click on a part for the whole piece and a click on a selectable part for that part
-    // alone (DragSelecter.2.cs DeleteSelectionBehavior).
+    // alone (DragSelecter.Selection.cs DeleteSelectionBehavior).
     private static GameObject Piece(Level level, string saveType, int loadPriority)
     {
         GameObject piece = Host.Prefab(saveType);

@@ -187,7 +187,7 @@ public static partial class Scenes
         tunnel._redSignObject.SetActive(false);
 
         GameObject pitStop = level.Prefabs["TruckPitStopStation"];
-        // The pit stop tool places it by its middle (DragSelecter.9.cs:205-232): the entrance
+        // The pit stop tool places it by its middle (DragSelecter.TrackDrag.cs:205-232): the entrance
         // piece lies behind that, the bay ahead.
         for (int i = 0; i < 6; i++)
         {
