@@ -1,4 +1,4 @@
-// The level's building tools (jobs J11-J17): DragSelecter's Inspector values for them, the cursor
+// The level's building tools: DragSelecter's Inspector values for them, the cursor
 // hints, the build menu (tabs, tool buttons with their locks, delete, height and factory colour
 // buttons), the panels a selected building opens, and what the placed pieces and their ghosts
 // carry for selecting, deleting and placing them: selection children, prices, colliders, the

@@ -1,4 +1,4 @@
-// The running factory's part of the level scene (jobs J18-J21): what conveyors, stations, box
+// The running factory's part of the level scene: what conveyors, stations, box
 // makers, containers, transfer tubes and claws, combiners, refiners, farms, mining rigs, power and
 // water pieces reach into on their prefabs, with the Inspector values they need; the ore deposits
 // the map holds; the power station and reservoir panels with their capacity text; the legacy pipe

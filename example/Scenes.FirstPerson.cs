@@ -1,4 +1,4 @@
-// The first-person farming layer (jobs J35-J36): a plain scene of its own, "FirstPerson", as the
+// The first-person farming layer: a plain scene of its own, "FirstPerson", as the
 // game's older first-person scene was. It is not part of the level scenes: there the tag
 // "SaveLoader" names the menu's SceneLoader, which SaveReport.AwakeFunction would find instead of
 // the SaveLoader, and a level has no terrain, sky or skill bar.
@@ -14,7 +14,7 @@
 // defence, the aliens' BugSpawner and what fights them, is in example/Scenes.Robots.cs.
 // Prefabs are blank placeholders; the fruit "OrangeC", the ore "OreC" and the plant a planting
 // robot plants, "OrangeFruitC", are resources.
-// Also here: SaveGamePro's demo scene, "SaveGameProExamples" (job J37).
+// Also here: SaveGamePro's demo scene, "SaveGameProExamples".
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
@@ -381,7 +381,7 @@ public static partial class Scenes
         conveyorContainer._myConveyorTrigger = conveyor;
     }
 
-    // SaveGamePro's demo scene (job J37), the save library the legacy SaveLoader uses: a cube the
+    // SaveGamePro's demo scene, the save library the legacy SaveLoader uses: a cube the
     // axes move whose position Example01 saves and loads (and saves when the scene goes, if its
     // toggle says so), Example02's score and its amount per click, Example03's three cubes saved as
     // one array and Example04's achievements, one text row each. The buttons call the examples'

@@ -1,4 +1,4 @@
-// The level's in-level menus (jobs J7-J10): the pause button, the options panel's controls, the
+// The level's in-level menus: the pause button, the options panel's controls, the
 // tips and finance panels, the bottom-left HUD with its cash-fly labels, the top-right goals panel,
 // the build menu's cost labels and the deposits' hover hints.
 using System.Collections.Generic;

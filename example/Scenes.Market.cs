@@ -1,4 +1,4 @@
-// The level's market, goals, research and unlocks (jobs J28-J29), added by the level builder's
+// The level's market, goals, research and unlocks, added by the level builder's
 // ExtendMarketResearch: MarketSaturation's goal icons, the market price list
 // (UILoadSaturation), the research rows (UIResearchButton, UIResearchBuyButton), the unlock tree
 // (UISelectUnlockRedo, UIResearchUnlockButtonRedo), a tool bought with money (UIRocketUnlockButton,

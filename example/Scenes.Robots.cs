@@ -1,4 +1,4 @@
-// The level's robots, rockets and defence (jobs J25-J27): what the drone, drone bay and rocket
+// The level's robots, rockets and defence: what the drone, drone bay and rocket
 // prefabs carry for the code that runs them (Robot, PowerConsumer with RobotSupplyCapIncreaser,
 // RocketContainer with its two stations and its RocketBaseRocket), blank art; the drone bay's and
 // drone's ghosts, made with the building tools' helpers (example/Scenes.Building.cs), whose tools
@@ -138,7 +138,7 @@ public static partial class Scenes
         return RobotsWalker<MilitaryRobot>("MilitaryRobot").gameObject;
     }
 
-    // The first-person farm's defence (job J27). The BugSpawner ("BugSpawner") sends its swarms up
+    // The first-person farm's defence. The BugSpawner ("BugSpawner") sends its swarms up
     // out of the ground beyond the outline of the fields (the military robots' hull), as many as the
     // days and the plants call for, loading the "Alien" prefab by name; nothing in the game calls
     // its SpawnBugs, so a button does ("click BugSpawner SpawnBugs"). Set in the scene: a charging

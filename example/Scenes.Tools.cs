@@ -1,8 +1,8 @@
-// The camera, sound and tool part of the level scene (jobs J30-J34, J38): the Inspector values of
+// The camera, sound and tool part of the level scene: the Inspector values of
 // the RTS camera and its mouse and key controls, the terrain its height check reads, the clips of
 // the camera's sound effects, the audio registers of conveyors (and of claws, where the factory
 // part has not added them), and the visual helpers on the pieces (supports, dirt, puffs, sign
-// icons, ambient takes: J31, J32). Also four scenes of their own: "DeveloperTools" and
+// icons, ambient takes). Also four scenes of their own: "DeveloperTools" and
 // "EditorTools", a level with the developer and trailer tools or the editor tools (their keys and
 // ticks would get in the way of the player's own controls in the level scenes), the asset demos
 // ("ToolsDemo") and the tile grid ("ToolsTileGrid").

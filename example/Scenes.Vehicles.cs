@@ -1,4 +1,4 @@
-// The level's vehicles (jobs J22-J24): what the mine cart, claw train, truck and big train prefabs
+// The level's vehicles: what the mine cart, claw train, truck and big train prefabs
 // and their track pieces carry for the code that runs them, and the track panels the player opens
 // on a selected track.
 using UnityEngine;

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Jobs J11-J17: the building tools, driven through DragSelecter by the host's mouse, buttons,
+    // The building tools, driven through DragSelecter by the host's mouse, buttons,
     // keys and the build menu's UI handlers, in a loaded level.
     public class BuildingTests
     {
@@ -110,7 +110,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J11_SelectedBuildingsOpenTheirPanelsAndTheControlsChangeThem()
+        public void SelectedBuildingsOpenTheirPanelsAndTheControlsChangeThem()
         {
             // A colony whose one container holds six Iron Ore (as a tube filled it).
             GameHost.Start();
@@ -277,7 +277,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J12_DeleteModeRemovesOnClickAndWhileHeldAndRefunds()
+        public void DeleteModeRemovesOnClickAndWhileHeldAndRefunds()
         {
             StartLevel();
             Tool("Storage", "Container1x1");
@@ -350,7 +350,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J13_BuildMenuTabsToolsLocksHeightsAndFactoryColour()
+        public void BuildMenuTabsToolsLocksHeightsAndFactoryColour()
         {
             StartLevel();
             Upgrades upgrades = Camera.main.GetComponent<Upgrades>();
@@ -454,7 +454,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J14_SingleBuildingsArePlacedChargedAndRefusedWithTheirErrors()
+        public void SingleBuildingsArePlacedChargedAndRefusedWithTheirErrors()
         {
             StartLevel();
             Upgrades upgrades = Camera.main.GetComponent<Upgrades>();
@@ -633,7 +633,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J15_DraggedTracksRoadsClawTracksConveyorsAndStationsAreBuiltAndChargedPerPiece()
+        public void DraggedTracksRoadsClawTracksConveyorsAndStationsAreBuiltAndChargedPerPiece()
         {
             StartLevel();
             Upgrades upgrades = Camera.main.GetComponent<Upgrades>();
@@ -739,7 +739,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J16_DraggedWaterPipesLieAlongTheDragCarryTheReservoirsWaterAndAreRefusedAcrossAPipeOrUnpaid()
+        public void DraggedWaterPipesLieAlongTheDragCarryTheReservoirsWaterAndAreRefusedAcrossAPipeOrUnpaid()
         {
             // A colony with a water reservoir, its outlet to the north.
             GameHost.Start();
@@ -794,7 +794,7 @@ namespace Game.Tests
 
         // Turned to lay east, a run fills every cell up to the mouse's, as a run north does.
         [Fact]
-        public void J16_DraggedPipeRunEastReachesTheMouse()
+        public void DraggedPipeRunEastReachesTheMouse()
         {
             StartLevel();
             Camera.main.GetComponent<Upgrades>()._unlockedWaterworks = true;
@@ -812,7 +812,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J17_FactoryIsBuiltByTwoClicksViewedInsideGivenADoorAndDemolished()
+        public void FactoryIsBuiltByTwoClicksViewedInsideGivenADoorAndDemolished()
         {
             StartLevel();
             Camera.main.GetComponent<Upgrades>()._unlockedRefinerFactory = true;

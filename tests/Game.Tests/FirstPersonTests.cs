@@ -9,7 +9,7 @@ using Xunit.Abstractions;
 
 namespace Game.Tests
 {
-    // Jobs J35-J36: the first-person farming layer in its own scene ("FirstPerson"): the player's
+    // The first-person farming layer in its own scene ("FirstPerson"): the player's
     // tools, growing and harvesting, the farm robots and machines, the legacy transfer tube, and the
     // SaveLoader that saves and reloads the placed objects.
     public class FirstPersonTests
@@ -73,7 +73,7 @@ namespace Game.Tests
             return inventory.Slots.Where(i => i != null && i.Name == itemName).Sum(i => i.Amount);
         }
 
-        // J35: the player hoes two plots and seeds them; the fruit trees grow their stems and fruit;
+        // The player hoes two plots and seeds them; the fruit trees grow their stems and fruit;
         // the fruit robot harvests the first ripe tree and brings its oranges to the container, the
         // player harvests the other, whose oranges drop to the ground; each tree leaves a bush that
         // fruits once its stem has played. The player builds a fence, a gate that opens, a field and
@@ -166,7 +166,7 @@ namespace Game.Tests
             Assert.Empty(Host.Errors);
         }
 
-        // J35: a second field, placed lower on the map than the first, widens the military robots'
+        // A second field, placed lower on the map than the first, widens the military robots'
         // patrol outline (the hull around the fields) to take in both fields' corners; placing it
         // does not hang the game.
         [Fact]
@@ -203,7 +203,7 @@ namespace Game.Tests
             Assert.Empty(Host.Errors);
         }
 
-        // J36: what the player placed is saved with key 8 (the SaveLoader's records, by SaveGamePro)
+        // What the player placed is saved with key 8 (the SaveLoader's records, by SaveGamePro)
         // and again by the quit button; the next start loads it back on Awake: the plots (one
         // planted, with its growing tree), the bush the harvested tree left on its plot, the fence,
         // the open gate, the container with the two fields stored in it and the one fruit robot

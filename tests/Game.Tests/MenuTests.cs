@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // J1-J3: start-up, level select and colony slots, through the host's menu scene.
+    // Start-up, level select and colony slots, through the host's menu scene.
     public class MenuTests
     {
         private static string TextOf(string objectName)

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Jobs J25-J27: drones carry crates between stations, a rocket base loads and launches its
+    // Drones carry crates between stations, a rocket base loads and launches its
     // rocket, aliens and military robots find their targets.
     public class RobotRocketAlienTests
     {
@@ -56,7 +56,7 @@ namespace Game.Tests
             Assert.True(Host.Find(panel).activeSelf);
         }
 
-        // J25: a drone bay powered by a power station raises the robot cap, so a drone can be built;
+        // A drone bay powered by a power station raises the robot cap, so a drone can be built;
         // the drone takes a crate of Iron Ore from the player's unload station, flies it to the
         // load station beside it, once that one's panel gives it a priority, and puts it down.
         [Fact]
@@ -84,7 +84,7 @@ namespace Game.Tests
             Assert.Empty(Host.Errors);
         }
 
-        // J26: a rocket base that a colony saved where its tool puts it, its rocket holding 195
+        // A rocket base that a colony saved where its tool puts it, its rocket holding 195
         // crates of Iron and its buffer 4 (at an ore in 100 s, 200 crates would take hours); the
         // drone brings the fifth, of Iron Ore, from the player's chain to the base's entry station
         // (the colony saved and loaded back through the menus on its way): the base takes it and loads the batch, the rocket, full at 200, launches, sells its cargo
@@ -141,7 +141,7 @@ namespace Game.Tests
             Assert.Empty(Host.Errors);
         }
 
-        // J27 on the farm (the first-person scene, where the BugSpawner is): its button sends up a
+        // On the farm (the first-person scene, where the BugSpawner is): its button sends up a
         // swarm beyond the fields, three bugs and one for the one plant; the aliens reach and damage
         // their targets (the charging house, the tree they eat); the military robot leaves its
         // beacon for an alien and shoots it; the killed alien leaves the managers and the robot

@@ -65,7 +65,7 @@ namespace Game.Tests
             return Host.Find(name).transform.position;
         }
 
-        // J37: SaveGamePro's examples round-trip through files: the cube's Transform (Example01) and
+        // SaveGamePro's examples round-trip through files: the cube's Transform (Example01) and
         // the three cubes as one array (Example03) come back where they were saved; the score and
         // the amount per click (Example02), the achievements dictionary (Example04) and a Toggle
         // through the example converter SaveGameTypeToggle are restored; what Example01 and

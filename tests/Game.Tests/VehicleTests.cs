@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // J22-J24: mine carts, claw trains, trucks and big trains, on tracks laid with the drag tools in
+    // Mine carts, claw trains, trucks and big trains, on tracks laid with the drag tools in
     // a new colony, driven through the panel that a click on the track opens.
     public class VehicleTests
     {
