@@ -47,7 +47,6 @@ public class Farm : MonoBehaviour {
 
     public void TurnOnAppropriateMesh ( int value ) {
         if ( value < _growthStages.Count ) {
-            _growthStages[value].enabled = true;
             // An _incrementStageCache equal to the stage count means the harvest animation is
             // showing rather than a stage mesh.
             if ( _incrementStageCache < _growthStages.Count ) {
@@ -55,6 +54,7 @@ public class Farm : MonoBehaviour {
             } else {
                 _myAnimation.gameObject.SetActive( false );
             }
+            _growthStages[value].enabled = true;
         } else {
             _myAnimation.gameObject.SetActive( true );
         }
