@@ -66,6 +66,9 @@ public class PermanentPlant : Plant
     public override void DestroyPlant()
     {
         Camera.main.transform.parent.GetComponent<PlayerPerspective>()._plantManager._plantDict.Remove(this.transform.GetInstanceID());
+        Camera.main.transform.parent.GetComponent<PlayerPerspective>()._plantManager.transform.GetComponent<GoalManager>()._bringFrom.Remove(this.transform.GetInstanceID());
+        Camera.main.transform.parent.GetComponent<PlayerPerspective>()._plantManager.transform.GetComponent<GoalManager>().RemoveBringFromTypePriority(this.gameObject, _type, _priority);
+        Camera.main.transform.parent.GetComponent<PlayerPerspective>()._alienEatPlantManager._bringFrom.Remove(this.transform.GetInstanceID());
     }
 
     void OnDisable ()

@@ -142,9 +142,16 @@ namespace Game.Tests
             Assert.True(treeA == null);
             Assert.False(plotA.planted);
 
+            int treeBId = treeB.transform.GetInstanceID();
             Click(1, treeB.transform.position + new Vector3(0f, 0.1f, 0f));
             Host.Run(2);
             Assert.True(treeB == null);
+            // The harvested tree is no longer offered to the robots or the aliens.
+            PlayerPerspective perspective = Host.Find("Player").GetComponent<PlayerPerspective>();
+            GoalManager plantGoals = perspective._plantManager.GetComponent<GoalManager>();
+            Assert.False(plantGoals._bringFrom.ContainsKey(treeBId));
+            Assert.DoesNotContain(plantGoals._bringFromTypeDict["Seed"].Values, byId => byId.ContainsKey(treeBId));
+            Assert.False(perspective._alienEatPlantManager._bringFrom.ContainsKey(treeBId));
             Assert.False(plotB.planted);
             Item[] oranges = Placed<Item>().Where(i => i.Name == "Orange").ToArray();
             Assert.Equal(2, oranges.Length);
