@@ -406,7 +406,7 @@ public class Alien : Robot
 		} else {
 			Debug.Log("7");
 			_myAgent.SetDestination(wallGoal.transform.position);
-			_goalBeforeMainTarget = wallGoal;
+			_goalBeforeMainTarget = wallGoal.transform.root.gameObject;
 			_attackingWall = true;
 		}
 	}
