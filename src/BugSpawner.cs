@@ -97,9 +97,9 @@ public class BugSpawner : MonoBehaviour
 
         //  Generate a 50 by 50 grid of points at each "chosenPoint"
         Dictionary<Vector3, Dictionary<float, List<Vector3>>> coordinateDict = new Dictionary<Vector3, Dictionary<float, List<Vector3>>>();
-        // 25-cell stride over the 25-unit width gives 1 unit, but 50 steps span 50 units, so each
-        // grid extends past the checked box.
-        float stepRate = (_placementRadius * 2.0f) / 25.0f;
+        // 50 steps over the 25-unit width give a half-unit stride, so each grid stays inside the
+        // checked box.
+        float stepRate = (_placementRadius * 2.0f) / 50.0f;
 
         foreach (Vector3 point in chosenPoints)
         {

@@ -163,6 +163,10 @@ namespace Game.Tests
             // Dug up out of the ground, each joins the alien managers.
             InputScript.Run("click", "BugSpawner SpawnBugs");
             Assert.True(GameHost.RunUntil(() => Object.FindObjectsOfType<Alien>().Length == 4, 300));
+            // The swarm comes up within the square its spot was checked clear over, 25 across.
+            Alien[] swarm = Object.FindObjectsOfType<Alien>();
+            Assert.InRange(swarm.Max(alien => alien.transform.position.x) - swarm.Min(alien => alien.transform.position.x), 0f, 25f);
+            Assert.InRange(swarm.Max(alien => alien.transform.position.z) - swarm.Min(alien => alien.transform.position.z), 0f, 25f);
             PlayerPerspective player = Camera.main.transform.parent.GetComponent<PlayerPerspective>();
             Host.Run(20);
             Assert.All(Object.FindObjectsOfType<Alien>(), alien => Assert.True(player._alienRobotManager._robotDict.ContainsKey(alien.transform.GetInstanceID()) && player._alienMilitaryManager._bringFrom.ContainsKey(alien.transform.GetInstanceID())));
