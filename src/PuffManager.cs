@@ -303,21 +303,21 @@ public class PuffManager : UnityEngine.MonoBehaviour
             _puffTransferTubeLongIntInstance.Add(Instantiate(_puffTransferTubeLongIntPrefab, newPos, _puffTransferTubeLongIntPrefab.transform.rotation));
         }
 
-        // This pool serves inside robot requests. Its puffs take the outdoor start colour, but
-        // they are not whitened on snow levels.
+        // This pool serves inside robot requests. Like the other indoor pools, its puffs keep the
+        // prefab's own colours.
         while(_puffSmallSquareRobotInstance.Count < 10)
         {
             GameObject newPuff = Instantiate(_puffSmallSquareRobotIntPrefab, newPos, _puffSmallSquareRobotIntPrefab.transform.rotation);
-            var main = newPuff.GetComponent<ParticleReference>()._myParticle.main;
-            main.startColor = _outsidePuffColor;
             _puffSmallSquareRobotInstance.Add(newPuff);
         }
 
-        // This pool serves outside robot requests. Its puffs are whitened on snow levels but keep
-        // the prefab's start colour.
+        // This pool serves outside robot requests. Its puffs take the outdoor start colour and
+        // are whitened on snow levels.
         while (_puffSmallSquareRobotExtInstance.Count < 10)
         {
             GameObject newPuff = Instantiate(_puffSmallSquareRobotExtPrefab, newPos, _puffSmallSquareRobotExtPrefab.transform.rotation);
+            var main = newPuff.GetComponent<ParticleReference>()._myParticle.main;
+            main.startColor = _outsidePuffColor;
             _puffSmallSquareRobotExtInstance.Add(newPuff);
             TurnOffColorChangingOverLifeTime(newPuff);
         }

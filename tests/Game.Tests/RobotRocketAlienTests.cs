@@ -63,6 +63,11 @@ namespace Game.Tests
         public void DroneBayLetsADroneCarryACrateBetweenStations()
         {
             ConveyorUnloadingStation from = BuildChainAndDrone(out Robot drone);
+            // The drone, built outside, puffs from the outdoor pool in the outdoor tint; the inside
+            // pool keeps its own colour.
+            ParticleReference[] puffs = Object.FindObjectsOfType<ParticleReference>();
+            Assert.Single(puffs, puff => puff.name == "Puff Robot(Clone)" && puff._myParticle.isPlaying && puff._myParticle.main.startColor.color == Camera.main.GetComponent<PuffManager>()._outsidePuffColor);
+            Assert.All(puffs.Where(puff => puff.name == "Puff Robot Inside(Clone)"), puff => Assert.Equal(Color.white, puff._myParticle.main.startColor.color));
             float x = Scenes.IronOreDeposit.x, z = Scenes.IronOreDeposit.z;
             FactoryTests.Lay("ConveyorLoadingStation", x - 2f, z + 6f);
             BuildingTests.Press("Mouse 2");
