@@ -1559,8 +1559,8 @@ public class ConveyorTrigger : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Pushes along the forward links until the walk comes back to this segment, so it assumes the
-	/// track forms a closed loop.
+	/// Pushes along the forward links until the walk comes back to this segment, or reaches the end
+	/// of an open chain.
 	/// </summary>
 	public void PushBoxForward()
 	{
@@ -1582,7 +1582,10 @@ public class ConveyorTrigger : MonoBehaviour {
 				_myItems[0].SetParent(null);
 			}
 		}
-		_forwardConveyor.PushBoxForwardSub(transform.GetInstanceID());
+		if (_forwardConveyor != null)
+		{
+			_forwardConveyor.PushBoxForwardSub(transform.GetInstanceID());
+		}
 	}
 	
 	public void PushBoxForwardSub(int startID)
@@ -1607,7 +1610,10 @@ public class ConveyorTrigger : MonoBehaviour {
 					_myItems[0].SetParent(null);
 				}
 			}
-			_forwardConveyor.PushBoxForwardSub(transform.GetInstanceID());
+			if (_forwardConveyor != null)
+			{
+				_forwardConveyor.PushBoxForwardSub(transform.GetInstanceID());
+			}
 		}
 	}
 	
