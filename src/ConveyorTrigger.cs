@@ -1612,7 +1612,7 @@ public class ConveyorTrigger : MonoBehaviour {
 			}
 			if (_forwardConveyor != null)
 			{
-				_forwardConveyor.PushBoxForwardSub(transform.GetInstanceID());
+				_forwardConveyor.PushBoxForwardSub(startID);
 			}
 		}
 	}
