@@ -136,6 +136,7 @@ public class TransferTubeInputTrigger : MonoBehaviour {
 						thisConveyorContainer._myConveyorTrigger.EnableMyTrack();
 						_myTube._outputTrigger._myCurrentConveyorContainer._myConveyorTrigger.EnableMyTrack();
 						_conveyorInside = false;
+						_myTube._outputTrigger._conveyorInside = false;
 					}
 					
 				//CART
