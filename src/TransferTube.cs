@@ -146,8 +146,8 @@ public class TransferTube : MonoBehaviour {
 			_contents[conveyorName] = 0;
 		}
 
-		// It spawns at the prefab's own stored position, not at this tube.
-		Instantiate(giveObject);			//Spawns the ore object on the conveyor
+		// It spawns on the output side, one unit along -transform.right.
+		Instantiate(giveObject, transform.position - transform.right, giveObject.transform.rotation);			//Spawns the ore object on the conveyor
 	}
 
 	//CONVEYORCONTAINER CONVEYORCONTAINER CONVEYORCONTAINER CONVEYORCONTAINER CONVEYORCONTAINER CONVEYORCONTAINER
