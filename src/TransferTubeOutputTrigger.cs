@@ -57,9 +57,9 @@ public class TransferTubeOutputTrigger : MonoBehaviour {
 				} else if (_myTube._inputConveyor) {
 					if(_myTube._inputTrigger._conveyorInside) {
 						_myTube.TakeFromConveyorContainer(_myTube._inputTrigger._myCurrentConveyorContainer);
-						// The item named is the cart's own _storedOreType, which was left from its
-						// last load, not the conveyor's item type.
-						_myTube.GiveToCart(thisCart, thisCart._storedOreType);
+						// Emptying the input's conveyor container leaves its item type in place, so it
+						// still names the item to hand out.
+						_myTube.GiveToCart(thisCart, _myTube._inputTrigger._myCurrentConveyorContainer._storedItemType);
 						thisCart.GetFrontTrain()._triggerForceStop = false;
 						_myTube._inputTrigger._myCurrentConveyorContainer._myConveyorTrigger.EnableMyTrack();
 						_cartInside = false;
@@ -126,9 +126,9 @@ public class TransferTubeOutputTrigger : MonoBehaviour {
 				} else if (_myTube._inputConveyor) {
 					if(_myTube._inputTrigger._conveyorInside) {
 						_myTube.TakeFromConveyorContainer(_myTube._inputTrigger._myCurrentConveyorContainer);
-						// The item passed is the empty container's own _storedItemType, not the
-						// type that came from the input side.
-						_myTube.GiveToConveyorContainer(thisConveyorContainer, thisConveyorContainer._storedItemType);
+						// Emptying the input's conveyor container leaves its item type in place, so it
+						// still names the item to hand out.
+						_myTube.GiveToConveyorContainer(thisConveyorContainer, _myTube._inputTrigger._myCurrentConveyorContainer._storedItemType);
 						thisConveyorContainer._myConveyorTrigger.EnableMyTrack();
 						_myTube._inputTrigger._myCurrentConveyorContainer._myConveyorTrigger.EnableMyTrack();
 						_conveyorInside = false;
