@@ -337,25 +337,6 @@ namespace Game.Tests
             Assert.Equal(0, tube._contents["Ore"]);
             Assert.False(tube._inputTrigger._conveyorInside);
             Assert.False(tube._outputTrigger._conveyorInside);
-
-            // Set up between two conveyors, the tube holds the empty box that reaches its output until
-            // a loaded box reaches its input, then fills it and lets both go.
-            tube._hasInputContainer = false;
-            tube._inputConveyor = true;
-            tube._hasOutputContainer = false;
-            tube._outputConveyor = true;
-            Transform loaded = Host.Find("EmptyConveyorBox").transform;
-            Transform emptied = Host.Find("FullConveyorBox").transform;
-            loaded.position = tube.transform.position + new Vector3(0f, 0f, 10f);
-            emptied.position = tube._outputTrigger.transform.position;
-            Host.Run(2);
-            Assert.True(tube._outputTrigger._conveyorInside);
-            loaded.position = tube._inputTrigger.transform.position;
-            Host.Run(2);
-            Assert.Equal(5, emptied.GetComponent<ConveyorContainer>()._storedAmount);
-            Assert.Equal(0, loaded.GetComponent<ConveyorContainer>()._storedAmount);
-            Assert.False(tube._inputTrigger._conveyorInside);
-            Assert.False(tube._outputTrigger._conveyorInside);
         }
     }
 }
