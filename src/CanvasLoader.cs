@@ -75,17 +75,21 @@ public class CanvasLoader : MonoBehaviour {
 				lineBreaks = totalFile.Split ("\n" [0]);
 				foreach (string currentLine in lineBreaks) {
 					string[] tabBreaks = currentLine.Split ("~~~" [0]);
+					// A blank line has no text field.
+					if (tabBreaks.Length < 4) {
+						continue;
+					}
 
-					// No duplicate check here, so a key already in the preset throws and ends
-					// loading of the rest.
-					_translationDict.Add (tabBreaks [0].Trim (), tabBreaks [3].Trim ());
+					// A key already loaded, from the preset or an earlier line, takes this line's
+					// text and hint.
+					_translationDict [tabBreaks [0].Trim ()] = tabBreaks [3].Trim ();
 
 
 					currentlyLoadedGenerate = Instantiate (_uiHoverGeneratePrefab, this.transform) as GameObject;
 					// Places the new hint just before the last existing child, so that last child
 					// stays on top.
 					currentlyLoadedGenerate.transform.SetSiblingIndex (this.transform.childCount - 2);
-					_englishKeyToUIElement.Add(tabBreaks[0].Trim(), currentlyLoadedGenerate);
+					_englishKeyToUIElement[tabBreaks[0].Trim()] = currentlyLoadedGenerate;
 					currentlyLoadedGenerate.GetComponent<TextElementLoader> ()._myTextElement.text = tabBreaks [3].Trim ();
 					currentlyLoadedGenerate.GetComponent<TextElementLoader> ()._myLoadIdentity = tabBreaks [0].Trim ();
 					_hoverGenerates.Add (currentlyLoadedGenerate);
@@ -99,24 +103,27 @@ public class CanvasLoader : MonoBehaviour {
 				lineBreaks = totalFile.Split ("\n" [0]);
 				foreach (string currentLine in lineBreaks) {
 					string[] tabBreaks = currentLine.Split ("~~~" [0]);
+					if (tabBreaks.Length < 4) {
+						continue;
+					}
 
 					// Fewer than five fields means no icon names after the text.
 					if (tabBreaks.Length < 5) {
-						_translationDict.Add (tabBreaks [0].Trim (), tabBreaks [3].Trim ());
+						_translationDict [tabBreaks [0].Trim ()] = tabBreaks [3].Trim ();
 
 						currentlyLoadedGenerate = Instantiate (_uiErrorGeneratePrefab, this.transform) as GameObject;
 						currentlyLoadedGenerate.transform.SetSiblingIndex (this.transform.childCount - 2);
-						_englishKeyToUIElement.Add(tabBreaks[0].Trim(), currentlyLoadedGenerate);
+						_englishKeyToUIElement[tabBreaks[0].Trim()] = currentlyLoadedGenerate;
 						currentlyLoadedGenerate.GetComponent<TextElementLoader> ()._myTextElement.text = tabBreaks [3].Trim ();
 						currentlyLoadedGenerate.GetComponent<TextElementLoader> ()._myLoadIdentity = tabBreaks [0].Trim ();
 						_errorGenerates.Add (currentlyLoadedGenerate);
 					} else {
 
-						_translationDict.Add (tabBreaks [0].Trim (), tabBreaks [3].Trim () + "\n");
+						_translationDict [tabBreaks [0].Trim ()] = tabBreaks [3].Trim () + "\n";
 
 						currentlyLoadedGenerate = Instantiate (_uiErrorGeneratePrefab, this.transform) as GameObject;
 						currentlyLoadedGenerate.transform.SetSiblingIndex (this.transform.childCount - 2);
-						_englishKeyToUIElement.Add(tabBreaks[0].Trim(), currentlyLoadedGenerate);
+						_englishKeyToUIElement[tabBreaks[0].Trim()] = currentlyLoadedGenerate;
 						// Text with icons gets a trailing line break and wider spacing, leaving
 						// room for the icon row below.
 						currentlyLoadedGenerate.GetComponent<TextElementLoader> ()._myTextElement.lineSpacing = currentlyLoadedGenerate.GetComponent<TextElementLoader> ()._myTextElement.lineSpacing * 2.1F;
@@ -134,8 +141,10 @@ public class CanvasLoader : MonoBehaviour {
 							// The offset adds up on the last position: fields 6, 9, 12 give x
 							// shifts of 0, 39, 78 from the start, so the gaps grow.
 							tempVector = new Vector3 (tempVector.x + (((i - 6)) * 13), tempVector.y, tempVector.z);
-							// An unknown icon name gives null here, which throws and stops
-							// loading.
+							// An unknown icon name gives null here, and no icon is placed.
+							if (imageToUse == null) {
+								continue;
+							}
 							GameObject currentlyLoadedImage = Instantiate (imageToUse, currentlyLoadedGenerate.transform) as GameObject;
 							currentlyLoadedImage.transform.localPosition = tempVector;
 						}

@@ -77,6 +77,8 @@ namespace Game.Tests
             string gammaSave = Path.Combine(GameHost.DataPath, "Saves", "Level_Craters", "STARTERLevel_CratersGamma.sav");
             string starter = Encoding.UTF8.GetString(SaveGameManager.FromBase64Records(File.ReadAllText(Path.Combine(GameHost.DataPath, "Saves", "Level_Craters", "STARTERLevel_Craters.sav"))));
             File.WriteAllText(gammaSave, Convert.ToBase64String(Encoding.UTF8.GetBytes(starter.Replace("Player~200000~", "Player~180000~"))));
+            // The hover hints' file ends in a blank line, as an editor may leave it.
+            File.AppendAllText(Path.Combine(GameHost.DataPath, "Languages", "englishHoverGenerate.txt"), "\n");
             Host.Run(3);
 
             InputScript.Run("click", "Select_Level_Craters");
@@ -121,6 +123,8 @@ namespace Game.Tests
             Assert.Equal("Gamma", loader._loadFileString);
             Assert.True(GameHost.RunUntil(() => GameHost.LevelLoaded("Level_Craters"), 3000));
             Assert.Equal(200000, Camera.main.GetComponent<PlayerMoney>()._money);
+            // The blank line ends no loading: the error hints that follow the hover hints are made.
+            Assert.Equal(34, Camera.main.GetComponent<DragSelecter>()._cursorSetter._loader._errorGenerates.Count);
             Assert.True(File.Exists(gammaSave));
             string saved = Encoding.UTF8.GetString(SaveGameManager.FromBase64Records(File.ReadAllText(Path.Combine(GameHost.DataPath, "Saves", "MiniSaveInfo.sav"))));
             Assert.Contains("Level_Craters~True~True~False~Alpha~False~False~14~True~Gamma~False~False~0~True\n", saved);
