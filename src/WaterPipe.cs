@@ -841,10 +841,7 @@ public class WaterPipe : MonoBehaviour {
 			_connectedWaterSupply = true;
 			foreach (WaterPipe wpsite in _surroundingPipes) {
 				if (wpsite._timestampConnectivityCheck < timeStamp) {
-					// The coroutine runs on the neighbour, but it is this pipe's
-					// SpreadConnectedCo, so the supply flag set is this pipe's, not the
-					// neighbour's.
-					wpsite.StartCoroutine( SpreadConnectedCo(initialRequestingPipe, timeStamp) );
+					wpsite.StartCoroutine( wpsite.SpreadConnectedCo(initialRequestingPipe, timeStamp) );
 				}
 			}
 		}
