@@ -60,11 +60,12 @@ public class ResourceProducer : MonoBehaviour
     }
 
     /// <summary>
-    /// The deposit lookup runs before _myContainer is read from this object, so the container used
-    /// at that point must already be assigned on the component.
+    /// _myContainer is read from this object before the deposit lookup, which gives it the
+    /// deposit's item type.
     /// </summary>
     private void Awake()
     {
+        _myContainer = transform.GetComponent<BasicContainerStandalone>();
         //find resource
         Collider[] overlapSphere = Physics.OverlapSphere(transform.position, 1f);
 
@@ -81,7 +82,6 @@ public class ResourceProducer : MonoBehaviour
             }
         }
 
-        _myContainer = transform.GetComponent<BasicContainerStandalone>();
         // The manager is chosen by item type, so the deposit must be found first, or
         // _singleItemType is unset and no manager is returned.
         _myManager = Camera.main.GetComponent<ResourceManagerDirector>().GetResourceManager(this);
