@@ -785,7 +785,7 @@ public class UIAcceptedResourcesLoader : UILoaderGeneral
 				}
 				break;
 			case "ClawTrainPutdown":
-				if(loadObject.transform.root.GetComponent<ClawTrack>().GetOnPickupStationAtPoint(_myLoadedGO.transform.position))
+				if(loadObject.transform.root.GetComponent<ClawTrack>().GetOnPutdownStationAtPoint(_myLoadedGO.transform.position))
 				{
 					_onOffDragger._onValue = true;
 					_onOffDragger.transform.localPosition = _onButtonSet._mySetPos;
