@@ -1419,8 +1419,7 @@ namespace SaveGamePro {
 
 			switch (settings.saveLocation) {
 			case SaveGameLocation.File:
-			// Any location without its own case, including Memory, falls through to this disk
-			// check.
+			// Any location without its own case falls through to this disk check.
 			default:
 				// The choice between directory and file comes from the settings flag, not from
 				// what is on disk.
@@ -1433,6 +1432,9 @@ namespace SaveGamePro {
 			case SaveGameLocation.PlayerPrefs:
 				// PlayerPrefs keys use the same resolved filePath as Delete.
 				return PlayerPrefs.HasKey(settings.file.filePath);
+
+			case SaveGameLocation.Memory:
+				return SaveGameStream.m_Memory.ContainsKey(settings.file.filePath);
 			}
 		}
 

@@ -23,7 +23,7 @@ namespace SaveGamePro
 		/// <summary>
 		/// The buffers saved in the Memory location, by file path. They are lost when the game stops.
 		/// </summary>
-		protected static Dictionary<string, byte[]> m_Memory = new Dictionary<string, byte[]> ();
+		protected internal static Dictionary<string, byte[]> m_Memory = new Dictionary<string, byte[]> ();
 
 		/// <summary>
 		/// The buffer.

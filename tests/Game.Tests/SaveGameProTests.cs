@@ -136,6 +136,11 @@ namespace Game.Tests
 
             Assert.Equal(0, SaveGame.LoadIfExists<int>("missing"));
             Assert.Null(SaveGame.LoadIfExists<string>("missing"));
+
+            // A save kept in memory is found and loaded.
+            SaveGameSettings memory = new SaveGameSettings(SaveGameLocation.Memory);
+            SaveGame.Save(7, "kept", memory);
+            Assert.Equal(7, SaveGame.LoadIfExists<int>("kept", memory));
         }
     }
 }
