@@ -302,7 +302,11 @@ public class SaveGameManager : MonoBehaviour {
 			}
 			i++;
 		}
-		lines[writeLineNum] = writeLineString;
+		// A level without a line, or a save not in its level's line, leaves every line as it was.
+		if(writeLineString != string.Empty)
+		{
+			lines[writeLineNum] = writeLineString;
+		}
 
 
 		totalString = string.Empty;
@@ -475,7 +479,11 @@ public class SaveGameManager : MonoBehaviour {
 			}
 			i++;
 		}
-		lines[writeLineNum] = writeLineString;
+		// A level without a line leaves every line as it was.
+		if(writeLineString != string.Empty)
+		{
+			lines[writeLineNum] = writeLineString;
+		}
 	
 		totalString = string.Empty;
 		
