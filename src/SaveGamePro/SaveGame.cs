@@ -1364,8 +1364,9 @@ namespace SaveGamePro {
 
 					break;
 
-                // Memory saves have nothing on disk, so there is nothing to remove here.
+                // Memory saves have nothing on disk; only the buffer kept in memory is removed.
                 case SaveGameLocation.Memory:
+                    SaveGameStream.m_Memory.Remove(settings.file.filePath);
                     break;
 
 				case SaveGameLocation.PlayerPrefs:
@@ -1473,8 +1474,9 @@ namespace SaveGamePro {
 				PlayerPrefs.DeleteAll();
 				break;
 
-            // Memory has no persistent store to clear.
+            // Memory has no persistent store; the buffers kept in memory are cleared.
             case SaveGameLocation.Memory:
+                SaveGameStream.m_Memory.Clear();
                 break;
 			}
 		}

@@ -137,10 +137,15 @@ namespace Game.Tests
             Assert.Equal(0, SaveGame.LoadIfExists<int>("missing"));
             Assert.Null(SaveGame.LoadIfExists<string>("missing"));
 
-            // A save kept in memory is found and loaded.
+            // A save kept in memory is found and loaded, and Delete and Clear remove it.
             SaveGameSettings memory = new SaveGameSettings(SaveGameLocation.Memory);
             SaveGame.Save(7, "kept", memory);
             Assert.Equal(7, SaveGame.LoadIfExists<int>("kept", memory));
+            SaveGame.Delete("kept", memory);
+            Assert.Equal(0, SaveGame.LoadIfExists<int>("kept", memory));
+            SaveGame.Save(7, "kept", memory);
+            SaveGame.Clear(memory);
+            Assert.Equal(0, SaveGame.LoadIfExists<int>("kept", memory));
         }
     }
 }
