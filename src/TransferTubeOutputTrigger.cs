@@ -23,8 +23,6 @@ public class TransferTubeOutputTrigger : MonoBehaviour {
 
 				///CONTAINER
 				if(_myTube._hasInputContainer) {
-					// A container that is not single-item gives no release, so the cart stays
-					// stopped.
 					if(_myTube._inputContainer._singleItemContainer) {
 						// Counts all items in the container, not only _singleItemType.
 						if(_myTube._inputContainer.GetTotalItemCount() >= thisCart._maxStoreAmount) {
@@ -38,6 +36,9 @@ public class TransferTubeOutputTrigger : MonoBehaviour {
 							thisCart.GetFrontTrain()._triggerForceStop = false;
 							_cartInside = false;
 						}
+					} else {
+						thisCart.GetFrontTrain()._triggerForceStop = false;
+						_cartInside = false;
 					}
 
 				///ROCKET
@@ -52,6 +53,9 @@ public class TransferTubeOutputTrigger : MonoBehaviour {
 							thisCart.GetFrontTrain()._triggerForceStop = false;
 							_cartInside = false;
 						}
+					} else {
+						thisCart.GetFrontTrain()._triggerForceStop = false;
+						_cartInside = false;
 					}
 				///CONVEYOR
 				} else if (_myTube._inputConveyor) {
@@ -108,6 +112,9 @@ public class TransferTubeOutputTrigger : MonoBehaviour {
 							thisConveyorContainer._myConveyorTrigger.EnableMyTrack();
 							_conveyorInside = false;
 						}
+					} else {
+						thisConveyorContainer._myConveyorTrigger.EnableMyTrack();
+						_conveyorInside = false;
 					}
 				//ROCKET
 				} else if (_myTube._inputRocket) {
@@ -121,6 +128,9 @@ public class TransferTubeOutputTrigger : MonoBehaviour {
 							thisConveyorContainer._myConveyorTrigger.EnableMyTrack();
 							_conveyorInside = false;
 						}
+					} else {
+						thisConveyorContainer._myConveyorTrigger.EnableMyTrack();
+						_conveyorInside = false;
 					}
 				//CONVEYOR
 				} else if (_myTube._inputConveyor) {
