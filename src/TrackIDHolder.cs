@@ -180,11 +180,17 @@ public class TrackIDHolder : MonoBehaviour {
         return false;
     }
     /// <summary>
-    /// The call is delayed by 0.1 s through Invoke, so the default arguments are used.
+    /// The call is delayed by 0.1 s through Invoke, which calls only methods without parameters,
+    /// so it goes through TrainIncreaseCountDefault with the default arguments.
     /// </summary>
     public void TrainIncreaseCountInvoke()
     {
-        Invoke("TrainIncreaseCount", 0.1f);
+        Invoke("TrainIncreaseCountDefault", 0.1f);
+    }
+
+    void TrainIncreaseCountDefault()
+    {
+        TrainIncreaseCount();
     }
 
     /// <summary>
