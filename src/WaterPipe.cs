@@ -152,6 +152,9 @@ public class WaterPipe : MonoBehaviour {
 			foreach (WaterPipe surroundingPipe in _surroundingPipes) {
 				if (!surroundingPipe._halfPipe) {
 					if (_halfPipeFacingIntoID == surroundingPipe.transform.GetInstanceID() ) {
+						// The faced pipe fills its spots first, or this entry would keep it from
+						// filling them later.
+						surroundingPipe.JustSetHalfPipeSpots();
 						surroundingPipe._halfPipeSpots[new IntCoordinates3(Mathf.RoundToInt(transform.position.x * 10f), Mathf.RoundToInt(transform.position.y * 10f), Mathf.RoundToInt(transform.position.z * 10f) )] = true;
 					}
 				}
