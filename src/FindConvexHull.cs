@@ -49,6 +49,12 @@ public class FindConvexHull : MonoBehaviour
         cornersAsVectors.Add(aTransform.position + (aTransform.forward * aTransform.localScale.z));
         cornersAsVectors.Add(aTransform.position - (aTransform.forward * aTransform.localScale.z));
 
+        // Flattened to y = 0, as AddTransformToConvexHull stores them.
+        for (int ictr = 0; ictr < cornersAsVectors.Count; ictr++)
+        {
+            cornersAsVectors[ictr] = new Vector3(cornersAsVectors[ictr].x, 0, cornersAsVectors[ictr].z);
+        }
+
         bool recalculateAngles = false;
 
         foreach(Vector3 point in cornersAsVectors)
@@ -112,6 +118,13 @@ public class FindConvexHull : MonoBehaviour
                 _lowestLeftMostVector = indexCenturion[indexOfX];
             }
         }
+
+        // The hull list holds its points pushed outward, so no removed point is found in it; the
+        // hull is built again from the points that are left.
+        List<Vector3> remainingPoints = new List<Vector3>(_pointToAngleDict.Keys);
+        _pointToAngleDict.Clear();
+        _convexHullList.Clear();
+        _convexHullList = ConvexHull(remainingPoints);
 
         // With fewer than 3 points no hull can be formed, so up to three remaining transforms are
         // re-added to rebuild it.
