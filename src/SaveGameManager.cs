@@ -275,7 +275,7 @@ public class SaveGameManager : MonoBehaviour {
 				{
 					for(int p = 4; p < temp.Length; p++)
 					{
-						if(temp[p] == saveName)
+						if(temp[p] == saveName.Trim())
 						{
 							saveLinePos = p;
 							break;
@@ -420,7 +420,7 @@ public class SaveGameManager : MonoBehaviour {
 				{
 					for(int p = 4; p < temp.Length; p++)
 					{
-						if(temp[p] == saveName)
+						if(temp[p] == saveName.Trim())
 						{
 							saveLinePos = p;
 							break;
