@@ -98,8 +98,8 @@ public class SaveGameManager : MonoBehaviour {
 	{
 		_levelName = _loader._loadLevelName;
 		_saveName = _loader._loadFileString;
-		// The save name is trimmed only for the file name. Example: level "Level_Craters" and save
-		// " A1 " give Saves/Level_Craters/Level_CratersA1.sav.
+		// The save name is trimmed for the file name, as the index compares it. Example: level
+		// "Level_Craters" and save " A1 " give Saves/Level_Craters/Level_CratersA1.sav.
 		string fullPath =Path.Combine(Path.Combine ( Path.Combine (Application.dataPath ,"Saves") , _levelName ),_levelName  + _saveName.Trim() + ".sav");
 
 		
